@@ -1,0 +1,93 @@
+internal class Graphics_GL : Graphics{
+
+public int m_iDSCnt;
+
+public static uint[] m_glia=new uint[65535];
+
+
+/// <summary>
+/// Swaps red and blue, so 0xRRGGBB becomes 0xBBGGRR. For example 0x123456 gives 0x563412.
+/// </summary>
+public int toGLColor(int c){int r,g,b,c2;
+r=(c>>16)&0xff;
+g=((c>>8)&0xff);
+b=(c&0xff);
+c2=(b<<16)|(g<<8)|r;
+return c2;
+}
+
+/// <summary>
+/// Draws in window pixels with y measured from the top. Each call sets its own projection and
+/// modelview, so it does not rely on the 3D state left by earlier calls.
+/// </summary>
+public override void drawLine(int x1,int y1,int x2,int y2){int ds;
+SupportClass.wgl.glMatrixMode(0x1701);
+SupportClass.wgl.glLoadIdentity();
+SupportClass.wgl.glOrtho(0,((float)(m_iSizeX-1)),0,((float)(m_iSizeY-1)),0,32767);
+SupportClass.wgl.glMatrixMode(0x1700);
+SupportClass.wgl.glLoadIdentity();
+// GL's y axis points up, so rows counted from the top are flipped against the window height.
+y1=m_iSizeY-y1;
+y2=m_iSizeY-y2;
+Graphics3D.m_glColor3f(toGLColor(m_iColor));
+
+SupportClass.wgl.glBegin(1);
+    // Every 2D primitive gets the next depth value. A later draw therefore lies at a greater z
+    // than earlier ones within the same frame.
+    ds=m_iDSCnt++;
+    SupportClass.wgl.glVertex3i(x1,y1,ds);
+    SupportClass.wgl.glVertex3i(x2,y2,ds);
+SupportClass.wgl.glEnd();
+}
+
+
+/// <summary>
+/// Outline from four separate lines. Each line takes its own depth value.
+/// </summary>
+public override void drawRect(int x,int y,int width,int height){
+drawLine(x,              y,      x+width,y);
+drawLine(x,              y,      x,      y+height);
+drawLine(x+width,        y,      x+width,y+height);
+drawLine(x,      y+height,      x+width,y+height);
+}
+
+
+public override void fillRect(int x,int y,int width,int height){int ds;
+SupportClass.wgl.glMatrixMode(0x1701);
+SupportClass.wgl.glLoadIdentity();
+SupportClass.wgl.glOrtho(0,((float)(m_iSizeX-1)),0,((float)(m_iSizeY-1)),0,32767);
+SupportClass.wgl.glMatrixMode(0x1700);
+SupportClass.wgl.glLoadIdentity();
+y=m_iSizeY-y;
+// After the y flip the rectangle has to extend downward, so the height is negated.
+height=-height;
+Graphics3D.m_glColor3f(toGLColor(m_iColor));
+
+// Mode 7 is GL_QUADS. The four corners are given in order around the rectangle.
+SupportClass.wgl.glBegin(7);
+    ds=m_iDSCnt++;
+    SupportClass.wgl.glVertex3i(x      ,y               ,ds);
+    SupportClass.wgl.glVertex3i(x      ,y+height        ,ds);
+    SupportClass.wgl.glVertex3i(x+width,y+height        ,ds);
+    SupportClass.wgl.glVertex3i(x+width,y               ,ds);
+SupportClass.wgl.glEnd();
+}
+
+
+/// <summary>
+/// Restarts the per-frame depth counter used by drawLine and fillRect.
+/// </summary>
+public override void @lock(){
+m_iDSCnt=-500;
+}
+
+
+/// <summary>
+/// Presents the frame, then resets the depth counter for the next one.
+/// </summary>
+public override void unlock(byte a){
+SupportClass.wgl.glFlush();
+SupportClass.wgl.SwapBuffers(SupportClass.wgl.wglGetCurrentDC());
+m_iDSCnt=-500;
+}
+}

@@ -1,0 +1,1030 @@
+using System;
+
+partial class MainCanvas:Canvas{
+
+  /// <summary>
+  /// Lays the planned line as segments between consecutive (z,y,x) triples from divisionMesh. Each
+  /// segment is tunnel type 3 only when the ground is at least 50 above the rail at both ends;
+  /// otherwise it is type 2.
+  /// </summary>
+  public void constructTunnel(){
+    int i;
+    int[] moto = null;
+    moto = Sub.divisionMesh(m_iFZ,m_iFY,m_iFX,m_iNZ,m_iNY,m_iNX);
+    // ここで新規のRail
+    for(i = 0 ;i < moto.Length - 3;i += 3){
+      int fz , fy , fx , tz , ty , tx , slope;
+      fz = moto[i];
+      fy = moto[i + 1];
+      fx = moto[i + 2];
+      tz = moto[i + 3];
+      ty = moto[i + 4];
+      tx = moto[i + 5];
+      slope = 3;
+      if(Map.getZ_RYX(fy,fx) < fz + 50 || Map.getZ_RYX(ty,tx) < tz + 50 ){
+	//もし、トンネルができなかったら
+	slope = 2;
+      }
+      addRail(slope,m_iRailSpd,fz , fy , fx , tz , ty , tx);
+    }
+    // dy, dx must be taken before m_iF* is overwritten with the new end.
+    int dy , dx;
+    dy = m_iNY - m_iFY;
+    dx = m_iNX - m_iFX;
+    m_iFZ = m_iNZ;
+    m_iFY = m_iNY;
+    m_iFX = m_iNX;
+    m_sdwa[12] = m_iNZ + m_iNZ - m_iFZ;
+    // The next proposed end repeats the last step. For example, going from (10,10) to (14,12)
+    // proposes (18,14).
+    m_sdwa[13] =  m_iNY + dy;
+    m_sdwa[14] =  m_iNX + dx;
+    m_sdwa[15] = m_sdwa[15] + dy;
+    m_sdwa[16] = m_sdwa[16] + dx;
+    // Proposed points are kept between one cell and the map size in scaled units.
+    m_sdwa[13] = m_sdwa[13] < Map.m_my * m_swa[6] ? m_sdwa[13] : Map.m_my * m_swa[6];//ってか、最大縮尺にしないといけないんやね。
+    m_sdwa[14] = m_sdwa[14] < Map.m_mx * m_swa[6] ? m_sdwa[14] : Map.m_mx * m_swa[6];
+    m_sdwa[13] = m_sdwa[13] > m_swa[6] ? m_sdwa[13] : m_swa[6];
+    m_sdwa[14] = m_sdwa[14] > m_swa[6] ? m_sdwa[14] : m_swa[6];
+    m_sdwa[15] = m_sdwa[15] < Map.m_my * m_swa[6] ? m_sdwa[15] : Map.m_my * m_swa[6];//ってか、最大縮尺にしないといけないんやね。
+    m_sdwa[16] = m_sdwa[16] < Map.m_mx * m_swa[6] ? m_sdwa[16] : Map.m_mx * m_swa[6];
+    m_sdwa[15] = m_sdwa[15] > m_swa[6] ? m_sdwa[15] : m_swa[6];
+    m_sdwa[16] = m_sdwa[16] > m_swa[6] ? m_sdwa[16] : m_swa[6];
+    m_iPutRailFZ = m_iFZ;
+    m_iPutRailFY = m_iFY;
+    m_iPutRailFX = m_iFX;
+    m_iPutRailTZ = m_sdwa[12];
+    m_iPutRailTY = m_sdwa[13];
+    m_iPutRailTX = m_sdwa[14];
+/*建設資金計算*/
+    m_lSCY = m_la[15];
+    m_lSCX = m_la[16];
+    m_la[15] = m_la[15] + dy * m_swa[6] * 10;
+    m_la[16] = m_la[16] + dx * m_swa[6] * 10;
+    m_la[9] = m_la[9] + m_sqwCost;
+    
+    addFund(-m_sqwCost);
+  }
+
+  
+  /// <summary>
+  /// Sets the sea level on every cell whose start lies below y+100 and x+100. For example, with a
+  /// cell size of 50 and y=250, rows 5 and 6 are set.
+  /// </summary>
+  public void changeSeaLevel(int z,int y,int x){
+    int i;
+    i = y / m_swa[6];
+    while(i * m_swa[6] < y + 100){
+      int j;
+      j = x / m_swa[6];
+      while(j * m_swa[6] < x + 100){
+	Map.setSLv(i,j,(short)z);
+	j++;
+      }
+      i++;
+    }
+  }
+  public void constructRail(int typ,int spd,int fz,int fy,int fx,int tz,int ty,int tx){
+    addRail(typ,spd,fz , fy , fx , tz , ty , tx);
+    m_iFY = -1;
+  }
+  public void constructRail(){
+
+    extendRail(1,m_iFT);
+    // 費用はここで払ってください。
+    m_la[9] = m_la[9] + m_sqwCost;
+    addFund(-m_sqwCost);
+  }
+
+  public int constructStation(byte yard,int my , int mx,int si){
+    int retu;
+    if(my < 0 || mx < 0){
+      retu = -1;
+    }else{
+      int si2;
+      si2 = Station.addStBuild(yard, my , mx , si , getYM());
+      if(si2 == -1){
+				retu = -1;
+			}else{
+				// Land is bought only when the cell is not already type 2.
+				if ( getMapTyp(my , mx) != 2){
+				  buyAssetsL(getLandValue_myx(my , mx));
+				}
+				setMapTyp(my , mx , 24 , si2);
+				m_la[5] = m_la[5] + StBuild.getCost();
+				addFund(-StBuild.getCost());
+				clearGroundID(my , mx);
+				// When a platform cell (type 6) touches the station, road growth starts from the
+				// cell on the opposite side.
+				if ( getMapTyp(my + 1, mx) == 6){
+				  my--;
+				}else if ( getMapTyp(my - 1, mx) == 6){
+				  my++;
+				}else if ( getMapTyp(my, mx + 1) == 6){
+				  mx--;
+				}else if ( getMapTyp(my, mx - 1) == 6){
+				  mx++;
+				}
+				RoadExtend.add(si2 , my, mx , -1 , 0);
+				RoadExtend.add(si2 , my, mx , 0 , -1);
+
+				RoadExtend.add(si2 , my, mx , 1 , 0);
+				RoadExtend.add(si2 , my, mx , 0 , 1);
+				retu = si2;
+			}
+    }
+    return retu;
+  }
+  public int constructStation(byte yard,int my , int mx){
+    int retu;
+    retu = constructStation(yard,my,mx,searchStIndexNeighbor(my , mx));
+    return retu;
+  }
+  public int constructStation(){
+    int retu;
+    retu = constructStation((byte)0,m_swa[4],m_swa[5]);
+    return retu;
+  }
+
+  /// <summary>
+  /// Checks the cell itself, then its eight neighbours row by row, and returns the first station
+  /// found or -1.
+  /// </summary>
+  public int searchStIndexNeighbor(int my, int mx){
+    int st;
+    int retu;
+    st = getStIndex(my , mx);
+    if(st >= 0){
+    }else{
+      st = getStIndex(my - 1, mx - 1);
+      if(st >= 0){
+      }else{
+	st = getStIndex(my - 1, mx);
+	if(st >= 0){
+	}else{
+	  st = getStIndex(my - 1, mx + 1);
+	  if(st >= 0){
+	  }else{
+	    st = getStIndex(my, mx - 1);
+	    if(st >= 0){
+	    }else{
+	      st = getStIndex(my, mx + 1);
+	      if(st >= 0){
+	      }else{
+		st = getStIndex(my + 1, mx - 1);
+		if(st >= 0){
+		}else{
+		  st = getStIndex(my + 1, mx);
+		  if(st >= 0){
+		  }else{
+		    st = getStIndex(my + 1, mx + 1);
+		    if(st >= 0){
+		    }else{
+		      st = -1;
+		    }
+		  }
+		}
+	      }
+	    }
+	  }
+	}
+      }
+    }
+    retu = st;
+    return retu;
+  }
+  
+  public int getStIndex(int my, int mx){
+    int retu;
+    int typ;
+    int idx;
+    typ = getMapTyp(my, mx);
+    idx = getMapIdx(my , mx);
+    if(typ == 24){
+      retu = StBuild.obj[idx].m_st;
+    }else if(typ == 6 && idx >= 0){
+      retu = Form.m_st[FoBuild.m_fo[idx]];
+    }else{
+      retu = -1;
+    }
+    return retu;
+  }
+
+  public int constructFoBuild(byte yard,int fz , int fy , int fx , int tz , int ty , int tx , int si , int fi){
+    int[] mesh = null;
+    int retu;
+    int idx;
+    // A negative index from addFoBuild is returned unchanged, and nothing is marked or charged.
+    idx = Heisoku.addFoBuild(yard,fz , fy , fx , tz , ty , tx , si , fi , getYM());
+    if(idx < 0){
+      retu = idx;
+    }else{
+
+      // Cells under the platform become type 6 carrying the platform index, which getStIndex
+      // relies on.
+      mesh = Sub.getUseMeshRail(fy,fx,ty,tx,19);
+      setMapTyp(mesh , 6);
+      setMapIdx(mesh , idx);
+      long cost = FoBuild.getCost(idx);
+      m_la[5] = m_la[5] + cost;
+      addFund(-cost);
+      retu = idx;
+    }
+    return retu;
+  }
+
+  public int constructFoBuild(byte yard,int fz , int fy , int fx , int tz , int ty , int tx){
+    int retu;
+    retu = constructFoBuild(yard , fz, fy, fx, tz , ty , tx , -1, -1);
+    return retu;
+  }
+
+  public int constructFoBuild(byte yard){
+    int retu;
+    retu = constructFoBuild(yard,m_iFZ,m_iFY,m_iFX,m_sdwa[12],m_sdwa[13],m_sdwa[14]);
+    return retu;
+  }
+
+  
+  public int searchDestinationH(int bf , int bt){
+    int retu = -1;
+    int i = 0;
+    // Each block has 8 destination slots; the first whose BI(cip,1) equals bt is returned.
+    while(i < 8){
+      int cip;
+      cip = Block.m_swaDH[bf * 8 + i];
+      if(bt == Destination.getBI(cip , 1)){
+	retu = cip;
+	break;
+      }
+      i++;
+    }
+    if(i == 8){
+      retu = -1;
+    }
+    return retu;
+  }
+  public int searchDestinationO(int bf , int bt){
+    int retu = -1;
+    int i = 0;
+    while(i < 8){
+      int cip;
+      cip = Block.m_swaDO[bf * 8 + i];
+      if(bt == Destination.getBI(cip , 1)){
+	retu = cip;
+	break;
+      }
+      i++;
+    }
+    if(i == 8){
+      retu = -1;
+    }
+    return retu;
+  }
+  
+  /// <summary>
+  /// Plans a trip in three tiers: on foot, then train between nearby stations, then by road through
+  /// crossings. Returns the Destination index or a negative value. Each failure removes the
+  /// transfers made so far.
+  /// </summary>
+  public int createDestination(int fmy , int fmx , int tmy , int tmx , byte walk, byte force){
+    int[] ma = null;
+    int retu = -1;
+    int[] cao;
+    int[] hoseCo;
+    int fy , fx , ty , tx;
+    int[] stf = null;
+    int[] stt = null;
+    int[] route = null;
+    cao = createTransferW(0 , fmy * m_swa[6] , fmx * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , walk);
+    // When within walking range but walk == 0, this returns -1 without trying trains or roads.
+    if(cao != null){
+      if(walk != 0){/*歩行者による移動か？*/
+	retu = Destination.add(fmy , fmx , tmy , tmx , cao);
+      }else{
+	retu = -1;
+      }
+    }else{
+      // Station search radius, for example (9-3)*5 = 30 when m_sba[17] is 3.
+      int sa = (9 - m_sba[17]) * 5;
+      stf = Station.getStList(fmy,fmx,sa);
+      stt = Station.getStList(tmy,tmx,sa);
+      // まずは移動方法を決定する。
+
+      int i = 0;
+      while(i < stf.Length){
+	int fz;
+	int tz;
+	int j = 0;
+	while(j < stt.Length){
+	  fz = stf[i];
+	  tz = stt[j];
+	  // Only the first station pair with a train route is used. Any later failure returns at once,
+	  // without trying other pairs.
+	  if((route = Train.searchRoute(fz,tz)) != null){
+	    int[] ta;
+	    // Leg order: [0] walk to the boarding station, [1] train (type 6), [2] walk from the
+	    // alighting station.
+	    ma = new int[3];
+	    ta = createTransferW(1 , fmy * m_swa[6] , fmx * m_swa[6] , Station.m_y[fz] * m_swa[6] , Station.m_x[fz] * m_swa[6], 1);
+	    if(ta != null){
+	      ma[0] = ta[0];
+	      ta = createTransferW(1 , Station.m_y[tz] * m_swa[6] , Station.m_x[tz] * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , 1);
+	      if(ta == null){
+		Transfer.remove(ma[0]);
+		retu = -1;
+		return retu;
+	      }
+	      ma[2] = ta[0];
+	      ma[1] = Transfer.add(6,Station.m_y[fz] , Station.m_x[fz] , Station.m_y[tz] , Station.m_x[tz] , route);
+	      if(ma[1] >= 0){ //作れた
+		int fde;
+		fde = Destination.add(fmy , fmx , tmy , tmx , ma);
+		// -2 from Destination.add is retried once after renewDestination(1), and only when force
+		// is set.
+		if(fde == -2 && force != 0){
+		  renewDestination(1);
+		  fde = Destination.add(fmy , fmx , tmy , tmx , ma);
+		}
+		retu = fde;
+		return retu;
+	      }else{ //作れなかった
+		Transfer.remove(ma[0]);
+		Transfer.remove(ma[2]);
+		retu = -1;
+		return retu;
+	      }
+	    }else{
+	      retu = -1;
+	      return retu;
+	    }
+	  }
+	  j++;
+	}
+	i++;
+      }
+      // Reached only when no station pair had a route, because every found route returns above.
+      if(i == stf.Length){
+	int m3,m4,m8,m9;
+	int mf2 = Map.searchRoadNei4(fmy,fmx,0);
+	int mt2 = Map.searchRoadNei4(tmy,tmx,0);
+	int[] move;
+	if(mf2 < 0){
+	  // エラー
+	  retu = -1;
+	}else if(mt2 < 0){
+	  // エラー
+	  retu = -1;
+	}else {
+	  m3 = fmy + Sub.getVY4(mf2);
+	  m4 = fmx + Sub.getVX4(mf2);
+	  m8 = tmy + Sub.getVY4(mt2);
+	  m9 = tmx + Sub.getVX4(mt2);
+	  move = Crossing.getViaList(m3 , m4 , m8 , m9);
+	  if(move == null){
+	    // ルートを設定できなかった
+	    retu = -1;
+	  }else{
+	    int szg;
+	    int szh;
+	    int szi;
+	    int szj;
+	    int szk;
+	    int szl;
+	    int szm;
+	    int szn;
+    
+	    // move[1] is the first crossing, move[len-2] is the last, and move[len-1] is a direction
+	    // code used with getVY4/getVX4. szh is reused: first as a crossing index, then as the x of
+	    // the point past the last crossing.
+	    szl = move[move.Length - 1];
+	    szi = move[1];
+	    szh = move[move.Length - 2];
+	    szj = Crossing.m_my[szi];
+	    szk = Crossing.m_mx[szi];
+	    szm = Crossing.m_my[szh];
+	    szn = Crossing.m_mx[szh];
+	    szg = szm + Sub.getVY4(szl);
+	    szh = szn + Sub.getVX4(szl);
+	    int w , w2, w3 , w4;
+	    w = Route.add(fmy , fmx , m3 , m4);
+	    if( w < 0){
+	      retu = -1;
+	    }else{
+	      w3 = Transfer.add(2,fmy , fmx , m3 , m4 , w , -2 );
+	      if( w3 < 0){
+		retu = -1;
+	      }else{
+		int w5;
+		w5 =  Route.add(m3 , m4 , szj , szk);
+		if(w5 < 0){
+		  Destination.removeTransfer(w3);
+		  retu = -1;
+		}else{
+		  w = Transfer.add(3,m3 , m4 , szj , szk , w5 , -2 );
+		  if(w < 0){
+		    Route.remove(w5);
+		    Destination.removeTransfer(w3);
+		    retu = -1;
+		  }else{
+		    int fozen;
+		    int fndn;
+		    hoseCo = new int[0];
+		    for(fndn = 1;fndn < move.Length - 2 ; fndn++){
+		      fy = Crossing.m_my[move[fndn]];
+		      fx = Crossing.m_mx[move[fndn]];
+		      ty = Crossing.m_my[move[fndn + 1]];
+		      tx = Crossing.m_mx[move[fndn + 1]];
+		      int yari;
+		      yari = Route.add(fy , fx , ty , tx);
+		      if(yari < 0){
+			// 失敗
+			Transfer.removeRoute(hoseCo);
+			Destination.removeTransfer(w3);
+			Destination.removeTransfer(w);
+		      }
+		      hoseCo = TUJLib.agg(hoseCo,yari);
+		    }
+		    fozen = Transfer.add(5 , szj , szk ,  szm , szn  , hoseCo);
+		    if(fozen < 0 ){
+		      // 失敗
+		      Destination.removeTransfer(w3);
+		      Destination.removeTransfer(w);
+		      retu = -1;
+		    }else{
+		      int yari;
+		      int yari2;
+		      
+		      yari = Route.add(szm , szn , szg , szh );
+		      yari2 = Route.add(szg , szh , m8 , m9);
+		      if(yari < 0 || yari2 < 0 ){
+			// 失敗
+			Destination.removeTransfer(w3);
+			Destination.removeTransfer(w);
+			Destination.removeTransfer(fozen);
+			retu = -1;
+		      }else{
+			w4 = Transfer.add(4 , szm , szn , m8 , m9 , yari , yari2);
+			
+			if(w4 < 0 ){
+			  // 失敗
+			  Destination.removeTransfer(w3);
+			  Destination.removeTransfer(w);
+			  Destination.removeTransfer(fozen);
+			  retu = -1;
+			}else{
+			  int yari3;
+			  yari3 = Route.add(m8 , m9 , tmy , tmx );
+			  if(yari3 < 0){
+			    Destination.removeTransfer(w3);
+			    Destination.removeTransfer(w);
+			    Destination.removeTransfer(fozen);
+			    Destination.removeTransfer(w4);
+			    retu = -1;
+			  }else{
+			    w2 = Transfer.add(2 , m8 , m9 , tmy , tmx , yari3 , -2 );
+			    // 失敗
+			    if(w2 < 0){
+			      Destination.removeTransfer(w3);
+			      Destination.removeTransfer(w);
+			      Destination.removeTransfer(fozen);
+			      Destination.removeTransfer(w4);
+			      retu = -1;
+			    }else{
+			      // Road trip legs: walk to the road, road to the first crossing, crossing to
+			      // crossing, last crossing to the road by the target, then walk to the target.
+			      ma = new int[5];
+			      ma[0] = w3;
+			      ma[1] = w;
+			      ma[2] = fozen;
+			      ma[3] = w4;
+			      ma[4] = w2;
+			      int totuzen;
+			      totuzen = Destination.add(fmy , fmx , tmy , tmx , ma);
+			      retu = totuzen;
+			    }
+			  }
+			}
+		      }
+		    }
+		  }
+		}
+	      }
+	    }
+	  }
+	}
+      }
+    }
+    return retu;
+  }
+  public int createDestination(int f , int t , byte walk, byte force){
+    int retu;
+    if(f == t || f < 0 || t < 0){
+      retu = -1;
+    }else {
+      retu = createDestination(Building.obj[f].m_my , Building.obj[f].m_mx , Building.obj[t].m_my , Building.obj[t].m_mx , walk , force);
+    }
+    return retu;
+  }
+
+  /// <summary>
+  /// Finds a walking path on the mesh grid and stores it as one Transfer of type typ. Coordinates
+  /// come in scaled units and are divided by m_swa[6] to get cells. Returns null when the trip is
+  /// too long or any Route/Transfer step fails; otherwise 8 ints with the transfer id in [0] and -1
+  /// in the rest.
+  /// </summary>
+  public int[] createTransferW(int typ,int fy , int fx , int ty , int tx , byte make){
+    int[] plrn = null;
+    int[] ma = null;
+    int[] routelist = null;
+    int[] retu2 = null;
+    int fromy, fromx , tomy , tomx;
+    int max;
+    fromy = fy / m_swa[6];
+    fromx = fx / m_swa[6];
+    tomy = ty / m_swa[6];
+    tomx = tx / m_swa[6];
+    // Walking limit in cells, measured as |dy|+|dx|. For example, m_sba[17]=3 gives (7-3)*16 = 64
+    // cells.
+    max = (7 - m_sba[17]) * 16;
+    if(Math.Abs(fromy - tomy) + Math.Abs(fromx - tomx) > max){
+      // キロリミットOVER
+      retu2 = null;
+    }else{
+    
+      // With make == 0 this only checks the distance and returns an empty array, building no
+      // routes. Callers use it as an "is this within walking range" test.
+      if(make == 0){
+	plrn = new int[0];
+	retu2 = plrn;
+      }else{
+	int ldet;
+	
+	int bydg;
+	int bxdg;
+	int bzkg;
+	int oy , ox;
+	int bagg;
+	int hogehage;
+	
+	oy = fromy;
+	ox = fromx;
+	bzkg = fromy;
+	hogehage = fromx;
+	
+	System.GC.Collect();
+
+	// Breadth-first flood fill: a cell holds its step count from the start plus one (start = 1, 0
+	// = not reached yet). Cells are indexed y*m_swa[1]+x, so m_swa[0] is the row count. No map
+	// type is checked, so every cell counts as walkable.
+	ma = new int[m_swa[0] *m_swa[1]];
+	ma[fromy * m_swa[1] + fromx] = 1;
+
+	int ol;
+	  
+	ol = 1;
+	// Only the box oy..bzkg, ox..hogehage is scanned. It grows by one cell per round, clamped to
+	// the map, which is as far as round ol can reach.
+	while(ol < max){
+	  int haa,hea;
+	  haa = oy;
+	  while(haa <= bzkg){
+	    hea = ox;
+	    while(hea <= hogehage){
+	      if(ma[haa * m_swa[1] + hea] != ol){
+		hea++;
+		continue;
+	      }
+	      ldet = (haa - 1) * m_swa[1] + hea;
+	      if(haa > 0 && ma[ldet] == 0){// ma[]が0のところにol + 1を設定する。
+		ma[ldet] = ol + 1;
+	      }
+	      ldet = (haa + 1) * m_swa[1] + hea;
+	      if(haa < m_swa[0] - 1 && ma[ldet] == 0){
+		ma[ldet] = ol + 1;
+	      }
+
+	      ldet = haa * m_swa[1] + hea - 1;
+	      if(hea > 0 && ma[ldet] == 0){// ma[]が0のところにol + 1を設定する。
+		ma[ldet] = ol + 1;
+	      }
+	      ldet = haa * m_swa[1] + hea + 1;
+	      if(hea < m_swa[1] - 1 && ma[ldet] == 0){
+		ma[ldet] = ol + 1;
+	      }
+	      hea++;
+	    }
+	    haa++;
+	  }
+	    
+	  if(ma[tomy *m_swa[1] + tomx] > 0){ break;}
+	  if(oy > 0  ){ oy--; }
+	  if(ox > 0  ){ ox--; }
+	  if(bzkg < m_swa[0] - 1  ){ bzkg++; }
+	  if(hogehage < m_swa[1] - 1){ hogehage++;}
+	  ol++;
+	}
+	// The target was not reached within max rounds.
+	if(ol == max){
+	  retu2 = null;
+	}else{
+	    
+	  plrn = new int[max + 2];
+	  bagg = 0;
+	  plrn[bagg] = tomy;
+	  bagg++;
+	  plrn[bagg] = tomx;
+	  bagg++;
+	  bydg = tomy;
+	  bxdg = tomx;
+	  // Walks back from the target. In each direction it measures the straight run of strictly
+	  // decreasing values and takes the longest run. Ties go up, down, left, then right. plrn
+	  // holds y,x pairs from the target back to the start.
+	  while(bydg != fromy || bxdg != fromx){
+	    int ky , kx , kz , kj;
+	    ky = createRoute_len(ma,bydg , bxdg , -1 , 0);
+	    kx = createRoute_len(ma, bydg , bxdg , 1 , 0);
+	    kz = createRoute_len(ma, bydg , bxdg , 0 , -1);
+	    kj = createRoute_len(ma,bydg , bxdg , 0 , 1);
+	    int kh;
+	    kh = ky > kx ? ky : kx;
+	    kh = kh > kz ? kh : kz;
+	    kh = kh > kj ? kh : kj;
+	    if(kh == ky){
+	      bydg -= ky;
+	    }else if(kh == kx){
+	      bydg += kx;
+	    }else if(kh == kz){
+	      bxdg -= kz;
+	    }else{
+	      bxdg += kj;
+	    }
+	    plrn[bagg] = bydg;
+	    bagg++;
+	    plrn[bagg] = bxdg;
+	    bagg++;
+	    // Stop before writing past the end of plrn's max+2 ints.
+	    if(bagg == max + 2){
+	      retu2 = null;
+	      return retu2;
+	    }
+	  }
+	  // この先経路検索
+	  routelist = new int[0];
+	  // bagg now points at the start pair, so Routes are added start to target. A trailing -1 ends
+	  // the list.
+	  bagg -= 2;
+	  int boi;
+	  while(bagg > 0){
+	    int bal;
+	    bal = Route.add(plrn[bagg],plrn[bagg + 1] , plrn[bagg - 2] , plrn[bagg - 1]);
+	    if(bal < 0){
+	      // 経路失敗
+	      Transfer.removeRoute(routelist);
+	      retu2 = null;
+	      return retu2;
+	    }
+	      
+	    routelist = TUJLib.agg(routelist,bal);
+	    bagg -= 2;
+	  }
+	  routelist = TUJLib.agg(routelist,-1);
+	    
+	  int hoge;
+	  hoge = Transfer.add(typ,fy , fx , ty , tx , routelist);
+	  if(hoge < 0){
+	    // 失敗
+	    Transfer.removeRoute(routelist);
+	    retu2 = null;
+	  }else{
+	    // 成功
+	    retu2 = new int[8];
+	    retu2[0] = hoge;
+	    for(boi = 1 ; boi < 8;boi++){
+	      retu2[boi] = -1;
+	    }
+	  }
+	}
+      }
+    }
+    return retu2;
+  }
+  
+  
+  /// <summary>
+  /// Counts how many steps in direction (v,v2) keep going strictly downhill in ma. For example,
+  /// values 7,6,5,5 from the current cell give 2.
+  /// </summary>
+  public int createRoute_len(int[] ma , int y, int x , int v , int v2){
+    int retu;
+    int doi;
+    doi = 0;
+    while(createRoute_min(ma,y,x,v,v2) != 0){
+      doi++;
+      y += v;
+      x += v2;
+    }
+    retu = doi;
+    return retu;
+  }
+  /// <summary>
+  /// Returns 1 only when the neighbour is on the map, has been reached (nonzero), and is smaller
+  /// than the current cell.
+  /// </summary>
+  public byte createRoute_min(int[] ma , int y , int x , int v , int v2){
+    int retu;
+    int foze;
+    foze = y + v;
+    int fing;
+    fing = x + v2;
+    if(foze < 0 || fing < 0 || foze >= m_swa[0] || fing >= m_swa[1]){
+      retu = 0;
+    }else {
+      // fozeとfingからなるメッシュの値Xとy , x からなるメッシュの値を比べて
+      // y 、xが大きかったら 1 小さかったら0
+      
+      int X;
+      X = ma[foze * m_swa[1] + fing];
+      if(X == 0){
+	retu = 0;
+      }else {
+	retu = X < ma[y * m_swa[1] + x] ? (byte)1 : (byte)0;
+      }
+    }
+    return (byte)retu;
+  }
+
+  public void setMapTypAll(int t){
+    int i;
+    i = 0;
+    while(i < m_swa[0]){
+      int j;
+      j = 0;
+      while(j < m_swa[1]){	
+	setMapTyp(i,j,t);
+	j++;
+      }
+      i++;
+    }
+  }
+
+  public void createMap(int by , int bx){
+    int i , j;
+    int my , mx;
+    setFund(10000000);
+    int[] routelis = null;
+    int[] ecu;
+    System.GC.Collect();
+    
+    /* とりあえずカネは足りなくならない
+     */
+      
+    Block.init(by * bx);
+      
+    for(i = 0;i < Sub.m_iBY;i++){
+      for(j = 0;j < Sub.m_iBX;j++){
+	setMapVal_byx(i,j,0);
+      }
+    }
+    setMapTypAll(4);
+
+    if(TUWnd2.m_ia2Pos[m_iWndTitleHajime] != 2){
+      {
+	/*
+	 * 中の道路と風景を作るsyori
+	 *都会風味
+	 */
+	int hy;
+	int hx;
+	for(hy = 0 ; hy < m_swa[0] ; hy += 128){
+	  for(hx = 0 ; hx < m_swa[1] ; hx += 128 ){
+	    createMap_hayashi(hy , hx);
+	    m_iIdx++;
+	    callPaint();//画面塗り替え(Canvas.cs)
+	  }
+	}
+      }
+      //スタート地点計算
+      m_swa[4] = (short)(RND_get((int)m_swa[0] / 3) + m_swa[0] / 3);
+      my = m_swa[4];
+      m_swa[5] = (short)(RND_get((int)m_swa[1] / 3) + m_swa[1] / 3);
+      mx = m_swa[5];
+      m_sdwa[13] = m_swa[4] * m_swa[6];
+      m_sdwa[14] = m_swa[5] * m_swa[6];
+      int m7 , m6;
+      int[] idx2;
+      m7 = my * m_swa[6] +  m_swa[6] / 2;
+      m6 = mx * m_swa[6] +  m_swa[6] / 2;
+      
+      createRoad(my,mx);
+      // Each arm returns 4 ints (end y, end x, direction y, direction x), so extendRoadP reads
+      // them at offsets 0, 4, 8 and 12.
+      idx2 = createMap_extendRoadN(m7 , m6 + m_swa[6] / 2 , 0 , 1);
+      idx2 = TUJLib.arrayadd(idx2 , createMap_extendRoadN(m7 + m_swa[6] / 2 , m6 , 1 , 0 ));
+      idx2 = TUJLib.arrayadd(idx2 , createMap_extendRoadN(m7,m6 - m_swa[6] / 2,0,-1 ));
+      idx2 = TUJLib.arrayadd(idx2 , createMap_extendRoadN(m7 - m_swa[6] / 2 , m6 , -1,0));
+      routelis = createMap_extendRoadP(idx2,0);
+      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadP(idx2,4));
+      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadP(idx2,8));
+      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadP(idx2,12));
+
+      // Together with the four calls above, this gives 8 (y,x) points, which the building loop
+      // reads.
+      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8 , m_swa[1] / 4 , m_swa[1] / 8  ));
+      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8, m_swa[1] / 4 , m_swa[1] / 8));
+      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8, m_swa[1] / 4 , m_swa[1] * 5 / 8));
+      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8 , m_swa[1] / 4 , m_swa[1] * 5/ 8));
+       
+      //建物設置
+      m_iIdx = 0;
+      // 12*24 = 288 building slots, matching the limit of the random placement loop.
+      Building.resize(12 * 24);
+      createMap_building(my , mx);
+      createMap_building(my,mx);
+      int ze;
+      for(ze = 0;ze < 8;ze++){
+	createMap_building(routelis[ze * 2],routelis[ze * 2 + 1]);
+      }
+
+      while(m_iIdx < 288){
+	int y , x;
+	int a;
+	int iiy;
+	x = RND_get(m_swa[0]);
+	y = RND_get(m_swa[1]);
+
+	// Buildings go only on type 4 cells next to a road.
+	if(getMapTyp(x,y) == 4 && searchNeiRoad4(x,y,0) >= 0)
+	  {
+	    a = m_iIdx++;
+	     
+	    iiy = 25;
+	    if(RND_get(3) == 0){
+	      iiy = 37;
+	    }
+	    constructBuilding_main(x,y,iiy , -1 , a );
+	  }
+      }
+      if(m_sba[6] != 0){
+	System.GC.Collect();
+	putDT();
+	int m5,m4,m3,zero;
+	// The line is placed a few cells from the start point, on the side nearer the map centre. zero
+	// is the direction along x and m3 the row offset for the stations.
+	if(my < Map.m_my / 2){
+	  my = my + 7;
+	  m3 = -1;
+	}else{
+	  my = my - 6;
+	  m3 = 1;
+	}
+	if(mx < Map.m_mx / 2){
+	  mx = mx + 4;
+	  zero = 1;
+	}else{
+	  mx = mx - 4;
+	  zero = -1;
+	}
+	m_swa[4] = (short)my;
+	m_swa[5] = (short)mx;
+	m_sdwa[13] = m_swa[4] * m_swa[6];
+	m_sdwa[14] = m_swa[5] * m_swa[6];
+	m5 = my * m_swa[6] + m_swa[6] / 2;
+	m7 = my + m3;
+	m4 = mx * m_swa[6];
+	m6 = m4 + m_swa[6] * 106 * zero;
+	// The rail runs 106 cells plus one extra cell at each end.
+	addRail(0,24,80,m5,m4 - m_swa[6] * zero , 80,  m5 , m6 + m_swa[6] * zero);
+	int mah;
+	int mae;
+	// Five platforms 25 cells apart, with stations only beside the first two. A last platform with
+	// yard 1 sits at the far end.
+	for(mah = 0 ; mah < 5 ; mah++){
+	  mae = constructFoBuild(0,80 , m5 , m4 + m_swa[6] * m3 + m_swa[6] * mah * 25 * zero , 80 , m5 , m4 - m_swa[6] * m3 + m_swa[6] * mah * 25 * zero);
+	  int doze = FoBuild.m_fo[mae];
+	    
+	  for(int doi = 0 ; doi < 144 ; doi++){
+	    Form.m_DD[doze * 144 + doi] = 3;
+	  }
+	    
+	  if(mah >  1){continue;}
+	  constructStation(0 , m7 , mx + mah * 25 * zero);
+	}
+	constructFoBuild(1,80 , m5 , m4 + m_swa[6] * m3 + m_swa[6] * 106 * zero ,80 , m5 , m4 - m_swa[6] * m3 + m_swa[6] * 106 * zero);
+	buyTrain_main((byte)0 , (byte)1 , (byte)0);
+	ecu = Rail.getAll_RZYX(80 , m5 , m4 - m_swa[6] * zero);
+	// The train faces along the first rail found at the start point.
+	Train.setRail(0 , 80 , m5 ,m4, Rail.getVectorY(ecu[0]) ,Rail.getVectorX(ecu[0]));
+      }
+    }
+  }
+  /// <summary>
+  /// Grows a road from (ry,rx) in steps of one cell, or half a cell per axis when diagonal. After
+  /// the first two runs it may turn diagonal, and it straightens only on a cell boundary. It stops
+  /// 5 cells from any edge and returns the end point and final direction.
+  /// </summary>
+  public int[] createMap_extendRoadN( int ry , int rx , int vy , int vx){
+    int w,v;
+    int[] noretu;
+    int g;
+    int[] j;
+    v = rx;
+    w = ry;
+    int kld,hge;
+    g = 0;
+    byte suraicho = 1;
+    int v2 = vy , w2 = vx;
+    while(suraicho == 1){
+      int rl;
+      int rd;
+      
+      int fdf;
+      int kaq;
+      fdf = 9 - m_sba[17];
+      rl = RND_get((int)fdf * 4) + fdf * 2;
+      if(g > 1){
+	if(vy == 0){
+	  if(v2 == 0){
+	    v2 += RND_get(3) - 1;
+	  }else{
+	    if(v % m_swa[6] == 0 && RND_get(2) == 0)
+	      { v2 = 0; }
+	  }
+	}else{
+	  if(w2 == 0){
+	    w2 += RND_get(3) - 1;
+	  }else{
+	    if(w % m_swa[6] == 0 && RND_get(2) == 0)
+	      { w2 = 0; }
+	  }
+	}
+      }
+      
+      while(rl > 0){
+	rd = w;
+	kaq = v;
+	if(v2 != 0 && w2 != 0){
+	  rd += (int)v2 * (m_swa[6] / 2);
+	  kaq += (int)w2 * (m_swa[6] / 2);
+	}else{
+	  rd += (int)v2 * m_swa[6]	;
+	  kaq += (int)w2 * m_swa[6];
+	}
+	
+	// The road cell is the midpoint of each step.
+	kld = (w + rd) / 2 / m_swa[6];
+	hge = (v + kaq) / 2 / m_swa[6];
+	w = rd;
+	v = kaq;
+	/*　ここで横に伸ばしてもらう。*/
+	createRoad(kld , hge);
+	if(kld == 5 || kld == m_swa[0] - 6 || hge == 5 || hge == m_swa[1] - 6)
+	  { suraicho = 0; break;}
+	rl--;
+      }
+      g++;
+    }
+    noretu = new int[4];
+    noretu[0] = w;
+    noretu[1] = v;
+    noretu[2] = v2;
+    noretu[3] = w2;
+    j = noretu;
+    return j;
+  }
+  /// <summary>
+  /// Takes a point between arm idx and the next arm, pushes it away from the map centre by a random
+  /// amount, and clamps it to 3..size-4. It then curves a road from both arm ends to that point and
+  /// returns it.
+  /// </summary>
+  public int[] createMap_extendRoadP(int[] p ,int idx){
+    int wi;
+    int wo;
+    int[] retu = null;
+    int j = (idx + 4) % p.Length;
+    wi = (p[idx] + p[j]) / 2 / m_swa[6];
+    wo = (p[idx + 1] + p[j + 1]) / 2 / m_swa[6];
+    if(wi < m_swa[0] / 2){
+      wi = wi - RND_get((int)m_swa[0] / 4);
+      wi = wi > 3 ? wi : 3;
+    }else{
+      wi = wi + RND_get((int)m_swa[0] / 4);
+      wi = wi < m_swa[0] - 4 ? wi : (int)m_swa[0] - 4;
+    }
+    if(wo < m_swa[1] / 2){
+      wo = wo - RND_get((int)m_swa[1] / 4);
+      wo = wo > 3 ? wo : 3;
+    }else{
+      wo = wo + RND_get((int)m_swa[1] / 4);
+      wo = wo < m_swa[1] - 4 ? wo : (int)m_swa[1] - 4;
+    }
+    
+    createMap_extendRoadP_main(curve(p , idx , 90) , wi , wo );
+    createMap_extendRoadP_main((curve(p , j , - 90)) , wi , wo );
+    retu = new int[2];
+    retu[0] = wi;
+    retu[1] = wo;
+    int[] methu = retu;
+    return methu;
+  }
+}
