@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Holds nothing and has only a private constructor, so no code outside this class can create one.
 /// </summary>
-internal class Exception : IDisposable
+internal class Exception : System.Exception, IDisposable
   {
     #region Constructors
     private Exception()

@@ -63,6 +63,45 @@ internal class Graphics
       drawLine(x1,y1,x2,y2,1);
       } /* drawLine() */
 
+    virtual
+    public void drawRect(int x,int y,int w,int h)
+      {
+      drawLine(x,y,x+w,y);
+      drawLine(x,y,x,y+h);
+      drawLine(x+w,y,x+w,y+h);
+      drawLine(x,y+h,x+w,y+h);
+      } /* drawRect() */
+
+    virtual
+    public unsafe void fillRect(int x,int y,int w,int h)
+      {
+      Module1.RECT r;
+      r.left=x; r.top=y; r.right=x+w; r.bottom=y+h;
+      void* hBrush = Module1.CreateSolidBrush((uint)m_iColor);
+      Module1.FillRect(m_hDC,&r,hBrush);
+      Module1.DeleteObject(hBrush);
+      } /* fillRect() */
+
+    virtual
+    public unsafe void fillPolygon(int[] xs,int[] ys,int n)
+      {
+      Module1.POINT* pt = stackalloc Module1.POINT[n];
+      for (int i=0;i<n;i++)
+        {
+        pt[i].x=xs[i];
+        pt[i].y=ys[i];
+        }
+      void* hBrush = Module1.CreateSolidBrush((uint)m_iColor);
+      HPEN__* hPen = Module1.CreatePen(0,1,(uint)m_iColor);
+      void* hBrush1 = Module1.SelectObject(m_hDC,hBrush);
+      void* hPen1 = Module1.SelectObject(m_hDC,(void*)hPen);
+      Module1.Polygon(m_hDC,pt,n);
+      Module1.SelectObject(m_hDC,hPen1);
+      Module1.SelectObject(m_hDC,hBrush1);
+      Module1.DeleteObject((void*)hPen);
+      Module1.DeleteObject(hBrush);
+      } /* fillPolygon() */
+
     /// <summary>
     /// The font and text colour change only for this call; the previous font is selected back in
     /// afterwards.

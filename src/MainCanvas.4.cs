@@ -134,8 +134,8 @@ internal partial class MainCanvas : Canvas
 		{
 			// Both factors are powers of two, e.g. m_sba[17] = 2 gives speedScale 2 and a handle
 			// range of -4000..4000. The elapsed ms is scaled by m_sba[3] in the same way.
-			int speedScale = MainCanvas.pow_2((int)(this.m_sba[17] - 1));
-			ms *= MainCanvas.pow_2((int)(this.m_sba[3] - 1));
+			int speedScale = this.pow_2((int)(this.m_sba[17] - 1));
+			ms *= this.pow_2((int)(this.m_sba[3] - 1));
 			if ((MainCanvas.m_sbaKey[0] & 3) != 0)
 			{
 				this.m_iDriveMaxSpeed += ms;
@@ -164,11 +164,11 @@ internal partial class MainCanvas : Canvas
 			{
 				// The handle drifts back toward zero by ms per call. The step is capped at
 				// |handle| so it lands exactly on 0 instead of overshooting and changing sign.
-				int step = ((ms >= MainCanvas.abs(this.m_iDriveHandle)) ? MainCanvas.abs(this.m_iDriveHandle) : ms);
+				int step = ((ms >= this.abs(this.m_iDriveHandle)) ? this.abs(this.m_iDriveHandle) : ms);
 				this.m_iDriveHandle -= step * this.getSign(this.m_iDriveHandle);
 			}
 			// At either handle end, speed falls by ms per call but never below speedScale * 100.
-			if (MainCanvas.abs(this.m_iDriveHandle) == speedScale * 2000 && this.m_iDriveSpeed > speedScale * 100)
+			if (this.abs(this.m_iDriveHandle) == speedScale * 2000 && this.m_iDriveSpeed > speedScale * 100)
 			{
 				this.m_iDriveSpeed -= ms;
 				this.m_iDriveSpeed = ((this.m_iDriveSpeed <= speedScale * 100) ? (speedScale * 100) : this.m_iDriveSpeed);
@@ -942,13 +942,13 @@ internal partial class MainCanvas : Canvas
 		int steps;
 		// The step count comes from the longer axis; e.g. dx = 100, dy = 30, m_swa[7] = 10 gives
 		// 10 steps, and step 5 lands at FX + 50, FY + 15.
-		if (MainCanvas.abs(dx) < MainCanvas.abs(dy))
+		if (this.abs(dx) < this.abs(dy))
 		{
-			steps = MainCanvas.abs(dy) / this.m_swa[7];
+			steps = this.abs(dy) / this.m_swa[7];
 		}
 		else
 		{
-			steps = MainCanvas.abs(dx) / this.m_swa[7];
+			steps = this.abs(dx) / this.m_swa[7];
 		}
 		int lastBlockY = -1;
 		int lastBlockX = -1;

@@ -377,8 +377,8 @@ internal partial class MainCanvas : Canvas
 	public Model m_moRoadL;
 	public Model m_moRoadT;
 	public Model m_moRoadC;
-	public Object3D[] m_texMain;
-	public Object3D []m_texTrain;
+	public Texture[] m_texMain;
+	public Texture []m_texTrain;
 	public InputStream[] m_isBMP;
 	public int[] m_iaTrainClr;
 	public byte m_bBuNorNow;
@@ -816,8 +816,8 @@ internal partial class MainCanvas : Canvas
 		m_sbaDiaForm = new sbyte[144];
 		m_sbaDiaBunki = new sbyte[144];
 		m_isBMP = new InputStream[9];
-		m_texMain = new Object3D[6];
-		m_texTrain = new Object3D[0];
+		m_texMain = new Texture[6];
+		m_texTrain = new Texture[0];
 		m_iaTrainClr = new int[0];
 
 		Put3D.init(800, 0, 1);

@@ -13,10 +13,10 @@ internal partial class Object3D : JObject
     /// <summary>
     /// Passes a 3-element buffer for the texture size and null as the third argument.
     /// </summary>
-    public static Object3D createInstance(InputStream @is)
+    public static Texture createInstance(InputStream @is)
       {
       int[] textureSize = new int[3];
-      Object3D ret = createInstance(@is, textureSize, (int[])null);
+      Texture ret = createInstance(@is, textureSize, (int[])null);
       return ret;
       }
   }

@@ -94,6 +94,64 @@ internal class Primitive : DrawableObject3D
       {
       }
 
+    private System.Runtime.InteropServices.GCHandle[] m_pin = new System.Runtime.InteropServices.GCHandle[4];
+
+    /// <summary>
+    /// Pins array a for GL until the next array in slot k, or until this primitive is collected.
+    /// </summary>
+    private unsafe void* pin(int k, Array a)
+      {
+      if (!m_pin[k].IsAllocated || m_pin[k].Target != a)
+        {
+        if (m_pin[k].IsAllocated)
+          m_pin[k].Free();
+        m_pin[k] = System.Runtime.InteropServices.GCHandle.Alloc(a, System.Runtime.InteropServices.GCHandleType.Pinned);
+        }
+      return (void*)m_pin[k].AddrOfPinnedObject();
+      }
+
+    ~Primitive()
+      {
+      foreach (System.Runtime.InteropServices.GCHandle h in m_pin)
+        if (h.IsAllocated)
+          h.Free();
+      }
+
+    public unsafe int* getVertexPtr()
+      {
+      return (int*)pin(0, m_vertex);
+      }
+
+    public unsafe float* getNormalPtr()
+      {
+      return (float*)pin(1, getNormalArray_f());
+      }
+
+    public unsafe float* getTexCoordPtr()
+      {
+      return (float*)pin(2, m_texture);
+      }
+
+    /// <summary>
+    /// The face colours (0xRRGGBB) as 3 floats a vertex, built again after getColorArray.
+    /// </summary>
+    public unsafe float* getColorPtr()
+      {
+      if (m_color_f == null)
+        {
+        m_color_f = new float[m_iCnt * m_iPrimitiveType * 3];
+        for (int i = 0; i < m_iCnt; i++)
+          for (int j = 0; j < m_iPrimitiveType; j++)
+            {
+            int k = (i * m_iPrimitiveType + j) * 3;
+            m_color_f[k] = ((m_color[i] >> 16) & 255) / 255f;
+            m_color_f[k + 1] = ((m_color[i] >> 8) & 255) / 255f;
+            m_color_f[k + 2] = (m_color[i] & 255) / 255f;
+            }
+        }
+      return (float*)pin(3, m_color_f);
+      }
+
     public void setTexture(Texture texture)
       {
       m_iTex=texture.m_iTex;

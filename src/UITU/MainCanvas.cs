@@ -1,5 +1,3 @@
-namespace UITU
-{
   internal partial class MainCanvas : Canvas
   {
     public void startTrainView(int typ)
@@ -435,4 +433,3 @@ namespace UITU
     public static short[] m_swaKey = new short[20];
     public static readonly J_String m_sIME = new J_String();
   }
-}

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 using System.Media;
 
-namespace ngs
-{
   internal partial class MainCanvas : Canvas
   {
     public void removeFoBuild(int my, int mx)
@@ -824,4 +822,3 @@ namespace ngs
       Module1.wglMakeCurrent(m_gl.m_hDC, Module1.g_hRC);
     }
   }
-}

@@ -1,0 +1,23 @@
+using System;
+
+/// <summary>
+/// Stopping places on platforms, each with a timetable of 144 ten-minute slots.
+/// </summary>
+internal static class Form
+  {
+    public static short[] m_st;
+
+    public static sbyte[] m_no;
+
+    public static sbyte[] m_DD;
+
+    public static void resize(int n)
+      {
+      throw new NotImplementedException();
+      }
+
+    public static int[] searchIndex(int y, int x)
+      {
+      throw new NotImplementedException();
+      }
+  }

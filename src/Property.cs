@@ -1,0 +1,14 @@
+using System;
+
+/// <summary>
+/// The buildings the player owns.
+/// </summary>
+internal static class Property
+  {
+    public static short[] m_bi;
+
+    public static void resize(int n)
+      {
+      throw new NotImplementedException();
+      }
+  }
