@@ -20,4 +20,25 @@ internal static class Form
       {
       throw new NotImplementedException();
       }
+  
+
+    public static int add(int st)
+      {
+      throw new NotImplementedException();
+      }
+
+    public static void remove(int fo)
+      {
+      throw new NotImplementedException();
+      }
+
+    public static byte isValid(int fo)
+      {
+      throw new NotImplementedException();
+      }
+
+    public static int size()
+      {
+      throw new NotImplementedException();
+      }
   }

@@ -11,4 +11,20 @@ internal static class Property
       {
       throw new NotImplementedException();
       }
+  
+
+    public static void add(int bi)
+      {
+      throw new NotImplementedException();
+      }
+
+    public static void remove(int bi)
+      {
+      throw new NotImplementedException();
+      }
+
+    public static byte contains(int bi)
+      {
+      throw new NotImplementedException();
+      }
   }

@@ -65,4 +65,15 @@ internal static class Station
       {
       throw new NotImplementedException();
       }
+  
+
+    public static int add(byte yard, int my, int mx)
+      {
+      throw new NotImplementedException();
+      }
+
+    public static void checkRemove(int st)
+      {
+      throw new NotImplementedException();
+      }
   }

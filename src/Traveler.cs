@@ -85,4 +85,15 @@ internal class Traveler
       {
       throw new NotImplementedException();
       }
+  
+
+    public static int add(int di, int np, int ft)
+      {
+      throw new NotImplementedException();
+      }
+
+    public static void advance(int ms)
+      {
+      throw new NotImplementedException();
+      }
   }
