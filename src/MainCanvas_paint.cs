@@ -12,4 +12,12 @@ internal partial class MainCanvas
       {
       throw new NotImplementedException();
       }
+
+    /// <summary>
+    /// Lets the player pick a BMP and shows it under the map (CFCSketch).
+    /// </summary>
+    public void loadSketch()
+      {
+      throw new NotImplementedException();
+      }
   }

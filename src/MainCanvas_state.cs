@@ -6,6 +6,14 @@ using System;
 /// </summary>
 internal partial class MainCanvas
   {
+    /// <summary>
+    /// Creates every window; Main calls it once the game class exists.
+    /// </summary>
+    public void initWnd()
+      {
+      throw new NotImplementedException();
+      }
+
     public void execState(int ms)
       {
       throw new NotImplementedException();

@@ -5,6 +5,17 @@ using System;
 /// </summary>
 internal static class Sub
   {
+    /// <summary>
+    /// The game's work arrays as create() last received them (m_swa[6] is the mesh size, m_la[0] the clock).
+    /// </summary>
+    public static sbyte[] m_sba;
+
+    public static short[] m_swa;
+
+    public static int[] m_sdwa;
+
+    public static long[] m_la;
+
     public static int m_iBY;
 
     public static int m_iBX;
