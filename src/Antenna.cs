@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Track-side markers at signal points.
+/// Track-side markers at signal points; a free slot has m_y = -1. Antenna a carries Signal a.
 /// </summary>
 internal static class Antenna
   {
@@ -15,6 +15,20 @@ internal static class Antenna
 
     public static void resize(int n)
       {
-      throw new NotImplementedException();
+      m_t = Rail.grow(m_t, n, (sbyte)0);
+      m_z = Rail.grow(m_z, n, (short)0);
+      m_y = Rail.grow(m_y, n, -1);
+      m_x = Rail.grow(m_x, n, 0);
+      }
+
+    /// <summary>
+    /// The live antenna at the point, or -1.
+    /// </summary>
+    internal static int find(int z, int ry, int rx)
+      {
+      for (int a = 0; a < m_y.Length; a++)
+        if (m_y[a] == ry && m_x[a] == rx && Math.Abs(m_z[a] - z) <= Rail.ZTOL)
+          return a;
+      return -1;
       }
   }

@@ -1,13 +1,14 @@
 using System;
 
 /// <summary>
-/// Station buildings in an obj[] table.
+/// Station buildings in an obj[] table; a free element has m_st = -1. Built and removed through
+/// Station.addStBuild / removeStBuild.
 /// </summary>
 internal class StBuild
   {
     public static StBuild[] obj;
 
-    public short m_st;
+    public short m_st = -1;
 
     public short m_my;
 
@@ -17,46 +18,55 @@ internal class StBuild
 
     public static int size()
       {
-      throw new NotImplementedException();
+      return obj.Length;
       }
 
     public static byte isValid(int sb)
       {
-      throw new NotImplementedException();
+      return (byte)(sb >= 0 && sb < obj.Length && obj[sb].m_st >= 0 ? 1 : 0);
       }
 
     public static void resize(int n)
       {
-      throw new NotImplementedException();
+      StBuild[] o = obj;
+      setAry(n);
+      for (int i = 0; o != null && i < Math.Min(n, o.Length); i++)
+        obj[i] = o[i];
       }
 
     public static void setAry(int n)
       {
-      throw new NotImplementedException();
+      obj = new StBuild[n];
+      for (int i = 0; i < n; i++)
+        obj[i] = new StBuild();
       }
 
     public static void setAry_st(short[] a)
       {
-      throw new NotImplementedException();
+      for (int i = 0; i < a.Length; i++)
+        obj[i].m_st = a[i];
       }
 
     public static void setAry_my(short[] a)
       {
-      throw new NotImplementedException();
+      for (int i = 0; i < a.Length; i++)
+        obj[i].m_my = a[i];
       }
 
     public static void setAry_mx(short[] a)
       {
-      throw new NotImplementedException();
+      for (int i = 0; i < a.Length; i++)
+        obj[i].m_mx = a[i];
       }
 
     public static void setAry_gym(short[] a)
       {
-      throw new NotImplementedException();
+      for (int i = 0; i < a.Length; i++)
+        obj[i].m_gym = a[i];
       }
 
     public static long getCost()
       {
-      throw new NotImplementedException();
+      return 10000;
       }
   }

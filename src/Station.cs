@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// Stations: position, name and passenger counters.
+/// Stations: cell, name (32 bytes each, zero-padded) and passenger counters. A free slot has
+/// m_y = -1. A station lives while a StBuild or a Form holds it; at most m_max live at once.
 /// </summary>
 internal static class Station
   {
@@ -23,57 +24,151 @@ internal static class Station
 
     public static int size()
       {
-      throw new NotImplementedException();
+      return m_y.Length;
       }
 
     public static void resize(int n)
       {
-      throw new NotImplementedException();
+      m_y = Rail.grow(m_y, n, (short)-1);
+      m_x = Rail.grow(m_x, n, (short)-1);
+      m_PDH = Rail.grow(m_PDH, n, 0);
+      m_PDO = Rail.grow(m_PDO, n, 0);
+      m_PLM = Rail.grow(m_PLM, n, 0);
+      m_PTM = Rail.grow(m_PTM, n, 0);
+      m_sName = Rail.grow(m_sName, n * 32, (sbyte)0);
       }
 
     public static byte isValid(int st)
       {
-      throw new NotImplementedException();
+      return (byte)(st >= 0 && st < m_y.Length && m_y[st] >= 0 ? 1 : 0);
       }
 
+    /// <summary>
+    /// 1 when the station has platforms and all of them are yards.
+    /// </summary>
     public static byte isYard(int st)
       {
-      throw new NotImplementedException();
+      byte y = 0;
+      for (int fb = 0; fb < FoBuild.size(); fb++)
+        if (FoBuild.isValid(fb) != 0 && Form.m_st[FoBuild.m_fo[fb]] == st)
+          {
+          if (FoBuild.m_typ[fb] != 0)
+            return 0;
+          y = 1;
+          }
+      return y;
       }
 
     public static int addStBuild(byte yard, int my, int mx, int st, int ym)
       {
-      throw new NotImplementedException();
+      if (st < 0)
+        st = add(yard, my, mx);
+      if (st < 0)
+        return -1;
+      int sb = 0;
+      while (sb < StBuild.size() && StBuild.obj[sb].m_st >= 0)
+        sb++;
+      if (sb == StBuild.size())
+        StBuild.resize(sb + 1);
+      StBuild b = StBuild.obj[sb];
+      b.m_st = (short)st;
+      b.m_my = (short)my;
+      b.m_mx = (short)mx;
+      b.m_gym = (short)ym;
+      return sb;
       }
 
     public static int removeStBuild(int my, int mx)
       {
-      throw new NotImplementedException();
+      for (int sb = 0; sb < StBuild.size(); sb++)
+        {
+        StBuild b = StBuild.obj[sb];
+        if (b.m_st < 0 || b.m_my != my || b.m_mx != mx)
+          continue;
+        int st = b.m_st;
+        b.m_st = -1;
+        checkRemove(st);
+        return sb;
+        }
+      return -1;
       }
 
+    /// <summary>
+    /// The station of the building at the cell, else of the first platform over it, else the one
+    /// whose cell it is; -1 when none.
+    /// </summary>
     public static int searchStIndex_myx(int my, int mx)
       {
-      throw new NotImplementedException();
+      for (int sb = 0; sb < StBuild.size(); sb++)
+        if (StBuild.obj[sb].m_st >= 0 && StBuild.obj[sb].m_my == my && StBuild.obj[sb].m_mx == mx)
+          return StBuild.obj[sb].m_st;
+      int[] f = FoBuild.getAllM_main(my, mx, -32768, 32767);
+      if (f.Length > 0)
+        return Form.m_st[FoBuild.m_fo[f[0]]];
+      for (int st = 0; st < size(); st++)
+        if (isValid(st) != 0 && m_y[st] == my && m_x[st] == mx)
+          return st;
+      return -1;
       }
 
+    /// <summary>
+    /// Live stations that are not yards within Manhattan distance r of the cell, nearest first.
+    /// </summary>
     public static int[] getStList(int my, int mx, int r)
       {
-      throw new NotImplementedException();
+      int[] a = new int[0], d = new int[0];
+      for (int st = 0; st < size(); st++)
+        {
+        int k = Math.Abs(m_y[st] - my) + Math.Abs(m_x[st] - mx);
+        if (isValid(st) == 0 || k > r || isYard(st) != 0)
+          continue;
+        a = TUJLib.agg(a, st);
+        d = TUJLib.agg(d, k);
+        }
+      Array.Sort(d, a);
+      return a;
       }
 
     public static J_String getName(int st)
       {
-      throw new NotImplementedException();
+      int n = 0;
+      while (n < 32 && m_sName[st * 32 + n] != 0)
+        n++;
+      return new J_String(m_sName, st * 32, n);
       }
-  
 
     public static int add(byte yard, int my, int mx)
       {
-      throw new NotImplementedException();
+      int st = 0, n = 0;
+      for (int i = 0; i < size(); i++)
+        n += isValid(i);
+      if (n >= m_max)
+        return -1;
+      while (st < size() && m_y[st] >= 0)
+        st++;
+      if (st == size())
+        resize(st + 1);
+      m_y[st] = (short)my;
+      m_x[st] = (short)mx;
+      m_PDH[st] = m_PDO[st] = m_PLM[st] = m_PTM[st] = 0;
+      Array.Clear(m_sName, st * 32, 32);
+      sbyte[] s = new J_String("Station " + (st + 1)).getBytes();
+      Array.Copy(s, 0, m_sName, st * 32, s.Length);
+      return st;
       }
 
+    /// <summary>
+    /// Frees the station once no building and no form holds it.
+    /// </summary>
     public static void checkRemove(int st)
       {
-      throw new NotImplementedException();
+      for (int sb = 0; sb < StBuild.size(); sb++)
+        if (StBuild.obj[sb].m_st == st)
+          return;
+      for (int fo = 0; fo < Form.size(); fo++)
+        if (Form.m_st[fo] == st)
+          return;
+      m_y[st] = -1;
+      m_x[st] = -1;
       }
   }
