@@ -221,6 +221,28 @@ internal partial class MainCanvas
         prePaint();
       }
 
+    /// <summary>
+    /// Text entry: a box over the top of the window; Enter hands its text to callbackIME
+    /// (m_sIME, m_b2IME = 3), Esc hands back the text it started with.
+    /// </summary>
+    public unsafe void openIME(J_String init)
+      {
+      TextBox t = new TextBox();
+      t.Text = init == null ? "" : init.ToString();
+      t.Width = ClientSize.Width;
+      t.KeyDown += delegate (object o, KeyEventArgs e)
+        {
+        if (e.KeyCode != Keys.Enter && e.KeyCode != Keys.Escape)
+          return;
+        J_String s = e.KeyCode == Keys.Enter ? new J_String(t.Text) : new J_String(init);
+        Controls.Remove(t);
+        Focus();
+        callbackIME(s._toCP());
+        };
+      Controls.Add(t);
+      t.Focus();
+      }
+
     protected override void OnPaintBackground(PaintEventArgs e)
       {
       }

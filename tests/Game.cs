@@ -70,4 +70,15 @@ internal static class Game
       {
       return ((Module1.Dc)Handles.get(mc.m_gl.m_hDC)).m_image;
       }
+
+    /// <summary>
+    /// Types text into the open text entry and presses Enter.
+    /// </summary>
+    public static void type(MainCanvas mc, string text)
+      {
+      TextBox t = (TextBox)mc.Controls[mc.Controls.Count - 1];
+      t.Text = text;
+      typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(t, new object[] { new KeyEventArgs(Keys.Enter) });
+      tick(mc);
+      }
   }
