@@ -62,7 +62,7 @@ internal static class FoBuild
 
     public static int[] getAll_RYX(int ry, int rx)
       {
-      int[] a = null;
+      int[] a = new int[0];
       for (int fb = 0; fb < size(); fb++)
         if (isValid(fb) != 0 && Rail.onLine(m_fy[fb], m_fx[fb], m_ty[fb], m_tx[fb], ry, rx))
           a = TUJLib.agg(a, fb);

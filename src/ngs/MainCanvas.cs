@@ -18,8 +18,8 @@ using System.Media;
       { flag |= Heisoku.removeFoBuild_rail(m[i]);
         // j ends as the largest value of length / m_swa[6] + 1 seen in the loop, and is used as
         // the half-width of the area rescanned below.
-        j = (j > Rail.length_cm(i) / m_swa[6] + 1)
-             ? j : Rail.length_cm(i) / m_swa[6] + 1;
+        j = (j > Rail.length_cm(m[i]) / m_swa[6] + 1)
+             ? j : Rail.length_cm(m[i]) / m_swa[6] + 1;
       }
       // If nothing was removed, the area is not rescanned and no fee is charged.
       if(flag == 0)
@@ -631,6 +631,8 @@ using System.Media;
         return;
       }
       tmp = Rail.getAll_RZYX(m_iFZ, m_iFY, m_iFX);
+      if(tmp == null)
+        tmp = new int[0];
       // Picks the first rail found both at the cursor and at the start point that has no FoBuild
       // and no branch at either end. Its cost is length * 100, or just the length in a yard. -1
       // means no such rail.
