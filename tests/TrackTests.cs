@@ -17,6 +17,7 @@ public class TrackTests
       Station.resize(0);
       StBuild.resize(0);
       Bunki.init(8);
+      Train.resize(0);
       Station.m_max = 50;
       }
 
