@@ -153,7 +153,7 @@ internal static class Station
       m_PDH[st] = m_PDO[st] = m_PLM[st] = m_PTM[st] = 0;
       Array.Clear(m_sName, st * 32, 32);
       sbyte[] s = new J_String("Station " + (st + 1)).getBytes();
-      Array.Copy(s, 0, m_sName, st * 32, s.Length);
+      Buffer.BlockCopy(s, 0, m_sName, st * 32, s.Length);
       return st;
       }
 
