@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The buildings the player owns.
+/// The buildings the player owns: Building indices, -1 in unused entries.
 /// </summary>
 internal static class Property
   {
@@ -9,22 +9,34 @@ internal static class Property
 
     public static void resize(int n)
       {
-      throw new NotImplementedException();
+      short[] a = new short[n];
+      for (int i = 0; i < n; i++)
+        a[i] = (short)(m_bi != null && i < m_bi.Length ? m_bi[i] : -1);
+      m_bi = a;
       }
-  
 
     public static void add(int bi)
       {
-      throw new NotImplementedException();
+      if (contains(bi) != 0)
+        return;
+      int i = Array.IndexOf(m_bi, (short)-1);
+      if (i < 0)
+        {
+        i = m_bi.Length;
+        resize(i + 1);
+        }
+      m_bi[i] = (short)bi;
       }
 
     public static void remove(int bi)
       {
-      throw new NotImplementedException();
+      for (int i = 0; i < m_bi.Length; i++)
+        if (m_bi[i] == bi)
+          m_bi[i] = -1;
       }
 
     public static byte contains(int bi)
       {
-      throw new NotImplementedException();
+      return (byte)(bi >= 0 && Array.IndexOf(m_bi, (short)bi) >= 0 ? 1 : 0);
       }
   }
