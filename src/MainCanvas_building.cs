@@ -6,13 +6,8 @@ using System;
 internal partial class MainCanvas
   {
     /// <summary>
-    /// The models of the house and office types, indexed by type (25..48).
-    /// </summary>
-    public Model[] m_moBuilding = new Model[49];
-
-    /// <summary>
-    /// Builds the road and building models again, with normals when nor is 1, and marks every
-    /// batched building group stale.
+    /// Builds the road models again, with normals when nor is 1, and marks every batched building
+    /// group stale. The house and office models come from createModel(t) when drawn.
     /// </summary>
     public void setPrimitiveBuilding(byte nor)
       {
@@ -21,8 +16,6 @@ internal partial class MainCanvas
       m_moRoadL = createModel(20);
       m_moRoadT = createModel(15);
       m_moRoadC = createModel(23);
-      for (int t = 25; t <= 48; t++)
-        m_moBuilding[t] = createModel(t);
       for (int i = 0; i < m_iaDraw.Length; i++)
         m_iaDraw[i] = -1;
       }
