@@ -90,4 +90,40 @@ public class WorldTests
       Crossing.add(6, 4);
       Assert.Equal(new short[] { 2, 2, 1, 0, 6, 6 }, new[] { Crossing.m_aNI[1], Crossing.m_aNI[5], Crossing.m_aNI[8], Crossing.m_aNI[10], Crossing.m_aNT[1], Crossing.m_aNT[5] });
       }
+
+    [Fact]
+    public void BuildingSlotsOwnersAndBlockPoints()
+      {
+      map(16, 16);
+      Property.resize(0);
+      Building.init();
+      Building.resize(3);
+      Map.m_aTyp[1 * 16 + 1] = 30;
+      Building.add_main(1, 1, 30, 0, -1, 2);
+      Map.m_aTyp[2 * 16 + 2] = 40;
+      // A new building takes the first slot whose record no longer matches the map.
+      Assert.Equal(0, Building.add(2, 2, 40, 0, 0));
+      Assert.Equal(new[] { 1, 0, 1, 1 }, new int[] { Building.isOwner(2, 2), Building.isOwner(1, 1), Building.isValid(0), Building.isValid(2) });
+      // Retyping the cell without remove leaves a stale record; building there again reuses it.
+      Map.m_aTyp[2 * 16 + 2] = 3;
+      Assert.Equal(new[] { 0, -1 }, new[] { (int)Building.isOwner(2, 2), Building.searchIndex(2, 2) });
+      Map.m_aTyp[2 * 16 + 2] = 41;
+      Assert.Equal(0, Building.add(2, 2, 41, 0, -1));
+      Assert.Equal(0, Building.isOwner(2, 2));
+      Assert.Equal(new[] { 2, 2, 0, 0 }, new[] { Building.nextHouse(), Building.nextHouse(), Building.nextOffice(), Building.nextOffice() });
+      Map.m_aTyp[5 * 16 + 5] = 26;
+      Assert.Equal(1, Building.add(5, 5, 26, 0, 0));
+      Assert.Equal(new short[] { 1 }, Property.m_bi);
+      Building.resize(1);
+      Assert.Equal(new short[] { -1 }, Property.m_bi);
+      Assert.Equal(-1, Building.nextHouse());
+      // Land value is capped at 32767; a house block is one with more house than office points.
+      Block.setLandValue(3, 40000);
+      Block.orLandValue(2, 1);
+      Assert.Equal(new[] { 32767, 1 }, new[] { Block.getLandValue(3), Block.getLandValue(2) });
+      Block.addHP(1, 1, 3);
+      Block.addOP(1, 1, 2);
+      Block.addOP(0, 1, 5);
+      Assert.Equal(new[] { 1, 0 }, new int[] { Block.isHouse(3), Block.isHouse(1) });
+      }
   }
