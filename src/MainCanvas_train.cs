@@ -1,57 +1,240 @@
 using System;
 
 /// <summary>
-/// Train, station and timetable windows.
+/// Train, station and timetable windows, and the drive control.
 /// </summary>
 internal partial class MainCanvas
   {
-    public void createTrainList()
+    /// <summary>
+    /// Colours of the dia values 0..6 in the timetable grid.
+    /// </summary>
+    static readonly int[] s_diaClr = { 0x445566, 0x66ccff, 0xff9966, 0x66ff66, 0xffff66, 0xff66ff, 0x66ffff };
+
+    static readonly string[] s_diaName = { "Pass", "Stop 1", "Stop 2", "Stop", "Stop 4", "Stop 5", "Stop 6" };
+
+    J_String text(string a, J_String b)
       {
-      throw new NotImplementedException();
+      J_String s = new J_String(a);
+      s.op_AdditionAssignment(b);
+      return s;
       }
 
+    J_String fund(string a, long v)
+      {
+      J_String s = null;
+      LongToFundString(ref s, v, 13);
+      return text(a, s);
+      }
+
+    J_String num(string a, int v)
+      {
+      J_String s = null;
+      IntToString(ref s, v, 0, 0x20);
+      return text(a, s);
+      }
+
+    public void createTrainList()
+      {
+      if (m_iWndTrainList != 0)
+        TUWnd2.erase(m_iWndTrainList);
+      int top = getFontSize() * 2;
+      int rows = Math.Max(1, Math.Min(Train.m_max, (Frame.getHeight() - top - getFontSize()) / (getFontSize() * 13 / 12)));
+      m_iWndTrainList = TUWnd2.add(top, getFontSize(), rows * 13, 58 * 2, 0);
+      m_iTrainS = Math.Max(0, Math.Min(m_iTrainS, Train.m_max - rows));
+      m_iTrainC = Math.Min(m_iTrainC, rows - 1);
+      for (int r = 0; r < rows; r++)
+        TUWnd.setString(m_iWndTrainList, r, new J_String());
+      putTrainList();
+      TUWnd.swapTextColor(m_iWndTrainList, m_iTrainC);
+      }
+
+    /// <summary>
+    /// One row a slot from m_iTrainS: number, name, and whether it stands off the rails.
+    /// </summary>
     public void putTrainList()
       {
-      throw new NotImplementedException();
+      for (int r = 0; TUWnd.getText(m_iWndTrainList, r) != -1; r++)
+        {
+        int t = m_iTrainS + r;
+        J_String s = num("", t + 1);
+        if (Train.isValid(t) != 0)
+          {
+          s.op_AdditionAssignment(" ");
+          s.op_AdditionAssignment(Train.getName(t));
+          if (Train.isArrange(t) == 0)
+            s.op_AdditionAssignment(" (off)");
+          }
+        else
+          s.op_AdditionAssignment(" -");
+        TUWnd.setString(m_iWndTrainList, r, s);
+        }
       }
 
     public void putBuyTrainList()
       {
-      throw new NotImplementedException();
+      for (int r = 0; r < 6 && m_iBuyTrainS + r < Train.m_sSpecName.Length; r++)
+        {
+        int id = m_iBuyTrainS + r;
+        J_String s = new J_String(Train.m_sSpecName[id]);
+        s.op_AdditionAssignment(fund(" ", Train.getPrice(id)));
+        TUWnd.setString(m_iWndBuyTrainList, r, s);
+        }
       }
 
     public void putTrainPrm()
       {
-      throw new NotImplementedException();
+      int t = m_iTrainIdx, w = m_iWndTrainPrm;
+      TUWnd.setString(w, 0, Train.getName(t));
+      TUWnd.setTextFC(w, 0, Train.m_Clr[t]);
+      TUWnd.setString(w, 1, Train.m_sSpecName[Train.m_Typ[t]]);
+      J_String s = num("Cars ", Train.obj[t].m_rc);
+      s.op_AdditionAssignment(num("  km/h ", Train.getMaxSP_km(t)));
+      TUWnd.setString(w, 2, s);
+      if (Train.isArrange(t) == 0)
+        s = new J_String("Off the rails");
+      else if (Train.m_SP[t] < 0 && Train.m_NF[t] >= 0)
+        s = text("At ", Station.getName(Form.m_st[Train.m_NF[t]]));
+      else
+        s = num("Running ", Train.getTakeRate(t));
+      TUWnd.setString(w, 3, s);
+      TUWnd.setString(w, 4, fund("Value", Train.getValue(t, getYM())));
+      TUWnd.setString(w, 5, fund("Day  ", Train.m_IncomeD[t]));
+      TUWnd.setString(w, 6, fund("Month", Train.m_IncomeM[t]));
+      TUWnd.setString(w, 7, fund("Year ", Train.m_IncomeY[t]));
       }
 
+    /// <summary>
+    /// The station's name into iWnd, its figures into the State page and the number of trains
+    /// that stopped there lately into the Wait page.
+    /// </summary>
     public void putStationState(int iWnd, int st)
       {
-      throw new NotImplementedException();
+      if (Station.isValid(st) == 0)
+        {
+        TUWnd.setString(iWnd, 0, new J_String("No station"));
+        return;
+        }
+      TUWnd.setString(iWnd, 0, Station.getName(st));
+      TUWnd.setString(m_iWndStationState, 0, num("This month ", Station.m_PTM[st]));
+      TUWnd.setString(m_iWndStationState, 1, num("Last month ", Station.m_PLM[st]));
+      TUWnd.setString(m_iWndStationState, 2, num("Homes      ", Station.m_PDH[st]));
+      TUWnd.setString(m_iWndStationState, 3, num("Offices    ", Station.m_PDO[st]));
+      int n = 0;
+      for (int t = 0; t < Train.size(); t++)
+        for (int j = 0; j < Train.m_aDiaFo.Length / Train.size(); j++)
+          {
+          int fo = Train.m_aDiaFo[t * (Train.m_aDiaFo.Length / Train.size()) + j];
+          if (fo >= 0 && Train.isValid(t) != 0 && Form.m_st[fo] == st)
+            {
+            n++;
+            break;
+            }
+          }
+      TUWnd.setString(m_iWndStationWait, 0, num("Trains ", n));
       }
 
+    /// <summary>
+    /// Platform number, the time of slot m_iDiaPos and its setting.
+    /// </summary>
     public void putFormState()
       {
-      throw new NotImplementedException();
+      int p = m_iDiaPos % 144;
+      J_String s = null;
+      TUWnd.setString(m_iWndFormState, 0, num("Platform ", Form.m_no[m_iIdx]));
+      createTimeString(ref s, p / 6, p % 6 * 10);
+      TUWnd.setString(m_iWndFormState, 1, s);
+      TUWnd.setString(m_iWndFormState, 2, new J_String(s_diaName[Form.m_DD[m_iIdx * 144 + p]]));
       }
 
+    /// <summary>
+    /// Draws the 144 slots of dd from off on the DiaM grid: the cursor, the range being set and
+    /// the current slot as frames, runs of one value as bars in its colour.
+    /// </summary>
     public void putDiaData(sbyte[] dd, int off)
       {
-      throw new NotImplementedException();
+      int left = TUWnd.m_iaX[m_iWndDiaM] + 3 * m_iDiaSizeX;
+      int top = TUWnd.m_iaY[m_iWndDiaM] + m_fontS.getHeight() + m_iDiaSizeY;
+      for (int k = 0; m_iDiaPF >= 0 && m_iDiaPF + k * m_iDiaPS <= m_iDiaPos; k++)
+        diaFrame(left, top, m_iDiaPF + k * m_iDiaPS, 0x888888);
+      diaFrame(left, top, getDiaTime(), 0xff0000);
+      diaFrame(left, top, m_iDiaPos, 0xffffff);
+      for (int f = 0, t = 0; f < 144; f = t)
+        {
+        while (t < 144 && dd[off + t] == dd[off + f])
+          t++;
+        m_tug.setColor(s_diaClr[dd[off + f] % 7]);
+        putDiaData_plan(top, left, f, t - 1);
+        }
       }
 
+    void diaFrame(int left, int top, int p, int c)
+      {
+      p %= 144;
+      putDiaData_fill(left + p % 72 * m_iDiaSizeX, top + p / 72 * 10 * m_iDiaSizeY, c);
+      }
+
+    /// <summary>
+    /// The menu of platform settings: entry n sets toFormDiaIdx(n); 4 and 5 need plugin 15.
+    /// </summary>
     public void setWndFormDia()
       {
-      throw new NotImplementedException();
+      int n = isPlugin(15) != 0 ? 7 : 5;
+      int v = Form.m_DD[m_iIdx * 144 + m_iDiaPos % 144];
+      for (int i = 0; i < n; i++)
+        {
+        TUWnd.setString(m_iWndFormDia, i, new J_String(s_diaName[toFormDiaIdx(i)]));
+        if (toFormDiaIdx(i) == v)
+          TUWnd2.m_ia2Pos[m_iWndFormDia] = i;
+        }
       }
 
+    /// <summary>
+    /// The menu of junction settings: row parity is the leg. Puts the R cursor on the junction
+    /// and aims the arrow at the leg set for m_iDiaPos.
+    /// </summary>
     public void setWndBunkiDia()
       {
-      throw new NotImplementedException();
+      TUWnd.setString(m_iWndBunkiDia, 0, new J_String("Branch A"));
+      TUWnd.setString(m_iWndBunkiDia, 1, new J_String("Branch B"));
+      TUWnd2.m_ia2Pos[m_iWndBunkiDia] = Bunki.m_sbaDia[m_iIdx * 144 + m_iDiaPos % 144] & 1;
+      m_sdwa[12] = Bunki.m_z[m_iIdx];
+      m_sdwa[13] = Bunki.m_y[m_iIdx];
+      m_sdwa[14] = Bunki.m_x[m_iIdx];
+      setArrowPoint();
       }
 
+    /// <summary>
+    /// A train texture in colour c: the base bitmap of the type's model group with palette
+    /// entry 1 (the body) set to c.
+    /// </summary>
     public void createTrainClr(int typ, int c)
       {
-      throw new NotImplementedException();
+      BMP b = new BMP((sbyte[])m_isBMP[6 + (typ == 0 ? 0 : typ < 3 ? 1 : 2)]._getPtr().Clone());
+      b.setPalette(1, c);
+      Array.Resize(ref m_texTrain, m_texTrain.Length + 1);
+      m_texTrain[m_texTrain.Length - 1] = Object3D.createInstance(new ByteArrayInputStream(b.m_sba, 0, b.m_sba.Length));
+      m_iaTrainClr = TUJLib.agg(m_iaTrainClr, c | typ << 24);
+      }
+
+    /// <summary>
+    /// While driving, the selected train's speed follows the drive keys: m_iDriveSpeed (m/h)
+    /// rises by the train's acceleration towards m_iDriveMaxSpeed, and the train runs at it
+    /// within its limit. Automatic braking for a stop or a signal goes first. Call once per
+    /// simulation step of ticks.
+    /// </summary>
+    public void applyDrive(int ticks)
+      {
+      int t = m_iTrainIdx;
+      if (m_bDrive == 0 || Train.isArrange(t) == 0 || Train.m_SP[t] < 0)
+        return;
+      long d = m_swa[6] * Train.m_timesc;
+      if (Train.m_ac[t] == 5)
+        m_iDriveSpeed = (int)Math.Min(m_iDriveSpeed, Train.m_SP[t] * 3375000L / d);
+      else
+        {
+        m_iDriveSpeed = (int)Math.Min(m_iDriveMaxSpeed, m_iDriveSpeed + (long)Train.getAcceleration(t) * ticks * 3375000 / d);
+        Train.m_SP[t] = Math.Min(Train.getMaxSP_um(t), (int)(m_iDriveSpeed * d / 3375000));
+        Train.m_ac[t] = 4;
+        }
       }
   }

@@ -569,6 +569,14 @@ internal class Train
       return r;
       }
 
+    public static J_String getName(int t)
+      {
+      int n = 0;
+      while (n < L && m_sName[t * L + n] != 0)
+        n++;
+      return new J_String(m_sName, t * L, n);
+      }
+
     public static int getRSIndex(int t, int car)
       {
       return car >= 0 && car < obj[t].m_rc ? obj[t].m_rs + car : -1;
@@ -671,12 +679,12 @@ internal class Train
       }
 
     /// <summary>
-    /// 1 when the head may not enter rail code c: its block is held by another train or the
-    /// signal at its start is red.
+    /// 1 when the head may not enter rail code c: its block is held by another train, or it is
+    /// entered at its start F and the signal there is red (signals face F to T only).
     /// </summary>
     static byte blocked(int t, int c)
       {
-      int rn = c & MASK, s = Rail.getSignal(rn), h = Heisoku.m_ti[Rail.m_iHS[rn]];
+      int rn = c & MASK, s = (c & DIR) == 0 ? Rail.getSignal(rn) : -1, h = Heisoku.m_ti[Rail.m_iHS[rn]];
       return (byte)(h >= 0 && h != t || s >= 0 && Signal.m_st[s] == 0 ? 1 : 0);
       }
 
