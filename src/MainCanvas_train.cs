@@ -95,7 +95,7 @@ internal partial class MainCanvas
       else if (Train.m_SP[t] < 0 && Train.m_NF[t] >= 0)
         s = text("At ", Station.getName(Form.m_st[Train.m_NF[t]]));
       else
-        s = num("Running ", Train.getTakeRate(t));
+        s = num("Load % ", Train.getTakeRate(t));
       TUWnd.setString(w, 3, s);
       TUWnd.setString(w, 4, fund("Value", Train.getValue(t, getYM())));
       TUWnd.setString(w, 5, fund("Day  ", Train.m_IncomeD[t]));
