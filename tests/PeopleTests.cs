@@ -1,6 +1,6 @@
 using Xunit;
 
-[Collection("Game")]
+[Collection("game")]
 public class PeopleTests
   {
     [Fact]
