@@ -143,16 +143,322 @@ internal partial class MainCanvas
       Module1.glBindTexture(GL_TEXTURE_2D, 0);
       }
 
+    public Model[] m_moaBuilding;
+    public byte m_bMoaNor;
+    // Road models by neighbour mask (type - 8): 0 straight, 1 corner, 2 tee, 3 cross, and the
+    // quarter turns that bring the model's arms onto the mask.
+    private static readonly int[] s_iaRoadMo = { 0, 0, 0, 1, 0, 0, 1, 2, 0, 1, 0, 2, 1, 2, 2, 3 };
+    private static readonly int[] s_iaRoadRot = { 0, 0, 1, 2, 0, 0, 3, 0, 1, 1, 1, 3, 0, 2, 1, 0 };
+
+    /// <summary>
+    /// Quarter views and 3D: the camera, then per 800-R chunk the ground, sea and the cached
+    /// display list of buildings and roads, then rails, platforms, signals, trains and the cursor.
+    /// </summary>
     public void paint3D(Graphics g)
       {
-      throw new NotImplementedException();
+      int w = Frame.getWidth(), h = Frame.getHeight(), m = m_swa[6], cs = Put3D.m_iChunk, n = cs / m;
+      new Graphics3D(0.8f, 0.9f, 1.0f);
+      Module1.glDisable(GL_CULL_FACE);
+      float cy = m_la[15] / 1000f, cx = m_la[16] / 1000f, cz = m_lMCZ / 1000f, ey, ex, ez;
+      // R per pixel, as in 2D at this zoom.
+      float k = m * m_swa[2] * 10f / (Math.Min(w, h) * 8);
+      byte follow = (byte)(m_iTrainView > 0 || m_bTravelerView != 0 || m_bCarView != 0 ? 1 : 0);
+      if (follow != 0)
+        {
+        // Eye m_iVV above the followed point, m_iVH to the side, looking along its way.
+        float a = m_swa[3] + 180 + m_iVR;
+        if (m_iTrainView > 0)
+          a = m_iVR + TUJLib.getAngleYX360f(Train.getRY(m_iTrainIdx, 0) - Train.getRCY(m_iTrainIdx, 0), Train.getRX(m_iTrainIdx, 0) - Train.getRCX(m_iTrainIdx, 0));
+        ey = cy + FastMath.cos(a) * m_iVH;
+        ex = cx - FastMath.sin(a) * m_iVH;
+        ez = cz + m_iVV;
+        cy = ey + FastMath.sin(a) * 1000;
+        cx = ex + FastMath.cos(a) * 1000;
+        cz = ez;
+        m_g3.setPerspectiveView(2, 30000, w, h);
+        }
+      else
+        {
+        float vy = get3DPosY(), vx = get3DPosX(), d = (float)Math.Sqrt(vy * vy + vx * vx + (float)m_iVA * m_iVA);
+        // Parallel: the eye 16000 back. 3D: as far back as shows the parallel view's height
+        // at the cursor through the 30 degree field.
+        float r = 16000 / d;
+        if (m_sba[5] == 4)
+          {
+          r = h * k * 1.866f / d;
+          m_g3.setPerspectiveView(r * d / 16, r * d * 8, w, h);
+          }
+        else
+          m_g3.setParallelView((int)(w * k), (int)(h * k));
+        ey = cy + vy * r;
+        ex = cx + vx * r;
+        ez = cz + m_iVA * r;
+        }
+      Module1.gluLookAt(ex, ey, ez, cx, cy, cz, 0, 0, 1);
+      putCursorR(g);
+      if (m_prRail1 == null)
+        setPrimitiveTrack();
+      int y1 = Math.Min((m_swa[0] - 1) / n, Put3D.m_iCY / cs + Put3D.m_iScope), x1 = Math.Min((m_swa[1] - 1) / n, Put3D.m_iCX / cs + Put3D.m_iScope);
+      for (int dy = Math.Max(0, Put3D.m_iCY / cs - Put3D.m_iScope); dy <= y1; dy++)
+        for (int dx = Math.Max(0, Put3D.m_iCX / cs - Put3D.m_iScope); dx <= x1; dx++)
+          putChunk(dy, dx, cs, n);
+      int[] pl = Rail.m_iaPutList;
+      for (int i = 0; i < pl.Length; i += 9)
+        {
+        int c = m_sba[14] != 0 ? getRailColor_spd(pl[i + 1]) : 0xffffff;
+        if (m_sba[12] != 0 && pl[i + 2] >= 0 && Heisoku.m_ti[pl[i + 2]] >= 0)
+          c = Train.m_Clr[Heisoku.m_ti[pl[i + 2]]];
+        putRail3D(pl[i + 3], pl[i + 4], pl[i + 5], pl[i + 6], pl[i + 7], pl[i + 8], c, pl[i]);
+        }
+      if (m_bPutRail3D != 0)
+        putRail3D(m_iPutRailFZ, m_iPutRailFY, m_iPutRailFX, m_iPutRailTZ, m_iPutRailTY, m_iPutRailTX, m_iPutRailCol, 0);
+      m_bPutRail3D = 0;
+      for (int f = 0; f < FoBuild.size(); f++)
+        if (FoBuild.isValid(f) != 0 && isPutArea(FoBuild.m_fy[f], FoBuild.m_fx[f]) != 0)
+          {
+          pushSegment(FoBuild.m_fz[f], FoBuild.m_fy[f], FoBuild.m_fx[f], FoBuild.m_tz[f], FoBuild.m_ty[f], FoBuild.m_tx[f]);
+          m_g3.renderObject3D(FoBuild.m_typ[f] == 0 ? m_prYard : m_prPlatform, null);
+          Module1.glPopMatrix();
+          }
+      // Signals stand beside the start of their rail, on the left, as putSignal2D has them.
+      for (int rn = 0; rn < Rail.size(); rn++)
+        {
+        int s = Rail.isValid(rn) != 0 ? Rail.getSignal(rn) : -1;
+        if (s < 0 || isPutArea(Rail.m_iFY[rn], Rail.m_iFX[rn]) == 0)
+          continue;
+        float a = Rail.getAngle(rn), sn = FastMath.sin(a), co = FastMath.cos(a);
+        Module1.glPushMatrix();
+        Module1.glTranslatef(Rail.m_iFX[rn] + (co * 5 - sn * 8) * m / 40, Rail.m_iFY[rn] + (sn * 5 + co * 8) * m / 40, Rail.m_iFZ[rn]);
+        m_g3.renderObject3D(m_prSignalW, null);
+        m_g3.renderObject3D(Signal.m_st[s] == 0 ? m_prSignalR : m_prSignalG, null);
+        Module1.glPopMatrix();
+        }
+      // Each car spans from its rear (mirror of the front point through the centre) to the
+      // front: the head car takes the type's first primitive, the others its second.
+      for (int t = 0; t < Train.size(); t++)
+        {
+        if (Train.isArrange(t) == 0)
+          continue;
+        setPrimitiveTrainClr(Train.m_Typ[t], Train.m_Clr[t]);
+        int a = Train.m_Typ[t] == 0 ? 0 : Train.m_Typ[t] < 3 ? 1 : 3;
+        for (int c = 0; Train.getRSIndex(t, c) >= 0; c++)
+          {
+          int fy = Train.getRY(t, c), fx = Train.getRX(t, c), fz = Train.getRZ(t, c);
+          pushSegment(fz, Train.getRCY(t, c) * 2 - fy, Train.getRCX(t, c) * 2 - fx, fz, fy, fx);
+          m_g3.renderObject3D(m_praTrain[c == 0 || a == 0 ? a : a + 1], null);
+          Module1.glPopMatrix();
+          }
+        }
+      if ((m_iFT == 100 || m_iFT == 101) && m_iFY != -1)
+        for (int my = Math.Max(0, Map.m_rfy / m); my <= Math.Min(m_swa[0] - 1, Map.m_rty / m); my++)
+          for (int mx = Math.Max(0, Map.m_rfx / m); mx <= Math.Min(m_swa[1] - 1, Map.m_rtx / m); mx++)
+            if (m_sbaSelectRegion[my * m_swa[1] + mx] != 0)
+              {
+              Module1.glPushMatrix();
+              Module1.glTranslatef(mx * m, my * m, Map.getZ(my, mx));
+              m_g3.renderObject3D(m_prSelectRegion, null);
+              Module1.glPopMatrix();
+              }
+      if (follow != 0)
+        return;
+      Module1.glPushMatrix();
+      if (m_bCursorR != 0)
+        {
+        Module1.glTranslatef(m_sdwa[14], m_sdwa[13], m_sdwa[12]);
+        if (m_bBuyTrain != 0 || m_bBunkiDia != 0)
+          {
+          Module1.glRotatef(TUJLib.getAngleYX360f(m_iArrowY, m_iArrowX), 0, 0, 1);
+          m_g3.renderObject3D(m_prArrow, null);
+          }
+        m_g3.renderObject3D(m_grCursorR, null);
+        }
+      else
+        {
+        Module1.glTranslatef(m_swa[5] * m + m / 2, m_swa[4] * m + m / 2, cz);
+        m_g3.renderObject3D(m_grCursorM, null);
+        }
+      Module1.glPopMatrix();
+      }
+
+    public byte isPutArea(int ry, int rx)
+      {
+      return (byte)(ry >= Map.m_rfy && ry <= Map.m_rty && rx >= Map.m_rfx && rx <= Map.m_rtx ? 1 : 0);
+      }
+
+    /// <summary>
+    /// Pushes a matrix that lays a model built from x 0 to 100 along the segment F to T.
+    /// </summary>
+    public void pushSegment(int fz, int fy, int fx, int tz, int ty, int tx)
+      {
+      float l = (float)Math.Sqrt((double)(ty - fy) * (ty - fy) + (double)(tx - fx) * (tx - fx));
+      Module1.glPushMatrix();
+      Module1.glTranslatef(fx, fy, fz);
+      Module1.glRotatef(TUJLib.getAngleYX360f(ty - fy, tx - fx), 0, 0, 1);
+      Module1.glRotatef((float)(-Math.Atan2(tz - fz, l) * 180 / Math.PI), 0, 1, 0);
+      Module1.glScalef((float)Math.Sqrt(l * l + (double)(tz - fz) * (tz - fz)) / 100, 1, 1);
+      }
+
+    /// <summary>
+    /// A rail in colour c; a raised one gets a deck and a pier from the ground at its start.
+    /// </summary>
+    public void putRail3D(int fz, int fy, int fx, int tz, int ty, int tx, int c, int el)
+      {
+      pushSegment(fz, fy, fx, tz, ty, tx);
+      if (el > 0)
+        m_g3.renderObject3D(m_prRailE, null);
+      m_g3.renderObject3D(m_prRail1, null);
+      setRailColor(c);
+      m_g3.renderObject3D(m_prRail2, null);
+      Module1.glPopMatrix();
+      if (el <= 0)
+        return;
+      float z = (float)Map.getZ_RYX(fy, fx);
+      Module1.glPushMatrix();
+      Module1.glTranslatef(fx, fy, z);
+      Module1.glScalef(1, 1, (fz - z) / 100);
+      m_g3.renderObject3D(m_prPier, null);
+      Module1.glPopMatrix();
+      }
+
+    /// <summary>
+    /// One chunk: its ground block (rebuilt when m_iaGroundID does not hold the chunk), the sea,
+    /// and its display list of batched buildings (createDrawGroup), other buildings and roads,
+    /// rebuilt when m_iaDraw or Put3D no longer hold the chunk.
+    /// </summary>
+    public void putChunk(int dy, int dx, int cs, int n)
+      {
+      int i = getDI_dyx(dy, dx), key = dy * Map.m_pux + dx, ig = key % 2401, m = m_swa[6];
+      if (m_iaDraw[i] != key || Put3D.m_iaKey[i] != key)
+        {
+        m_graDraw[i] = createDrawGroup(dy, dx);
+        m_iaDraw[i] = Put3D.m_iaKey[i] = key;
+        m_iaGroundID[ig] = -1;
+        if (m_uiDrawDL[i] != 0)
+          Module1.glDeleteLists(m_uiDrawDL[i], 1);
+        m_uiDrawDL[i] = 0;
+        }
+      Primitive p = (m_bBuNorNow != 0 ? m_praGroundP : m_praGroundN)[ig];
+      if (m_iaGroundID[ig] != key)
+        {
+        int[] v = p.getVertexArray(), c = p.getColorArray();
+        for (int j = 0; j < n * n; j++)
+          {
+          int my = dy * n + j / n, mx = dx * n + j % n;
+          v[j * 12 + 2] = Map.getZ(my, mx);
+          v[j * 12 + 5] = Map.getZ(my, mx + 1);
+          v[j * 12 + 8] = Map.getZ(my + 1, mx + 1);
+          v[j * 12 + 11] = Map.getZ(my + 1, mx);
+          c[j] = getMeshColor(my, mx);
+          }
+        if (m_bBuNorNow != 0)
+          createNormalArray(p);
+        m_iaGroundID[ig] = key;
+        m_baGroundP_DL[ig] = 0;
+        }
+      Module1.glPushMatrix();
+      Module1.glTranslatef(dx * cs, dy * cs, 0);
+      m_g3.renderObject3D(m_prSea, null);
+      if (m_bBuNorNow == 0)
+        m_g3.renderObject3D(p, null);
+      else
+        {
+        if (m_baGroundP_DL[ig] == 0)
+          {
+          if (m_uiaGroundP_DL[ig] == 0)
+            m_uiaGroundP_DL[ig] = Module1.glGenLists(1);
+          Module1.glNewList(m_uiaGroundP_DL[ig], 0x1300);
+          m_g3.renderObject3D(p, null);
+          Module1.glEndList();
+          m_baGroundP_DL[ig] = 1;
+          }
+        Module1.glCallList(m_uiaGroundP_DL[ig]);
+        }
+      Module1.glPopMatrix();
+      if (m_uiDrawDL[i] == 0)
+        {
+        if (m_moaBuilding == null || m_bMoaNor != m_bBuNorNow)
+          m_moaBuilding = new Model[49];
+        m_bMoaNor = m_bBuNorNow;
+        m_uiDrawDL[i] = Module1.glGenLists(1);
+        Module1.glNewList(m_uiDrawDL[i], 0x1300);
+        if (m_graDraw[i] != null)
+          m_g3.renderObject3D(m_graDraw[i], null);
+        for (int j = 0; j < n * n; j++)
+          {
+          int my = dy * n + j / n, mx = dx * n + j % n, t = getMapTyp(my, mx), r = 0;
+          Model mo = null;
+          if (t >= 8 && t < 24)
+            {
+            mo = new Model[] { m_moRoadH, m_moRoadL, m_moRoadT, m_moRoadC }[s_iaRoadMo[t - 8]];
+            r = s_iaRoadRot[t - 8] * 90;
+            }
+          else if (t >= 28 && t <= 48 && (t <= 36 || t >= 40))
+            mo = m_moaBuilding[t] ?? (m_moaBuilding[t] = createModel(t));
+          if (mo == null)
+            continue;
+          Module1.glPushMatrix();
+          Module1.glTranslatef(mx * m + m / 2, my * m + m / 2, (int)Map.getZ_RYX(my * m + m / 2, mx * m + m / 2) + (t < 24 ? 1 : 0));
+          Module1.glRotatef(r, 0, 0, 1);
+          m_g3.renderObject3D(mo.m_gr, null);
+          Module1.glPopMatrix();
+          }
+        Module1.glEndList();
+        }
+      Module1.glCallList(m_uiDrawDL[i]);
+      }
+
+    /// <summary>
+    /// The track pieces, 100 long along x: ballast, the coloured top (setRailColor), a raised
+    /// deck, a pier 100 high, platforms, yards and a signal.
+    /// </summary>
+    public void setPrimitiveTrack()
+      {
+      m_prRail1 = newQuads(0x777777, 0, -16, 1, 100, -16, 1, 100, 16, 1, 0, 16, 1);
+      m_prRail2 = newQuads(0xffffff, 0, -7, 2, 100, -7, 2, 100, 7, 2, 0, 7, 2);
+      m_prRailE = newQuads(0xaaaaaa, 0, -20, 0, 100, -20, 0, 100, 20, 0, 0, 20, 0, 0, -20, -10, 100, -20, -10, 100, -20, 0, 0, -20, 0, 0, 20, -10, 100, 20, -10, 100, 20, 0, 0, 20, 0);
+      m_prPier = newQuads(0xaaaaaa, -6, 0, 0, 6, 0, 0, 6, 0, 100, -6, 0, 100, 0, -6, 0, 0, 6, 0, 0, 6, 100, 0, -6, 100);
+      m_prPlatform = newQuads(0xccccbb, 0, 18, 10, 100, 18, 10, 100, 45, 10, 0, 45, 10, 0, -45, 10, 100, -45, 10, 100, -18, 10, 0, -18, 10,
+        0, 18, 0, 100, 18, 0, 100, 18, 10, 0, 18, 10, 0, -18, 0, 100, -18, 0, 100, -18, 10, 0, -18, 10);
+      m_prYard = newQuads(0x887766, 0, -40, 0, 100, -40, 0, 100, 40, 0, 0, 40, 0);
+      m_prSignalW = newQuads(0x333333, -1, 0, 0, 1, 0, 0, 1, 0, 40, -1, 0, 40, 0, -1, 0, 0, 1, 0, 0, 1, 40, 0, -1, 40);
+      m_prSignalR = newQuads(0xff0000, -4, 0, 36, 4, 0, 36, 4, 0, 44, -4, 0, 44, 0, -4, 36, 0, 4, 36, 0, 4, 44, 0, -4, 44);
+      m_prSignalG = newQuads(0x00ff00, -4, 0, 36, 4, 0, 36, 4, 0, 44, -4, 0, 44, 0, -4, 36, 0, 4, 36, 0, 4, 44, 0, -4, 44);
+      }
+
+    public Primitive newQuads(int c, params int[] v)
+      {
+      Primitive p = new Primitive(4, 0x400, v.Length / 12);
+      v.CopyTo(p.getVertexArray(), 0);
+      p.getColorArray()[0] = c;
+      return p;
       }
 
     /// <summary>
     /// Lets the player pick a BMP and shows it under the map (CFCSketch).
     /// </summary>
-    public void loadSketch()
+    public unsafe void loadSketch()
       {
-      throw new NotImplementedException();
+      sbyte* fn = stackalloc sbyte[260];
+      fn[0] = 0;
+      fixed (byte* f = System.Text.Encoding.ASCII.GetBytes("Bitmap (*.bmp)\0*.bmp\0\0"))
+        if (openFile(fn, (sbyte*)f) == 0)
+          return;
+      InputStream s = new InputStream();
+      s.m_h = Module1.CreateFileA(fn, 0x80000000, 1, null, 3, 128, null);
+      BMP b = new BMP(s._getPtr());
+      s.close();
+      try
+        {
+        // The sketch is kept as a GL texture; m_hBMP holds its name.
+        m_hBMP = (HBITMAP__*)Object3D.createInstance(s).m_iTex;
+        }
+      catch (System.IO.IOException e)
+        {
+        return;
+        }
+      m_iBMPWidth = b.getWidth();
+      m_iBMPHeight = b.getHeight();
+      m_bPutSketch = 1;
+      m_bRepaint = 1;
       }
   }
