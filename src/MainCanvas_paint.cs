@@ -154,7 +154,7 @@ internal partial class MainCanvas
     /// Quarter views and 3D: the camera, then per 800-R chunk the ground, sea and the cached
     /// display list of buildings and roads, then rails, platforms, signals, trains and the cursor.
     /// </summary>
-    public void paint3D(Graphics g)
+    public unsafe void paint3D(Graphics g)
       {
       int w = Frame.getWidth(), h = Frame.getHeight(), m = m_swa[6], cs = Put3D.m_iChunk, n = cs / m;
       new Graphics3D(0.8f, 0.9f, 1.0f);
@@ -165,15 +165,25 @@ internal partial class MainCanvas
       byte follow = (byte)(m_iTrainView > 0 || m_bTravelerView != 0 || m_bCarView != 0 ? 1 : 0);
       if (follow != 0)
         {
-        // Eye m_iVV above the followed point, m_iVH to the side, looking along its way.
+        // Eye m_iVV above the followed point and m_iVH to its right, looking along its way; a
+        // train is seen from its head, or from its tail when looking back.
         float a = m_swa[3] + 180 + m_iVR;
         if (m_iTrainView > 0)
-          a = m_iVR + TUJLib.getAngleYX360f(Train.getRY(m_iTrainIdx, 0) - Train.getRCY(m_iTrainIdx, 0), Train.getRX(m_iTrainIdx, 0) - Train.getRCX(m_iTrainIdx, 0));
-        ey = cy + FastMath.cos(a) * m_iVH;
-        ex = cx - FastMath.sin(a) * m_iVH;
+          {
+          int t = m_iTrainIdx, c = 0;
+          while (FastMath.cos(m_iVR) < 0 && Train.getRSIndex(t, c + 1) >= 0)
+            c++;
+          int fy = Train.getRY(t, c), fx = Train.getRX(t, c), dy = fy - Train.getRCY(t, c), dx = fx - Train.getRCX(t, c);
+          a = m_iVR + TUJLib.getAngleYX360f(dy, dx);
+          cy = c == 0 ? fy : fy - dy * 2;
+          cx = c == 0 ? fx : fx - dx * 2;
+          }
+        float sn = FastMath.sin(a), co = FastMath.cos(a);
+        ey = cy + sn * 3 - co * m_iVH;
+        ex = cx + co * 3 + sn * m_iVH;
         ez = cz + m_iVV;
-        cy = ey + FastMath.sin(a) * 1000;
-        cx = ex + FastMath.cos(a) * 1000;
+        cy = ey + sn * 1000;
+        cx = ex + co * 1000;
         cz = ez;
         m_g3.setPerspectiveView(2, 30000, w, h);
         }
@@ -195,6 +205,9 @@ internal partial class MainCanvas
         ez = cz + m_iVA * r;
         }
       Module1.gluLookAt(ex, ey, ez, cx, cy, cz, 0, 0, 1);
+      // The sun, high in the south-east.
+      float* sun = stackalloc float[] { 3, -5, 10, 0 };
+      Module1.glLightfv(0x4000, 0x1203, sun);
       putCursorR(g);
       if (m_prRail1 == null)
         setPrimitiveTrack();
@@ -299,7 +312,7 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// A rail in colour c; a raised one gets a deck and a pier from the ground at its start.
+    /// A rail in colour c; a raised one gets a deck and piers.
     /// </summary>
     public void putRail3D(int fz, int fy, int fx, int tz, int ty, int tx, int c, int el)
       {
@@ -310,14 +323,17 @@ internal partial class MainCanvas
       setRailColor(c);
       m_g3.renderObject3D(m_prRail2, null);
       Module1.glPopMatrix();
-      if (el <= 0)
-        return;
-      float z = (float)Map.getZ_RYX(fy, fx);
-      Module1.glPushMatrix();
-      Module1.glTranslatef(fx, fy, z);
-      Module1.glScalef(1, 1, (fz - z) / 100);
-      m_g3.renderObject3D(m_prPier, null);
-      Module1.glPopMatrix();
+      // Piers every cell along a raised rail, from the ground up.
+      for (int i = 0, n = Math.Max(1, TUJLib.getLength(fy, fx, ty, tx) / m_swa[6]); el > 0 && i < n; i++)
+        {
+        int y = fy + (ty - fy) * i / n, x = fx + (tx - fx) * i / n;
+        float z = (float)Map.getZ_RYX(y, x);
+        Module1.glPushMatrix();
+        Module1.glTranslatef(x, y, z);
+        Module1.glScalef(1, 1, (fz + (tz - fz) * i / n - z) / 100);
+        m_g3.renderObject3D(m_prPier, null);
+        Module1.glPopMatrix();
+        }
       }
 
     /// <summary>
@@ -423,6 +439,19 @@ internal partial class MainCanvas
       m_prSignalW = newQuads(0x333333, -1, 0, 0, 1, 0, 0, 1, 0, 40, -1, 0, 40, 0, -1, 0, 0, 1, 0, 0, 1, 40, 0, -1, 40);
       m_prSignalR = newQuads(0xff0000, -4, 0, 36, 4, 0, 36, 4, 0, 44, -4, 0, 44, 0, -4, 36, 0, 4, 36, 0, 4, 44, 0, -4, 44);
       m_prSignalG = newQuads(0x00ff00, -4, 0, 36, 4, 0, 36, 4, 0, 44, -4, 0, 44, 0, -4, 36, 0, 4, 36, 0, 4, 44, 0, -4, 44);
+      m_prSea.getColorArray()[0] = 0x3366aa;
+      // Cars: a box over the rails with the whole train texture on each face.
+      m_praTrain = new Primitive[5];
+      for (int i = 0; i < 5; i++)
+        {
+        m_praTrain[i] = new Primitive(4, 0x3000, 5);
+        new int[] { 0, -14, 34, 100, -14, 34, 100, 14, 34, 0, 14, 34, 0, -14, 4, 100, -14, 4, 100, -14, 34, 0, -14, 34,
+          0, 14, 4, 100, 14, 4, 100, 14, 34, 0, 14, 34, 0, -14, 4, 0, 14, 4, 0, 14, 34, 0, -14, 34,
+          100, -14, 4, 100, 14, 4, 100, 14, 34, 100, -14, 34 }.CopyTo(m_praTrain[i].getVertexArray(), 0);
+        int[] tc = m_praTrain[i].getTextureCoordArray();
+        for (int j = 0; j < 40; j += 8)
+          new int[] { 0, 15, 15, 15, 15, 0, 0, 0 }.CopyTo(tc, j);
+        }
       }
 
     public Primitive newQuads(int c, params int[] v)
