@@ -72,7 +72,12 @@ internal partial class MainCanvas
         Train.m_IncomeM[t] += f * COST_UNIT;
         Train.m_IncomeY[t] += f * COST_UNIT;
         }
-      if (t == m_iTrainIdx && m_bTrainCmd != 0)
+      if (t != m_iTrainIdx)
+        return;
+      // The head's own rail (bit 30 is flipped back in moveRail): the train stays put and its
+      // platform window follows.
+      moveRail(t, Train_rs.m_ari[Train.obj[t].m_rs] ^ 1073741824);
+      if (m_bTrainCmd != 0)
         putTrainPrm();
       }
 
