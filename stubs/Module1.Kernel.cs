@@ -123,9 +123,4 @@ internal static unsafe partial class Module1
           return null;
         }
       }
-
-    public static int InternetCloseHandle(void* h)
-      {
-      return CloseHandle(h);
-      }
   }
