@@ -64,7 +64,7 @@ public class SaveTests
       List<byte[]> s = slots(f, names);
       Assert.Equal(Enumerable.Range(0, 112).Select(i => "" + i), names);
       Assert.Equal(mc.m_la[0], BitConverter.ToInt64(s[3], 0));
-      Assert.Equal((byte[])(Array)Map.m_aTyC, s[4]);
+      Assert.Equal(Map.m_aTyC.Select(b => (byte)b), s[4]);
       Assert.Equal(Train.obj.Length, s[24].Length);
       }
 
