@@ -34,7 +34,9 @@ internal class J_String
 
     public J_String(string s)
       {
-      m_ca = (sbyte[])(Array)Encoding.Default.GetBytes(s);
+      byte[] b = Encoding.Default.GetBytes(s);
+      m_ca = new sbyte[b.Length];
+      Buffer.BlockCopy(b, 0, m_ca, 0, b.Length);
       }
 
     ~J_String()
@@ -62,7 +64,9 @@ internal class J_String
       if (m_cp == IntPtr.Zero)
         {
         m_cp = Marshal.AllocHGlobal(m_ca.Length + 1);
-        Marshal.Copy((byte[])(Array)m_ca, 0, m_cp, m_ca.Length);
+        byte[] b = new byte[m_ca.Length];
+        Buffer.BlockCopy(m_ca, 0, b, 0, b.Length);
+        Marshal.Copy(b, 0, m_cp, b.Length);
         ((sbyte*)m_cp)[m_ca.Length] = 0;
         }
       return (sbyte*)m_cp;
@@ -112,6 +116,8 @@ internal class J_String
 
     public override string ToString()
       {
-      return Encoding.Default.GetString((byte[])(Array)m_ca);
+      byte[] b = new byte[m_ca.Length];
+      Buffer.BlockCopy(m_ca, 0, b, 0, b.Length);
+      return Encoding.Default.GetString(b);
       }
   }

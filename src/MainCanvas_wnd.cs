@@ -16,6 +16,8 @@ internal partial class MainCanvas
         {
         m_tug.m_g = g;
         g.@lock();
+        if (g == m_gl)
+          Module1.glClear(0x100);
         setFontStandard();
         if (m_iState < 14)
           TUWnd2.put(m_iWndTitleBG);

@@ -107,7 +107,17 @@ internal static unsafe partial class Module1
 
     public static HFONT__* CreateFontA(int height, int width, int esc, int orient, int weight, uint italic, uint underline, uint strike, uint charset, uint outPrec, uint clipPrec, uint quality, uint pitch, sbyte* face)
       {
-      return (HFONT__*)Handles.add(new Font(FontFamily.GenericMonospace, Math.Abs(height), weight >= 700 ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel));
+      // The game lays text out at half the height a character, so the em is scaled to that
+      // advance.
+      FontStyle st = weight >= 700 ? FontStyle.Bold : FontStyle.Regular;
+      Font f = new Font(FontFamily.GenericMonospace, Math.Abs(height), st, GraphicsUnit.Pixel);
+      using (Bitmap b = new Bitmap(1, 1))
+      using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
+        {
+        float w = g.MeasureString("0000000000", f, 1000, StringFormat.GenericTypographic).Width / 10;
+        f = new Font(FontFamily.GenericMonospace, Math.Abs(height) * Math.Abs(height) / 2f / w, st, GraphicsUnit.Pixel);
+        }
+      return (HFONT__*)Handles.add(f);
       }
 
     /// <summary>
