@@ -107,12 +107,23 @@ internal partial class MainCanvas
       return -1;
       }
 
+    /// <summary>
+    /// A key let go before any tick saw it is released after the next tick's scan.
+    /// </summary>
+    private readonly byte[] m_btaKeyUp = new byte[512];
+
     private void setKey(Keys k, byte down)
       {
       Module1.s_baKeyDown[(int)k & 255] = down != 0;
       int sc = getScanCode(k);
-      if (sc >= 0)
-        m_btaKey[sc] = down;
+      if (sc < 0)
+        return;
+      if (down != 0)
+        m_btaKey[sc] = m_btaKeyUp[sc] = 2;
+      else if (m_btaKeyUp[sc] == 2)
+        m_btaKeyUp[sc] = 1;
+      else
+        m_btaKey[sc] = 0;
       }
 
     protected override void OnKeyDown(KeyEventArgs e)
@@ -208,6 +219,12 @@ internal partial class MainCanvas
       int ms = (int)(now - m_dwLastRefresh);
       m_dwLastRefresh = now;
       m_scanKey(ms);
+      for (int i = 0; i < 512; i++)
+        {
+        if (m_btaKeyUp[i] == 1)
+          m_btaKey[i] = 0;
+        m_btaKeyUp[i] = 0;
+        }
       execState(ms);
       if (m_iMouseL < 0)
         m_iMouseL = 0;
