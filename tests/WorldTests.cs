@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 [Collection("game")]
@@ -125,5 +127,163 @@ public class WorldTests
       Block.addOP(1, 1, 2);
       Block.addOP(0, 1, 5);
       Assert.Equal(new[] { 1, 0 }, new int[] { Block.isHouse(3), Block.isHouse(1) });
+      }
+
+    /// <summary>
+    /// Picks the rows in turn in the open window, then in each window the last row opened.
+    /// </summary>
+    static void rows(MainCanvas mc, params int[] r)
+      {
+      foreach (int row in r)
+        {
+        int w = mc.m_iaStack[mc.m_iStack - 1];
+        for (int k = 0; TUWnd2.m_ia2Pos[w] != row; k++)
+          {
+          Assert.True(k < 30, "row " + row + " of window " + w + " at " + TUWnd2.m_ia2Pos[w]);
+          Game.press(mc, Keys.Down);
+          }
+        Game.press(mc, Keys.Enter);
+        }
+      }
+
+    static MainCanvas play(MainCanvas mc, int row)
+      {
+      rows(mc, 0, row);
+      for (int k = 0; mc.m_iState != 17; k++)
+        {
+        Assert.True(k < 100, "state " + mc.m_iState);
+        Game.tick(mc);
+        }
+      return mc;
+      }
+
+    /// <summary>
+    /// Opens the command menu, picks the rows, and confirms the tool on each cell given.
+    /// </summary>
+    static void use(MainCanvas mc, int[] r, params int[] cells)
+      {
+      if (r.Length > 0)
+        Game.press(mc, Keys.Add);
+      rows(mc, r);
+      for (int i = 0; i < cells.Length; i += 2)
+        {
+        mc.m_swa[4] = (short)cells[i];
+        mc.m_swa[5] = (short)cells[i + 1];
+        mc.setRYXfromAYX();
+        Game.tick(mc);
+        Game.press(mc, Keys.Enter);
+        }
+      }
+
+    static int count(params int[] t)
+      {
+      return Map.m_aTyp.Count(c => t.Contains(c));
+      }
+
+    [Fact]
+    public void NewGameRows()
+      {
+      // Map options: 128 cells, mesh 50, time scale 3; then New game, Towns.
+      MainCanvas mc = Game.start();
+      rows(mc, 1, 0, 0);
+      rows(mc, 1, 0);
+      rows(mc, 2, 3);
+      Game.press(mc, Keys.Escape);
+      play(mc, 0);
+      Assert.Equal(new[] { 128, 128, 6400, 50, 3 }, new[] { Map.m_my, Map.m_mx, Map.getRYMax(), mc.m_swa[6], mc.m_sba[17] });
+      Assert.True(count(5) > 200 && count(Enumerable.Range(8, 16).ToArray()) > 300 && Crossing.m_my.Length > 0);
+      Assert.Equal(288, Enumerable.Range(0, Building.size()).Sum(i => Building.isValid(i)));
+      Assert.Equal(0, mc.m_la[1]);
+      mc = play(Game.start(), 2);
+      Assert.Equal(256 * 256, count(4));
+      Assert.Equal(1000000, mc.m_la[1]);
+      // The demo line: platforms and two station buildings, each seeding four road heads.
+      mc = play(Game.start(), 1);
+      Assert.Equal(new[] { 2, 8 }, new[] { count(24), Enumerable.Range(0, RoadExtend.size()).Sum(i => RoadExtend.isValid(i)) });
+      Assert.True(count(6) > 100 && mc.m_la[1] <= 100000);
+      }
+
+    [Fact]
+    public void RoadsTakeTheirShapeFromTheirNeighbours()
+      {
+      MainCanvas mc = play(Game.start(), 2);
+      mc.setMapVal_byx(1, 1, 40);
+      long f = mc.m_la[1], p = mc.getPrice(10, 10);
+      use(mc, new[] { 5, 0 }, 10, 10, 10, 11, 9, 10, 11, 10, 10, 9);
+      Assert.Equal(new[] { 23, 12, 10, 16, 9 }, new int[] { mc.getMapTyp(10, 10), mc.getMapTyp(10, 11), mc.getMapTyp(9, 10), mc.getMapTyp(11, 10), mc.getMapTyp(10, 9) });
+      Assert.Equal(new short[] { 10, 10 }, new[] { Crossing.m_my[0], Crossing.m_mx[0] });
+      Assert.True(p > 0);
+      Assert.Equal(f - 5 * p, mc.m_la[1]);
+      // A road cell cannot take another road: no change, no charge.
+      use(mc, new int[0], 10, 11);
+      Assert.Equal(new long[] { 12, f - 5 * p }, new long[] { mc.getMapTyp(10, 11), mc.m_la[1] });
+      use(mc, new[] { 5, 1 }, 10, 11, 20, 20);
+      Assert.Equal(new[] { 3, 22, 4 }, new int[] { mc.getMapTyp(10, 11), mc.getMapTyp(10, 10), mc.getMapTyp(20, 20) });
+      Assert.Equal(f - 5 * p, mc.m_la[1]);
+      }
+
+    [Fact]
+    public void BuyAndSellLand()
+      {
+      MainCanvas mc = play(Game.start(), 2);
+      mc.setMapVal_byx(2, 2, 40);
+      long f = mc.m_la[1], v = mc.getLandValue_myx(16, 16);
+      use(mc, new[] { 4, 0 }, 16, 16, 17, 18);
+      Assert.Equal(6, count(2));
+      Assert.Equal(new[] { f - 6 * v, 6 * v }, new[] { mc.m_la[1], mc.m_la[7] });
+      // Owned cells in the region are not bought again.
+      use(mc, new int[0], 17, 17, 18, 18);
+      Assert.Equal(new[] { 8, 2 }, new[] { count(2), mc.getMapTyp(18, 17) });
+      Assert.Equal(new[] { f - 8 * v, 8 * v }, new[] { mc.m_la[1], mc.m_la[7] });
+      use(mc, new[] { 4, 1 }, 16, 16, 16, 19);
+      Assert.Equal(new[] { 5, 3, 3, 4 }, new[] { count(2), mc.getMapTyp(16, 18), count(3), mc.getMapTyp(16, 19) });
+      Assert.Equal(new[] { f - 8 * v + 3 * v * 95 / 100, 5 * v }, new[] { mc.m_la[1], mc.m_la[7] });
+      }
+
+    [Fact]
+    public void BuildAndDemolishOwnBuildings()
+      {
+      MainCanvas mc = play(Game.start(), 2);
+      mc.setMapVal_byx(3, 3, 40);
+      long f = mc.m_la[1], c = mc.getConstructionCost(27), p = mc.getPrice(25, 25);
+      use(mc, new[] { 4, 2, 2 }, 25, 25);
+      Assert.Equal(new long[] { 27, 1, f - c - p }, new long[] { mc.getMapTyp(25, 25), Building.isOwner(25, 25), mc.m_la[1] });
+      mc.constructBuilding(26, 26, 40, -1);
+      use(mc, new[] { 4, 3 }, 25, 25, 26, 26);
+      Assert.Equal(new long[] { 3, 0, f - c - p - c / 10 }, new long[] { mc.getMapTyp(25, 25), Building.isOwner(25, 25), mc.m_la[1] });
+      // A town building is not the player's to demolish.
+      Assert.Equal(40, mc.getMapTyp(26, 26));
+      Assert.DoesNotContain((short)Building.searchIndex(26, 26), Property.m_bi);
+      }
+
+    [Fact]
+    public void TownsGrowAroundStationsAndDecline()
+      {
+      MainCanvas mc = play(Game.start(), 1);
+      for (int b = 0; b < Block.m_swLVC.Length; b++)
+        mc.setMapVal_byx(b / Sub.m_iBX, b % Sub.m_iBX, 30);
+      int[] road = Enumerable.Range(8, 16).ToArray(), house = Enumerable.Range(25, 12).ToArray(), office = Enumerable.Range(37, 12).ToArray();
+      int r = count(road), h = count(house), o = count(office);
+      for (int k = 0; k < 300; k++)
+        {
+        for (int st = 0; st < Station.size(); st++)
+          Station.m_PDH[st] = Station.m_PDO[st] = 100000;
+        mc.develop();
+        }
+      Assert.True(count(road) > r && count(house) > h + 20 && count(office) > o + 20);
+      Assert.Equal(count(house) + count(office), Enumerable.Range(0, Building.size()).Sum(i => Building.isValid(i)));
+      // Blocks whose houses find no trips lose them; offices stay.
+      h = count(house);
+      o = count(office);
+      for (int k = 0; k < 3000; k++)
+        {
+        for (int b = 0; b < Block.m_swLVC.Length; b++)
+          {
+          Block.m_swC[2 * b] = -1;
+          Block.m_swC[2 * b + 1] = 0;
+          }
+        mc.renewPassenger(0);
+        }
+      Assert.True(count(house) < h && count(office) == o);
       }
   }
