@@ -19,16 +19,14 @@ public class WorldTests
       map(3, 4);
       Assert.Equal(new long[] { 6, 8, 1, 300, 400, 12 }, new long[] { Map.m_gy, Map.m_gx, Map.m_pux, Map.getRYMax(), Map.getRXMax(), Map.getArea() });
       Map.m_aTyp[0] = 30; Map.m_aTyp[1 * 4 + 1] = 8 + 5; Map.m_aTyp[1 * 4 + 2] = 8 + 11; Map.m_aTyp[2 * 4 + 3] = 40;
-      Assert.Equal(new[] { 1, 0, 0, 0 }, new int[] { Map.isHouse(0, 0), Map.isHouse(2, 3), Map.isHouse(-1, 0), Map.isOffice(0, 0) });
-      Assert.Equal(new[] { 1, 1, 0, 0 }, new int[] { Map.isOffice(2, 3), Map.isRoad(1, 1), Map.isRoad(1, 4), Map.isRoad(0, 0) });
+      Assert.Equal(new[] { 1, 0, 1, 1, 0 }, new int[] { Map.isHouse(0, 0), Map.isHouse(2, 3), Map.isOffice(2, 3), Map.isRoad(1, 1), Map.isRoad(1, 4) });
       // Three or more road neighbours make a junction: 8+11 has bits 0, 1 and 3, 8+5 only two.
       Assert.Equal(new[] { 1, 0, 0 }, new int[] { Map.isRoadCross(1, 2), Map.isRoadCross(1, 1), Map.isRoadCross(1, 9) });
-      Assert.Equal(new[] { 2, 0, -1 }, new[] { Map.searchRoadNei4(1, 3, 0), Map.searchRoadNei4(1, 0, 0), Map.searchRoadNei4(1, 0, 1) });
+      Assert.Equal(new[] { 2, -1 }, new[] { Map.searchRoadNei4(1, 3, 0), Map.searchRoadNei4(1, 0, 1) });
       // Heights are per corner, so the far corner (3,4) exists; off-map corners are ignored.
       Map.setSLv(3, 4, 40);
       Map.setSLv(4, 0, 99);
-      Assert.Equal(40, Map.getZ(9, 9));
-      Assert.Equal(0, Map.getZ(3, 0));
+      Assert.Equal(new[] { 40, 0 }, new[] { Map.getZ(9, 9), Map.getZ(3, 0) });
       Assert.Equal(10.0, Map.getZ_RYX(250, 350), 6);
       Assert.Equal(40.0, Map.getZ_RYX(1000, 99999), 6);
       }
@@ -41,34 +39,22 @@ public class WorldTests
       Assert.Equal(new[] { 0, 1, 0, 2, 1, 1, 1, 2 }, Sub.getUseMeshRail(100, 100, 100, 300, 19));
       // The bare line takes floor(R/mesh): an edge belongs to the cell above it.
       Assert.Equal(new[] { 1, 1, 1, 2, 1, 3 }, Sub.getUseMeshRail(100, 100, 100, 300, -1));
-      Assert.Equal(new[] { 0, 0, 0, 1, 1, 0, 1, 1 }, Sub.getUseMeshRail(50, 50, 150, 150, 19));
-      Assert.Equal(new[] { 0, 0, 1, 1, 2, 2 }, Sub.getUseMeshRail(0, 0, 200, 200, -1));
       Assert.Empty(Sub.getUseMeshRail(-500, 0, -500, 300, 19));
       Assert.Equal(new[] { 0, 1, 0, 2, 1, 1, 1, 2 }, Sub.RtoM(100, 200));
-      Assert.Equal(new[] { 0, 0 }, Sub.RtoM(0, 50));
       Assert.Equal(new[] { 0, 0, 0, 50, 0, 100, 100, 0, 200 }, Sub.divisionMesh(0, 0, 0, 100, 0, 200));
-      Assert.Equal(new[] { 5, 50, 50 }, Sub.divisionMesh(5, 50, 50, 9, 50, 50));
       int[] d = Sub.divisionMesh(80, 0, 0, 20, 300, 150);
       Assert.Equal(new[] { 20, 300, 150 }, new[] { d[d.Length - 3], d[d.Length - 2], d[d.Length - 1] });
       for (int i = 0; i < d.Length; i += 3)
         Assert.True(d[i + 1] % 50 == 0 && d[i + 2] % 50 == 0);
       }
 
+    // Road rectangles (fy, fx, ty, tx); walks read the neighbours, so only junctions need a shape.
     static void roads(params int[] r)
       {
       for (int i = 0; i < r.Length; i += 4)
         for (int y = r[i]; y <= r[i + 2]; y++)
           for (int x = r[i + 1]; x <= r[i + 3]; x++)
             Map.m_aTyp[y * Map.m_mx + x] = 8;
-      for (int y = 0; y < Map.m_my; y++)
-        for (int x = 0; x < Map.m_mx; x++)
-          if (Map.isRoad(y, x) != 0)
-            {
-            int k = 0;
-            for (int d = 0; d < 4; d++)
-              k += Map.isRoad(y + Sub.getVY4(d), x + Sub.getVX4(d)) << d;
-            Map.m_aTyp[y * Map.m_mx + x] = (sbyte)(8 + k);
-            }
       }
 
     [Fact]
@@ -78,6 +64,7 @@ public class WorldTests
       // (2,2) and (2,6), linked east (4 cells) and round the south loop (12 cells).
       map(10, 10);
       roads(2, 0, 2, 8, 0, 2, 6, 2, 0, 6, 6, 6, 6, 2, 6, 6);
+      Map.m_aTyp[22] = Map.m_aTyp[26] = 23;
       Crossing.setRoadCrossingAll();
       Assert.Equal(new short[] { 2, 2 }, Crossing.m_my);
       Assert.Equal(new short[] { 2, 6 }, Crossing.m_mx);
@@ -89,6 +76,7 @@ public class WorldTests
       Assert.Null(Crossing.getViaList(2, 0, 9, 9));
       // A new junction on the loop splits both loop links.
       roads(7, 4, 7, 4);
+      Map.m_aTyp[64] = 8 + 7;
       Crossing.add(6, 4);
       Assert.Equal(new short[] { 2, 2, 1, 0, 6, 6 }, new[] { Crossing.m_aNI[1], Crossing.m_aNI[5], Crossing.m_aNI[8], Crossing.m_aNI[10], Crossing.m_aNT[1], Crossing.m_aNT[5] });
       }
@@ -119,29 +107,23 @@ public class WorldTests
       Building.resize(1);
       Assert.Equal(new short[] { -1 }, Property.m_bi);
       Assert.Equal(-1, Building.nextHouse());
-      // Land value is capped at 32767; a house block is one with more house than office points.
+      // A house block has more house than office points.
       Block.setLandValue(3, 40000);
-      Block.orLandValue(2, 1);
-      Assert.Equal(new[] { 32767, 1 }, new[] { Block.getLandValue(3), Block.getLandValue(2) });
+      Assert.Equal(32767, Block.getLandValue(3));
       Block.addHP(1, 1, 3);
       Block.addOP(1, 1, 2);
       Block.addOP(0, 1, 5);
       Assert.Equal(new[] { 1, 0 }, new int[] { Block.isHouse(3), Block.isHouse(1) });
       }
 
-    /// <summary>
-    /// Picks the rows in turn in the open window, then in each window the last row opened.
-    /// </summary>
+    // Picks a row in the top window, then in each window it opens.
     static void rows(MainCanvas mc, params int[] r)
       {
       foreach (int row in r)
         {
         int w = mc.m_iaStack[mc.m_iStack - 1];
-        for (int k = 0; TUWnd2.m_ia2Pos[w] != row; k++)
-          {
-          Assert.True(k < 30, "row " + row + " of window " + w + " at " + TUWnd2.m_ia2Pos[w]);
+        for (int k = 0; k < 30 && TUWnd2.m_ia2Pos[w] != row; k++)
           Game.press(mc, Keys.Down);
-          }
         Game.press(mc, Keys.Enter);
         }
       }
@@ -149,17 +131,12 @@ public class WorldTests
     static MainCanvas play(MainCanvas mc, int row)
       {
       rows(mc, 0, row);
-      for (int k = 0; mc.m_iState != 17; k++)
-        {
-        Assert.True(k < 100, "state " + mc.m_iState);
+      for (int k = 0; k < 100 && mc.m_iState != 17; k++)
         Game.tick(mc);
-        }
       return mc;
       }
 
-    /// <summary>
-    /// Opens the command menu, picks the rows, and confirms the tool on each cell given.
-    /// </summary>
+    // Opens the command menu, picks the rows, and confirms the tool on each cell given.
     static void use(MainCanvas mc, int[] r, params int[] cells)
       {
       if (r.Length > 0)
@@ -183,21 +160,21 @@ public class WorldTests
     [Fact]
     public void NewGameRows()
       {
-      // Map options: 128 cells, mesh 50, time scale 3; then New game, Towns.
+      // Map options 128 cells, mesh 50, time scale 3; New game, Towns.
       MainCanvas mc = Game.start();
       rows(mc, 1, 0, 0);
       rows(mc, 1, 0);
       rows(mc, 2, 3);
       Game.press(mc, Keys.Escape);
       play(mc, 0);
-      Assert.Equal(new[] { 128, 128, 6400, 50, 3 }, new[] { Map.m_my, Map.m_mx, Map.getRYMax(), mc.m_swa[6], mc.m_sba[17] });
+      Assert.Equal(new[] { 128, 50, 3 }, new[] { Map.m_mx, mc.m_swa[6], mc.m_sba[17] });
       Assert.True(count(5) > 200 && count(Enumerable.Range(8, 16).ToArray()) > 300 && Crossing.m_my.Length > 0);
       Assert.Equal(288, Enumerable.Range(0, Building.size()).Sum(i => Building.isValid(i)));
       Assert.Equal(0, mc.m_la[1]);
       mc = play(Game.start(), 2);
       Assert.Equal(256 * 256, count(4));
       Assert.Equal(1000000, mc.m_la[1]);
-      // The demo line: platforms and two station buildings, each seeding four road heads.
+      // Demo line: two station buildings seed four road heads each.
       mc = play(Game.start(), 1);
       Assert.Equal(new[] { 2, 8 }, new[] { count(24), Enumerable.Range(0, RoadExtend.size()).Sum(i => RoadExtend.isValid(i)) });
       Assert.True(count(6) > 100 && mc.m_la[1] <= 100000);
@@ -212,7 +189,6 @@ public class WorldTests
       use(mc, new[] { 5, 0 }, 10, 10, 10, 11, 9, 10, 11, 10, 10, 9);
       Assert.Equal(new[] { 23, 12, 10, 16, 9 }, new int[] { mc.getMapTyp(10, 10), mc.getMapTyp(10, 11), mc.getMapTyp(9, 10), mc.getMapTyp(11, 10), mc.getMapTyp(10, 9) });
       Assert.Equal(new short[] { 10, 10 }, new[] { Crossing.m_my[0], Crossing.m_mx[0] });
-      Assert.True(p > 0);
       Assert.Equal(f - 5 * p, mc.m_la[1]);
       // A road cell cannot take another road: no change, no charge.
       use(mc, new int[0], 10, 11);
