@@ -13,7 +13,20 @@ internal partial class MainCanvas
     /// </summary>
     public void paintMap(Graphics g)
       {
-      if (m_iState != 17 || m_bPutMap != 0)
+      if (m_iState == 17 && m_bPutMap == 0 && m_sba[5] >= 2)
+        {
+        paint3D(g);
+        return;
+        }
+      // 2D is drawn in painter's order with the depth test off, so the 2D depth counter only has
+      // to stay inside the clip range.
+      int ds = m_gl.m_iDSCnt;
+      new Graphics3D(0f, 0f, 0.4f);
+      Module1.glDisable(GL_DEPTH_TEST);
+      m_gl.m_iDSCnt = -32000;
+      if (m_iState == 17 && m_bPutMap == 0)
+        paint2D(g);
+      else
         {
         putMapS(g);
         // Pre-run progress: m_iIdx goes from 0 to -31 as the 32 days pass.
@@ -22,12 +35,9 @@ internal partial class MainCanvas
           m_tug.setColor(0xffffff);
           g.fillRect(0, Frame.getHeight() - 6, Frame.getWidth() * -m_iIdx / 32, 6);
           }
-        return;
         }
-      if (m_sba[5] < 2)
-        paint2D(g);
-      else
-        paint3D(g);
+      m_gl.m_iDSCnt = ds;
+      Module1.glEnable(GL_DEPTH_TEST);
       }
 
     /// <summary>
@@ -51,15 +61,11 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Simple 2D and 2D: the frame is drawn in painter's order with the depth test off, so the
-    /// 2D depth counter only has to stay inside the clip range.
+    /// Simple 2D and 2D: cells (or the sketch and its outlines), rails, signals, trains, cursor.
     /// </summary>
     public void paint2D(Graphics g)
       {
       int w = Frame.getWidth(), h = Frame.getHeight(), bs = m_iBlockSize, m = m_swa[6];
-      int ds = m_gl.m_iDSCnt;
-      new Graphics3D(0f, 0f, 0.4f);
-      Module1.glDisable(GL_DEPTH_TEST);
       int xa = getSXfromRX(0), xb = getSXfromRX(m * m_swa[1]), ya = getPYfromRY(m * m_swa[0]), yb = getPYfromRY(0);
       if (m_bPutSketch != 0)
         putSketch(Math.Max(0, xa), Math.Max(0, ya), Math.Min(w, xb), Math.Min(h, yb));
@@ -109,8 +115,6 @@ internal partial class MainCanvas
         }
       if (m_bBuyTrain != 0 || m_bBunkiDia != 0)
         drawArrow();
-      m_gl.m_iDSCnt = ds;
-      Module1.glEnable(GL_DEPTH_TEST);
       }
 
     /// <summary>
@@ -127,6 +131,7 @@ internal partial class MainCanvas
       Module1.glMatrixMode(0x1700);
       Module1.glLoadIdentity();
       Module1.glBindTexture(GL_TEXTURE_2D, (uint)m_hBMP);
+      Module1.glTexParameteri(GL_TEXTURE_2D, 0x2801, 0x2601);
       Module1.glEnable(GL_TEXTURE_2D);
       Module1.glColor3f(1, 1, 1);
       Module1.glBegin(7);
@@ -177,6 +182,7 @@ internal partial class MainCanvas
           a = m_iVR + TUJLib.getAngleYX360f(dy, dx);
           cy = c == 0 ? fy : fy - dy * 2;
           cx = c == 0 ? fx : fx - dx * 2;
+          cz = Train.getRZ(t, c);
           }
         float sn = FastMath.sin(a), co = FastMath.cos(a);
         ey = cy + sn * 3 - co * m_iVH;
