@@ -89,7 +89,7 @@ internal partial class MainCanvas
       for (int i = 0; i < Rail.m_iaPutList.Length; i += 9)
         putRail2D(i);
       for (int rn = 0; rn < Rail.size(); rn++)
-        if (Rail.isValid(rn) != 0)
+        if (Rail.isValid(rn) != 0 && isScreen(getPYfromRY(Rail.m_iFY[rn]), getSXfromRX(Rail.m_iFX[rn])) != 0)
           putSignal2D(rn);
       // Cars run from their front point back past their centre; black edges part them.
       int tw = Math.Min(28, Math.Max(5, bs * 2 / 3));
