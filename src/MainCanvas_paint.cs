@@ -113,7 +113,7 @@ internal partial class MainCanvas
         m_tug.setColor(0);
         g.drawRect(sx + 1, py + 1, bs - 3, bs - 3);
         }
-      if (m_bBuyTrain != 0 || m_bBunkiDia != 0)
+      if (m_bBuyTrain == 2 || m_bBunkiDia != 0)
         drawArrow();
       }
 
@@ -284,7 +284,7 @@ internal partial class MainCanvas
       if (m_bCursorR != 0)
         {
         Module1.glTranslatef(m_sdwa[14], m_sdwa[13], m_sdwa[12]);
-        if (m_bBuyTrain != 0 || m_bBunkiDia != 0)
+        if (m_bBuyTrain == 2 || m_bBunkiDia != 0)
           {
           Module1.glRotatef(TUJLib.getAngleYX360f(m_iArrowY, m_iArrowX), 0, 0, 1);
           m_g3.renderObject3D(m_prArrow, null);

@@ -11,10 +11,41 @@ using Xunit;
 [Collection("game")]
 public class PaintTests
   {
-    private static MainCanvas play()
+    /// <summary>
+    /// Picks the given rows of the open menu and of each menu it opens, with the arrow keys and
+    /// Enter.
+    /// </summary>
+    private static void choose(MainCanvas mc, params int[] rows)
+      {
+      foreach (int r in rows)
+        {
+        int w = mc.m_iaStack[mc.m_iStack - 1];
+        while (TUWnd2.m_ia2Pos[w] != r)
+          Game.press(mc, TUWnd2.m_ia2Pos[w] < r ? Keys.Down : Keys.Up);
+        Game.press(mc, Keys.Enter);
+        }
+      }
+
+    /// <summary>
+    /// In play: Esc opens the command menu; Function is its row 6.
+    /// </summary>
+    private static void function(MainCanvas mc, params int[] rows)
+      {
+      Game.press(mc, Keys.Escape);
+      choose(mc, 6);
+      choose(mc, rows);
+      while (mc.m_iStack > 0)
+        Game.press(mc, Keys.Escape);
+      }
+
+    /// <summary>
+    /// New game from the title menu: towns (row 0) or the demo line with track, stations and a
+    /// train after a month's pre-run (row 1).
+    /// </summary>
+    private static MainCanvas play(int row = 1)
       {
       MainCanvas mc = Game.start();
-      mc.startScenario(1);
+      choose(mc, 0, row);
       for (int i = 0; i < 400 && mc.m_iState != 17; i++)
         Game.tick(mc);
       Assert.Equal(17, mc.m_iState);
@@ -66,7 +97,7 @@ public class PaintTests
     public void BrowsingMovesThePictureWithZoomDragAndRotation()
       {
       MainCanvas mc = play();
-      mc.to2D();
+      function(mc, 0, 1);
       // Half a cell behind the cursor the line starts and no train stands: in 2D the centre of
       // the track there is the black core of the rail.
       int ry = Rail.m_iFY[0], rx = (Rail.m_iFX[0] + mc.m_sdwa[14]) / 2;
@@ -83,7 +114,7 @@ public class PaintTests
       Assert.InRange(p2.X - p1.X, 39, 41);
       Assert.InRange(p2.Y - p1.Y, 29, 31);
       Assert.Equal(0, show(mc)[p2.X, p2.Y]);
-      mc.toQV2();
+      function(mc, 0, 2);
       int[,] a = show(mc);
       Game.press(mc, Keys.F8);
       int[,] b = show(mc);
@@ -108,7 +139,7 @@ public class PaintTests
         if (mc.m_sba[5] < 2)
           Assert.Equal(mc.m_sba[5] == 0 ? 0xffffff : 0, v[mc.m_sba[5]][p.X, p.Y]);
         }
-      mc.toQV3();
+      function(mc, 0, 3);
       v[3] = show(mc);
       mc.m_iTrainIdx = 0;
       mc.startTrainView(1);
@@ -121,14 +152,15 @@ public class PaintTests
       // the sky shows above the horizon.
       Assert.Contains(0x225511, v[2].Cast<int>());
       Assert.DoesNotContain(0x225511, v[3].Cast<int>());
-      Assert.Equal(0xcce6ff, v[5][400, 20]);
+      Assert.Equal(0xcce6ff, v[5][400, 100]);
       }
 
     [Fact]
     public void WholeMapShowsTheTownsAndFollowsTheView()
       {
       MainCanvas mc = play();
-      mc.m_bPutMap = 1;
+      function(mc, 0, 5);
+      Assert.Equal(1, mc.m_bPutMap);
       int[,] a = show(mc);
       int h = 400 - Map.m_mx / 2, k = 300 + Map.m_my / 2 - 1, my = 0, mx = 0;
       while (mc.getMapTyp(my, mx) < 25 || mc.getMapTyp(my, mx) > 36)
@@ -158,7 +190,7 @@ public class PaintTests
     [Fact]
     public void AChangedCellIsRebuiltIn3D()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = play(0);
       int[,] a = show(mc);
       int my = mc.m_swa[4] - 2, mx = mc.m_swa[5];
       while (mc.getMapTyp(my, mx) != 4)
@@ -171,7 +203,7 @@ public class PaintTests
     public void TheSketchShowsUnderTheMapWithOutlinedCells()
       {
       MainCanvas mc = play();
-      mc.to2D();
+      function(mc, 0, 1);
       string fn = System.IO.Path.GetTempFileName();
       byte[] bmp = new byte[54 + 8 * 8 * 3];
       new byte[] { 66, 77 }.CopyTo(bmp, 0);
@@ -198,7 +230,7 @@ public class PaintTests
             }
         };
       t.Start();
-      mc.loadSketch();
+      function(mc, 6, 0);
       System.IO.File.Delete(fn);
       Assert.Equal(1, mc.m_bPutSketch);
       int[,] a = show(mc);
@@ -208,7 +240,8 @@ public class PaintTests
       int x = mc.getSXfromMX(mx), y = mc.getPYfromMY(my) - mc.m_iBlockSize + 1, s = mc.m_iBlockSize;
       Assert.Equal(0x3366ff, a[x + s / 2, y + s / 2]);
       Assert.Equal(0x3366ff, a[x + 1, y + 1]);
-      mc.m_sba[11] = 1;
+      function(mc, 4, 2);
+      Assert.Equal(1, mc.m_sba[11]);
       a = show(mc);
       Assert.Equal(0x3366ff, a[x + s / 2, y + s / 2]);
       Assert.Equal(0x225511, a[x + 1, y + 1]);
