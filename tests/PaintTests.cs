@@ -59,10 +59,12 @@ public class PaintTests
       }
 
     /// <summary>
-    /// The frame after the next tick (which renews the put area), as 0xRRGGBB pixels.
+    /// The frame after the next tick (which renews the put area once the last frame is
+    /// painted), as 0xRRGGBB pixels.
     /// </summary>
     private static int[,] show(MainCanvas mc)
       {
+      Game.paint(mc);
       mc.m_bRepaint = 1;
       Game.tick(mc);
       Bitmap b = Game.paint(mc);
