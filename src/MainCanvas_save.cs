@@ -132,12 +132,13 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Menu action (job 5): the ID, the password and the nickname are typed one after another.
+    /// Menu action (job 5), the Login rows: 0 the ID, 1 the password, 2 the nickname, typed in the
+    /// text entry.
     /// </summary>
-    public void login()
+    public void login(int row)
       {
-      m_iLogin = 1;
-      openIME(toString(LoginID));
+      m_iLogin = row + 1;
+      openIME(row == 0 ? toString(LoginID) : row == 1 ? toString(LoginPass) : m_sNickName);
       }
 
     /// <summary>
@@ -173,20 +174,14 @@ internal partial class MainCanvas
       {
       if (m_iLogin != 0 && m_b2IME == 3)
         {
-        m_b2IME = 0;
         if (m_iLogin == 1)
           setSByteA(LoginID, m_sIME);
         else if (m_iLogin == 2)
           setSByteA(LoginPass, m_sIME);
         else
-          {
           m_sNickName = new J_String(m_sIME);
-          m_bLogin = 1;
-          m_iLogin = 0;
-          return;
-          }
-        m_iLogin++;
-        openIME(m_iLogin == 2 ? toString(LoginPass) : m_sNickName);
+        m_b2IME = m_iLogin = 0;
+        m_bLogin = 1;
         }
       if (m_bSend == 0)
         return;

@@ -49,6 +49,11 @@ public class SaveTests
       return r;
       }
 
+    static string msg(MainCanvas mc)
+      {
+      return TUW_Text.m_sa[TUWnd.getText(mc.m_iWndMsg, 0)].ToString();
+      }
+
     static string temp()
       {
       return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sav");
@@ -66,6 +71,7 @@ public class SaveTests
       Assert.Equal(mc.m_la[0], BitConverter.ToInt64(s[3], 0));
       Assert.Equal(Map.m_aTyC.Select(b => (byte)b), s[4]);
       Assert.Equal(Train.obj.Length, s[24].Length);
+      File.Delete(f);
       }
 
     [Fact]
@@ -82,6 +88,7 @@ public class SaveTests
       Assert.Equal(saved, snap(mc));
       Game.tick(mc, 10);
       Assert.True(mc.m_la[0] > (long)saved[0]);
+      File.Delete(f);
       }
 
     [Fact]
@@ -103,16 +110,24 @@ public class SaveTests
       Assert.Equal(sl.Take(sl.Length / 2), Map.m_aSLC.Take(sl.Length / 2));
       Assert.All(Map.m_aSLC.Skip(sl.Length / 2 + 1), z => Assert.Equal(0, z));
       Assert.Equal(0, Train.size());
+      File.Delete(f);
+      }
+
+    static void login(MainCanvas mc)
+      {
+      string[] s = { "alice", "secret", "Al" };
+      for (int i = 0; i < 3; i++)
+        {
+        mc.login(i);
+        Game.type(mc, s[i]);
+        }
       }
 
     [Fact]
     public void LoginIsKept()
       {
       MainCanvas mc = Game.start();
-      mc.login();
-      Game.type(mc, "alice");
-      Game.type(mc, "secret");
-      Game.type(mc, "Al");
+      login(mc);
       Assert.Equal("alice", mc.toString(mc.LoginID).ToString());
       Assert.Equal("secret", mc.toString(mc.LoginPass).ToString());
       Assert.Equal("Al", mc.m_sNickName.ToString());
@@ -132,12 +147,10 @@ public class SaveTests
       MainCanvas.m_sServer = new UriBuilder(u) { Port = ((IPEndPoint)l.LocalEndpoint).Port }.ToString();
       l.Stop();
       MainCanvas mc = play();
-      mc.login();
-      Game.type(mc, "alice");
-      Game.type(mc, "secret");
-      Game.type(mc, "Al");
+      login(mc);
       long date = mc.m_la[0];
       mc.sendGame();
+      Assert.Equal("Cannot reach the server", msg(mc));
       Assert.Equal(0, mc.m_bSend);
       Game.tick(mc, 5);
       Assert.True(mc.m_la[0] > date);
@@ -157,10 +170,13 @@ public class SaveTests
           Game.tick(mc);
         Assert.Equal("id=alice&pass=secret&apl=tu&cmd=save&nick=Al", File.ReadAllText(Path.Combine(dir, "1.txt")));
         Assert.Equal(File.ReadAllBytes(f), File.ReadAllBytes(Path.Combine(dir, "1.sav")));
+        Assert.Equal("Game sent", msg(mc));
+        File.Delete(f);
         }
       finally
         {
         p.Kill();
+        Directory.Delete(dir, true);
         }
       }
   }
