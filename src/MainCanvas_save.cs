@@ -92,7 +92,7 @@ internal partial class MainCanvas
         SPWrite(dos, m, -1);
       dos.close();
       m_lSaveDT = m_la[0];
-      putMsg(new J_String("Game saved"), 100);
+      putMsg(new J_String("Game saved"), 3000);
       }
 
     /// <summary>
@@ -154,7 +154,7 @@ internal partial class MainCanvas
         }
       catch (IOException)
         {
-        putMsg(new J_String("Cannot reach the server"), 100);
+        putMsg(new J_String("Cannot reach the server"), 3000);
         return;
         }
       m_hcSend.setRequestMethod(HttpConnection.POST);
@@ -190,6 +190,6 @@ internal partial class MainCanvas
         return;
       m_bSend = 0;
       saveGameNet_read_close(m_hcSend);
-      putMsg(new J_String("Game sent"), 100);
+      putMsg(new J_String("Game sent"), 3000);
       }
   }
