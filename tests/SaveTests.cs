@@ -166,7 +166,7 @@ public class SaveTests
         string f = temp();
         mc.saveGame(new J_String(f));
         mc.sendGame();
-        while (mc.m_bSend != 0)
+        for (int i = 0; i < 1000 && mc.m_bSend != 0; i++)
           Game.tick(mc);
         Assert.Equal("id=alice&pass=secret&apl=tu&cmd=save&nick=Al", File.ReadAllText(Path.Combine(dir, "1.txt")));
         Assert.Equal(File.ReadAllBytes(f), File.ReadAllBytes(Path.Combine(dir, "1.sav")));
