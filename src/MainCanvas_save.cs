@@ -9,7 +9,7 @@ internal partial class MainCanvas
     /// <summary>
     /// The server's address, the "server" setting in TU.exe.config.
     /// </summary>
-    public static string m_sServer = ConfigurationManager.OpenExeConfiguration(typeof(MainCanvas).Assembly.Location).AppSettings.Settings["server"].Value;
+    public static string m_sServer = ConfigurationManager.OpenExeConfiguration(typeof(MainCanvas).Assembly.Location).AppSettings.Settings["server"]?.Value;
 
     static readonly J_String m_sSaveFilter = new J_String("Saved games (*.sav)\0*.sav\0");
 
