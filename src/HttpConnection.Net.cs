@@ -24,7 +24,9 @@ internal partial class HttpConnection
     /// </summary>
     public unsafe void connect()
       {
-      sbyte[] b = m_dos.m_ca == null ? new sbyte[0] : m_dos.m_ca;
+      sbyte[] b = new sbyte[m_dos.m_iLen];
+      if (b.Length > 0)
+        Array.Copy(m_dos.m_ca, b, b.Length);
       sbyte[] a = new sbyte[4096];
       uint n;
       m_dis.m_ca = new sbyte[0];

@@ -6,6 +6,8 @@ using System;
 /// </summary>
 internal partial class OutputStream
   {
+    public int m_iLen;
+
     private unsafe void writeBytes(Array b, int off, int n)
       {
       if (n <= 0)
@@ -19,9 +21,10 @@ internal partial class OutputStream
           Module1.WriteFile(m_h, p, (uint)n, &w, null);
         return;
         }
-      int k = m_ca == null ? 0 : m_ca.Length;
-      Array.Resize(ref m_ca, k + n);
-      Array.Copy(a, 0, m_ca, k, n);
+      if (m_ca == null || m_iLen + n > m_ca.Length)
+        Array.Resize(ref m_ca, Math.Max(m_iLen + n, 2 * m_iLen));
+      Array.Copy(a, 0, m_ca, m_iLen, n);
+      m_iLen += n;
       }
 
     public void write(sbyte[] b, int off, int len)
