@@ -27,36 +27,27 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// The TravelerCmd or CarCmd window (rows: Follow, View, Close) while it is open: row 1
-    /// toggles following, row 2 starts the first-person view, Close or cancel ends both. While
-    /// following, the cursor stays on the group until it arrives.
+    /// Row of the TravelerCmd or CarCmd window (Follow, View, Close): Follow turns following the
+    /// group on or off, View starts the first-person view, Close ends both with the dialog.
     /// </summary>
-    public void execTravelerCmd()
+    public void execTravelerCmd(int row)
       {
       byte car = (byte)(m_bCarCmd != 0 ? 1 : 0);
-      int r = checkWndKey(car != 0 ? m_iWndCarCmd : m_iWndTravelerCmd);
-      if (r == 1 && car != 0)
+      if (row == 0 && car != 0)
         m_bCarLock ^= 1;
-      else if (r == 1)
+      else if (row == 0)
         m_bTravelerLock ^= 1;
-      else if (r == 2 && car != 0)
+      else if (row == 1 && car != 0)
         startCarView();
-      else if (r == 2)
+      else if (row == 1)
         startTravelerView();
-      else if (r != 0)
+      else
         {
-        m_bTravelerCmd = m_bCarCmd = m_bTravelerLock = m_bCarLock = m_bTravelerView = m_bCarView = 0;
-        m_sba[2] = (sbyte)(m_sba[2] & ~2);
+        m_bTravelerLock = m_bCarLock = m_bTravelerView = m_bCarView = 0;
+        closeDlg();
         }
       if ((m_bTravelerLock | m_bCarLock) != 0)
-        {
-        r = 1;
-        if (setCursorTraveler() == 0)
-          m_bTravelerLock = m_bCarLock = m_bTravelerView = m_bCarView = 0;
-        }
-      if (r != 0 && m_bTravelerCmd != 0)
-        putTravelerPrm();
-      if (r != 0)
-        m_bRepaint = 1;
+        setCursorTraveler();
+      m_bRepaint = 1;
       }
   }
