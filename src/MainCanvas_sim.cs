@@ -28,6 +28,7 @@ internal partial class MainCanvas
         long t0 = m_la[0];
         int[] r = advanceTrain_nextCount(Math.Min(ticks - done, (int)((3600000 - t0 % 3600000 + 39) / 40)));
         done += r[0];
+        applyDrive(r[0]);
         for (int i = 1; i < r.Length; i++)
           stepTrain(r[i]);
         Traveler.advance((int)(m_la[0] - t0));
@@ -166,8 +167,9 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Fills the finance and status windows of the Info menu: Assets, Income, Account (expenses,
-    /// and last month's result for the monthly popup) and System (fund, equity, towns).
+    /// Fills the balance windows of the Info menu below their titles: Assets (with the equity
+    /// ratio, the capital state and the towns' house and office levels), Income, and Account
+    /// (expenses, and last month's result for the monthly popup).
     /// </summary>
     public void putBalance()
       {
@@ -180,34 +182,34 @@ internal partial class MainCanvas
         m += Train.m_IncomeM[i];
         y += Train.m_IncomeY[i];
         }
-      putRow(m_iWndAssets, 0, "Stations  ", m_la[4]);
-      putRow(m_iWndAssets, 1, "Land      ", m_la[6]);
-      putRow(m_iWndAssets, 2, "Track     ", m_la[8]);
-      putRow(m_iWndAssets, 3, "Trains    ", m_la[10]);
-      putRow(m_iWndAssets, 4, "Total     ", getAssets());
-      putRow(m_iWndAssets, 5, "Losses    ", m_la[12]);
-      putRow(m_iWndIncome, 0, "Today     ", m_sdwa[0]);
-      putRow(m_iWndIncome, 1, "Month     ", m_sdwa[1]);
-      putRow(m_iWndIncome, 2, "Year      ", m_sdwa[2]);
-      putRow(m_iWndIncome, 3, "Trains day", d / COST_UNIT);
-      putRow(m_iWndIncome, 4, "Trains mon", m / COST_UNIT);
-      putRow(m_iWndIncome, 5, "Trains yr ", y / COST_UNIT);
-      putRow(m_iWndAccount, 0, "Today     ", m_sdwa[6]);
-      putRow(m_iWndAccount, 1, "Month     ", m_sdwa[7]);
-      putRow(m_iWndAccount, 2, "Year      ", m_sdwa[8]);
-      putRow(m_iWndAccount, 3, "Last in   ", m_sdwa[4]);
-      putRow(m_iWndAccount, 4, "Last out  ", m_sdwa[10]);
-      putRow(m_iWndAccount, 5, "Last net  ", (long)m_sdwa[4] - m_sdwa[10]);
-      putRow(m_iWndSystem, 0, "Fund      ", m_la[1]);
+      putRow(m_iWndAssets, 1, "Stations  ", m_la[4]);
+      putRow(m_iWndAssets, 2, "Land      ", m_la[6]);
+      putRow(m_iWndAssets, 3, "Track     ", m_la[8]);
+      putRow(m_iWndAssets, 4, "Trains    ", m_la[10]);
+      putRow(m_iWndAssets, 5, "Total     ", getAssets());
+      putRow(m_iWndAssets, 6, "Losses    ", m_la[12]);
       J_String s = null;
       IntToString(ref s, getEquityRatio(), 12, 0x20);
       s.op_AdditionAssignment("%");
-      putRow(m_iWndSystem, 1, "Equity    ", s);
-      putRow(m_iWndSystem, 2, "State     ", new J_String(new string[] { "Sound", "Fair", "Weak", "Critical", "Insolvent" }[getCapitalState()].PadLeft(13)));
+      putRow(m_iWndAssets, 7, "Equity    ", s);
+      putRow(m_iWndAssets, 8, "State     ", new J_String(new string[] { "Sound", "Fair", "Weak", "Critical", "Insolvent" }[getCapitalState()].PadLeft(13)));
       IntToString(ref s, m_iSumHouseLv, 13, 0x20);
-      putRow(m_iWndSystem, 3, "Houses    ", s);
+      putRow(m_iWndAssets, 9, "Houses    ", s);
       IntToString(ref s, m_iSumOfficeLv, 13, 0x20);
-      putRow(m_iWndSystem, 4, "Offices   ", s);
+      putRow(m_iWndAssets, 10, "Offices   ", s);
+      putRow(m_iWndIncome, 1, "Today     ", m_sdwa[0]);
+      putRow(m_iWndIncome, 2, "Month     ", m_sdwa[1]);
+      putRow(m_iWndIncome, 3, "Year      ", m_sdwa[2]);
+      putRow(m_iWndIncome, 4, "Last month", m_sdwa[4]);
+      putRow(m_iWndIncome, 5, "Trains day", d / COST_UNIT);
+      putRow(m_iWndIncome, 6, "Trains mon", m / COST_UNIT);
+      putRow(m_iWndIncome, 7, "Trains yr ", y / COST_UNIT);
+      putRow(m_iWndAccount, 1, "Today     ", m_sdwa[6]);
+      putRow(m_iWndAccount, 2, "Month     ", m_sdwa[7]);
+      putRow(m_iWndAccount, 3, "Year      ", m_sdwa[8]);
+      putRow(m_iWndAccount, 4, "Last month", m_sdwa[10]);
+      putRow(m_iWndAccount, 5, "Last in   ", m_sdwa[4]);
+      putRow(m_iWndAccount, 6, "Last net  ", (long)m_sdwa[4] - m_sdwa[10]);
       }
 
     void putRow(int w, int i, string label, long v)
