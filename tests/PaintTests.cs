@@ -125,7 +125,7 @@ public class PaintTests
       Assert.InRange(diff(a, b), 5000, 480000);
       Assert.InRange(diff(b, c), 5000, 480000);
       }
-  
+
     [Fact]
     public void EachViewModeHasItsOwnPicture()
       {
@@ -200,7 +200,7 @@ public class PaintTests
       mc.constructBuilding(my, mx, 36, 0);
       Assert.InRange(diff(a, show(mc)), 200, 480000);
       }
-  
+
     [Fact]
     public void TheSketchShowsUnderTheMapWithOutlinedCells()
       {
