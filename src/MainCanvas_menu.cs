@@ -82,8 +82,28 @@ internal partial class MainCanvas
           // The choice stays in m_ia2Pos; state 14 applies it.
           closeWnd();
           break;
+        case 1004:
+          login();
+          break;
+        case 10031:
+        case 86:
+          loadGame();
+          if (m_iState == 14)
+            closeAll();
+          break;
+        case 85:
+          closeAll();
+          saveGame();
+          break;
+        case 871:
+          closeAll();
+          if (m_bLogin != 0)
+            sendGame();
+          else
+            putMsg(new J_String("Log in first"), 3000);
+          break;
         case 1005:
-        case 842:
+        case 889:
           Close();
           break;
         case 111:
@@ -182,26 +202,26 @@ internal partial class MainCanvas
           break;
         case 81:
         case 82:
+        case 84:
           closeAll();
-          m_bCStatus = c - 80;
+          m_bCStatus = c == 84 ? 3 : c - 80;
           break;
         case 83:
           closeAll();
           m_bAccount = 1;
           m_iAccountWait = 0;
           break;
-        case 841:
+        case 88:
           closeAll();
           putMsg(new J_String("Quit the game?"), 600000);
-          m_iYesNoCmd = 842;
+          // 889 is the yes of this question.
+          m_iYesNoCmd = 889;
           startWndYesNo();
           break;
         case 911:
         case 921:
         case 931:
         case 941:
-        case 951:
-        case 961:
           closeDlg();
           break;
         }

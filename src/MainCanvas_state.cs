@@ -44,7 +44,7 @@ internal partial class MainCanvas
       TUWnd2.m_ia2Pos[m_iWndTitleChoMapSize] = 1;
       TUWnd2.m_ia2Pos[m_iWndTitleChoMeshSize] = 1;
       m_iWndTitleSonotaB = wnd(0, 0, M, 1003, "Load game");
-      m_iWndTitleLogin = wnd(0, 0, M, 1004, "ID|Password|Name");
+      m_iWndTitleLogin = wnd(0, 0, M, 0, "");
 
       m_iWndCmd = wnd(-L, 0, M, 0, "Rail|Train|Station|Signal|Property|Road|Function|Info");
       m_iWndCRail = wnd(0, 0, M, 1, "Ground|Elevated|Underground|Remove|Speed class");
@@ -60,7 +60,7 @@ internal partial class MainCanvas
       m_iWndCPBuild = wnd(0, 0, M, -53, s.Substring(1));
       m_iWndCRoad = wnd(0, 0, M, 6, "Road|Remove");
       m_iWndCFunc = wnd(0, 0, M, 7, "Screen|Font|Grid|Cursor|Put|Balance|Sketch");
-      m_iWndCInfo = wnd(0, 0, M, 8, "Assets|Income|Account|System");
+      m_iWndCInfo = wnd(0, 0, M, 8, "Assets|Income|Account|Status|Save|Load|Entry|Quit");
       m_iWndCFCScreen = wnd(0, 0, M, -71, "2D lines|2D|Quarter|Quarter lit|3D|Whole map|Status lines");
       TUWnd2.m_ia2Pos[m_iWndCFCScreen] = 2;
       m_iWndCFCFont = wnd(0, 0, M, -72, "Large|Medium|Small");
@@ -77,12 +77,12 @@ internal partial class MainCanvas
       m_iWndCFCCSV = wnd(0, 0, M, 0, "");
       m_iWndCFCDXF = wnd(0, 0, M, 0, "");
       m_iWndCFCXML = wnd(0, 0, M, 0, "");
-      m_iWndSystem = wnd(0, 0, M, 84, "Quit");
+      m_iWndEntryCmd = wnd(0, 0, M, 87, "Send game");
       m_iWndRank = wnd(-L, 0, F, 0, "");
-      m_iWndEntryCmd = wnd(-L, 0, M, 0, "");
-      m_iWndAssets = wnd(-L, -108, F, 0, "Assets");
-      m_iWndIncome = wnd(-L, -108, F, 0, "Income");
-      m_iWndAccount = wnd(-L, -108, F, 0, "Account");
+      m_iWndSystem = wnd(-L, -108, F, 0, "");
+      m_iWndAssets = wnd(-L, -108, F, 0, "");
+      m_iWndIncome = wnd(-L, -108, F, 0, "");
+      m_iWndAccount = wnd(-L, -108, F, 0, "");
 
       m_iWndBG = TUWnd2.add(0, 0, 17, 0x4000, 0);
       TUWnd2.m_iaF[m_iWndBG] = -1;
@@ -114,8 +114,8 @@ internal partial class MainCanvas
       m_iWndStationCmd = wnd(-L, 0, M, 92, "Close");
       m_iWndFormCmd = wnd(-L, 0, M, 93, "Close");
       m_iWndPointCmd = wnd(-L, 0, M, 94, "Close");
-      m_iWndTravelerCmd = wnd(-L, 0, M, 95, "Close");
-      m_iWndCarCmd = wnd(-L, 0, M, 96, "Close");
+      m_iWndTravelerCmd = wnd(-L, 0, M, 95, "Follow|View|Close");
+      m_iWndCarCmd = wnd(-L, 0, M, 96, "Follow|View|Close");
       m_iWndFormDia = wnd(-L, -108, M, -930, "");
       m_iWndBunkiDia = wnd(-L, -108, M, -940, "");
       m_iWndTrainPrm = wnd(-L, -108, F, 0, "");
@@ -167,9 +167,10 @@ internal partial class MainCanvas
         TUW_Text.m_iaY[w * 256 + i] = i / 7 * 10 * m_iDiaSizeY;
       }
 
-    public void execState(int ms)
+    public unsafe void execState(int ms)
       {
       int r;
+      execSave();
       switch (m_iState)
         {
         case 0:
@@ -180,6 +181,9 @@ internal partial class MainCanvas
             closeWnd();
           break;
         case 14:
+          m_iCmdNow = 0;
+          m_iFY = -1;
+          m_bCursorR = 1;
           if (m_bLoad == 0)
             {
             int[] mesh = { 50, 100, 200 };
@@ -187,10 +191,11 @@ internal partial class MainCanvas
             setMeshSize(mesh[TUWnd2.m_ia2Pos[m_iWndTitleChoMeshSize]]);
             setMapSize(map, map);
             m_sba[17] = (sbyte)TUWnd2.m_ia2Pos[m_iWndTitleChoTimeScale];
+            // A terrain file sizes the map for itself.
+            if (m_sXML.length() != 0)
+              loadTopogr(m_sXML._toCP(), 1);
             m_iRailSpd = 24;
-            m_bCursorR = 1;
             m_bPutDateTime = 1;
-            m_iFY = -1;
             startGame_main1();
             }
           startGame_main2();
@@ -244,7 +249,9 @@ internal partial class MainCanvas
         else if (r < 0)
           closeDlg();
         }
-      else if ((w = m_bTrainCmd != 0 ? m_iWndTrainCmd : m_bStation != 0 ? m_iWndStationCmd : m_bTravelerCmd != 0 ? m_iWndTravelerCmd : m_bCarCmd != 0 ? m_iWndCarCmd : 0) != 0)
+      else if ((m_bTravelerCmd | m_bCarCmd) != 0)
+        execTravelerCmd();
+      else if ((w = m_bTrainCmd != 0 ? m_iWndTrainCmd : m_bStation != 0 ? m_iWndStationCmd : 0) != 0)
         {
         r = checkWndKey(w);
         if (r > 0)

@@ -17,19 +17,18 @@ internal partial class MainCanvas
         m_tug.m_g = g;
         g.@lock();
         setFontStandard();
+        if (m_iState >= 14 && m_iState != 16)
+          paintMap(g);
+        if (g == m_gl)
+          {
+          // The windows are drawn in painter's order over the map.
+          Module1.glDisable(2929);
+          m_gl.m_iDSCnt = -32000;
+          }
         if (m_iState < 14)
           TUWnd2.put(m_iWndTitleBG);
         else if (m_iState != 16)
-          {
-          paintMap(g);
-          if (g == m_gl)
-            {
-            // The windows get depths of their own above the map.
-            Module1.glClear(0x100);
-            m_gl.m_iDSCnt = -500;
-            }
           putWnds();
-          }
         for (int i = 0; i < m_iStack; i++)
           TUWnd2.put(m_iaStack[i]);
         if (m_bWndChoice != 0)
@@ -116,7 +115,7 @@ internal partial class MainCanvas
       putPair(m_bTrain, m_iWndTrainList, m_iWndTrainList);
       putPair(m_bBuyTrainList, m_iWndBuyTrainList, m_iWndBuyTrainList);
       putPair(m_bBuyTrainPrm, m_iWndBuyTrainPrm, m_iWndBuyTrainPrm);
-      putPair(m_bCStatus, m_bCStatus == 1 ? m_iWndAssets : m_iWndIncome, 0);
+      putPair(m_bCStatus, m_bCStatus == 1 ? m_iWndAssets : m_bCStatus == 2 ? m_iWndIncome : m_iWndSystem, 0);
       putPair(m_bAccount, m_iWndAccount, 0);
       }
 
@@ -222,22 +221,11 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Writes the label of the Fund window (the balance m_sba[18] picks) and the titles of the
-    /// balance windows, with the player's name when there is one.
+    /// Writes the label of the Fund window: the name of the balance m_sba[18] picks.
     /// </summary>
     public void putBalanceName()
       {
-      string[] a = { "Fund", "Total", "Equity", "Assets", "Income", "Account" };
-      TUWnd.setString(m_iWndFund, 0, new J_String(a[m_sba[18]]));
-      int[] w = { m_iWndAssets, m_iWndIncome, m_iWndAccount };
-      for (int i = 0; i < 3; i++)
-        {
-        J_String s = new J_String(m_sNickName);
-        if (s.length() != 0)
-          s.op_AdditionAssignment(" ");
-        s.op_AdditionAssignment(a[i + 3]);
-        TUWnd.setString(w[i], 0, s);
-        }
+      TUWnd.setString(m_iWndFund, 0, new J_String(new string[] { "Fund", "Total", "Equity" }[m_sba[18]]));
       }
 
     /// <summary>

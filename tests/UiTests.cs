@@ -1,7 +1,151 @@
+using System.Drawing;
+using System.Windows.Forms;
 using Xunit;
+using K = System.Windows.Forms.Keys;
 
+[Collection("game")]
 public class UiTests
   {
+    static void Press(MainCanvas mc, params K[] k)
+      {
+      foreach (K a in k)
+        Game.press(mc, a);
+      }
+
+    /// <summary>
+    /// Through the title: Map options, Map size 128, back, New game, Empty map; then the chain
+    /// 14, 16, 17.
+    /// </summary>
+    static MainCanvas Play()
+      {
+      MainCanvas mc = Game.start();
+      Game.tick(mc);
+      Press(mc, K.Down, K.Enter, K.Enter, K.Up, K.Enter, K.Escape, K.Up, K.Enter, K.Up, K.Enter);
+      for (int i = 0; i < 10 && mc.m_iState != 17; i++)
+        Game.tick(mc);
+      Assert.Equal(17, mc.m_iState);
+      Assert.Equal(128, mc.m_swa[0]);
+      Assert.Equal(0, mc.m_iStack);
+      return mc;
+      }
+
+    int Top(MainCanvas mc)
+      {
+      return mc.m_iaStack[mc.m_iStack - 1];
+      }
+
+    [Fact]
+    public void Job1TitleScreenMenus()
+      {
+      MainCanvas mc = Game.start();
+      Game.tick(mc);
+      int w = mc.m_iWndTitleMenu;
+      Assert.Equal(0, mc.m_iState);
+      Assert.Equal(w, Top(mc));
+      Bitmap b = Game.paint(mc);
+      Assert.Equal(Color.FromArgb(0x20, 0x30, 0x50).ToArgb(), b.GetPixel(790, 590).ToArgb());
+      Assert.Equal(Color.White.ToArgb(), b.GetPixel(TUWnd.m_iaX[w] + 3, TUWnd.m_iaY[w] + 3).ToArgb());
+      Press(mc, K.Down, K.Down);
+      Assert.Equal(2, TUWnd2.m_ia2Pos[w]);
+      Press(mc, K.Up);
+      Assert.Equal(1, TUWnd2.m_ia2Pos[w]);
+      // One click on the Files row selects and opens it; Esc goes back.
+      Game.click(mc, TUWnd.m_iaY[w] + 2 + 2 * 17 + 8, TUWnd.m_iaX[w] + 10);
+      Assert.Equal(mc.m_iWndTitleSonotaB, Top(mc));
+      Assert.Equal(2, TUWnd2.m_ia2Pos[w]);
+      Press(mc, K.Escape);
+      Assert.Equal(w, Top(mc));
+      Press(mc, K.Escape);
+      Assert.Equal(w, Top(mc));
+      }
+
+    [Fact]
+    public void CommandTreeSetsTheTools()
+      {
+      MainCanvas mc = Play();
+      // Esc on the idle map opens Cmd; Rail, Elevated, Grade, Up 1.
+      Press(mc, K.Escape);
+      Assert.Equal(mc.m_iWndCmd, Top(mc));
+      Press(mc, K.Enter, K.Down, K.Enter);
+      Assert.Equal(mc.m_iWndCRKouka, Top(mc));
+      Assert.Equal(3, mc.m_iStack);
+      Press(mc, K.Enter, K.Down, K.Enter);
+      Assert.Equal(0, mc.m_iStack);
+      Assert.Equal(1211, mc.m_iCmdNow);
+      Assert.Equal(1, mc.m_iFT);
+      Assert.Equal(1, mc.m_iCmdPrm);
+      Assert.Equal(1, mc.m_bRailTyp);
+      // The first Enter takes the first point, Esc drops it, a second Esc leaves the tool.
+      Press(mc, K.Enter);
+      Assert.Equal(mc.m_sdwa[13], mc.m_iFY);
+      Press(mc, K.Escape);
+      Assert.Equal(-1, mc.m_iFY);
+      Assert.Equal(1211, mc.m_iCmdNow);
+      Press(mc, K.Escape);
+      Assert.Equal(0, mc.m_iCmdNow);
+      Assert.Equal(0, mc.m_bRailTyp);
+      // Menus reopen on the row last used: Rail, then Underground below Elevated.
+      Press(mc, K.Escape, K.Enter, K.Down, K.Enter);
+      Assert.Equal(1311, mc.m_iCmdNow);
+      Assert.Equal(2, mc.m_iFT);
+      }
+
+    [Fact]
+    public void Job28SettingsChangeWhatTheCodeReads()
+      {
+      MainCanvas mc = Play();
+      // Cmd, Function (row 6), Font, Small.
+      Press(mc, K.Escape, K.Up, K.Up, K.Enter, K.Down, K.Enter, K.Up, K.Enter);
+      Assert.Equal(2, mc.m_sba[16]);
+      Assert.Equal(mc.m_fontT.getHeight(), mc.getFontSize());
+      Assert.Equal(mc.m_fontT.getHeight(), TUWnd.m_iFS);
+      Assert.Equal(mc.m_iWndCFunc, Top(mc));
+      // Grid, Grid 25; Balance, Equity ratio.
+      Press(mc, K.Down, K.Enter, K.Up, K.Enter, K.Escape, K.Down, K.Down, K.Down, K.Enter, K.Up, K.Enter);
+      Assert.Equal(25, mc.m_swa[7]);
+      Assert.Equal(2, mc.m_sba[18]);
+      Assert.Equal("Equity", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndFund, 0)].ToString());
+      Assert.EndsWith("100%", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndFund, 1)].ToString());
+      }
+
+    [Fact]
+    public void Job32QuitFromTheMenu()
+      {
+      MainCanvas mc = Play();
+      // Cmd, Info (last row), Quit (last row), Yes.
+      Press(mc, K.Escape, K.Up, K.Enter, K.Up, K.Enter);
+      Assert.Equal(1, mc.m_bYesNo);
+      Press(mc, K.Enter);
+      Assert.True(mc.IsDisposed);
+      }
+
+    [Fact]
+    public void Job19ChoiceWindowOnTheMap()
+      {
+      MainCanvas mc = Play();
+      mc.addRail(0, 8, 60, 4050, 4000, 60, 4050, 5000);
+      int fb = mc.constructFoBuild(0, 60, 4050, 4200, 60, 4050, 4500);
+      int st = Form.m_st[FoBuild.m_fo[fb]];
+      mc.m_sdwa[13] = 4050;
+      mc.m_sdwa[14] = 4300;
+      Press(mc, K.Enter);
+      Assert.Equal(1, mc.m_bWndChoice);
+      Assert.Equal(new[] { 2, FoBuild.m_fo[fb], 3, st }, mc.m_iaChoiceWnd);
+      Assert.Equal(-1, TUWnd.getText(mc.m_iWndChoice, 2));
+      // The station row opens the station dialog; cancel closes it.
+      Press(mc, K.Down, K.Enter);
+      Assert.Equal(0, mc.m_bWndChoice);
+      Assert.Equal(1, mc.m_bStation);
+      Assert.Equal(2, mc.m_sba[2] & 2);
+      Press(mc, K.Escape);
+      Assert.Equal(0, mc.m_bStation);
+      Assert.Equal(0, mc.m_sba[2] & 2);
+      // Nothing at the cursor, no window.
+      mc.m_sdwa[13] = mc.m_sdwa[14] = 100;
+      Press(mc, K.Enter);
+      Assert.Equal(0, mc.m_bWndChoice);
+      }
+
     [Fact]
     public void WindowsLayOutTheirTextsAndKeepTheSelection()
       {
