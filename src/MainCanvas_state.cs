@@ -377,8 +377,8 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Per-tick upkeep in play: the cost of the active tool, the cursor locks and the timers of
-    /// Msg and the Account popup (ms).
+    /// Per-tick upkeep in play: the cost of the active tool, the followed train and the timers
+    /// of Msg and the Account popup (ms).
     /// </summary>
     public void upkeep(int ms)
       {
@@ -418,12 +418,12 @@ internal partial class MainCanvas
             }
           break;
         }
+      // A followed traveler is kept in view by execTravelerCmd.
       if (m_bTrainLock != 0)
+        {
         setCursorTrain();
-      if (m_bTravelerLock != 0)
-        setCursorTraveler();
-      if (m_bTrainLock != 0 || m_bTravelerLock != 0)
         m_bRepaint = 1;
+        }
       if (m_iMsgWait > 0 && (m_iMsgWait -= ms) <= 0)
         {
         m_iMsgWait = 0;
