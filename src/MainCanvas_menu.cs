@@ -64,8 +64,9 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// The table from command to action. Titles: 100x; rail 1x; trains 2x; stations 3x; signals
-    /// 4x; land and buildings 5x; roads 6x; settings 7x; info 8x; object dialogs 9xx.
+    /// The table from command to action. Titles 100x; rail 1x; trains 2x; stations 3x; signals
+    /// 4x; land and buildings 5x; roads 6x; settings 7x; info 8x; object dialogs 9xx (train 91,
+    /// station 92, platform 93, point 94, traveler 95, car 96; FormDia 930, BunkiDia 940).
     /// </summary>
     public void execCmd(int c, int row)
       {
@@ -73,7 +74,6 @@ internal partial class MainCanvas
         {
         case 1001:
           // Towns, demo line (scenario 1), empty map (scenario 0 with ten times the money).
-          closeAll();
           startScenario(row == 1 ? 1 : 0);
           break;
         case 10021:
@@ -83,19 +83,17 @@ internal partial class MainCanvas
           closeWnd();
           break;
         case 1004:
-          login();
+          login(row);
           break;
         case 10031:
-        case 86:
+        case 842:
           loadGame();
-          if (m_iState == 14)
-            closeAll();
           break;
-        case 85:
+        case 841:
           closeAll();
           saveGame();
           break;
-        case 871:
+        case 843:
           closeAll();
           if (m_bLogin != 0)
             sendGame();
@@ -103,7 +101,7 @@ internal partial class MainCanvas
             putMsg(new J_String("Log in first"), 3000);
           break;
         case 1005:
-        case 889:
+        case 859:
           Close();
           break;
         case 111:
@@ -202,20 +200,19 @@ internal partial class MainCanvas
           break;
         case 81:
         case 82:
-        case 84:
           closeAll();
-          m_bCStatus = c == 84 ? 3 : c - 80;
+          m_bCStatus = c - 80;
           break;
         case 83:
           closeAll();
           m_bAccount = 1;
           m_iAccountWait = 0;
           break;
-        case 88:
+        case 85:
           closeAll();
           putMsg(new J_String("Quit the game?"), 600000);
-          // 889 is the yes of this question.
-          m_iYesNoCmd = 889;
+          // 859 is the yes of this question.
+          m_iYesNoCmd = 859;
           startWndYesNo();
           break;
         case 911:
@@ -223,6 +220,14 @@ internal partial class MainCanvas
         case 931:
         case 941:
           closeDlg();
+          break;
+        case 951:
+        case 952:
+        case 953:
+        case 961:
+        case 962:
+        case 963:
+          execTravelerCmd(row);
           break;
         }
       }

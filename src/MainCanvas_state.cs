@@ -44,7 +44,7 @@ internal partial class MainCanvas
       TUWnd2.m_ia2Pos[m_iWndTitleChoMapSize] = 1;
       TUWnd2.m_ia2Pos[m_iWndTitleChoMeshSize] = 1;
       m_iWndTitleSonotaB = wnd(0, 0, M, 1003, "Load game");
-      m_iWndTitleLogin = wnd(0, 0, M, 0, "");
+      m_iWndTitleLogin = wnd(0, 0, M, -1004, "ID|Password|Name");
 
       m_iWndCmd = wnd(-L, 0, M, 0, "Rail|Train|Station|Signal|Property|Road|Function|Info");
       m_iWndCRail = wnd(0, 0, M, 1, "Ground|Elevated|Underground|Remove|Speed class");
@@ -60,7 +60,7 @@ internal partial class MainCanvas
       m_iWndCPBuild = wnd(0, 0, M, -53, s.Substring(1));
       m_iWndCRoad = wnd(0, 0, M, 6, "Road|Remove");
       m_iWndCFunc = wnd(0, 0, M, 7, "Screen|Font|Grid|Cursor|Put|Balance|Sketch");
-      m_iWndCInfo = wnd(0, 0, M, 8, "Assets|Income|Account|Status|Save|Load|Entry|Quit");
+      m_iWndCInfo = wnd(0, 0, M, 8, "Assets|Income|Account|System|Quit");
       m_iWndCFCScreen = wnd(0, 0, M, -71, "2D lines|2D|Quarter|Quarter lit|3D|Whole map|Status lines");
       TUWnd2.m_ia2Pos[m_iWndCFCScreen] = 2;
       m_iWndCFCFont = wnd(0, 0, M, -72, "Large|Medium|Small");
@@ -77,14 +77,15 @@ internal partial class MainCanvas
       m_iWndCFCCSV = wnd(0, 0, M, 0, "");
       m_iWndCFCDXF = wnd(0, 0, M, 0, "");
       m_iWndCFCXML = wnd(0, 0, M, 0, "");
-      m_iWndEntryCmd = wnd(0, 0, M, 87, "Send game");
+      m_iWndSystem = wnd(0, 0, M, 84, "Save|Load|Send game");
+      m_iWndEntryCmd = wnd(-L, 0, M, 0, "");
       m_iWndRank = wnd(-L, 0, F, 0, "");
-      m_iWndSystem = wnd(-L, -108, F, 0, "");
-      m_iWndAssets = wnd(-L, -108, F, 0, "");
-      m_iWndIncome = wnd(-L, -108, F, 0, "");
-      m_iWndAccount = wnd(-L, -108, F, 0, "");
+      m_iWndAssets = wnd(-L, -108, F, 0, "Assets");
+      m_iWndIncome = wnd(-L, -108, F, 0, "Income");
+      m_iWndAccount = wnd(-L, -108, F, 0, "Account");
 
-      m_iWndBG = TUWnd2.add(0, 0, 17, 0x4000, 0);
+      // The strip behind the status lines at the bottom.
+      m_iWndBG = TUWnd2.add(E, 0, 26, 0x4000, 0);
       TUWnd2.m_iaF[m_iWndBG] = -1;
       m_iWndDate = wnd(0, 0, F, 0, "");
       m_iWndTime = wnd(0, -66, F, 0, "");
@@ -181,6 +182,7 @@ internal partial class MainCanvas
             closeWnd();
           break;
         case 14:
+          closeAll();
           m_iCmdNow = 0;
           m_iFY = -1;
           m_bCursorR = 1;
@@ -249,15 +251,12 @@ internal partial class MainCanvas
         else if (r < 0)
           closeDlg();
         }
-      else if ((m_bTravelerCmd | m_bCarCmd) != 0)
-        execTravelerCmd();
-      else if ((w = m_bTrainCmd != 0 ? m_iWndTrainCmd : m_bStation != 0 ? m_iWndStationCmd : 0) != 0)
+      else if ((w = m_bTrainCmd != 0 ? m_iWndTrainCmd : m_bStation != 0 ? m_iWndStationCmd : m_bTravelerCmd != 0 ? m_iWndTravelerCmd : m_bCarCmd != 0 ? m_iWndCarCmd : 0) != 0)
         {
+        // Cancel is the dialog's last row, Close.
         r = checkWndKey(w);
-        if (r > 0)
-          selectRow(w, r - 1);
-        else if (r < 0)
-          closeDlg();
+        if (r != 0)
+          selectRow(w, r > 0 ? r - 1 : TUWnd.m_iaN[w] - 1);
         }
       else if (m_bBuyTrain != 0)
         placeTrain(ms);
@@ -377,8 +376,8 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Per-tick upkeep in play: the cost of the active tool, the followed train and the timers
-    /// of Msg and the Account popup (ms).
+    /// Per-tick upkeep in play: the cost of the active tool, the cursor locks and the timers of
+    /// Msg and the Account popup (ms).
     /// </summary>
     public void upkeep(int ms)
       {
@@ -418,12 +417,13 @@ internal partial class MainCanvas
             }
           break;
         }
-      // A followed traveler is kept in view by execTravelerCmd.
       if (m_bTrainLock != 0)
-        {
         setCursorTrain();
+      // A followed group that has arrived is no longer followed.
+      if ((m_bTravelerLock | m_bCarLock) != 0 && setCursorTraveler() == 0)
+        m_bTravelerLock = m_bCarLock = 0;
+      if ((m_bTrainLock | m_bTravelerLock | m_bCarLock) != 0)
         m_bRepaint = 1;
-        }
       if (m_iMsgWait > 0 && (m_iMsgWait -= ms) <= 0)
         {
         m_iMsgWait = 0;

@@ -67,7 +67,6 @@ internal partial class MainCanvas
         TUWnd2.put(m_iWndMsg);
         return;
         }
-      TUWnd2.put(m_iWndBG);
       if (m_bPutDateTime != 0)
         {
         TUWnd2.put(m_iWndDate);
@@ -78,9 +77,12 @@ internal partial class MainCanvas
         TUWnd2.put(m_iWndCost);
       if (m_iMsgWait > 0)
         TUWnd2.put(m_iWndMsg);
-      // m_sba[4] is the number of status lines at the bottom edge.
+      // m_sba[4] is the number of status lines at the bottom edge, two rows each.
       if ((m_sba[4] & 3) > 0)
         {
+        TUWnd2.m_iaVW[m_iWndBG] = (m_sba[4] & 3) * 26;
+        TUWnd2.layout(m_iWndBG);
+        TUWnd2.put(m_iWndBG);
         if (m_bCursorR == 0)
           {
           s = new J_String("Cell ");
@@ -117,7 +119,7 @@ internal partial class MainCanvas
       putPair(m_bTrain, m_iWndTrainList, m_iWndTrainList);
       putPair(m_bBuyTrainList, m_iWndBuyTrainList, m_iWndBuyTrainList);
       putPair(m_bBuyTrainPrm, m_iWndBuyTrainPrm, m_iWndBuyTrainPrm);
-      putPair(m_bCStatus, m_bCStatus == 1 ? m_iWndAssets : m_bCStatus == 2 ? m_iWndIncome : m_iWndSystem, 0);
+      putPair(m_bCStatus, m_bCStatus == 1 ? m_iWndAssets : m_iWndIncome, 0);
       putPair(m_bAccount, m_iWndAccount, 0);
       }
 
@@ -223,11 +225,22 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Writes the label of the Fund window: the name of the balance m_sba[18] picks.
+    /// Writes the label of the Fund window (the balance m_sba[18] picks) and the titles of the
+    /// balance windows, after the player's name when there is one.
     /// </summary>
     public void putBalanceName()
       {
-      TUWnd.setString(m_iWndFund, 0, new J_String(new string[] { "Fund", "Total", "Equity" }[m_sba[18]]));
+      string[] a = { "Fund", "Total", "Equity", "Assets", "Income", "Account" };
+      int[] w = { m_iWndFund, m_iWndAssets, m_iWndIncome, m_iWndAccount };
+      TUWnd.setString(m_iWndFund, 0, new J_String(a[m_sba[18]]));
+      for (int i = 1; i < 4; i++)
+        {
+        J_String s = new J_String(m_sNickName);
+        if (s.length() != 0)
+          s.op_AdditionAssignment(" ");
+        s.op_AdditionAssignment(a[i + 2]);
+        TUWnd.setString(w[i], 0, s);
+        }
       }
 
     /// <summary>

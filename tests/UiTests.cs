@@ -44,7 +44,8 @@ public class UiTests
       Assert.Equal(w, Top(mc));
       Bitmap b = Game.paint(mc);
       Assert.Equal(Color.FromArgb(0x20, 0x30, 0x50).ToArgb(), b.GetPixel(790, 590).ToArgb());
-      Assert.Equal(Color.White.ToArgb(), b.GetPixel(TUWnd.m_iaX[w] + 3, TUWnd.m_iaY[w] + 3).ToArgb());
+      // The highlight behind the space of "New game".
+      Assert.Equal(Color.White.ToArgb(), b.GetPixel(TUWnd.m_iaX[w] + 2 + 3 * 8 + 4, TUWnd.m_iaY[w] + 10).ToArgb());
       Press(mc, K.Down, K.Down);
       Assert.Equal(2, TUWnd2.m_ia2Pos[w]);
       Press(mc, K.Up);
