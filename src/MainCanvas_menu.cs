@@ -64,8 +64,9 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// The table from command to action. Titles: 100x; rail 1x; trains 2x; stations 3x; signals
-    /// 4x; land and buildings 5x; roads 6x; settings 7x; info 8x; object dialogs 9xx.
+    /// The table from command to action. Titles 100x; rail 1x; trains 2x; stations 3x; signals
+    /// 4x; land and buildings 5x; roads 6x; settings 7x; info 8x; object dialogs 9xx (train 91,
+    /// station 92, platform 93, point 94, traveler 95, car 96; FormDia 930, BunkiDia 940).
     /// </summary>
     public void execCmd(int c, int row)
       {
@@ -73,7 +74,6 @@ internal partial class MainCanvas
         {
         case 1001:
           // Towns, demo line (scenario 1), empty map (scenario 0 with ten times the money).
-          closeAll();
           startScenario(row == 1 ? 1 : 0);
           break;
         case 10021:
@@ -82,8 +82,26 @@ internal partial class MainCanvas
           // The choice stays in m_ia2Pos; state 14 applies it.
           closeWnd();
           break;
-        case 1005:
+        case 1004:
+          login(row);
+          break;
+        case 10031:
         case 842:
+          loadGame();
+          break;
+        case 841:
+          closeAll();
+          saveGame();
+          break;
+        case 843:
+          closeAll();
+          if (m_bLogin != 0)
+            sendGame();
+          else
+            putMsg(new J_String("Log in first"), 3000);
+          break;
+        case 1005:
+        case 859:
           Close();
           break;
         case 111:
@@ -190,19 +208,26 @@ internal partial class MainCanvas
           m_bAccount = 1;
           m_iAccountWait = 0;
           break;
-        case 841:
+        case 85:
           closeAll();
           putMsg(new J_String("Quit the game?"), 600000);
-          m_iYesNoCmd = 842;
+          // 859 is the yes of this question.
+          m_iYesNoCmd = 859;
           startWndYesNo();
           break;
         case 911:
         case 921:
         case 931:
         case 941:
-        case 951:
-        case 961:
           closeDlg();
+          break;
+        case 951:
+        case 952:
+        case 953:
+        case 961:
+        case 962:
+        case 963:
+          execTravelerCmd(row);
           break;
         }
       }

@@ -19,19 +19,18 @@ internal partial class MainCanvas
         if (g == m_gl)
           Module1.glClear(0x100);
         setFontStandard();
+        if (m_iState >= 14 && m_iState != 16)
+          paintMap(g);
+        if (g == m_gl)
+          {
+          // The windows are drawn in painter's order over the map.
+          Module1.glDisable(2929);
+          m_gl.m_iDSCnt = -32000;
+          }
         if (m_iState < 14)
           TUWnd2.put(m_iWndTitleBG);
         else if (m_iState != 16)
-          {
-          paintMap(g);
-          if (g == m_gl)
-            {
-            // The windows get depths of their own above the map.
-            Module1.glClear(0x100);
-            m_gl.m_iDSCnt = -500;
-            }
           putWnds();
-          }
         for (int i = 0; i < m_iStack; i++)
           TUWnd2.put(m_iaStack[i]);
         if (m_bWndChoice != 0)
@@ -68,7 +67,6 @@ internal partial class MainCanvas
         TUWnd2.put(m_iWndMsg);
         return;
         }
-      TUWnd2.put(m_iWndBG);
       if (m_bPutDateTime != 0)
         {
         TUWnd2.put(m_iWndDate);
@@ -79,9 +77,12 @@ internal partial class MainCanvas
         TUWnd2.put(m_iWndCost);
       if (m_iMsgWait > 0)
         TUWnd2.put(m_iWndMsg);
-      // m_sba[4] is the number of status lines at the bottom edge.
+      // m_sba[4] is the number of status lines at the bottom edge, two rows each.
       if ((m_sba[4] & 3) > 0)
         {
+        TUWnd2.m_iaVW[m_iWndBG] = (m_sba[4] & 3) * 26;
+        TUWnd2.layout(m_iWndBG);
+        TUWnd2.put(m_iWndBG);
         if (m_bCursorR == 0)
           {
           s = new J_String("Cell ");
@@ -225,19 +226,19 @@ internal partial class MainCanvas
 
     /// <summary>
     /// Writes the label of the Fund window (the balance m_sba[18] picks) and the titles of the
-    /// balance windows, with the player's name when there is one.
+    /// balance windows, after the player's name when there is one.
     /// </summary>
     public void putBalanceName()
       {
       string[] a = { "Fund", "Total", "Equity", "Assets", "Income", "Account" };
+      int[] w = { m_iWndFund, m_iWndAssets, m_iWndIncome, m_iWndAccount };
       TUWnd.setString(m_iWndFund, 0, new J_String(a[m_sba[18]]));
-      int[] w = { m_iWndAssets, m_iWndIncome, m_iWndAccount };
-      for (int i = 0; i < 3; i++)
+      for (int i = 1; i < 4; i++)
         {
         J_String s = new J_String(m_sNickName);
         if (s.length() != 0)
           s.op_AdditionAssignment(" ");
-        s.op_AdditionAssignment(a[i + 3]);
+        s.op_AdditionAssignment(a[i + 2]);
         TUWnd.setString(w[i], 0, s);
         }
       }
