@@ -35,11 +35,9 @@ internal partial class MainCanvas
 
     public void createTrainList()
       {
-      if (m_iWndTrainList != 0)
-        TUWnd2.erase(m_iWndTrainList);
-      int top = getFontSize() * 2;
-      int rows = Math.Max(1, Math.Min(Train.m_max, (Frame.getHeight() - top - getFontSize()) / (getFontSize() * 13 / 12)));
-      m_iWndTrainList = TUWnd2.add(top, getFontSize(), rows * 13, 58 * 2, 0);
+      TUWnd2.erase(m_iWndTrainList);
+      int rows = Math.Max(1, Math.Min(Train.m_max, (Frame.getHeight() * 12 / getFontSize() - 60) / 13));
+      m_iWndTrainList = TUWnd2.add(-20, 0, rows * 13 + 4, 0x2000, 0);
       m_iTrainS = Math.Max(0, Math.Min(m_iTrainS, Train.m_max - rows));
       m_iTrainC = Math.Min(m_iTrainC, rows - 1);
       for (int r = 0; r < rows; r++)
@@ -75,19 +73,25 @@ internal partial class MainCanvas
       for (int r = 0; r < 6 && m_iBuyTrainS + r < Train.m_sSpecName.Length; r++)
         {
         int id = m_iBuyTrainS + r;
-        J_String s = new J_String(Train.m_sSpecName[id]);
-        s.op_AdditionAssignment(fund(" ", Train.getPrice(id)));
-        TUWnd.setString(m_iWndBuyTrainList, r, s);
+        J_String s = null;
+        LongToFundString(ref s, Train.getPrice(id), 8);
+        TUWnd.setString(m_iWndBuyTrainList, r, text(Train.m_sSpecName[id].ToString().PadRight(11), s));
         }
       }
 
+    /// <summary>
+    /// The selected train: name (in its colour), type, cars and top speed, where it is, the
+    /// passengers aboard, its value and the income of the day, month and year.
+    /// </summary>
     public void putTrainPrm()
       {
       int t = m_iTrainIdx, w = m_iWndTrainPrm;
+      J_String s;
+      setTakeTrainInf();
       TUWnd.setString(w, 0, Train.getName(t));
       TUWnd.setTextFC(w, 0, Train.m_Clr[t]);
       TUWnd.setString(w, 1, Train.m_sSpecName[Train.m_Typ[t]]);
-      J_String s = num("Cars ", Train.obj[t].m_rc);
+      s = num("Cars ", Train.obj[t].m_rc);
       s.op_AdditionAssignment(num("  km/h ", Train.getMaxSP_km(t)));
       TUWnd.setString(w, 2, s);
       if (Train.isArrange(t) == 0)
@@ -95,12 +99,16 @@ internal partial class MainCanvas
       else if (Train.m_SP[t] < 0 && Train.m_NF[t] >= 0)
         s = text("At ", Station.getName(Form.m_st[Train.m_NF[t]]));
       else
-        s = num("Load % ", Train.getTakeRate(t));
+        s = new J_String("Running");
       TUWnd.setString(w, 3, s);
-      TUWnd.setString(w, 4, fund("Value", Train.getValue(t, getYM())));
-      TUWnd.setString(w, 5, fund("Day  ", Train.m_IncomeD[t]));
-      TUWnd.setString(w, 6, fund("Month", Train.m_IncomeM[t]));
-      TUWnd.setString(w, 7, fund("Year ", Train.m_IncomeY[t]));
+      s = num("Passengers ", m_iTakeTrainNum);
+      s.op_AdditionAssignment(num("  ", Train.getTakeRate(t)));
+      s.op_AdditionAssignment("%");
+      TUWnd.setString(w, 4, s);
+      TUWnd.setString(w, 5, fund("Value", Train.getValue(t, getYM())));
+      TUWnd.setString(w, 6, fund("Day  ", Train.m_IncomeD[t] / COST_UNIT));
+      TUWnd.setString(w, 7, fund("Month", Train.m_IncomeM[t] / COST_UNIT));
+      TUWnd.setString(w, 8, fund("Year ", Train.m_IncomeY[t] / COST_UNIT));
       }
 
     /// <summary>
@@ -184,7 +192,7 @@ internal partial class MainCanvas
         {
         TUWnd.setString(m_iWndFormDia, i, new J_String(s_diaName[toFormDiaIdx(i)]));
         if (toFormDiaIdx(i) == v)
-          TUWnd2.m_ia2Pos[m_iWndFormDia] = i;
+          TUWnd2.setPos(m_iWndFormDia, i);
         }
       }
 
@@ -196,7 +204,7 @@ internal partial class MainCanvas
       {
       TUWnd.setString(m_iWndBunkiDia, 0, new J_String("Branch A"));
       TUWnd.setString(m_iWndBunkiDia, 1, new J_String("Branch B"));
-      TUWnd2.m_ia2Pos[m_iWndBunkiDia] = Bunki.m_sbaDia[m_iIdx * 144 + m_iDiaPos % 144] & 1;
+      TUWnd2.setPos(m_iWndBunkiDia, Bunki.m_sbaDia[m_iIdx * 144 + m_iDiaPos % 144] & 1);
       m_sdwa[12] = Bunki.m_z[m_iIdx];
       m_sdwa[13] = Bunki.m_y[m_iIdx];
       m_sdwa[14] = Bunki.m_x[m_iIdx];
@@ -214,6 +222,155 @@ internal partial class MainCanvas
       Array.Resize(ref m_texTrain, m_texTrain.Length + 1);
       m_texTrain[m_texTrain.Length - 1] = Object3D.createInstance(new ByteArrayInputStream(b.m_sba, 0, b.m_sba.Length));
       m_iaTrainClr = TUJLib.agg(m_iaTrainClr, c | typ << 24);
+      }
+
+    /// <summary>
+    /// 1 station, 2 train: the name being typed in; checkRename takes it.
+    /// </summary>
+    public int m_iRename;
+
+    /// <summary>
+    /// Row of TrainCmd (Go to|Follow|Front view|Rear view|Drive|Rails off/on|Rename|Sell|Close)
+    /// for train m_iTrainIdx. Rails on places it as a bought train is placed; Sell asks first,
+    /// with m_iYesNoCmd 90, whose yes is sellTrainCmd.
+    /// </summary>
+    public void execTrainCmd(int row)
+      {
+      int t = m_iTrainIdx;
+      if (row == 0)
+        setCursorTrain();
+      else if (row == 1)
+        m_bTrainLock ^= 1;
+      else if (row == 2 || row == 3)
+        startTrainView(row - 1);
+      else if (row == 4)
+        {
+        m_bDrive ^= 1;
+        m_iDriveSpeed = m_iDriveMaxSpeed = (int)(Math.Max(0, Train.m_SP[t]) * 3375000L / (m_swa[6] * Train.m_timesc));
+        if (m_bDrive != 0)
+          startTrainView(1);
+        }
+      else if (row == 5 && Train.isArrange(t) != 0)
+        Train.setNonPlacement(t);
+      else if (row == 5)
+        {
+        m_iTrainS = t;
+        m_iTrainC = 0;
+        m_bBuyTrain = 1;
+        closeDlg();
+        }
+      else if (row == 6)
+        {
+        m_iRename = 2;
+        openIME(Train.getName(t));
+        }
+      else if (row == 7)
+        {
+        putMsg(new J_String("Sell the train?"), 600000);
+        m_iYesNoCmd = 90;
+        startWndYesNo();
+        }
+      else
+        {
+        m_bTrainLock = 0;
+        m_bDrive = 0;
+        closeDlg();
+        }
+      if (m_bTrainCmd != 0)
+        putTrainPrm();
+      m_bRepaint = 1;
+      }
+
+    public void sellTrainCmd()
+      {
+      sellTrain(m_iTrainIdx);
+      m_iMsgWait = 0;
+      m_bTrainLock = 0;
+      m_bDrive = 0;
+      closeDlg();
+      }
+
+    /// <summary>
+    /// Row of StationCmd (Waiting|State|Rename|Close) for station m_iIdx.
+    /// </summary>
+    public void execStationCmd(int row)
+      {
+      if (row < 2)
+        m_iWndStation_p = row == 0 ? m_iWndStationWait : m_iWndStationState;
+      else if (row == 2)
+        {
+        m_iRename = 1;
+        openIME(Station.getName(m_iIdx));
+        }
+      else
+        closeDlg();
+      m_bRepaint = 1;
+      }
+
+    /// <summary>
+    /// Takes a typed name (m_b2IME 3) for the station or train being renamed; call every tick.
+    /// </summary>
+    public void checkRename()
+      {
+      if (m_iRename == 0 || m_b2IME != 3)
+        return;
+      m_b2IME = 0;
+      if (m_iRename == 1)
+        setSByteA(Station.m_sName, m_iIdx * 32, 32, m_sIME);
+      else
+        setSByteA(Train.m_sName, m_iTrainIdx * 32, 32, m_sIME);
+      m_iRename = 0;
+      if (m_bTrainCmd != 0)
+        putTrainPrm();
+      m_bRepaint = 1;
+      }
+
+    /// <summary>
+    /// Row of FormCmd or PointCmd (Edit|Range|Copy|Paste|Close) for form or junction m_iIdx:
+    /// Edit opens the setting menu, Range starts a range at the cursor (or drops it), Copy and
+    /// Paste go through m_sbaDiaForm / m_sbaDiaBunki.
+    /// </summary>
+    public void execDiaCmd(int row)
+      {
+      byte f = (byte)(m_bFormCmd != 0 ? 1 : 0);
+      sbyte[] dd = f != 0 ? Form.m_DD : Bunki.m_sbaDia, buf = f != 0 ? m_sbaDiaForm : m_sbaDiaBunki;
+      if (row == 0 && f != 0)
+        {
+        setWndFormDia();
+        m_bFormDia = 1;
+        }
+      else if (row == 0)
+        {
+        setWndBunkiDia();
+        m_bBunkiDia = 1;
+        }
+      else if (row == 1)
+        m_iDiaPF = m_iDiaPF < 0 ? m_iDiaPos % 144 : -1;
+      else if (row == 2)
+        Array.Copy(dd, m_iIdx * 144, buf, 0, 144);
+      else if (row == 3)
+        Array.Copy(buf, 0, dd, m_iIdx * 144, 144);
+      else
+        closeDlg();
+      m_bRepaint = 1;
+      }
+
+    /// <summary>
+    /// Row of FormDia or BunkiDia: sets slot m_iDiaPos, or the range from m_iDiaPF in steps of
+    /// m_iDiaPS, of form m_iIdx to toFormDiaIdx(row), or of junction m_iIdx to leg row.
+    /// </summary>
+    public void execDiaSet(int row)
+      {
+      int from = m_iDiaPF >= 0 ? m_iDiaPF : m_iDiaPos;
+      for (int p = from; p <= m_iDiaPos; p += Math.Max(1, m_iDiaPS))
+        if (m_bFormCmd != 0)
+          Form.m_DD[m_iIdx * 144 + p % 144] = (sbyte)toFormDiaIdx(row);
+        else
+          Bunki.m_sbaDia[m_iIdx * 144 + p % 144] = (sbyte)row;
+      m_iDiaPF = -1;
+      if (m_bBunkiCmd != 0)
+        setArrowPoint();
+      m_bRepaint = 1;
       }
 
     /// <summary>
@@ -236,5 +393,6 @@ internal partial class MainCanvas
         Train.m_SP[t] = Math.Min(Train.getMaxSP_um(t), (int)(m_iDriveSpeed * d / 3375000));
         Train.m_ac[t] = 4;
         }
+      TUWnd.setString(m_iWndDriveStateA, 0, num("km/h ", m_iDriveSpeed / 1000));
       }
   }

@@ -606,6 +606,8 @@ internal class Train
       int r = obj[t].m_rs + car;
       if (car + 1 < obj[t].m_rc)
         return new int[] { 0, (Train_rs.m_ay[r] + Train_rs.m_ay[r + 1]) / 2, (Train_rs.m_ax[r] + Train_rs.m_ax[r + 1]) / 2 };
+      if (Train_rs.m_ari[r] < 0)
+        return new int[] { 0, Train_rs.m_ay[r], Train_rs.m_ax[r] };
       return at(Train_rs.m_ari[r], Math.Max(0, Train_rs.m_arp[r] - car_len() / 2));
       }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using Xunit;
 
 [Collection("game")]
@@ -7,19 +8,36 @@ public class TrainTests
     MainCanvas mc;
 
     /// <summary>
+    /// A game in play (towns) with a flat 20-cell line at row 4050 from x 4000, at ground height
+    /// of its middle; returns that height.
+    /// </summary>
+    int started()
+      {
+      mc = Game.start();
+      Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Enter);
+      for (int i = 0; i < 100 && mc.m_iState != 17; i++)
+        Game.tick(mc);
+      int z = (int)Map.getZ_RYX(4050, 5000);
+      mc.addRail(0, 24, z, 4050, 4000, z, 4050, 6000);
+      return z;
+      }
+
+    void cursor(int y, int x)
+      {
+      mc.m_swa[4] = (short)(y / 100);
+      mc.m_swa[5] = (short)(x / 100);
+      mc.m_sdwa[13] = y;
+      mc.m_sdwa[14] = x;
+      }
+
+    /// <summary>
     /// A 60-cell line at y 50 with platforms A, B, C (stations 0, 1, 2) at x 0, 3000 and 6000,
     /// both ends dead; A and C stop in every slot, B never.
     /// </summary>
     int[] line()
       {
-      mc = (MainCanvas)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainCanvas));
-      GC.SuppressFinalize(mc);
-      mc.m_sba = new sbyte[28];
-      mc.m_swa = new short[10];
-      mc.m_sdwa = new int[24];
-      mc.m_la = new long[20];
-      mc.m_iTrainIdx = -1;
-      Sub.create(mc.m_sba, mc.m_swa, mc.m_sdwa, mc.m_la);
+      mc = Game.start();
       mc.m_swa[6] = 100;
       mc.m_la[0] = 7808400000L;
       Rail.resize(0);
@@ -29,19 +47,15 @@ public class TrainTests
       Antenna.resize(0);
       FoBuild.resize(0);
       Form.resize(0);
-      Station.resize(3);
-      StBuild.resize(0);
+      Station.resize(0);
       Train_rs.resize(0);
-      Train.init();
-      Train.m_max = 30;
+      Train.resize(0);
       Heisoku.addRail(0, 24, 80, 50, 0, 80, 50, 6000);
       int[] fo = new int[3];
       for (int i = 0; i < 3; i++)
         {
-        Station.m_y[i] = 1;
-        Station.m_x[i] = (short)(i * 30);
         int x = Math.Min(5800, Math.Max(0, i * 3000 - 100));
-        int fb = Heisoku.addFoBuild(0, 80, 50, x, 80, 50, x + 200, i, -1, 0);
+        int fb = Heisoku.addFoBuild(0, 80, 50, x, 80, 50, x + 200, -1, -1, 0);
         fo[i] = FoBuild.m_fo[fb];
         for (int k = 0; k < 144; k++)
           Form.m_DD[fo[i] * 144 + k] = (sbyte)(i == 1 ? 0 : 3);
@@ -77,10 +91,10 @@ public class TrainTests
       Assert.Equal(fo[1], run(0));
       Assert.Equal(2900, Train.getRX(0, 0));
       Assert.Equal(fo[0], run(0));
-      Assert.Equal(new[] { 0 }, Train.searchRoute(2, 1));
-      Assert.NotNull(Train.searchRoute(1, 0));
-      Assert.Null(Train.searchRoute(0, 2));
-      Assert.Null(Train.searchRoute(0, 0));
+      Assert.Equal(new[] { 0 }, Train.searchRoute(Form.m_st[fo[2]], Form.m_st[fo[1]]));
+      Assert.NotNull(Train.searchRoute(Form.m_st[fo[1]], Form.m_st[fo[0]]));
+      Assert.Null(Train.searchRoute(Form.m_st[fo[0]], Form.m_st[fo[2]]));
+      Assert.Null(Train.searchRoute(Form.m_st[fo[0]], Form.m_st[fo[0]]));
       Assert.Equal(0, Train.m_di[0]);
       Assert.Equal(40, Train.getRX(0, 0));
       }
@@ -100,7 +114,7 @@ public class TrainTests
       for (int i = 0; i < 20; i++)
         mc.advanceTrain_nextCount(3000);
       Assert.Equal(2000, Train.getRX(0, 0));
-      Assert.True(Train.getRX(1, 0) >= 2000);
+      Assert.Equal(2000, Train.getRX(1, 0));
       Assert.Equal(0, Train.m_SP[0]);
       Train.setNonPlacement_Rail(new[] { Rail.getAll_RZYX(80, 50, 2010)[0], 0, 0, 0, 0 });
       Assert.Equal(0, Train.isArrange(1));
@@ -127,5 +141,194 @@ public class TrainTests
       Assert.Equal(1, Train.add(1, 0, 2, 0));
       Assert.Equal(0, Train.obj[1].m_rs);
       Assert.Equal(4, Train_rs.m_ac.Length);
+      }
+
+    [Fact]
+    public void Job02DemoLineRunsItsTrain()
+      {
+      mc = Game.start();
+      Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Down);
+      Game.press(mc, Keys.Enter);
+      for (int i = 0; i < 200 && mc.m_iState != 17; i++)
+        Game.tick(mc);
+      Assert.Equal(1, Train.isArrange(0));
+      // The pre-run has taken it to every platform (forms 0..4) and back.
+      for (int fo = 0; fo < 5; fo++)
+        Assert.Contains((short)fo, Train.m_aDiaFo);
+      int x = Train.getRX(0, 0);
+      Game.tick(mc, 20);
+      Assert.NotEqual(x, Train.getRX(0, 0));
+      }
+
+    [Fact]
+    public void Job20BuyAndPlaceATrain()
+      {
+      int z = started();
+      Game.press(mc, Keys.Add);
+      Game.press(mc, Keys.Down);
+      Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Right);
+      for (int i = 0; i < 4; i++)
+        Game.press(mc, Keys.Down);
+      // Too little money is refused; then two cars of type 0 are bought into slot 0.
+      long fund = mc.m_la[1];
+      mc.setFund(-mc.getAssets() - 1);
+      Game.press(mc, Keys.Enter);
+      Assert.Equal(0, Train.isValid(0));
+      mc.setFund(fund);
+      Game.press(mc, Keys.Enter);
+      Assert.Equal(2, Train.obj[0].m_rc);
+      Assert.Equal(fund - 2L * Train.getPrice(0), mc.m_la[1]);
+      cursor(4050, 5000);
+      Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Enter);
+      Assert.Equal(1, Train.isArrange(0));
+      int x = Train.getRX(0, 0);
+      Assert.Equal(new[] { z, 4050 }, new[] { Train.getRZ(0, 0), Train.getRY(0, 0) });
+      Assert.InRange(x, 5000, 5200);
+      Game.tick(mc, 10);
+      Assert.True(Train.getRX(0, 0) > x);
+      }
+
+    /// <summary>
+    /// started() with a 1-car train on the line at x 5000 heading +x, its dialog open (job 22).
+    /// </summary>
+    void dialog()
+      {
+      started();
+      Train.add(0, 0, 1, mc.getYM());
+      Train.setRail(0, Train_rs.m_az[0] = (int)Map.getZ_RYX(4050, 5000), 4050, 5000, 0, 1);
+      cursor(4050, 5000);
+      Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Enter);
+      Assert.Equal(1, mc.m_bTrainCmd);
+      }
+
+    [Fact]
+    public void Job21SellATrain()
+      {
+      dialog();
+      long fund = mc.m_la[1], v = Train.getValue(0, mc.getYM());
+      mc.execTrainCmd(7);
+      Assert.Equal(1, mc.m_bYesNo);
+      Assert.Equal(90, mc.m_iYesNoCmd);
+      mc.sellTrainCmd();
+      Assert.Equal(0, Train.isValid(0));
+      Assert.Equal(fund + v * 8 / 10, mc.m_la[1]);
+      Assert.Equal(-1, Heisoku.m_ti[Rail.m_iHS[Rail.getAll_RZYX(Train_rs.m_az[0], 4050, 5000)[0]]]);
+      }
+
+    [Fact]
+    public void Job22InspectAndOperateATrain()
+      {
+      dialog();
+      Assert.Equal("Train 1", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndTrainPrm, 0)].ToString());
+      mc.execTrainCmd(4);
+      mc.m_iDriveMaxSpeed = 30000;
+      for (int i = 0; i < 100; i++)
+        mc.applyDrive(10);
+      Assert.Equal(30000, mc.m_iDriveSpeed);
+      Assert.Equal(30 * mc.m_swa[6] * Train.m_timesc / 3375, Train.m_SP[0]);
+      mc.execTrainCmd(5);
+      Assert.Equal(0, Train.isArrange(0));
+      mc.execTrainCmd(5);
+      Assert.Equal(0, mc.m_bTrainCmd);
+      Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Enter);
+      Assert.Equal(1, Train.isArrange(0));
+      }
+
+    /// <summary>
+    /// Picks row r of the choice window at the R cursor point (y,x).
+    /// </summary>
+    void choose(int y, int x, int r)
+      {
+      cursor(y, x);
+      Game.press(mc, Keys.Enter);
+      for (int i = 0; i < r; i++)
+        Game.press(mc, Keys.Down);
+      Game.press(mc, Keys.Enter);
+      }
+
+    [Fact]
+    public void Job23EditAPlatformTimetable()
+      {
+      int z = started();
+      int fb = mc.constructFoBuild(0, z, 4050, 4200, z, 4050, 4500), fo = FoBuild.m_fo[fb];
+      choose(4050, 4300, 0);
+      Assert.Equal(fo, mc.m_iIdx);
+      mc.execDiaCmd(0);
+      Assert.Equal(1, mc.m_bFormDia);
+      Game.press(mc, Keys.Right);
+      int p = mc.m_iDiaPos;
+      Assert.Equal((mc.getDiaTime() + 1) % 144, p);
+      mc.execDiaSet(3);
+      Assert.Equal(3, Form.m_DD[fo * 144 + p]);
+      // A range from the cursor two slots on; entry 4 is 6 without plugin 15.
+      mc.execDiaCmd(1);
+      Game.press(mc, Keys.Right);
+      Game.press(mc, Keys.Right);
+      mc.execDiaSet(4);
+      Assert.Equal(new sbyte[] { 6, 6, 6 }, new[] { Form.m_DD[fo * 144 + p], Form.m_DD[fo * 144 + p + 1], Form.m_DD[fo * 144 + p + 2] });
+      Game.paint(mc);
+      mc.execDiaCmd(2);
+      Game.press(mc, Keys.X);
+      mc.execDiaCmd(4);
+      fb = mc.constructFoBuild(0, z, 4050, 5500, z, 4050, 5800);
+      int fo2 = FoBuild.m_fo[fb];
+      choose(4050, 5600, 0);
+      mc.execDiaCmd(3);
+      Assert.Equal(6, Form.m_DD[fo2 * 144 + p]);
+      }
+
+    [Fact]
+    public void Job24EditAJunctionTimetableTheTrainFollows()
+      {
+      int z = started();
+      mc.addRail(0, 24, z, 4050, 5000, z, 4450, 5400);
+      int b = Bunki.searchIndex(z, 4050, 5000), tr = -1;
+      foreach (int r in Rail.searchRailEnd(z, 4050, 5000))
+        if (Rail.getConnect(r, 1) >= 0)
+          tr = r;
+      choose(4050, 5000, 0);
+      Assert.Equal(b, mc.m_iIdx);
+      mc.execDiaCmd(0);
+      Game.press(mc, Keys.Down);
+      mc.m_iDiaPF = 0;
+      mc.m_iDiaPos = 143;
+      mc.execDiaSet(1);
+      int leg = Rail.getConnect(tr, 1);
+      Assert.Equal(new[] { Rail.getVectorY(leg), Rail.getVectorX(leg) }, new[] { mc.m_iArrowY, mc.m_iArrowX });
+      // A train on the trunk heading into the junction takes leg 1.
+      int d = Rail.m_iTY[tr] == 4050 && Rail.m_iTX[tr] == 5000 ? 1 : -1;
+      Train.add(0, 0, 1, 0);
+      Assert.Equal(1, Train.setRail(0, z, (Rail.m_iFY[tr] + Rail.m_iTY[tr]) / 2, (Rail.m_iFX[tr] + Rail.m_iTX[tr]) / 2, d * Rail.getVectorY(tr), d * Rail.getVectorX(tr)));
+      for (int i = 0; i < 400 && (Train_rs.m_ari[0] & 0xffff) == tr; i++)
+        mc.advanceTrain_nextCount(10);
+      Assert.Equal(leg, Train_rs.m_ari[0] & 0xffff);
+      }
+
+    [Fact]
+    public void Job25StationInformationAndRenaming()
+      {
+      int z = started();
+      int fb = mc.constructFoBuild(0, z, 4050, 4200, z, 4050, 4500), st = Form.m_st[FoBuild.m_fo[fb]];
+      mc.m_swa[4] = 41;
+      mc.m_swa[5] = 43;
+      mc.constructStation();
+      choose(4150, 4350, 0);
+      Assert.Equal(1, mc.m_bStation);
+      Game.paint(mc);
+      Assert.Equal(Station.getName(st).ToString(), TUW_Text.m_sa[TUWnd.getText(mc.m_iWndStationName, 0)].ToString());
+      mc.execStationCmd(1);
+      Assert.Equal(mc.m_iWndStationState, mc.m_iWndStation_p);
+      mc.execStationCmd(2);
+      Game.type(mc, "Central");
+      mc.checkRename();
+      Assert.Equal("Central", Station.getName(st).ToString());
       }
   }
