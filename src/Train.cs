@@ -353,8 +353,12 @@ internal class Train
       if (m_NP[t] == 0 || stop == 1)
         {
         m_NP[t] = -1;
+        int n = nextRail(Train_rs.m_ari[obj[t].m_rs], -1);
+        // The form it ran for was removed (Form.remove sets m_NF -1): run on.
+        if (m_NF[t] < 0 && n >= 0)
+          return 0;
         m_ac[t] = 3;
-        if (m_NF[t] < 0 || nextRail(Train_rs.m_ari[obj[t].m_rs], -1) < 0)
+        if (n < 0)
           turn(t);
         if (m_NF[t] < 0)
           {
