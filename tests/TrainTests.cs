@@ -159,6 +159,9 @@ public class TrainTests
       int x = Train.getRX(0, 0);
       Game.tick(mc, 20);
       Assert.NotEqual(x, Train.getRX(0, 0));
+      // Drawing it in 3D makes the texture of its colour.
+      Game.paint(mc);
+      Assert.Contains(Train.m_Clr[0], mc.m_iaTrainClr);
       }
 
     [Fact]
