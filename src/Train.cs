@@ -353,8 +353,12 @@ internal class Train
       if (m_NP[t] == 0 || stop == 1)
         {
         m_NP[t] = -1;
+        int n = nextRail(Train_rs.m_ari[obj[t].m_rs], -1);
+        // The form it ran for was removed (Form.remove sets m_NF -1): run on.
+        if (m_NF[t] < 0 && n >= 0)
+          return 0;
         m_ac[t] = 3;
-        if (m_NF[t] < 0 || nextRail(Train_rs.m_ari[obj[t].m_rs], -1) < 0)
+        if (n < 0)
           turn(t);
         if (m_NF[t] < 0)
           {
@@ -606,6 +610,8 @@ internal class Train
       int r = obj[t].m_rs + car;
       if (car + 1 < obj[t].m_rc)
         return new int[] { 0, (Train_rs.m_ay[r] + Train_rs.m_ay[r + 1]) / 2, (Train_rs.m_ax[r] + Train_rs.m_ax[r + 1]) / 2 };
+      if (Train_rs.m_ari[r] < 0)
+        return new int[] { 0, Train_rs.m_ay[r], Train_rs.m_ax[r] };
       return at(Train_rs.m_ari[r], Math.Max(0, Train_rs.m_arp[r] - car_len() / 2));
       }
 
