@@ -442,12 +442,14 @@ partial class MainCanvas:Canvas{
 			Transfer.removeRoute(hoseCo);
 			Destination.removeTransfer(w3);
 			Destination.removeTransfer(w);
+			return -1;
 		      }
 		      hoseCo = TUJLib.agg(hoseCo,yari);
 		    }
 		    fozen = Transfer.add(5 , szj , szk ,  szm , szn  , hoseCo);
 		    if(fozen < 0 ){
 		      // 失敗
+		      Transfer.removeRoute(hoseCo);
 		      Destination.removeTransfer(w3);
 		      Destination.removeTransfer(w);
 		      retu = -1;
@@ -459,6 +461,8 @@ partial class MainCanvas:Canvas{
 		      yari2 = Route.add(szg , szh , m8 , m9);
 		      if(yari < 0 || yari2 < 0 ){
 			// 失敗
+			Route.remove(yari);
+			Route.remove(yari2);
 			Destination.removeTransfer(w3);
 			Destination.removeTransfer(w);
 			Destination.removeTransfer(fozen);
