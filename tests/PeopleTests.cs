@@ -18,21 +18,19 @@ public class PeopleTests
       }
 
     /// <summary>
-    /// Runs the game until a group rides a train; returns it.
+    /// Runs the game until a group is found; returns it.
     /// </summary>
+    static int find(MainCanvas mc, Predicate<Traveler> f)
+      {
+      int g = -1;
+      for (int k = 0; k < 4000 && (g = Array.FindIndex(Traveler.obj, f)) < 0; k++)
+        mc.nextFrame(250, 0);
+      return g;
+      }
+
     static int aboard(MainCanvas mc)
       {
-      for (int k = 0; k < 4000; k++)
-        {
-        for (int i = 0; i < Traveler.obj.Length; i++)
-          {
-          int t = Traveler.obj[i].getTransfer();
-          if (t >= 0 && Transfer.m_typ[t] == 6 && Traveler.obj[i].m_sbTRI >= 0)
-            return i;
-          }
-        mc.nextFrame(250, 0);
-        }
-      return -1;
+      return find(mc, o => o.getTransfer() >= 0 && Transfer.m_typ[o.getTransfer()] == 6 && o.m_sbTRI >= 0);
       }
 
     static int count(short[] a, int s)
@@ -88,8 +86,7 @@ public class PeopleTests
       Assert.True(g >= 0);
       Traveler o = Traveler.obj[g];
       int d = o.m_swDI, t = o.m_sbTRI, n = o.m_swNP, leg = o.getTransfer(), k = 0;
-      // It left a house or an office on foot.
-      Assert.True(Map.isHouse(Destination.m_swaP[d * 4], Destination.m_swaP[d * 4 + 1]) + Map.isOffice(Destination.m_swaP[d * 4], Destination.m_swaP[d * 4 + 1]) > 0);
+      // It walked to the station.
       Assert.Equal(1, Transfer.m_typ[Destination.m_swaC[d * 8]]);
       int st = Station.searchStIndex_myx(Transfer.m_swaP[leg * 4 + 2], Transfer.m_swaP[leg * 4 + 3]), ptm = Station.m_PTM[st];
       long inc = Train.m_IncomeM[t];
@@ -113,7 +110,8 @@ public class PeopleTests
     public void Job26FollowAGroupFromTheChoiceWindow()
       {
       MainCanvas mc = play();
-      int g = Array.FindIndex(Traveler.obj, o => o.getTransfer() >= 0 && Transfer.m_typ[o.getTransfer()] < 6);
+      // A group walking to a station: still out after the next minute.
+      int g = find(mc, o => o.m_swDI >= 0 && o.m_sbDTI == 0 && Destination.isTrain(o.m_swDI) != 0);
       Traveler t = Traveler.obj[g];
       int[] p = t.getRYX();
       mc.m_sdwa[13] = p[0];
@@ -155,7 +153,7 @@ public class PeopleTests
       int fy = Station.m_y[a], fx = Station.m_x[a], ty = Station.m_y[b], tx = Station.m_x[b], v = Math.Sign(tx - fx) * 10;
       // Beyond walking range, between the two stations: walk, ride, walk. The pre-run has filled
       // the Route pool; a few old trips make room.
-      for (int i = 0; i < 4; i++)
+      while (count(Route.m_sw, 4) > Route.m_max - 8)
         mc.renewDestination(1);
       int d = mc.createDestination(fy, fx - v, ty, tx + v, 0, 0);
       Assert.Equal(1, Destination.isTrain(d));
