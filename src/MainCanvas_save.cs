@@ -9,7 +9,7 @@ internal partial class MainCanvas
     /// <summary>
     /// The server's address, the "server" setting in TU.exe.config.
     /// </summary>
-    public static string m_sServer = ConfigurationManager.OpenExeConfiguration(typeof(MainCanvas).Assembly.Location).AppSettings.Settings["server"].Value;
+    public static string m_sServer = ConfigurationManager.OpenExeConfiguration(typeof(MainCanvas).Assembly.Location).AppSettings.Settings["server"]?.Value;
 
     static readonly J_String m_sSaveFilter = new J_String("Saved games (*.sav)\0*.sav\0");
 
@@ -92,7 +92,7 @@ internal partial class MainCanvas
         SPWrite(dos, m, -1);
       dos.close();
       m_lSaveDT = m_la[0];
-      putMsg(new J_String("Game saved"), 100);
+      putMsg(new J_String("Game saved"), 3000);
       }
 
     /// <summary>
@@ -132,12 +132,13 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Menu action (job 5): the ID, the password and the nickname are typed one after another.
+    /// Menu action (job 5), the Login rows: 0 the ID, 1 the password, 2 the nickname, typed in the
+    /// text entry.
     /// </summary>
-    public void login()
+    public void login(int row)
       {
-      m_iLogin = 1;
-      openIME(toString(LoginID));
+      m_iLogin = row + 1;
+      openIME(row == 0 ? toString(LoginID) : row == 1 ? toString(LoginPass) : m_sNickName);
       }
 
     /// <summary>
@@ -153,7 +154,7 @@ internal partial class MainCanvas
         }
       catch (IOException)
         {
-        putMsg(new J_String("Cannot reach the server"), 100);
+        putMsg(new J_String("Cannot reach the server"), 3000);
         return;
         }
       m_hcSend.setRequestMethod(HttpConnection.POST);
@@ -173,20 +174,14 @@ internal partial class MainCanvas
       {
       if (m_iLogin != 0 && m_b2IME == 3)
         {
-        m_b2IME = 0;
         if (m_iLogin == 1)
           setSByteA(LoginID, m_sIME);
         else if (m_iLogin == 2)
           setSByteA(LoginPass, m_sIME);
         else
-          {
           m_sNickName = new J_String(m_sIME);
-          m_bLogin = 1;
-          m_iLogin = 0;
-          return;
-          }
-        m_iLogin++;
-        openIME(m_iLogin == 2 ? toString(LoginPass) : m_sNickName);
+        m_b2IME = m_iLogin = 0;
+        m_bLogin = 1;
         }
       if (m_bSend == 0)
         return;
@@ -195,6 +190,6 @@ internal partial class MainCanvas
         return;
       m_bSend = 0;
       saveGameNet_read_close(m_hcSend);
-      putMsg(new J_String("Game sent"), 100);
+      putMsg(new J_String("Game sent"), 3000);
       }
   }
