@@ -198,6 +198,12 @@ internal partial class MainCanvas
           else
             m_bPutSketch = 0;
           break;
+        case 78:
+        case 79:
+        case 80:
+          closeAll();
+          loadFile(c - 78);
+          break;
         case 81:
         case 82:
           closeAll();
@@ -215,11 +221,41 @@ internal partial class MainCanvas
           m_iYesNoCmd = 859;
           startWndYesNo();
           break;
+        case 90:
+          sellTrainCmd();
+          break;
         case 911:
+        case 912:
+        case 913:
+        case 914:
+        case 915:
+        case 916:
+        case 917:
+        case 918:
+        case 919:
+          execTrainCmd(c - 911);
+          break;
         case 921:
+        case 922:
+        case 923:
+        case 924:
+          execStationCmd(c - 921);
+          break;
+        case 930:
+        case 940:
+          execDiaSet(row);
+          break;
         case 931:
+        case 932:
+        case 933:
+        case 934:
+        case 935:
         case 941:
-          closeDlg();
+        case 942:
+        case 943:
+        case 944:
+        case 945:
+          execDiaCmd(c % 10 - 1);
           break;
         case 951:
         case 952:
@@ -275,7 +311,8 @@ internal partial class MainCanvas
     /// </summary>
     public void execTool()
       {
-      m_bRepaint = 1;
+      // Track and platforms may have changed: the rail put list is made again before the paint.
+      m_bRepaint = m_bRenewPutArea = 1;
       if (m_iFT >= 0 && m_iFY == -1)
         {
         m_iFZ = m_sdwa[12];
@@ -382,8 +419,10 @@ internal partial class MainCanvas
       for (i = 0; i < Traveler.obj.Length && (m_iaChoiceWnd == null || m_iaChoiceWnd.Length < 40); i++)
         {
         int[] p = Traveler.obj[i].getRYX();
+        // A group on a road leg (types 3 to 5) travels by car.
+        int k = p == null ? 0 : Transfer.m_typ[Destination.m_swaC[Traveler.obj[i].m_swDI * 8 + Traveler.obj[i].m_sbDTI]];
         if (p != null && p[0] / m == cy && p[1] / m == cx)
-          choice(5, i, "People ");
+          choice(k >= 3 && k <= 5 ? 6 : 5, i, k >= 3 && k <= 5 ? "Car " : "People ");
         }
       if (m_iaChoiceWnd == null)
         {
@@ -394,6 +433,26 @@ internal partial class MainCanvas
       m_bWndChoice = 1;
       TUWnd2.startCmd(m_iWndChoice);
       m_bRepaint = 1;
+      }
+
+    /// <summary>
+    /// The Function rows Stations, Rails and Terrain: a CSV, DXF or XML file picked with the
+    /// file dialog is loaded into the running game.
+    /// </summary>
+    public unsafe void loadFile(int k)
+      {
+      sbyte* fn = stackalloc sbyte[260];
+      fn[0] = 0;
+      J_String f = new J_String(new string[] { "Stations\0*.csv\0\0", "Rails\0*.dxf\0\0", "Terrain\0*.xml\0\0" }[k]);
+      if (openFile(fn, f._toCP()) == 0)
+        return;
+      if (k == 0)
+        loadStation(fn);
+      else if (k == 1)
+        loadRail(fn);
+      else
+        loadTopogr(fn, 0);
+      m_bRepaint = m_bRenewPutArea = 1;
       }
 
     private void choice(int k, int i, string s)

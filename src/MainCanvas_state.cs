@@ -59,7 +59,7 @@ internal partial class MainCanvas
         s += (i < 12 ? "|House " : "|Office ") + (i % 12 + 1);
       m_iWndCPBuild = wnd(0, 0, M, -53, s.Substring(1));
       m_iWndCRoad = wnd(0, 0, M, 6, "Road|Remove");
-      m_iWndCFunc = wnd(0, 0, M, 7, "Screen|Font|Grid|Cursor|Put|Balance|Sketch");
+      m_iWndCFunc = wnd(0, 0, M, 7, "Screen|Font|Grid|Cursor|Put|Balance|Sketch|Stations|Rails|Terrain");
       m_iWndCInfo = wnd(0, 0, M, 8, "Assets|Income|Account|System|Quit");
       m_iWndCFCScreen = wnd(0, 0, M, -71, "2D lines|2D|Quarter|Quarter lit|3D|Whole map|Status lines");
       TUWnd2.m_ia2Pos[m_iWndCFCScreen] = 2;
@@ -111,10 +111,10 @@ internal partial class MainCanvas
       TUWnd2.addText(m_iWndRailTyp, 0, 0, "Speed");
 
       // Dialogs of the objects picked on the map; the Dia windows are placed at paint (setDiaM).
-      m_iWndTrainCmd = wnd(-L, 0, M, 91, "Close");
-      m_iWndStationCmd = wnd(-L, 0, M, 92, "Close");
-      m_iWndFormCmd = wnd(-L, 0, M, 93, "Close");
-      m_iWndPointCmd = wnd(-L, 0, M, 94, "Close");
+      m_iWndTrainCmd = wnd(-L, 0, M, 91, "Go to|Follow|Front view|Rear view|Drive|Rails off/on|Rename|Sell|Close");
+      m_iWndStationCmd = wnd(-L, 0, M, 92, "Waiting|State|Rename|Close");
+      m_iWndFormCmd = wnd(-L, 0, M, 93, "Edit|Range|Copy|Paste|Close");
+      m_iWndPointCmd = wnd(-L, 0, M, 94, "Edit|Range|Copy|Paste|Close");
       m_iWndTravelerCmd = wnd(-L, 0, M, 95, "Follow|View|Close");
       m_iWndCarCmd = wnd(-L, 0, M, 96, "Follow|View|Close");
       m_iWndFormDia = wnd(-L, -108, M, -930, "");
@@ -417,6 +417,7 @@ internal partial class MainCanvas
             }
           break;
         }
+      checkRename();
       if (m_bTrainLock != 0)
         setCursorTrain();
       // A followed group that has arrived is no longer followed.
