@@ -26,8 +26,9 @@ internal partial class MainCanvas
       m_gl.m_iDSCnt = -32000;
       if (m_iState == 17 && m_bPutMap == 0)
         paint2D(g);
-      else
+      else if (m_iBlockSize > 0)
         {
+        // putMapS frames the view, which has a size once renewBlockSize has run.
         putMapS(g);
         // Pre-run progress: m_iIdx goes from 0 to -31 as the 32 days pass.
         if (m_iState == 15)

@@ -11,7 +11,7 @@ internal static class Program
       {
       MainCanvas mc = start(args);
       Timer t = new Timer();
-      t.Interval = 20;
+      t.Interval = 40;
       t.Tick += delegate { mc.tick(); };
       t.Start();
       Application.Run(mc);
