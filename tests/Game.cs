@@ -23,6 +23,20 @@ internal static class Game
       return Program.start(args);
       }
 
+    /// <summary>
+    /// A new game from the title menu (New game, row: 0 towns, 1 demo line, 2 empty map), in play
+    /// once its pre-run is over.
+    /// </summary>
+    public static MainCanvas play(int row = 1)
+      {
+      MainCanvas mc = start();
+      mc.execCmd(1001, row);
+      for (int i = 0; i < 400 && mc.m_iState != 17; i++)
+        tick(mc);
+      Assert.Equal(17, mc.m_iState);
+      return mc;
+      }
+
     public static void tick(MainCanvas mc, int n = 1, int ms = 40)
       {
       for (int i = 0; i < n; i++)

@@ -38,20 +38,6 @@ public class PaintTests
         Game.press(mc, Keys.Escape);
       }
 
-    /// <summary>
-    /// New game from the title menu: towns (row 0) or the demo line with track, stations and a
-    /// train after a month's pre-run (row 1).
-    /// </summary>
-    private static MainCanvas play(int row = 1)
-      {
-      MainCanvas mc = Game.start();
-      choose(mc, 0, row);
-      for (int i = 0; i < 400 && mc.m_iState != 17; i++)
-        Game.tick(mc);
-      Assert.Equal(17, mc.m_iState);
-      return mc;
-      }
-
     private static void send(MainCanvas mc, string name, EventArgs e)
       {
       typeof(MainCanvas).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mc, new object[] { e });
@@ -98,7 +84,7 @@ public class PaintTests
     [Fact]
     public void BrowsingMovesThePictureWithZoomDragAndRotation()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       function(mc, 0, 1);
       // Half a cell behind the cursor the line starts and no train stands: in 2D the centre of
       // the track there is the black core of the rail.
@@ -129,7 +115,7 @@ public class PaintTests
     [Fact]
     public void EachViewModeHasItsOwnPicture()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       int ry = Rail.m_iFY[0], rx = (Rail.m_iFX[0] + mc.m_sdwa[14]) / 2;
       // Key 6 cycles QV2 -> 3D -> simple 2D -> 2D -> QV2; the Screen setting gives the lit QV3.
       int[][,] v = new int[6][,];
@@ -160,7 +146,7 @@ public class PaintTests
     [Fact]
     public void WholeMapShowsTheTownsAndFollowsTheView()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       function(mc, 0, 5);
       Assert.Equal(1, mc.m_bPutMap);
       int[,] a = show(mc);
@@ -192,7 +178,7 @@ public class PaintTests
     [Fact]
     public void AChangedCellIsRebuiltIn3D()
       {
-      MainCanvas mc = play(0);
+      MainCanvas mc = Game.play(0);
       int[,] a = show(mc);
       int my = mc.m_swa[4] - 2, mx = mc.m_swa[5];
       while (mc.getMapTyp(my, mx) != 4)
@@ -204,7 +190,7 @@ public class PaintTests
     [Fact]
     public void TheSketchShowsUnderTheMapWithOutlinedCells()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       function(mc, 0, 1);
       string fn = System.IO.Path.GetTempFileName();
       byte[] bmp = new byte[54 + 8 * 8 * 3];

@@ -6,18 +6,6 @@ using Xunit;
 public class PeopleTests
   {
     /// <summary>
-    /// A new game on the demo line, in play after its day of pre-run.
-    /// </summary>
-    static MainCanvas play()
-      {
-      MainCanvas mc = Game.start();
-      mc.startScenario(1);
-      while (mc.m_iState != 17)
-        Game.tick(mc);
-      return mc;
-      }
-
-    /// <summary>
     /// Runs the game until a group is found; returns it.
     /// </summary>
     static int find(MainCanvas mc, Predicate<Traveler> f)
@@ -81,7 +69,7 @@ public class PeopleTests
     [Fact]
     public void Job0GroupsWalkToAStationRideAndArrive()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       int g = aboard(mc);
       Assert.True(g >= 0);
       Traveler o = Traveler.obj[g];
@@ -109,7 +97,7 @@ public class PeopleTests
     [Fact]
     public void Job26FollowAGroupFromTheChoiceWindow()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       // A group walking to a station: still out after the next minute.
       int g = find(mc, o => o.m_swDI >= 0 && o.m_sbDTI == 0 && Destination.isTrain(o.m_swDI) != 0);
       Traveler t = Traveler.obj[g];
@@ -141,7 +129,7 @@ public class PeopleTests
     [Fact]
     public void TripsGoOnFootOrByTrainOrAreRefused()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       int a = 0, b = 0;
       for (int i = 0; i < Station.size(); i++)
         for (int j = 0; j < Station.size(); j++)
@@ -179,7 +167,7 @@ public class PeopleTests
     [Fact]
     public void RemovingAStationRemovesItsTravellers()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       int g = aboard(mc), leg = Traveler.obj[g].getTransfer();
       int sy = Transfer.m_swaP[leg * 4 + 2], sx = Transfer.m_swaP[leg * 4 + 3], st = Station.searchStIndex_myx(sy, sx);
       for (int i = 0; i < StBuild.size(); i++)

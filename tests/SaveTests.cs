@@ -16,10 +16,7 @@ public class SaveTests
     /// </summary>
     static MainCanvas play()
       {
-      MainCanvas mc = Game.start();
-      mc.startScenario(1);
-      while (mc.m_iState != 17)
-        Game.tick(mc);
+      MainCanvas mc = Game.play();
       Game.tick(mc, 10);
       Assert.True(Traveler.obj.Count(o => o.m_swDI >= 0) > 0);
       return mc;

@@ -6,19 +6,6 @@ using Xunit;
 [Collection("game")]
 public class SimTests
   {
-    /// <summary>
-    /// The demo line (title New game, row 2) after its 32-day pre-run, in play.
-    /// </summary>
-    static MainCanvas play()
-      {
-      MainCanvas mc = Game.start();
-      mc.execCmd(1001, 1);
-      for (int i = 0; i < 400 && mc.m_iState != 17; i++)
-        Game.tick(mc);
-      Assert.Equal(17, mc.m_iState);
-      return mc;
-      }
-
     static string row(int w, int i)
       {
       return TUW_Text.m_sa[TUWnd.getText(w, i)].ToString();
@@ -27,7 +14,7 @@ public class SimTests
     [Fact]
     public void PreRunEndsOnTheStartDayAndPlayRunsTrainsPeopleTownsAndBooks()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       Assert.Equal(7808400000, mc.m_la[0]);
       Assert.Equal(100000, mc.m_la[1]);
       // The pre-run crossed two month ends: March's passengers are last month's.
@@ -45,7 +32,7 @@ public class SimTests
     [Fact]
     public void KeysStopTimeAndStepTheSpeedWithinItsBounds()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       Game.press(mc, Keys.F1);
       long t = mc.m_la[0];
       Game.tick(mc, 5);
@@ -71,7 +58,7 @@ public class SimTests
     [Fact]
     public void BalanceWindowsFollowPlay()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       string inc = row(mc.m_iWndIncome, 1), exp = row(mc.m_iWndAccount, 1);
       mc.m_sba[3] = 12;
       Game.tick(mc, 100);
@@ -87,7 +74,7 @@ public class SimTests
     [Fact]
     public void PeriodsCloseAtDayMonthAndYearEndAndRunningCostSettles()
       {
-      MainCanvas mc = play();
+      MainCanvas mc = Game.play();
       mc.m_la[0] = (long)(new DateTime(1970, 12, 31, 23, 0, 0) - new DateTime(1970, 1, 1)).TotalMilliseconds;
       mc.putDT();
       mc.m_sdwa[2] = 500;
