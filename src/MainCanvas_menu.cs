@@ -233,6 +233,7 @@ internal partial class MainCanvas
         case 917:
         case 918:
         case 919:
+        case 920:
           execTrainCmd(c - 911);
           break;
         case 921:

@@ -111,7 +111,7 @@ internal partial class MainCanvas
       TUWnd2.addText(m_iWndRailTyp, 0, 0, "Speed");
 
       // Dialogs of the objects picked on the map; the Dia windows are placed at paint (setDiaM).
-      m_iWndTrainCmd = wnd(-L, 0, M, 91, "Go to|Follow|Front view|Rear view|Drive|Rails off/on|Rename|Sell|Close");
+      m_iWndTrainCmd = wnd(-L, 0, M, 91, "Go to|Follow|Front view|Rear view|Drive|Rails off/on|Rename|Sell|Passengers|Close");
       m_iWndStationCmd = wnd(-L, 0, M, 92, "Waiting|State|Rename|Close");
       m_iWndFormCmd = wnd(-L, 0, M, 93, "Edit|Range|Copy|Paste|Close");
       m_iWndPointCmd = wnd(-L, 0, M, 94, "Edit|Range|Copy|Paste|Close");

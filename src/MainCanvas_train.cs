@@ -230,7 +230,49 @@ internal partial class MainCanvas
     public int m_iRename;
 
     /// <summary>
-    /// Row of TrainCmd (Go to|Follow|Front view|Rear view|Drive|Rails off/on|Rename|Sell|Close)
+    /// The TrainPassenger window is shown (TrainCmd row Passengers).
+    /// </summary>
+    public byte m_bTrainPassenger;
+
+    /// <summary>
+    /// The groups aboard the selected train, one row each (at most 8) with their number and the
+    /// station they ride to; m_iaTrainPassenger keeps the list until a stop makes it stale.
+    /// </summary>
+    public void putTrainPassenger()
+      {
+      setTakeTrainInf();
+      m_iaTrainPassenger = m_iaTakeTrain;
+      TUWnd.setString(m_iWndTrainPassenger, 0, num("Passengers ", m_iTakeTrainNum));
+      for (int i = 0; i < 8; i++)
+        {
+        J_String s = new J_String();
+        if (i < m_iaTrainPassenger.Length)
+          {
+          Traveler o = Traveler.obj[m_iaTrainPassenger[i]];
+          int tr = Destination.m_swaC[o.m_swDI * 8 + o.m_sbDTI];
+          s = num("", o.m_swNP);
+          s.op_AdditionAssignment(text(" to ", Station.getName(Math.Max(0, Station.searchStIndex_myx(Transfer.m_swaP[tr * 4 + 2], Transfer.m_swaP[tr * 4 + 3])))));
+          }
+        TUWnd.setString(m_iWndTrainPassenger, i + 1, s);
+        }
+      }
+
+    /// <summary>
+    /// The status lines of the followed train: speed and where it stops next (TrainState), load
+    /// and passengers (TrainStateB).
+    /// </summary>
+    public void putTrainState()
+      {
+      int t = m_iTrainIdx;
+      setTakeTrainInf();
+      TUWnd.setString(m_iWndTrainState, 0, num("km/h ", (int)(Math.Max(0, Train.m_SP[t]) * 3375L / (m_swa[6] * Train.m_timesc))));
+      TUWnd.setString(m_iWndTrainState, 1, Train.m_NF[t] >= 0 ? text("Next ", Station.getName(Form.m_st[Train.m_NF[t]])) : new J_String());
+      TUWnd.setString(m_iWndTrainStateB, 0, num("Passengers ", m_iTakeTrainNum));
+      TUWnd.setString(m_iWndTrainStateB, 1, num("Load % ", Train.getTakeRate(t)));
+      }
+
+    /// <summary>
+    /// Row of TrainCmd (Go to|Follow|Front view|Rear view|Drive|Rails off/on|Rename|Sell|Passengers|Close)
     /// for train m_iTrainIdx. Rails on places it as a bought train is placed; Sell asks first,
     /// with m_iYesNoCmd 90, whose yes is sellTrainCmd.
     /// </summary>
@@ -270,8 +312,14 @@ internal partial class MainCanvas
         m_iYesNoCmd = 90;
         startWndYesNo();
         }
+      else if (row == 8)
+        {
+        m_bTrainPassenger ^= 1;
+        m_iaTrainPassenger = null;
+        }
       else
         {
+        m_bTrainPassenger = 0;
         m_bTrainLock = 0;
         m_bDrive = 0;
         closeDlg();

@@ -92,7 +92,10 @@ internal partial class MainCanvas
         TUWnd2.put(m_bCursorR != 0 ? m_iWndCoordinateR : m_iWndCoordinateM);
         }
       if ((m_sba[4] & 3) > 1 && m_bTrainLock != 0)
+        {
+        putTrainState();
         TUWnd2.put(m_iWndTrainState);
+        }
       if ((m_sba[4] & 3) > 2 && m_bTrainLock != 0)
         TUWnd2.put(m_iWndTrainStateB);
       if (m_bPutTrainStC != 0)
@@ -114,6 +117,12 @@ internal partial class MainCanvas
       if (m_bStation != 0)
         putStation();
       putPair(m_bTrainCmd, m_iWndTrainPrm, m_iWndTrainCmd);
+      if (m_bTrainCmd != 0 && m_bTrainPassenger != 0)
+        {
+        if (m_iaTrainPassenger == null)
+          putTrainPassenger();
+        TUWnd2.put(m_iWndTrainPassenger);
+        }
       putPair(m_bTravelerCmd, m_iWndTravelerPrm, m_iWndTravelerCmd);
       putPair(m_bCarCmd, m_iWndCarPrm, m_iWndCarCmd);
       putPair(m_bTrain, m_iWndTrainList, m_iWndTrainList);

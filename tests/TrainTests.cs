@@ -236,6 +236,9 @@ public class TrainTests
         mc.applyDrive(10);
       Assert.Equal(30000, mc.m_iDriveSpeed);
       Assert.Equal(30 * mc.m_swa[6] * Train.m_timesc / 3375, Train.m_SP[0]);
+      mc.execTrainCmd(8);
+      Game.paint(mc);
+      Assert.StartsWith("Passengers ", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndTrainPassenger, 0)].ToString());
       mc.execTrainCmd(5);
       Assert.Equal(0, Train.isArrange(0));
       mc.execTrainCmd(5);
