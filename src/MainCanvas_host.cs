@@ -35,7 +35,13 @@ internal partial class MainCanvas
       FileDialog d = save != 0 ? (FileDialog)new SaveFileDialog() : new OpenFileDialog();
       d.Filter = f;
       d.FileName = new string(fn);
-      if (d.ShowDialog() != DialogResult.OK)
+      // Mono would start in a Desktop folder that need not exist.
+      d.InitialDirectory = Environment.CurrentDirectory;
+      DialogResult r = d.ShowDialog(m_this);
+      // The key let go in the dialog is let go here, and the keys come back to the game.
+      Array.Clear(m_this.m_btaKey, 0, m_this.m_btaKey.Length);
+      m_this.Focus();
+      if (r != DialogResult.OK)
         return 0;
       byte[] b = System.Text.Encoding.Default.GetBytes(d.FileName);
       int n = Math.Min(b.Length, (int)maxFile - 1);
@@ -172,7 +178,7 @@ internal partial class MainCanvas
       OnMouseMove(e);
       if (e.Button == MouseButtons.Left)
         m_iMouseL = -1;
-      else if (e.Button == MouseButtons.Right)
+      else if (e.Button == MouseButtons.Right && m_iMouseR != 1)
         m_iMouseR = 0;
       }
 
@@ -254,6 +260,7 @@ internal partial class MainCanvas
         J_String s = e.KeyCode == Keys.Enter ? new J_String(t.Text) : new J_String(init);
         Controls.Remove(t);
         Focus();
+        Array.Clear(m_btaKey, 0, m_btaKey.Length);
         callbackIME(s._toCP());
         };
       Controls.Add(t);
