@@ -21,12 +21,8 @@ internal partial class MainCanvas
         setFontStandard();
         if (m_iState >= 14 && m_iState != 16)
           paintMap(g);
-        if (g == m_gl)
-          {
-          // The windows are drawn in painter's order over the map.
-          Module1.glDisable(2929);
-          m_gl.m_iDSCnt = -32000;
-          }
+        // The windows and what they hold are drawn with GDI, so they lie over all of the map.
+        m_tug.m_g = new Graphics(g);
         if (m_iState < 14)
           TUWnd2.put(m_iWndTitleBG);
         else if (m_iState != 16)
