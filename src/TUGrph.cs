@@ -5,19 +5,15 @@
 internal class TUGrph
   {
     public Graphics m_g;
-    public DJFont m_font;
-    public int m_iColor;
 
     public void setColor(int rgb)
       {
-      m_iColor = Graphics.getColorOfRGB(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255);
       if (m_g != null)
-        m_g.setColor(m_iColor);
+        m_g.setColor(Graphics.getColorOfRGB(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255));
       }
 
     public void setFont(DJFont f)
       {
-      m_font = f;
       if (m_g != null)
         m_g.setFont(f);
       }
