@@ -396,8 +396,8 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// The choice window at the mouse: one row per train, platform, station, point and (up to 8)
-    /// traveler groups at the cursor's cell. Nothing there, no window.
+    /// The choice window at the mouse: one row per train, platform, station, point and traveler
+    /// group at the cursor's cell, groups only up to 20 rows. Nothing there, no window.
     /// </summary>
     public void openChoice()
       {
@@ -407,23 +407,23 @@ internal partial class MainCanvas
         for (int c = 0; Train.isArrange(t) != 0 && Train.getRSIndex(t, c) >= 0; c++)
           if (Train.getRY(t, c) / m == cy && Train.getRX(t, c) / m == cx)
             {
-            choice(1, t, "Train ");
+            choice(1, t, Train.getName(t));
             break;
             }
       if ((i = searchFormIndex()) >= 0)
-        choice(2, i, "Platform ");
+        choice(2, i, num("Platform ", Form.m_no[i]));
       if ((i = searchStationIndex()) >= 0)
-        choice(3, i, "Station ");
+        choice(3, i, Station.getName(i));
       for (i = 0; i < Bunki.size(); i++)
         if (Bunki.m_y[i] == m_sdwa[13] && Bunki.m_x[i] == m_sdwa[14])
-          choice(4, i, "Point ");
+          choice(4, i, num("Point ", i));
       for (i = 0; i < Traveler.obj.Length && (m_iaChoiceWnd == null || m_iaChoiceWnd.Length < 40); i++)
         {
         int[] p = Traveler.obj[i].getRYX();
         // A group on a road leg (types 3 to 5) travels by car.
         int k = p == null ? 0 : Transfer.m_typ[Destination.m_swaC[Traveler.obj[i].m_swDI * 8 + Traveler.obj[i].m_sbDTI]];
         if (p != null && p[0] / m == cy && p[1] / m == cx)
-          choice(k >= 3 && k <= 5 ? 6 : 5, i, k >= 3 && k <= 5 ? "Car " : "People ");
+          choice(k >= 3 && k <= 5 ? 6 : 5, i, num(k >= 3 && k <= 5 ? "Car " : "People ", i));
         }
       if (m_iaChoiceWnd == null)
         {
@@ -456,15 +456,9 @@ internal partial class MainCanvas
       m_bRepaint = m_bRenewPutArea = 1;
       }
 
-    private void choice(int k, int i, string s)
+    private void choice(int k, int i, J_String s)
       {
-      J_String a = new J_String(s), b = null;
-      if (k == 3)
-        b = Station.getName(i);
-      else
-        IntToString(ref b, i, 1, 32);
-      a.op_AdditionAssignment(b);
       m_iaChoiceWnd = TUJLib.arrayadd(m_iaChoiceWnd, k, i);
-      TUWnd.setString(m_iWndChoice, m_iaChoiceWnd.Length / 2 - 1, a);
+      TUWnd.setString(m_iWndChoice, m_iaChoiceWnd.Length / 2 - 1, s);
       }
   }
