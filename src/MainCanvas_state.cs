@@ -217,7 +217,7 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// The topmost open item takes the input: yes/no, the choice window, object dialogs, the
+    /// The topmost open item takes the input: yes/no, the choice window, driving, object dialogs, the
     /// train list and buy flow, info windows, command menus, the whole map, else the map cursor.
     /// </summary>
     public void execPlay(int ms)
@@ -225,7 +225,11 @@ internal partial class MainCanvas
       int r, w;
       if (m_bYesNo != 0)
         {
-        if (checkYesNoKey(0, 0) == 1)
+        // The question in Msg goes with the answer.
+        r = checkYesNoKey(0, 0);
+        if (r != 0)
+          m_iMsgWait = 0;
+        if (r == 1)
           execCmd(m_iYesNoCmd, 0);
         }
       else if (m_bWndChoice != 0)
@@ -237,8 +241,16 @@ internal partial class MainCanvas
           TUWnd2.erase(m_iWndChoice);
           m_iWndChoice = 0;
           if (r > 0)
-            execChoiceWnd(r - 1);
+            choose(r - 1);
           }
+        }
+      else if (m_bDrive != 0 && m_bTrainCmd != 0)
+        {
+        // Driving: the keys work the train until cancel gives them back to the dialog.
+        if (m_sbaKey[5] == 1 || m_iMouseR == 1)
+          m_bDrive = 0;
+        else
+          checkFunctionKey(ms);
         }
       else if (m_bFormCmd != 0 || m_bBunkiCmd != 0)
         {
@@ -294,7 +306,7 @@ internal partial class MainCanvas
           {
           m_bTrain = 0;
           m_iaChoiceWnd = new int[] { 1, m_iTrainS + m_iTrainC };
-          execChoiceWnd(0);
+          choose(0);
           }
         else if (r > 0)
           {
@@ -342,6 +354,15 @@ internal partial class MainCanvas
         else if (r < 0 || m_sbaKey[9] == 1)
           openWnd(m_iWndCmd, 0, 0);
         }
+      }
+
+    /// <summary>
+    /// Opens the dialog of choice n with its first row selected.
+    /// </summary>
+    private void choose(int n)
+      {
+      execChoiceWnd(n);
+      TUWnd2.startCmd(m_bTrainCmd != 0 ? m_iWndTrainCmd : m_bFormCmd != 0 ? m_iWndFormCmd : m_bBunkiCmd != 0 ? m_iWndPointCmd : m_bStation != 0 ? m_iWndStationCmd : m_bTravelerCmd != 0 ? m_iWndTravelerCmd : m_iWndCarCmd);
       }
 
     /// <summary>
