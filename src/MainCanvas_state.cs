@@ -161,7 +161,7 @@ internal partial class MainCanvas
     public void setDiaM()
       {
       int w = m_iWndDiaM;
-      TUWnd.m_iaH[w] = m_fontS.getHeight() + 14 * m_iDiaSizeY;
+      TUWnd.m_iaH[w] = m_fontS.getHeight() + 15 * m_iDiaSizeY;
       TUWnd.m_iaV[w] = 76 * m_iDiaSizeX;
       TUWnd.m_iaY[w] = Frame.getHeight() - TUWnd.m_iaH[w];
       for (int i = 0; i < 14; i++)
@@ -186,6 +186,8 @@ internal partial class MainCanvas
           m_iCmdNow = 0;
           m_iFY = -1;
           m_bCursorR = 1;
+          m_iRailSpd = 24;
+          m_bPutDateTime = 1;
           if (m_bLoad == 0)
             {
             int[] mesh = { 50, 100, 200 };
@@ -196,8 +198,6 @@ internal partial class MainCanvas
             // A terrain file sizes the map for itself.
             if (m_sXML.length() != 0)
               loadTopogr(m_sXML._toCP(), 1);
-            m_iRailSpd = 24;
-            m_bPutDateTime = 1;
             startGame_main1();
             }
           startGame_main2();
@@ -418,6 +418,14 @@ internal partial class MainCanvas
             renewCostRForm();
             setWndCost(m_sqwCost);
             }
+          break;
+        case 5111:
+        case 5211:
+          // The 2D cursor painter marks the cells itself; the other views get them here.
+          if (m_iFY != -1 && m_sba[5] > 1)
+            selectRegion(m_iFY, m_iFX, m_swa[4], m_swa[5], m_iCmdNow == 5111 ? -1 : -2);
+          if (m_iFY != -1)
+            setWndCost(m_sqwCost);
           break;
         case 5311:
           renewCostBuildProp();
