@@ -299,7 +299,7 @@ internal partial class MainCanvas
         m_iTrainS = t;
         m_iTrainC = 0;
         m_bBuyTrain = 1;
-        closeDlg();
+        endTrainDlg();
         }
       else if (row == 6)
         {
@@ -318,12 +318,7 @@ internal partial class MainCanvas
         m_iaTrainPassenger = null;
         }
       else
-        {
-        m_bTrainPassenger = 0;
-        m_bTrainLock = 0;
-        m_bDrive = 0;
-        closeDlg();
-        }
+        endTrainDlg();
       if (m_bTrainCmd != 0)
         putTrainPrm();
       m_bRepaint = 1;
@@ -333,8 +328,19 @@ internal partial class MainCanvas
       {
       sellTrain(m_iTrainIdx);
       m_iMsgWait = 0;
+      endTrainDlg();
+      }
+
+    /// <summary>
+    /// Closes the train dialog and stops following, driving and the train's view, as key 6 does.
+    /// </summary>
+    void endTrainDlg()
+      {
+      m_bTrainPassenger = 0;
       m_bTrainLock = 0;
       m_bDrive = 0;
+      if (m_iTrainView > 0)
+        m_iTrainView = -m_iTrainView;
       closeDlg();
       }
 

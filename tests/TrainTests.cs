@@ -216,10 +216,13 @@ public class TrainTests
       {
       dialog();
       long fund = mc.m_la[1], v = Train.getValue(0, mc.getYM());
+      // Sold from its front view: the view ends with it.
+      mc.execTrainCmd(2);
       mc.execTrainCmd(7);
       Assert.Equal(1, mc.m_bYesNo);
       Assert.Equal(90, mc.m_iYesNoCmd);
       mc.sellTrainCmd();
+      Game.paint(mc);
       Assert.Equal(0, Train.isValid(0));
       Assert.Equal(fund + v * 8 / 10, mc.m_la[1]);
       Assert.Equal(-1, Heisoku.m_ti[Rail.m_iHS[Rail.getAll_RZYX(Train_rs.m_az[0], 4050, 5000)[0]]]);
