@@ -59,8 +59,14 @@ internal static class Station
       return y;
       }
 
+    /// <summary>
+    /// -1 where a station building stands already or a rail runs over the cell (no rail is laid
+    /// through one either).
+    /// </summary>
     public static int addStBuild(byte yard, int my, int mx, int st, int ym)
       {
+      if (Array.Exists(StBuild.obj, b => b.m_st >= 0 && b.m_my == my && b.m_mx == mx) || Rail.getAllM(my, mx, (byte)0).Length > 0)
+        return -1;
       if (st < 0)
         st = add(yard, my, mx);
       if (st < 0)

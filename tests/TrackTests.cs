@@ -264,6 +264,12 @@ public class TrackTests
       Assert.Equal(st, StBuild.obj[sb].m_st);
       Assert.Equal(24, mc.getMapTyp(41, 43));
       Assert.Equal(fund - StBuild.getCost() - mc.m_la[7] + land, mc.m_la[1]);
+      // Not twice on a cell, nor over track.
+      fund = mc.m_la[1];
+      Assert.Equal(-1, mc.constructStation());
+      mc.m_swa[4] = 40;
+      Assert.Equal(-1, mc.constructStation());
+      Assert.Equal(fund, mc.m_la[1]);
       mc.m_swa[4] = 50;
       int sb2 = mc.constructStation();
       Assert.NotEqual(st, StBuild.obj[sb2].m_st);
