@@ -14,8 +14,8 @@ internal static class Destination
 
     public static void resize(int n)
       {
-      m_swaP = Route.fit(m_swaP, n * 4, (short)-1);
-      m_swaC = Route.fit(m_swaC, n * 8, (short)-1);
+      m_swaP = Rail.grow(m_swaP, n * 4, (short)-1);
+      m_swaC = Rail.grow(m_swaC, n * 8, (short)-1);
       }
 
     /// <summary>

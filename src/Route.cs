@@ -14,7 +14,7 @@ internal static class Route
 
     public static void resize(int n)
       {
-      m_sw = fit(m_sw, n * 4, (short)-1);
+      m_sw = Rail.grow(m_sw, n * 4, (short)-1);
       }
 
     public static int add(int fy, int fx, int ty, int tx)
@@ -53,19 +53,5 @@ internal static class Route
     public static int grow(int n, int max)
       {
       return Math.Min(max, n * 2 + 8);
-      }
-
-    /// <summary>
-    /// A copy of a with length len; entries past the old length are v.
-    /// </summary>
-    public static T[] fit<T>(T[] a, int len, T v)
-      {
-      T[] r = new T[len];
-      int k = a == null ? 0 : Math.Min(a.Length, len);
-      if (k > 0)
-        Array.Copy(a, r, k);
-      for (int i = k; i < len; i++)
-        r[i] = v;
-      return r;
       }
   }

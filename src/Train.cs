@@ -91,14 +91,6 @@ internal class Train
       resize(0);
       }
 
-    public static T[] rz<T>(T[] a, int n, T v)
-      {
-      T[] r = new T[n];
-      for (int i = 0; i < n; i++)
-        r[i] = a != null && i < a.Length ? a[i] : v;
-      return r;
-      }
-
     public static void resize(int n)
       {
       Train[] o = new Train[n];
@@ -106,24 +98,24 @@ internal class Train
         o[i] = obj != null && i < obj.Length ? obj[i] : new Train();
       obj = o;
       m_iNextCount = new int[n];
-      m_n = rz(m_n, n, (short)-1);
-      m_re = rz(m_re, n, (short)-1);
-      m_NF = rz(m_NF, n, (short)-2);
-      m_NP = rz(m_NP, n, -1);
-      m_di = rz(m_di, n, (sbyte)0);
-      m_SP = rz(m_SP, n, 0);
-      m_ac = rz(m_ac, n, (sbyte)0);
-      m_lLastMS = rz(m_lLastMS, n, 0L);
-      m_Typ = rz(m_Typ, n, (sbyte)-1);
-      m_Clr = rz(m_Clr, n, 0);
-      m_IncomeD = rz(m_IncomeD, n, 0L);
-      m_IncomeM = rz(m_IncomeM, n, 0L);
-      m_IncomeY = rz(m_IncomeY, n, 0L);
-      m_DiaIdx = rz(m_DiaIdx, n, (short)0);
-      m_aDiaFo = rz(m_aDiaFo, n * K, (short)-1);
-      m_aDiaAr = rz(m_aDiaAr, n * K, 0);
-      m_aDiaLe = rz(m_aDiaLe, n * K, -1);
-      m_sName = rz(m_sName, n * L, (sbyte)0);
+      m_n = Rail.grow(m_n, n, (short)-1);
+      m_re = Rail.grow(m_re, n, (short)-1);
+      m_NF = Rail.grow(m_NF, n, (short)-2);
+      m_NP = Rail.grow(m_NP, n, -1);
+      m_di = Rail.grow(m_di, n, (sbyte)0);
+      m_SP = Rail.grow(m_SP, n, 0);
+      m_ac = Rail.grow(m_ac, n, (sbyte)0);
+      m_lLastMS = Rail.grow(m_lLastMS, n, 0L);
+      m_Typ = Rail.grow(m_Typ, n, (sbyte)-1);
+      m_Clr = Rail.grow(m_Clr, n, 0);
+      m_IncomeD = Rail.grow(m_IncomeD, n, 0L);
+      m_IncomeM = Rail.grow(m_IncomeM, n, 0L);
+      m_IncomeY = Rail.grow(m_IncomeY, n, 0L);
+      m_DiaIdx = Rail.grow(m_DiaIdx, n, (short)0);
+      m_aDiaFo = Rail.grow(m_aDiaFo, n * K, (short)-1);
+      m_aDiaAr = Rail.grow(m_aDiaAr, n * K, 0);
+      m_aDiaLe = Rail.grow(m_aDiaLe, n * K, -1);
+      m_sName = Rail.grow(m_sName, n * L, (sbyte)0);
       }
 
     public static int size()

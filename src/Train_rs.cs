@@ -25,13 +25,13 @@ internal static class Train_rs
 
     public static void resize(int n)
       {
-      m_ac = Train.rz(m_ac, n, (short)-1);
-      m_ari = Train.rz(m_ari, n, -1);
-      m_arp = Train.rz(m_arp, n, 0);
-      m_gym = Train.rz(m_gym, n, (short)0);
-      m_az = Train.rz(m_az, n, 0);
-      m_ay = Train.rz(m_ay, n, 0);
-      m_ax = Train.rz(m_ax, n, 0);
+      m_ac = Rail.grow(m_ac, n, (short)-1);
+      m_ari = Rail.grow(m_ari, n, -1);
+      m_arp = Rail.grow(m_arp, n, 0);
+      m_gym = Rail.grow(m_gym, n, (short)0);
+      m_az = Rail.grow(m_az, n, 0);
+      m_ay = Rail.grow(m_ay, n, 0);
+      m_ax = Rail.grow(m_ax, n, 0);
       }
 
     /// <summary>

@@ -18,9 +18,9 @@ internal static class Transfer
 
     public static void resize(int n)
       {
-      m_typ = Route.fit(m_typ, n, (sbyte)-1);
-      m_swaP = Route.fit(m_swaP, n * 4, (short)-1);
-      m_swaC = Route.fit(m_swaC, n * K, (short)-1);
+      m_typ = Rail.grow(m_typ, n, (sbyte)-1);
+      m_swaP = Rail.grow(m_swaP, n * 4, (short)-1);
+      m_swaC = Rail.grow(m_swaC, n * K, (short)-1);
       }
 
     /// <summary>
