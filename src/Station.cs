@@ -164,7 +164,8 @@ internal static class Station
       }
 
     /// <summary>
-    /// Frees the station once no building and no form holds it.
+    /// Frees the station once no building and no form holds it, with the trips that ride to or
+    /// from it (track removal reaches here with no caller of its own that does it).
     /// </summary>
     public static void checkRemove(int st)
       {
@@ -176,5 +177,6 @@ internal static class Station
           return;
       m_y[st] = -1;
       m_x[st] = -1;
+      Traveler.remove_Station(st);
       }
   }

@@ -177,16 +177,12 @@ public class PeopleTests
           mc.m_swa[5] = StBuild.obj[i].m_mx;
           mc.removeStBuild();
           }
+      // Its platforms go with their track.
       for (int i = 0; i < FoBuild.size(); i++)
         if (FoBuild.isValid(i) != 0 && Form.m_st[FoBuild.m_fo[i]] == st)
           {
-          mc.m_iFZ = FoBuild.m_fz[i];
-          mc.m_iFY = FoBuild.m_fy[i];
-          mc.m_iFX = FoBuild.m_fx[i];
-          mc.m_iNZ = FoBuild.m_tz[i];
-          mc.m_iNY = FoBuild.m_ty[i];
-          mc.m_iNX = FoBuild.m_tx[i];
-          mc.removeFoBuild();
+          mc.m_iaRailList = new[] { FoBuild.m_ri[i], 0, 0, 0, 0 };
+          mc.removeRail();
           }
       Assert.Equal(0, Station.isValid(st));
       Assert.True(Traveler.obj[g].m_swDI < 0);
