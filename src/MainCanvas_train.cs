@@ -289,12 +289,8 @@ internal partial class MainCanvas
         {
         m_bDrive ^= 1;
         m_iDriveSpeed = m_iDriveMaxSpeed = (int)(Math.Max(0, Train.m_SP[t]) * 3375000L / (m_swa[6] * Train.m_timesc));
-        // The drive keys are the map's (checkFunctionKey), so the dialog closes while driving.
         if (m_bDrive != 0)
-          {
           startTrainView(1);
-          closeDlg();
-          }
         }
       else if (row == 5 && Train.isArrange(t) != 0)
         Train.setNonPlacement(t);

@@ -207,7 +207,6 @@ public class TrainTests
       Train.setRail(0, Train_rs.m_az[0] = (int)Map.getZ_RYX(4050, 5000), 4050, 5000, 0, 1);
       cursor(4050, 5000);
       Game.press(mc, Keys.Enter);
-      System.IO.File.WriteAllText("/tmp/r2/j22.txt", mc.m_bWndChoice + " " + (mc.m_iaChoiceWnd == null ? "null" : string.Join(",", mc.m_iaChoiceWnd)) + " cur " + mc.m_sdwa[13] + "," + mc.m_sdwa[14] + " tr " + Train.getRY(0,0) + "," + Train.getRX(0, 0) + " lock " + mc.m_bTrainLock + " drive " + mc.m_bDrive + " stack " + mc.m_iStack);
       Game.press(mc, Keys.Enter);
       Assert.Equal(1, mc.m_bTrainCmd);
       }
@@ -240,14 +239,6 @@ public class TrainTests
         mc.applyDrive(10);
       Assert.Equal(30000, mc.m_iDriveSpeed);
       Assert.Equal(30 * mc.m_swa[6] * Train.m_timesc / 3375, Train.m_SP[0]);
-      // Driving closes the dialog, so the up key reaches the notch.
-      Assert.Equal(0, mc.m_bTrainCmd);
-      Game.press(mc, Keys.Up);
-      Assert.True(mc.m_iDriveMaxSpeed > 30000);
-      // Back to its dialog from the train list.
-      mc.execCmd(21, 0);
-      Game.press(mc, Keys.Enter);
-      Assert.Equal(1, mc.m_bTrainCmd);
       mc.execTrainCmd(8);
       Game.paint(mc);
       Assert.StartsWith("Passengers ", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndTrainPassenger, 0)].ToString());
