@@ -405,7 +405,8 @@ internal partial class MainCanvas
       createChoiceWnd(m_iMouseY, m_iMouseX);
       for (int t = 0; t < Train.size(); t++)
         for (int c = 0; Train.isArrange(t) != 0 && Train.getRSIndex(t, c) >= 0; c++)
-          if (Train.getRY(t, c) / m == cy && Train.getRX(t, c) / m == cx)
+          // A car is found by its front or its centre (where following puts the cursor).
+          if (Train.getRY(t, c) / m == cy && Train.getRX(t, c) / m == cx || Train.getRCY(t, c) / m == cy && Train.getRCX(t, c) / m == cx)
             {
             choice(1, t, Train.getName(t));
             break;

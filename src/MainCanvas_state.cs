@@ -344,7 +344,7 @@ internal partial class MainCanvas
         }
       else
         {
-        r = m_bCursorR != 0 ? checkCursorKeyR(ms) : checkCursorKeyM(ms);
+        r = m_bCursorR != 0 ? cursorR(ms) : checkCursorKeyM(ms);
         if (r == 1 && m_iCmdNow != 0)
           execTool();
         else if (r == 1)
@@ -366,6 +366,19 @@ internal partial class MainCanvas
       }
 
     /// <summary>
+    /// The R cursor; on a rail its height is the rail's, not the ground's, so raised and
+    /// underground track can be picked as well.
+    /// </summary>
+    private int cursorR(int ms)
+      {
+      int r = checkCursorKeyR(ms);
+      int[] a = Rail.getAllR(m_sdwa[13], m_sdwa[14], (byte)0);
+      if (a != null && a.Length > 0)
+        m_sdwa[12] = Rail.getZ(a[0], m_sdwa[13], m_sdwa[14]);
+      return r;
+      }
+
+    /// <summary>
     /// Placing a bought train: the R cursor picks a rail point, then the arrow its direction.
     /// </summary>
     private void placeTrain(int ms)
@@ -376,14 +389,15 @@ internal partial class MainCanvas
         r = checkArrowKey();
         if (r > 0)
           {
-          Train.setRail(m_iTrainS + m_iTrainC, m_sdwa[12], m_sdwa[13], m_sdwa[14], m_iArrowY, m_iArrowX);
+          if (Train.setRail(m_iTrainS + m_iTrainC, m_sdwa[12], m_sdwa[13], m_sdwa[14], m_iArrowY, m_iArrowX) == 0)
+            putMsg(new J_String("No room on the rails"), 3000);
           m_bBuyTrain = 0;
           }
         else if (r < 0)
           m_bBuyTrain = 1;
         return;
         }
-      r = checkCursorKeyR(ms);
+      r = cursorR(ms);
       int[] d = r > 0 ? Rail.getAllDVYX(m_sdwa[12], m_sdwa[13], m_sdwa[14]) : null;
       if (d != null && d.Length > 0)
         {
@@ -454,6 +468,8 @@ internal partial class MainCanvas
         m_bTravelerLock = m_bCarLock = 0;
       if ((m_bTrainLock | m_bTravelerLock | m_bCarLock) != 0)
         m_bRepaint = 1;
+      if (m_bTravelerCmd != 0)
+        putTravelerPrm();
       if (m_iMsgWait > 0 && (m_iMsgWait -= ms) <= 0)
         {
         m_iMsgWait = 0;
