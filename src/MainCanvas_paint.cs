@@ -218,9 +218,10 @@ internal partial class MainCanvas
       putCursorR(g);
       if (m_prRail1 == null)
         setPrimitiveTrack();
-      int y1 = Math.Min((m_swa[0] - 1) / n, Put3D.m_iCY / cs + Put3D.m_iScope), x1 = Math.Min((m_swa[1] - 1) / n, Put3D.m_iCX / cs + Put3D.m_iScope);
-      for (int dy = Math.Max(0, Put3D.m_iCY / cs - Put3D.m_iScope); dy <= y1; dy++)
-        for (int dx = Math.Max(0, Put3D.m_iCX / cs - Put3D.m_iScope); dx <= x1; dx++)
+      // The chunks of the put area that setPutArea sets.
+      int y1 = Math.Min((m_swa[0] - 1) / n, Map.m_rty / cs), x1 = Math.Min((m_swa[1] - 1) / n, Map.m_rtx / cs);
+      for (int dy = Math.Max(0, Map.m_rfy / cs); dy <= y1; dy++)
+        for (int dx = Math.Max(0, Map.m_rfx / cs); dx <= x1; dx++)
           putChunk(dy, dx, cs, n);
       int[] pl = Rail.m_iaPutList;
       for (int i = 0; i < pl.Length; i += 9)
