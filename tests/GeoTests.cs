@@ -57,14 +57,16 @@ public class GeoTests
     [Fact]
     public void StartFromTerrainRailsAndStations()
       {
-      // The example files: 9 x 9 corners 160 m apart make 128 x 128 cells of 10 m.
+      // The example files: 9 x 9 corners 320 m apart make 256 x 256 cells of 10 m, big enough
+      // for a starting fund that pays for the rails and stations.
       MainCanvas mc = Run(Data("example.csv"), Data("example.dxf"), Data("example.xml"));
       Assert.Equal(4, mc.m_sba[5]);
       Assert.Equal(435000000, mc.m_sdwa[20]);
       Assert.Equal(70000000, mc.m_sdwa[21]);
-      Assert.Equal(128, Map.m_my);
-      Assert.Equal(240, Map.getZ(64, 64));
-      Assert.Equal(340, Map.getZ(128, 128));
+      Assert.Equal(256, Map.m_my);
+      Assert.Equal(240, Map.getZ(128, 128));
+      Assert.Equal(340, Map.getZ(256, 256));
+      Assert.True(mc.m_la[1] > 0);
       Assert.Equal(1, mc.getMapTyp(0, 0));
       Assert.NotEqual(1, mc.getMapTyp(20, 64));
       Assert.Equal((int)Map.getZ_RYX(5050, 800), End(5050, 800));
