@@ -78,11 +78,14 @@ public class SaveTests
       string f = temp();
       mc.saveGame(new J_String(f));
       object[] saved = snap(mc);
-      mc = Game.start();
+      // A session started on geographic files does not import them into the loaded game.
+      string d = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+      mc = Game.start(Path.Combine(d, "example.csv"), Path.Combine(d, "example.dxf"), Path.Combine(d, "example.xml"));
       mc.loadGame(new J_String(f));
       while (mc.m_iState != 17)
         Game.tick(mc);
       Assert.Equal(saved, snap(mc));
+      Assert.Equal(24, mc.m_iRailSpd);
       Game.tick(mc, 10);
       Assert.True(mc.m_la[0] > (long)saved[0]);
       File.Delete(f);
