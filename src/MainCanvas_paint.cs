@@ -166,8 +166,9 @@ internal partial class MainCanvas
       new Graphics3D(0.8f, 0.9f, 1.0f);
       Module1.glDisable(GL_CULL_FACE);
       float cy = m_la[15] / 1000f, cx = m_la[16] / 1000f, cz = m_lMCZ / 1000f, ey, ex, ez;
-      // R per pixel, as in 2D at this zoom.
-      float k = m * m_swa[2] * 10f / (Math.Min(w, h) * 8);
+      // R per pixel: as in 2D at this zoom, but taken along the longer side of the screen, as
+      // setPutArea sizes the put area, so that the ground seen stays inside it.
+      float k = m * m_swa[2] * 10f / (Math.Max(w, h) * 8);
       byte follow = (byte)(m_iTrainView > 0 || m_bTravelerView != 0 || m_bCarView != 0 ? 1 : 0);
       if (follow != 0)
         {

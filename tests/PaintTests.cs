@@ -127,6 +127,11 @@ public class PaintTests
         if (mc.m_sba[5] < 2)
           Assert.Equal(mc.m_sba[5] == 0 ? 0xffffff : 0, v[mc.m_sba[5]][p.X, p.Y]);
         }
+      // Zoomed in, the ground of the put area still reaches the corners of the quarter view.
+      for (int i = 0; i < 4; i++)
+        Game.press(mc, Keys.F4);
+      int[,] z = show(mc);
+      Assert.True(z[1, 598] != 0xcce6ff && z[798, 598] != 0xcce6ff);
       function(mc, 0, 3);
       v[3] = show(mc);
       mc.m_iTrainIdx = 0;
