@@ -166,8 +166,9 @@ internal partial class MainCanvas
       new Graphics3D(0.8f, 0.9f, 1.0f);
       Module1.glDisable(GL_CULL_FACE);
       float cy = m_la[15] / 1000f, cx = m_la[16] / 1000f, cz = m_lMCZ / 1000f, ey, ex, ez;
-      // R per pixel, as in 2D at this zoom.
-      float k = m * m_swa[2] * 10f / (Math.Min(w, h) * 8);
+      // R per pixel: as in 2D at this zoom, but taken along the longer side of the screen, as
+      // setPutArea sizes the put area, so that the ground seen stays inside it.
+      float k = m * m_swa[2] * 10f / (Math.Max(w, h) * 8);
       byte follow = (byte)(m_iTrainView > 0 || m_bTravelerView != 0 || m_bCarView != 0 ? 1 : 0);
       if (follow != 0)
         {
@@ -218,9 +219,10 @@ internal partial class MainCanvas
       putCursorR(g);
       if (m_prRail1 == null)
         setPrimitiveTrack();
-      int y1 = Math.Min((m_swa[0] - 1) / n, Put3D.m_iCY / cs + Put3D.m_iScope), x1 = Math.Min((m_swa[1] - 1) / n, Put3D.m_iCX / cs + Put3D.m_iScope);
-      for (int dy = Math.Max(0, Put3D.m_iCY / cs - Put3D.m_iScope); dy <= y1; dy++)
-        for (int dx = Math.Max(0, Put3D.m_iCX / cs - Put3D.m_iScope); dx <= x1; dx++)
+      // The chunks of the put area that setPutArea sets.
+      int y1 = Math.Min((m_swa[0] - 1) / n, Map.m_rty / cs), x1 = Math.Min((m_swa[1] - 1) / n, Map.m_rtx / cs);
+      for (int dy = Math.Max(0, Map.m_rfy / cs); dy <= y1; dy++)
+        for (int dx = Math.Max(0, Map.m_rfx / cs); dx <= x1; dx++)
           putChunk(dy, dx, cs, n);
       int[] pl = Rail.m_iaPutList;
       for (int i = 0; i < pl.Length; i += 9)
