@@ -127,10 +127,7 @@ internal partial class MainCanvas
       setMapIdxAll();
       Block.restore();
       m_sba[2] = 0;
-      // Not saved, and set for a new game only: the rail speed class and the date display. The
-      // start files are dropped, so startGame_main2 does not import them into the loaded game.
-      m_iRailSpd = 24;
-      m_bPutDateTime = 1;
+      // The start files are dropped, so startGame_main2 does not import them into the loaded game.
       m_sXML.op_Assign(new J_String());
       m_bLoad = 1;
       m_iState = 14;
