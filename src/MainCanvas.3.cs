@@ -213,8 +213,8 @@ internal partial class MainCanvas : Canvas
 				m_la[17] += num12;
 				m_la[18] += num13;
 				// Clamps to the map limit first and then to 0.
-				m_la[17] = ((!(m_la[17] < Map.m_my * m_swa[6] * m_swa[6] * 10)) ? (Map.m_my * m_swa[6] * m_swa[6] * 10) : m_la[17]);
-				m_la[18] = ((!(m_la[18] < Map.m_mx * m_swa[6] * m_swa[6] * 10)) ? (Map.m_mx * m_swa[6] * m_swa[6] * 10) : m_la[18]);
+				m_la[17] = ((!(m_la[17] < Map.m_my * m_swa[6] * 1000)) ? (Map.m_my * m_swa[6] * 1000) : m_la[17]);
+				m_la[18] = ((!(m_la[18] < Map.m_mx * m_swa[6] * 1000)) ? (Map.m_mx * m_swa[6] * 1000) : m_la[18]);
 				m_la[17] = ((!(m_la[17] > 0)) ? 0 : m_la[17]);
 				m_la[18] = ((!(m_la[18] > 0)) ? 0 : m_la[18]);
 				m_la[15] = m_la[17];
@@ -554,8 +554,8 @@ internal partial class MainCanvas : Canvas
 					m_la[18] /= num19;
 					m_la[18] *= num19;
 				}
-				m_la[17] = ((!(m_la[17] < Map.m_my * m_swa[6] * m_swa[6] * 10)) ? (Map.m_my * m_swa[6] * m_swa[6] * 10) : m_la[17]);
-				m_la[18] = ((!(m_la[18] < Map.m_mx * m_swa[6] * m_swa[6] * 10)) ? (Map.m_mx * m_swa[6] * m_swa[6] * 10) : m_la[18]);
+				m_la[17] = ((!(m_la[17] < Map.m_my * m_swa[6] * 1000)) ? (Map.m_my * m_swa[6] * 1000) : m_la[17]);
+				m_la[18] = ((!(m_la[18] < Map.m_mx * m_swa[6] * 1000)) ? (Map.m_mx * m_swa[6] * 1000) : m_la[18]);
 				m_la[17] = ((!(m_la[17] > 0)) ? 0 : m_la[17]);
 				m_la[18] = ((!(m_la[18] > 0)) ? 0 : m_la[18]);
 				m_la[15] = m_la[17];

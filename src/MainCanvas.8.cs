@@ -456,8 +456,8 @@ public long getAssets() {
 }
 public void setCursorTrain() {
 m_sdwa[15]=Train.getRCY(m_iTrainIdx,0);m_sdwa[16]=Train.getRCX(m_iTrainIdx,0);m_sdwa[13]=m_sdwa[15];m_sdwa[14]=m_sdwa[16];m_lMCZ=Train.getRZ(m_iTrainIdx,0)
-*1000;m_la[17]=m_sdwa[15]*1000;m_la[15]=m_la[17];m_la[18]=m_sdwa[16]*1000;m_la[16]=m_la[18];m_swa[4]=(short)(int)(m_la[15]/10/m_swa[6]/m_swa[6]);m_swa[5]=(short
-)(int)(m_la[16]/10/m_swa[6]/m_swa[6]);}
+*1000;m_la[17]=m_sdwa[15]*1000;m_la[15]=m_la[17];m_la[18]=m_sdwa[16]*1000;m_la[16]=m_la[18];m_swa[4]=(short)(int)(m_la[15]/1000/m_swa[6]);m_swa[5]=(short
+)(int)(m_la[16]/1000/m_swa[6]);}
 public byte setCursorTraveler() {
     int[] pos = Traveler.obj[m_iIdx].getRYX();
     byte found;
@@ -471,8 +471,8 @@ public byte setCursorTraveler() {
         m_lMCZ = (long)(Map.getZ_RYX(pos[0], pos[1]) * 1000d);
         m_la[15] = m_sdwa[15] * 1000;
         m_la[16] = m_sdwa[16] * 1000;
-        m_swa[4] = (short)(int)(m_la[15] / 10 / m_swa[6] / m_swa[6]);
-        m_swa[5] = (short)(int)(m_la[16] / 10 / m_swa[6] / m_swa[6]);
+        m_swa[4] = (short)(int)(m_la[15] / 1000 / m_swa[6]);
+        m_swa[5] = (short)(int)(m_la[16] / 1000 / m_swa[6]);
         found = 1;
     }
     return found;

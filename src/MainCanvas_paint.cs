@@ -346,59 +346,28 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// One chunk: its ground block (rebuilt when m_iaGroundID does not hold the chunk), the sea,
-    /// and its display list of batched buildings (createDrawGroup), other buildings and roads,
-    /// rebuilt when m_iaDraw or Put3D no longer hold the chunk.
+    /// One chunk: its ground blocks and the sea under them, and its display list of batched
+    /// buildings (createDrawGroup), other buildings and roads, rebuilt when m_iaDraw or Put3D no
+    /// longer hold the chunk. A ground block is 8 x 8 cells (setMeshSize, clearGroundID); the
+    /// chunk holding a block's first cell draws it.
     /// </summary>
     public void putChunk(int dy, int dx, int cs, int n)
       {
-      int i = getDI_dyx(dy, dx), key = dy * Map.m_pux + dx, ig = key % 2401, m = m_swa[6];
+      int i = getDI_dyx(dy, dx), key = dy * 4096 + dx, m = m_swa[6];
+      byte renew = 0;
       if (m_iaDraw[i] != key || Put3D.m_iaKey[i] != key)
         {
         m_graDraw[i] = createDrawGroup(dy, dx);
         m_iaDraw[i] = Put3D.m_iaKey[i] = key;
-        m_iaGroundID[ig] = -1;
+        renew = 1;
         if (m_uiDrawDL[i] != 0)
           Module1.glDeleteLists(m_uiDrawDL[i], 1);
         m_uiDrawDL[i] = 0;
         }
-      Primitive p = (m_bBuNorNow != 0 ? m_praGroundP : m_praGroundN)[ig];
-      if (m_iaGroundID[ig] != key)
-        {
-        int[] v = p.getVertexArray(), c = p.getColorArray();
-        for (int j = 0; j < n * n; j++)
-          {
-          int my = dy * n + j / n, mx = dx * n + j % n;
-          v[j * 12 + 2] = Map.getZ(my, mx);
-          v[j * 12 + 5] = Map.getZ(my, mx + 1);
-          v[j * 12 + 8] = Map.getZ(my + 1, mx + 1);
-          v[j * 12 + 11] = Map.getZ(my + 1, mx);
-          c[j] = getMeshColor(my, mx);
-          }
-        if (m_bBuNorNow != 0)
-          createNormalArray(p);
-        m_iaGroundID[ig] = key;
-        m_baGroundP_DL[ig] = 0;
-        }
-      Module1.glPushMatrix();
-      Module1.glTranslatef(dx * cs, dy * cs, 0);
-      m_g3.renderObject3D(m_prSea, null);
-      if (m_bBuNorNow == 0)
-        m_g3.renderObject3D(p, null);
-      else
-        {
-        if (m_baGroundP_DL[ig] == 0)
-          {
-          if (m_uiaGroundP_DL[ig] == 0)
-            m_uiaGroundP_DL[ig] = Module1.glGenLists(1);
-          Module1.glNewList(m_uiaGroundP_DL[ig], 0x1300);
-          m_g3.renderObject3D(p, null);
-          Module1.glEndList();
-          m_baGroundP_DL[ig] = 1;
-          }
-        Module1.glCallList(m_uiaGroundP_DL[ig]);
-        }
-      Module1.glPopMatrix();
+      for (int gy = dy * n / 8; gy * 8 < (dy + 1) * n && gy * 8 < m_swa[0]; gy++)
+        for (int gx = dx * n / 8; gx * 8 < (dx + 1) * n && gx * 8 < m_swa[1]; gx++)
+          if (gy * 8 >= dy * n && gx * 8 >= dx * n)
+            putGround(gy, gx, renew);
       if (m_uiDrawDL[i] == 0)
         {
         if (m_moaBuilding == null || m_bMoaNor != m_bBuNorNow)
@@ -430,6 +399,52 @@ internal partial class MainCanvas
         Module1.glEndList();
         }
       Module1.glCallList(m_uiDrawDL[i]);
+      }
+
+    /// <summary>
+    /// Ground block (gy, gx) with the sea under it; its heights and colours are made again when
+    /// m_iaGroundID does not hold the block or renew is set.
+    /// </summary>
+    private void putGround(int gy, int gx, byte renew)
+      {
+      int key = gy * Map.m_pux + gx, ig = key % 2401;
+      Primitive p = (m_bBuNorNow != 0 ? m_praGroundP : m_praGroundN)[ig];
+      if (m_iaGroundID[ig] != key || renew != 0)
+        {
+        int[] v = p.getVertexArray(), c = p.getColorArray();
+        for (int j = 0; j < 64; j++)
+          {
+          int my = gy * 8 + j / 8, mx = gx * 8 + j % 8;
+          v[j * 12 + 2] = Map.getZ(my, mx);
+          v[j * 12 + 5] = Map.getZ(my, mx + 1);
+          v[j * 12 + 8] = Map.getZ(my + 1, mx + 1);
+          v[j * 12 + 11] = Map.getZ(my + 1, mx);
+          c[j] = getMeshColor(my, mx);
+          }
+        if (m_bBuNorNow != 0)
+          createNormalArray(p);
+        m_iaGroundID[ig] = key;
+        m_baGroundP_DL[ig] = 0;
+        }
+      Module1.glPushMatrix();
+      Module1.glTranslatef(gx * 8 * m_swa[6], gy * 8 * m_swa[6], 0);
+      m_g3.renderObject3D(m_prSea, null);
+      if (m_bBuNorNow == 0)
+        m_g3.renderObject3D(p, null);
+      else
+        {
+        if (m_baGroundP_DL[ig] == 0)
+          {
+          if (m_uiaGroundP_DL[ig] == 0)
+            m_uiaGroundP_DL[ig] = Module1.glGenLists(1);
+          Module1.glNewList(m_uiaGroundP_DL[ig], 0x1300);
+          m_g3.renderObject3D(p, null);
+          Module1.glEndList();
+          m_baGroundP_DL[ig] = 1;
+          }
+        Module1.glCallList(m_uiaGroundP_DL[ig]);
+        }
+      Module1.glPopMatrix();
       }
 
     /// <summary>

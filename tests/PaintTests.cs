@@ -239,4 +239,19 @@ public class PaintTests
       Assert.Equal(0x3366ff, a[x + s / 2, y + s / 2]);
       Assert.Equal(0x225511, a[x + 1, y + 1]);
       }
+
+    [Fact]
+    public void QuarterViewCentresOnTheCursorAtEveryMeshSize()
+      {
+      foreach (int m in new[] { 0, 2 })
+        {
+        MainCanvas mc = Game.start();
+        TUWnd2.m_ia2Pos[mc.m_iWndTitleChoMeshSize] = m;
+        mc.execCmd(1001, 0);
+        Game.tick(mc, 3);
+        mc.toQV3();
+        Assert.Equal((long)mc.m_swa[4] * mc.m_swa[6] * 1000, mc.m_la[15]);
+        Game.paint(mc);
+        }
+      }
   }

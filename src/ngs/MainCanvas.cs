@@ -805,10 +805,10 @@ using System.Media;
       m_sba[5] = 3;
       m_iVA = 8000;
       setNormal(1);
-      // For tile 10 with m_swa[6] = 16, the result is 10 * 16 * 16 * 10 = 25600.
-      m_la[17] = (Int64)m_swa[4] * m_swa[6] * m_swa[6] * 10;
+      // The cursor cell in R x 1000: for tile 10 with m_swa[6] = 16, 10 * 16 * 1000 = 160000.
+      m_la[17] = (Int64)m_swa[4] * m_swa[6] * 1000;
       m_la[15] = m_la[17];
-      m_la[18] = (Int64)m_swa[5] * m_swa[6] * m_swa[6] * 10;
+      m_la[18] = (Int64)m_swa[5] * m_swa[6] * 1000;
       m_la[16] = m_la[18];
       Module1.wglMakeCurrent(m_gl.m_hDC, Module1.g_hRC);
     }
