@@ -42,6 +42,17 @@ SupportClass.wgl.glEnd();
 
 
 /// <summary>
+/// A line d pixels wide, in GL like the thin one, so that it keeps its place among the other 2D
+/// primitives of the frame.
+/// </summary>
+public override void drawLine(int x1,int y1,int x2,int y2,int d){
+SupportClass.wgl.glLineWidth(d);
+drawLine(x1,y1,x2,y2);
+SupportClass.wgl.glLineWidth(1);
+}
+
+
+/// <summary>
 /// Outline from four separate lines. Each line takes its own depth value.
 /// </summary>
 public override void drawRect(int x,int y,int width,int height){

@@ -188,6 +188,8 @@ internal partial class MainCanvas
           m_bCursorR = 1;
           m_iRailSpd = 24;
           m_bPutDateTime = 1;
+          // No train is selected until one is picked.
+          m_iTrainIdx = -1;
           if (m_bLoad == 0)
             {
             int[] mesh = { 50, 100, 200 };

@@ -75,6 +75,7 @@ internal static unsafe class SupportClass
       public static void glVertex3i(int x, int y, int z) { Module1.glVertex3i(x, y, z); }
       public static void glEnd() { Module1.glEnd(); }
       public static void glFlush() { Module1.glFlush(); }
+      public static void glLineWidth(float w) { Module1.glLineWidth(w); }
       public static void glDeleteLists(uint list, int range) { Module1.glDeleteLists(list, range); }
       public static int SwapBuffers(System.IntPtr hdc) { return Module1.SwapBuffers((HDC__*)hdc); }
       public static System.IntPtr wglGetCurrentDC() { return (System.IntPtr)Module1.wglGetCurrentDC(); }
