@@ -81,7 +81,7 @@ internal static class Bunki
           return 0;
         else
           n += 2;
-        if (Rail.onLine(Rail.m_iFY[r[i]], Rail.m_iFX[r[i]], Rail.m_iTY[r[i]], Rail.m_iTX[r[i]], py, px))
+        if (Rail.on(r[i], py, px))
           return 0;
         }
       return (byte)(n == 2 ? 1 : 0);

@@ -230,12 +230,12 @@ internal static class Heisoku
       if (Rail.isStartEnd(rn, fz, fy, fx) == 0)
         {
         int n = Rail.divide(rn, fy, fx);
-        rn = on(n, ty, tx) ? n : rn;
+        rn = Rail.on(n, ty, tx) ? n : rn;
         }
       if (Rail.isStartEnd(rn, tz, ty, tx) == 0)
         {
         int n = Rail.divide(rn, ty, tx);
-        rn = on(n, fy, fx) ? n : rn;
+        rn = Rail.on(n, fy, fx) ? n : rn;
         }
       int fb = Array.IndexOf(FoBuild.m_fy, -1);
       if (fb < 0)
@@ -283,11 +283,6 @@ internal static class Heisoku
         if (FoBuild.isValid(i) != 0 && FoBuild.m_fo[i] == FoBuild.m_fo[fb])
           return;
       Form.remove(FoBuild.m_fo[fb]);
-      }
-
-    static bool on(int rn, int ry, int rx)
-      {
-      return Rail.onLine(Rail.m_iFY[rn], Rail.m_iFX[rn], Rail.m_iTY[rn], Rail.m_iTX[rn], ry, rx);
       }
 
     public static byte removeFoBuild_rail(int rn)

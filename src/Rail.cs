@@ -170,7 +170,10 @@ internal static class Rail
       return nul && a.Length == 0 ? null : a;
       }
 
-    static bool on(int rn, int ry, int rx)
+    /// <summary>
+    /// 1 when (ry,rx) lies on rail rn.
+    /// </summary>
+    internal static bool on(int rn, int ry, int rx)
       {
       return onLine(m_iFY[rn], m_iFX[rn], m_iTY[rn], m_iTX[rn], ry, rx);
       }
