@@ -462,10 +462,7 @@ internal class Train
         if (ry * vx != rx * vy)
           continue;
         int c = rn | (ry * vy + rx * vx > 0 ? 0 : DIR);
-        int[] e = at(c, 0);
-        int dy = at(c, lenD(c))[1] - e[1], dx = at(c, lenD(c))[2] - e[2];
-        int p = (int)(Math.Abs(dy) > Math.Abs(dx) ? (long)(y - e[1]) * lenD(c) / dy : dx == 0 ? 0 : (long)(x - e[2]) * lenD(c) / dx);
-        if (lay(t, c, p) == 0)
+        if (lay(t, c, offset(c, y, x)) == 0)
           return 0;
         int fb = FoBuild.searchIndex_ri(rn);
         m_NF[t] = (short)(fb >= 0 ? FoBuild.m_fo[fb] : -1);
@@ -528,10 +525,8 @@ internal class Train
           for (int i = 0; a != null && i < a.Length && Array.IndexOf(a, rn) < 0; i++)
             if ((long)(Rail.m_iTY[a[i]] - Rail.m_iFY[a[i]]) * (Rail.m_iTX[rn] - Rail.m_iFX[rn]) == (long)(Rail.m_iTX[a[i]] - Rail.m_iFX[a[i]]) * (Rail.m_iTY[rn] - Rail.m_iFY[rn]))
               c = a[i] | (c & DIR);
-          int[] e = at(c, 0);
-          int dy = at(c, lenD(c))[1] - e[1], dx = at(c, lenD(c))[2] - e[2];
           Train_rs.m_ari[r] = c;
-          Train_rs.m_arp[r] = (int)(Math.Abs(dy) > Math.Abs(dx) ? (long)(Train_rs.m_ay[r] - e[1]) * lenD(c) / dy : dx == 0 ? 0 : (long)(Train_rs.m_ax[r] - e[2]) * lenD(c) / dx);
+          Train_rs.m_arp[r] = offset(c, Train_rs.m_ay[r], Train_rs.m_ax[r]);
           }
         occupy(t, t);
         }
@@ -644,6 +639,16 @@ internal class Train
       for (int i = 0; i < 3; i++)
         f[i] += (int)((long)(e[i] - f[i]) * p / len);
       return f;
+      }
+
+    /// <summary>
+    /// The offset along rail code c of the point (y,x) on it, taken along the rail's longer axis.
+    /// </summary>
+    static int offset(int c, int y, int x)
+      {
+      int[] e = at(c, 0), f = at(c, lenD(c));
+      int dy = f[1] - e[1], dx = f[2] - e[2];
+      return (int)(Math.Abs(dy) > Math.Abs(dx) ? (long)(y - e[1]) * lenD(c) / dy : dx == 0 ? 0 : (long)(x - e[2]) * lenD(c) / dx);
       }
 
     /// <summary>
