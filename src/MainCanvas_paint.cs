@@ -498,19 +498,22 @@ internal partial class MainCanvas
           return;
       InputStream s = new InputStream();
       s.m_h = Module1.CreateFileA(fn, 0x80000000, 1, null, 3, 128, null);
-      BMP b = new BMP(s._getPtr());
+      // Read in whole before the file is closed.
+      s._getPtr();
       s.close();
+      Texture t;
       try
         {
-        // The sketch is kept as a GL texture; m_hBMP holds its name.
-        m_hBMP = (HBITMAP__*)Object3D.createInstance(s).m_iTex;
+        t = Object3D.createInstance(s);
         }
-      catch (System.IO.IOException e)
+      catch (System.IO.IOException)
         {
         return;
         }
-      m_iBMPWidth = b.getWidth();
-      m_iBMPHeight = b.getHeight();
+      // The sketch is kept as a GL texture; m_hBMP holds its name.
+      m_hBMP = (HBITMAP__*)t.m_iTex;
+      m_iBMPWidth = t.m_iTexW;
+      m_iBMPHeight = t.m_iTexH;
       m_bPutSketch = 1;
       m_bRepaint = 1;
       }
