@@ -39,7 +39,6 @@ internal static unsafe partial class Module1
     [DllImport(GL)] public static extern void glGenTextures(int n, uint* textures);
     [DllImport(GL)] public static extern void glTexImage2D(uint target, int level, int internalformat, int width, int height, int border, uint format, uint type, void* pixels);
     [DllImport(GL)] public static extern void glTexParameteri(uint target, uint pname, int param);
-    [DllImport(GL)] public static extern void glPixelStorei(uint pname, int param);
     [DllImport(GL)] public static extern void glAlphaFunc(uint func, float @ref);
     [DllImport(GL)] public static extern void glBlendFunc(uint sfactor, uint dfactor);
     [DllImport(GL)] public static extern void glDepthMask(byte flag);
