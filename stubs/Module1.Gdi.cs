@@ -137,11 +137,7 @@ internal static unsafe partial class Module1
 
     public static int DeleteObject(void* obj)
       {
-      IDisposable o = Handles.remove(obj) as IDisposable;
-      if (o == null)
-        return 0;
-      o.Dispose();
-      return 1;
+      return CloseHandle(obj);
       }
 
     public static int DeleteDC(HDC__* hdc)
