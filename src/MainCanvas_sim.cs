@@ -158,11 +158,7 @@ internal partial class MainCanvas
 
     void putSpeed()
       {
-      J_String s = null;
-      IntToString(ref s, pow_2(m_sba[3] - 1), 1, 0x20);
-      J_String m = new J_String("Speed x");
-      m.op_AdditionAssignment(s);
-      putMsg(m, 2000);
+      putMsg(num("Speed x", pow_2(m_sba[3] - 1)), 2000);
       m_bRepaint = 1;
       }
 
@@ -214,15 +210,11 @@ internal partial class MainCanvas
 
     void putRow(int w, int i, string label, long v)
       {
-      J_String s = null;
-      LongToFundString(ref s, v, 13);
-      putRow(w, i, label, s);
+      TUWnd.setString(w, i, fund(label, v));
       }
 
     void putRow(int w, int i, string label, J_String v)
       {
-      J_String s = new J_String(label);
-      s.op_AdditionAssignment(v);
-      TUWnd.setString(w, i, s);
+      TUWnd.setString(w, i, text(label, v));
       }
   }

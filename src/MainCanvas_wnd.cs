@@ -142,13 +142,8 @@ internal partial class MainCanvas
     /// </summary>
     private void coordinate(ref J_String s, int y, int x)
       {
-      J_String t = null;
-      IntToString(ref t, y, 1, 32);
-      s.op_AdditionAssignment("Y ");
-      s.op_AdditionAssignment(t);
-      IntToString(ref t, x, 1, 32);
-      s.op_AdditionAssignment(" X ");
-      s.op_AdditionAssignment(t);
+      s.op_AdditionAssignment(num("Y ", y));
+      s.op_AdditionAssignment(num(" X ", x));
       }
 
     /// <summary>
@@ -253,17 +248,13 @@ internal partial class MainCanvas
     /// </summary>
     public void putCoordinateR()
       {
-      J_String s = null, t = null;
-      IntToString(ref s, m_sdwa[12], 1, 32);
-      s = new J_String("Z " + s + " ");
+      J_String s = num("Z ", m_sdwa[12]);
+      s.op_AdditionAssignment(" ");
       coordinate(ref s, m_sdwa[13], m_sdwa[14]);
       TUWnd.setString(m_iWndCoordinateR, 0, s);
       s = new J_String();
       if (m_iFY != -1 && m_iFT != 100 && m_iFT != 101)
-        {
-        IntToString(ref t, TUJLib.getLength(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]), 1, 32);
-        s = new J_String("Length " + t);
-        }
+        s = num("Length ", TUJLib.getLength(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]));
       TUWnd.setString(m_iWndCoordinateR, 1, s);
       }
 
