@@ -26,6 +26,17 @@ internal class StBuild
       return (byte)(sb >= 0 && sb < obj.Length && obj[sb].m_st >= 0 ? 1 : 0);
       }
 
+    /// <summary>
+    /// The live station building at the cell, or -1.
+    /// </summary>
+    internal static int find(int my, int mx)
+      {
+      for (int sb = 0; sb < obj.Length; sb++)
+        if (obj[sb].m_st >= 0 && obj[sb].m_my == my && obj[sb].m_mx == mx)
+          return sb;
+      return -1;
+      }
+
     public static void resize(int n)
       {
       StBuild[] o = obj;

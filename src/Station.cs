@@ -65,7 +65,7 @@ internal static class Station
     /// </summary>
     public static int addStBuild(byte yard, int my, int mx, int st, int ym)
       {
-      if (Array.Exists(StBuild.obj, b => b.m_st >= 0 && b.m_my == my && b.m_mx == mx) || Rail.getAllM(my, mx, (byte)0).Length > 0)
+      if (StBuild.find(my, mx) >= 0 || Rail.getAllM(my, mx, (byte)0).Length > 0)
         return -1;
       if (st < 0)
         st = add(yard, my, mx);
@@ -86,17 +86,13 @@ internal static class Station
 
     public static int removeStBuild(int my, int mx)
       {
-      for (int sb = 0; sb < StBuild.size(); sb++)
-        {
-        StBuild b = StBuild.obj[sb];
-        if (b.m_st < 0 || b.m_my != my || b.m_mx != mx)
-          continue;
-        int st = b.m_st;
-        b.m_st = -1;
-        checkRemove(st);
-        return sb;
-        }
-      return -1;
+      int sb = StBuild.find(my, mx);
+      if (sb < 0)
+        return -1;
+      int st = StBuild.obj[sb].m_st;
+      StBuild.obj[sb].m_st = -1;
+      checkRemove(st);
+      return sb;
       }
 
     /// <summary>
@@ -105,9 +101,9 @@ internal static class Station
     /// </summary>
     public static int searchStIndex_myx(int my, int mx)
       {
-      for (int sb = 0; sb < StBuild.size(); sb++)
-        if (StBuild.obj[sb].m_st >= 0 && StBuild.obj[sb].m_my == my && StBuild.obj[sb].m_mx == mx)
-          return StBuild.obj[sb].m_st;
+      int sb = StBuild.find(my, mx);
+      if (sb >= 0)
+        return StBuild.obj[sb].m_st;
       int[] f = FoBuild.getAllM_main(my, mx, -32768, 32767);
       if (f.Length > 0)
         return Form.m_st[FoBuild.m_fo[f[0]]];
