@@ -7,11 +7,13 @@ internal partial class MainCanvas
   {
     /// <summary>
     /// Builds the road models again, with normals when nor is 1, and marks every batched building
-    /// group stale. The house and office models come from createModel(t) when drawn.
+    /// group stale. The house and office models are dropped too: createModel(t) makes them again
+    /// when drawn.
     /// </summary>
     public void setPrimitiveBuilding(byte nor)
       {
       m_bBuNorNow = nor;
+      m_moaBuilding = null;
       m_moRoadH = createModel(13);
       m_moRoadL = createModel(20);
       m_moRoadT = createModel(15);

@@ -150,7 +150,6 @@ internal partial class MainCanvas
       }
 
     public Model[] m_moaBuilding;
-    public byte m_bMoaNor;
     // Road models by neighbour mask (type - 8): 0 straight, 1 corner, 2 tee, 3 cross, and the
     // quarter turns that bring the model's arms onto the mask.
     private static readonly int[] s_iaRoadMo = { 0, 0, 0, 1, 0, 0, 1, 2, 0, 1, 0, 2, 1, 2, 2, 3 };
@@ -370,9 +369,8 @@ internal partial class MainCanvas
             putGround(gy, gx, renew);
       if (m_uiDrawDL[i] == 0)
         {
-        if (m_moaBuilding == null || m_bMoaNor != m_bBuNorNow)
+        if (m_moaBuilding == null)
           m_moaBuilding = new Model[49];
-        m_bMoaNor = m_bBuNorNow;
         m_uiDrawDL[i] = Module1.glGenLists(1);
         Module1.glNewList(m_uiDrawDL[i], 0x1300);
         if (m_graDraw[i] != null)
