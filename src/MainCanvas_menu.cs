@@ -422,7 +422,7 @@ internal partial class MainCanvas
         {
         int[] p = Traveler.obj[i].getRYX();
         // A group on a road leg (types 3 to 5) travels by car.
-        int k = p == null ? 0 : Transfer.m_typ[Destination.m_swaC[Traveler.obj[i].m_swDI * 8 + Traveler.obj[i].m_sbDTI]];
+        int k = p == null ? 0 : Transfer.m_typ[Traveler.obj[i].getTransfer()];
         if (p != null && p[0] / m == cy && p[1] / m == cx)
           choice(k >= 3 && k <= 5 ? 6 : 5, i, num(k >= 3 && k <= 5 ? "Car " : "People ", i));
         }

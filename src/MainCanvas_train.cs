@@ -249,7 +249,7 @@ internal partial class MainCanvas
         if (i < m_iaTrainPassenger.Length)
           {
           Traveler o = Traveler.obj[m_iaTrainPassenger[i]];
-          int tr = Destination.m_swaC[o.m_swDI * 8 + o.m_sbDTI];
+          int tr = o.getTransfer();
           s = num("", o.m_swNP);
           s.op_AdditionAssignment(text(" to ", Station.getName(Math.Max(0, Station.searchStIndex_myx(Transfer.m_swaP[tr * 4 + 2], Transfer.m_swaP[tr * 4 + 3])))));
           }
