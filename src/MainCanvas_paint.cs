@@ -295,7 +295,7 @@ internal partial class MainCanvas
         }
       else
         {
-        Module1.glTranslatef(m_swa[5] * m + m / 2, m_swa[4] * m + m / 2, cz);
+        Module1.glTranslatef(getRXfromMXC(m_swa[5]), getRYfromMYC(m_swa[4]), cz);
         m_g3.renderObject3D(m_grCursorM, null);
         }
       Module1.glPopMatrix();
@@ -352,7 +352,7 @@ internal partial class MainCanvas
     /// </summary>
     public void putChunk(int dy, int dx, int cs, int n)
       {
-      int i = getDI_dyx(dy, dx), key = dy * 4096 + dx, m = m_swa[6];
+      int i = getDI_dyx(dy, dx), key = dy * 4096 + dx;
       byte renew = 0;
       if (m_iaDraw[i] != key || Put3D.m_iaKey[i] != key)
         {
@@ -388,8 +388,9 @@ internal partial class MainCanvas
             mo = m_moaBuilding[t] ?? (m_moaBuilding[t] = createModel(t));
           if (mo == null)
             continue;
+          int ry = getRYfromMYC(my), rx = getRXfromMXC(mx);
           Module1.glPushMatrix();
-          Module1.glTranslatef(mx * m + m / 2, my * m + m / 2, (int)Map.getZ_RYX(my * m + m / 2, mx * m + m / 2) + (t < 24 ? 1 : 0));
+          Module1.glTranslatef(rx, ry, (int)Map.getZ_RYX(ry, rx) + (t < 24 ? 1 : 0));
           Module1.glRotatef(r, 0, 0, 1);
           m_g3.renderObject3D(mo.m_gr, null);
           Module1.glPopMatrix();

@@ -339,8 +339,8 @@ internal partial class MainCanvas
         if (checkCursorKeyS(ms) != 0)
           {
           m_bPutMap = 0;
-          m_sdwa[15] = m_swa[6] * m_swa[4];
-          m_sdwa[16] = m_swa[6] * m_swa[5];
+          m_sdwa[15] = getRYfromMY(m_swa[4]);
+          m_sdwa[16] = getRXfromMX(m_swa[5]);
           m_bRepaint = 1;
           }
         }
