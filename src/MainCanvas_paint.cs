@@ -379,7 +379,7 @@ internal partial class MainCanvas
           {
           int my = dy * n + j / n, mx = dx * n + j % n, t = getMapTyp(my, mx), r = 0;
           Model mo = null;
-          if (t >= 8 && t < 24)
+          if (isRoad(t) != 0)
             {
             mo = new Model[] { m_moRoadH, m_moRoadL, m_moRoadT, m_moRoadC }[s_iaRoadMo[t - 8]];
             r = s_iaRoadRot[t - 8] * 90;
