@@ -118,6 +118,9 @@ internal partial class MainCanvas
     /// </summary>
     private readonly byte[] m_btaKeyUp = new byte[512];
 
+    // The keypad mask of the last tick, to see a key go down or up.
+    private int m_iKeysBefore;
+
     private void setKey(Keys k, byte down)
       {
       Module1.s_baKeyDown[(int)k & 255] = down != 0;
@@ -224,7 +227,11 @@ internal partial class MainCanvas
       uint now = Module1.timeGetTime();
       int ms = (int)(now - m_dwLastRefresh);
       m_dwLastRefresh = now;
-      m_scanKey(ms);
+      int keys = m_scanKey(ms);
+      // A tick in which a key or a mouse button went down or up repaints: with time stopped nothing
+      // else would.
+      bool input = keys != m_iKeysBefore || m_iMouseL == 1 || m_iMouseL < 0 || m_iMouseR == 1 || m_iMouseWheel != 0;
+      m_iKeysBefore = keys;
       for (int i = 0; i < 512; i++)
         {
         if (m_btaKeyUp[i] == 1)
@@ -240,7 +247,7 @@ internal partial class MainCanvas
         m_iMouseR = 2;
       m_bMouseMove = 0;
       m_iMouseWheel = 0;
-      if (m_bRepaint != 0 || m_bRenewPutArea != 0)
+      if (input || m_bRepaint != 0 || m_bRenewPutArea != 0)
         prePaint();
       }
 

@@ -376,8 +376,11 @@ internal partial class MainCanvas
           sellTochi();
           break;
         case 5311:
-          if (m_sqwCost >= 0)
+          // A cost of 0 is a cell that takes no building: one of your own, or track.
+          if (m_sqwCost > 0)
             buildProp();
+          else
+            putMsg(new J_String("Not possible"), 3000);
           break;
         case 5411:
           if (m_sqwCost >= 0)

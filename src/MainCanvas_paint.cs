@@ -176,13 +176,13 @@ internal partial class MainCanvas
         float a = m_swa[3] + 180 + m_iVR;
         if (m_iTrainView > 0)
           {
-          int t = m_iTrainIdx, c = 0;
-          while (FastMath.cos(m_iVR) < 0 && Train.getRSIndex(t, c + 1) >= 0)
+          int t = m_iTrainIdx, c = 0, b = FastMath.cos(m_iVR) < 0 ? 2 : 0;
+          while (b != 0 && Train.getRSIndex(t, c + 1) >= 0)
             c++;
           int fy = Train.getRY(t, c), fx = Train.getRX(t, c), dy = fy - Train.getRCY(t, c), dx = fx - Train.getRCX(t, c);
           a = m_iVR + TUJLib.getAngleYX360f(dy, dx);
-          cy = c == 0 ? fy : fy - dy * 2;
-          cx = c == 0 ? fx : fx - dx * 2;
+          cy = fy - dy * b;
+          cx = fx - dx * b;
           cz = Train.getRZ(t, c);
           }
         float sn = FastMath.sin(a), co = FastMath.cos(a);

@@ -38,10 +38,9 @@ internal partial class MainCanvas
       m_iWndTitleMenu = wnd(-96, -24, M, 100, "New game|Map options|Files|Login|Quit");
       m_iWndTitleHajime = wnd(0, 0, M, -1001, "Towns|Demo line|Empty map");
       m_iWndTitleSonotaA = wnd(0, 0, M, 1002, "Map size|Mesh size|Time scale");
-      m_iWndTitleChoMapSize = wnd(0, 0, M, -10021, "128|256|512");
+      m_iWndTitleChoMapSize = wnd(0, 0, M, -10021, "256|512");
       m_iWndTitleChoMeshSize = wnd(0, 0, M, -10022, "50|100|200");
       m_iWndTitleChoTimeScale = wnd(0, 0, M, -10023, "Scale 0|Scale 1|Scale 2|Scale 3|Scale 4|Scale 5|Scale 6");
-      TUWnd2.m_ia2Pos[m_iWndTitleChoMapSize] = 1;
       TUWnd2.m_ia2Pos[m_iWndTitleChoMeshSize] = 1;
       m_iWndTitleSonotaB = wnd(0, 0, M, 1003, "Load game");
       m_iWndTitleLogin = wnd(0, 0, M, -1004, "ID|Password|Name");
@@ -193,7 +192,7 @@ internal partial class MainCanvas
           if (m_bLoad == 0)
             {
             int[] mesh = { 50, 100, 200 };
-            int map = 128 << TUWnd2.m_ia2Pos[m_iWndTitleChoMapSize];
+            int map = 256 << TUWnd2.m_ia2Pos[m_iWndTitleChoMapSize];
             setMeshSize(mesh[TUWnd2.m_ia2Pos[m_iWndTitleChoMeshSize]]);
             setMapSize(map, map);
             m_sba[17] = (sbyte)TUWnd2.m_ia2Pos[m_iWndTitleChoTimeScale];
@@ -224,7 +223,7 @@ internal partial class MainCanvas
     /// </summary>
     public void execPlay(int ms)
       {
-      int r, w;
+      int r, w, p = m_iDiaPos;
       if (m_bYesNo != 0)
         {
         // The question in Msg goes with the answer.
@@ -258,6 +257,9 @@ internal partial class MainCanvas
         {
         w = m_bFormCmd != 0 ? (m_bFormDia != 0 ? m_iWndFormDia : m_iWndFormCmd) : (m_bBunkiDia != 0 ? m_iWndBunkiDia : m_iWndPointCmd);
         r = checkDiaKey(w);
+        // An open value menu follows the slot: its row and, for a junction, the arrow.
+        if (p != m_iDiaPos && (m_bFormDia | m_bBunkiDia) != 0)
+          execDiaCmd(0);
         if (r > 0)
           selectRow(w, r - 1);
         else if (r < 0 && (m_bFormDia | m_bBunkiDia) != 0)
@@ -277,6 +279,9 @@ internal partial class MainCanvas
       else if (m_bBuyTrainPrm != 0)
         {
         r = checkBuyTrainPrmKey();
+        // The handler shows a left step itself; a right step is shown here.
+        if ((m_sbaKey[3] & 3) != 0)
+          putBuyTrainPrm();
         if (r > 0 && buyTrain() != 0)
           {
           m_bBuyTrainPrm = m_bBuyTrainList = m_bTrain = 0;
@@ -405,7 +410,7 @@ internal partial class MainCanvas
         {
         m_iArrowY = d[0];
         m_iArrowX = d[1];
-        m_iArrowR = -1;
+        m_iArrowR = Rail.getAll_RZYX(m_sdwa[12], m_sdwa[13], m_sdwa[14])[0];
         m_bBuyTrain = 2;
         }
       else if (r < 0)

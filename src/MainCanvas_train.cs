@@ -415,8 +415,8 @@ internal partial class MainCanvas
     /// </summary>
     public void execDiaSet(int row)
       {
-      int from = m_iDiaPF >= 0 ? m_iDiaPF : m_iDiaPos;
-      for (int p = from; p <= m_iDiaPos; p += Math.Max(1, m_iDiaPS))
+      int from = m_iDiaPF >= 0 ? Math.Min(m_iDiaPF, m_iDiaPos) : m_iDiaPos;
+      for (int p = from; p <= Math.Max(m_iDiaPF, m_iDiaPos); p += Math.Max(1, m_iDiaPS))
         if (m_bFormCmd != 0)
           Form.m_DD[m_iIdx * 144 + p % 144] = (sbyte)toFormDiaIdx(row);
         else
@@ -429,8 +429,8 @@ internal partial class MainCanvas
 
     /// <summary>
     /// While driving, the selected train's speed follows the drive keys: m_iDriveSpeed (m/h)
-    /// rises by the train's acceleration towards m_iDriveMaxSpeed, and the train runs at it
-    /// within its limit. Automatic braking for a stop or a signal goes first. Call once per
+    /// rises by the train's acceleration towards m_iDriveMaxSpeed, within the train's limit, and
+    /// the train runs at it. Automatic braking for a stop or a signal goes first. Call once per
     /// simulation step of ticks.
     /// </summary>
     public void applyDrive(int ticks)
@@ -443,7 +443,7 @@ internal partial class MainCanvas
         m_iDriveSpeed = (int)Math.Min(m_iDriveSpeed, Train.m_SP[t] * 3375000L / d);
       else
         {
-        m_iDriveSpeed = (int)Math.Min(m_iDriveMaxSpeed, m_iDriveSpeed + (long)Train.getAcceleration(t) * ticks * 3375000 / d);
+        m_iDriveSpeed = (int)Math.Min(Math.Min(m_iDriveMaxSpeed, Train.getMaxSP_um(t) * 3375000L / d), m_iDriveSpeed + (long)Train.getAcceleration(t) * ticks * 3375000 / d);
         Train.m_SP[t] = Math.Min(Train.getMaxSP_um(t), (int)(m_iDriveSpeed * d / 3375000));
         Train.m_ac[t] = 4;
         }

@@ -168,6 +168,7 @@ public class TrainTests
     public void Job20BuyAndPlaceATrain()
       {
       int z = started();
+      Game.press(mc, Keys.F1);
       Game.press(mc, Keys.Add);
       Game.press(mc, Keys.Down);
       Game.press(mc, Keys.Enter);
@@ -175,26 +176,33 @@ public class TrainTests
       Game.press(mc, Keys.Enter);
       Game.press(mc, Keys.Enter);
       Game.press(mc, Keys.Right);
+      Assert.Equal(" 2", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndBuyTrainPrm, 7)].ToString());
       for (int i = 0; i < 4; i++)
         Game.press(mc, Keys.Down);
-      // Too little money is refused; then two cars of type 0 are bought into slot 0.
+      // Too little money is refused, and with time stopped the message is painted at once; then
+      // two cars of type 0 are bought into slot 0.
       long fund = mc.m_la[1];
       mc.setFund(-mc.getAssets() - 1);
+      Game.paint(mc);
       Game.press(mc, Keys.Enter);
       Assert.Equal(0, Train.isValid(0));
+      Assert.Equal(1, mc.m_bWaitingPaint);
       mc.setFund(fund);
       Game.press(mc, Keys.Enter);
       Assert.Equal(2, Train.obj[0].m_rc);
       Assert.Equal(fund - 2L * Train.getPrice(0), mc.m_la[1]);
+      // Placed facing against the way the rail was laid, it runs that way.
       cursor(4050, 5000);
       Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.Left);
       Game.press(mc, Keys.Enter);
+      Game.press(mc, Keys.F1);
       Assert.Equal(1, Train.isArrange(0));
       int x = Train.getRX(0, 0);
       Assert.Equal(new[] { z, 4050 }, new[] { Train.getRZ(0, 0), Train.getRY(0, 0) });
-      Assert.InRange(x, 5000, 5200);
+      Assert.InRange(x, 4800, 5000);
       Game.tick(mc, 10);
-      Assert.True(Train.getRX(0, 0) > x);
+      Assert.True(Train.getRX(0, 0) < x);
       }
 
     /// <summary>
@@ -239,6 +247,11 @@ public class TrainTests
         mc.applyDrive(10);
       Assert.Equal(30000, mc.m_iDriveSpeed);
       Assert.Equal(30 * mc.m_swa[6] * Train.m_timesc / 3375, Train.m_SP[0]);
+      // The speed shown never passes the train's top speed.
+      mc.m_iDriveMaxSpeed = 200000;
+      for (int i = 0; i < 1000; i++)
+        mc.applyDrive(10);
+      Assert.InRange(mc.m_iDriveSpeed, 69000, 70000);
       mc.execTrainCmd(8);
       Game.paint(mc);
       Assert.StartsWith("Passengers ", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndTrainPassenger, 0)].ToString());
@@ -292,6 +305,13 @@ public class TrainTests
       choose(4050, 5600, 0);
       mc.execDiaCmd(3);
       Assert.Equal(6, Form.m_DD[fo2 * 144 + p]);
+      // A range run backwards sets every slot between its ends as well.
+      mc.execDiaCmd(1);
+      int q = mc.m_iDiaPos, a = fo2 * 144 + q - 3;
+      for (int i = 0; i < 3; i++)
+        Game.press(mc, Keys.Left);
+      mc.execDiaSet(1);
+      Assert.Equal(new sbyte[] { 1, 1, 1, 1 }, new[] { Form.m_DD[a], Form.m_DD[a + 1], Form.m_DD[a + 2], Form.m_DD[a + 3] });
       }
 
     [Fact]

@@ -160,17 +160,17 @@ public class WorldTests
     [Fact]
     public void NewGameRows()
       {
-      // Map options 128 cells, mesh 50, time scale 3; New game, Towns.
+      // Map options 512 cells, mesh 50, time scale 3; New game, Towns.
       MainCanvas mc = Game.start();
-      rows(mc, 1, 0, 0);
+      rows(mc, 1, 0, 1);
       rows(mc, 1, 0);
       rows(mc, 2, 3);
       Game.press(mc, Keys.Escape);
       play(mc, 0);
-      Assert.Equal(new[] { 128, 50, 3 }, new[] { Map.m_mx, mc.m_swa[6], mc.m_sba[17] });
+      Assert.Equal(new[] { 512, 50, 3 }, new[] { Map.m_mx, mc.m_swa[6], mc.m_sba[17] });
       Assert.True(count(5) > 200 && count(Enumerable.Range(8, 16).ToArray()) > 300 && Crossing.m_my.Length > 0);
       Assert.Equal(288, Enumerable.Range(0, Building.size()).Sum(i => Building.isValid(i)));
-      Assert.Equal(0, mc.m_la[1]);
+      Assert.Equal(400000, mc.m_la[1]);
       mc = play(Game.start(), 2);
       Assert.Equal(256 * 256, count(4));
       Assert.Equal(1000000, mc.m_la[1]);
@@ -224,6 +224,10 @@ public class WorldTests
       long f = mc.m_la[1], c = mc.getConstructionCost(27), p = mc.getPrice(25, 25);
       use(mc, new[] { 4, 2, 2 }, 25, 25);
       Assert.Equal(new long[] { 27, 1, f - c - p }, new long[] { mc.getMapTyp(25, 25), Building.isOwner(25, 25), mc.m_la[1] });
+      // Your own building or track takes no building: refused, nothing charged.
+      mc.setMapTyp(24, 24, 6);
+      use(mc, new int[0], 24, 24, 25, 25);
+      Assert.Equal(new long[] { 6, 27, f - c - p }, new long[] { mc.getMapTyp(24, 24), mc.getMapTyp(25, 25), mc.m_la[1] });
       mc.constructBuilding(26, 26, 40, -1);
       use(mc, new[] { 4, 3 }, 25, 25, 26, 26);
       Assert.Equal(new long[] { 3, 0, f - c - p - c / 10 }, new long[] { mc.getMapTyp(25, 25), Building.isOwner(25, 25), mc.m_la[1] });
