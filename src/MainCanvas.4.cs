@@ -941,7 +941,7 @@ internal partial class MainCanvas : Canvas
 		int dx = this.m_iNX - this.m_iFX;
 		int steps;
 		// The step count comes from the longer axis; e.g. dx = 100, dy = 30, m_swa[7] = 10 gives
-		// 10 steps, and step 5 lands at FX + 50, FY + 15.
+		// 10 steps, and step 5 lands at FX + 50, FY + 15. F = N still takes one step.
 		if (this.abs(dx) < this.abs(dy))
 		{
 			steps = this.abs(dy) / this.m_swa[7];
@@ -950,6 +950,7 @@ internal partial class MainCanvas : Canvas
 		{
 			steps = this.abs(dx) / this.m_swa[7];
 		}
+		steps = System.Math.Max(steps, 1);
 		int lastBlockY = -1;
 		int lastBlockX = -1;
 		int i = 0;

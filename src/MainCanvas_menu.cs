@@ -285,7 +285,7 @@ internal partial class MainCanvas
       m_sqwCost = 0;
       m_bCCost = 0;
       m_bRailTyp = ft >= 0 && ft <= 2 || c == 15 ? 1 : 0;
-      m_bCursorR = c == 34 || c == 35 || c >= 53 ? 0 : 1;
+      m_bCursorR = c == 34 || c == 35 || c >= 53 && c <= 62 ? 0 : 1;
       m_bRepaint = 1;
       }
 
@@ -328,11 +328,14 @@ internal partial class MainCanvas
         case 1221:
           constructRail();
           return;
+        // Embankment and tunnel build to the preview's m_iN*; a refused or empty preview leaves m_sqwCost 0.
         case 1121:
-          constructMorido();
+          if (m_sqwCost > 0)
+            constructMorido();
           return;
         case 1311:
-          constructTunnel();
+          if (m_sqwCost > 0)
+            constructTunnel();
           return;
         case 1411:
         case 1511:

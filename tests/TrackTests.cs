@@ -175,6 +175,18 @@ public class TrackTests
         Assert.Equal(Map.getZ_RYX(Rail.m_iFY[rn], Rail.m_iFX[rn]) < -19 + 50 || Map.getZ_RYX(Rail.m_iTY[rn], Rail.m_iTX[rn]) < -19 + 50 ? 2 : 3, Rail.m_typ[rn]);
       Assert.Equal(4400, mc.m_iFX);
       Assert.Equal(c, mc.m_la[9]);
+      // The confirm after a refused preview (start below -19), and Embankment confirmed twice on
+      // one point, build and charge nothing.
+      int n = Rail.size();
+      long fund = mc.m_la[1];
+      double g = Map.getZ_RYX(6050, 4000);
+      Lay(mc, 1311, 0, -20, 6050, 4000, 6050, 4400);
+      mc.execTool();
+      Lay(mc, 1121, 0, 200, 6050, 4000, 6050, 4000);
+      mc.execTool();
+      Assert.Equal(n, Rail.size());
+      Assert.Equal(fund, mc.m_la[1]);
+      Assert.Equal(g, Map.getZ_RYX(6050, 4000));
       }
 
     [Fact]
