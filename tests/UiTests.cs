@@ -13,18 +13,18 @@ public class UiTests
       }
 
     /// <summary>
-    /// Through the title: Map options, Map size 128, back, New game, Empty map; then the chain
+    /// Through the title: Map options, Map size 256, back, New game, Empty map; then the chain
     /// 14, 16, 17.
     /// </summary>
     static MainCanvas Play()
       {
       MainCanvas mc = Game.start();
       Game.tick(mc);
-      Press(mc, K.Down, K.Enter, K.Enter, K.Up, K.Enter, K.Escape, K.Up, K.Enter, K.Up, K.Enter);
+      Press(mc, K.Down, K.Enter, K.Enter, K.Enter, K.Escape, K.Up, K.Enter, K.Up, K.Enter);
       for (int i = 0; i < 10 && mc.m_iState != 17; i++)
         Game.tick(mc);
       Assert.Equal(17, mc.m_iState);
-      Assert.Equal(128, mc.m_swa[0]);
+      Assert.Equal(256, mc.m_swa[0]);
       Assert.Equal(0, mc.m_iStack);
       return mc;
       }
