@@ -163,10 +163,11 @@ internal partial class MainCanvas
         if (fb < 0)
           continue;
         setSByteA(Station.m_sName, Form.m_st[FoBuild.m_fo[fb]] * 32, 32, new J_String(a[0].Trim()));
-        // One cell off the platform's middle, square to the rail.
+        // A cell and a unit off the platform's middle, square to the rail: a rail on a cell edge
+        // touches the cells on both sides of the edge.
         double cy = (fy + ty) / 2.0, cx = (fx + tx) / 2.0, ny = vx / len, nx = -vy / len;
         int side = (py - cy) * ny + (px - cx) * nx < 0 ? -1 : 1;
-        constructStation(0, (int)Math.Floor((cy + side * ny * m) / m), (int)Math.Floor((cx + side * nx * m) / m));
+        constructStation(0, (int)Math.Floor((cy + side * ny * (m + 1)) / m), (int)Math.Floor((cx + side * nx * (m + 1)) / m));
         }
       }
   }

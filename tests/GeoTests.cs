@@ -83,7 +83,8 @@ public class GeoTests
       string dxf = Write("dxf", string.Join("\n", "0", "SECTION", "2", "ENTITIES",
         "0", "LWPOLYLINE", "90", "3", "10", "-0.0009", "20", "0.0018", "10", "0.0063", "20", "0.0018", "10", "0.0063", "20", "0.0081",
         "0", "LINE", "10", "0.0108", "20", "0.0018", "30", "12", "11", "0.0108", "21", "0.0099", "31", "12", "0", "ENDSEC", "0", "EOF"));
-      string csv = Write("csv", "Quay,0.0027,0.0036\n");
+      // Dock lies south of a rail on a cell edge, West west of one.
+      string csv = Write("csv", "Quay,0.0027,0.0036\nDock,0.0009,0.0054\nWest,0.0054,0.0054\n");
       mc = Run(csv, dxf, xml);
       Assert.Equal(0, mc.m_sdwa[20]);
       Assert.Equal(250, Map.getZ(64, 64));
@@ -97,6 +98,8 @@ public class GeoTests
       Assert.Equal(120, End(11000, 12000));
       Assert.Equal("Quay", Platform(2000, 4000));
       Assert.Equal(24, mc.getMapTyp(21, 40));
+      Assert.Equal(24, mc.getMapTyp(18, 60));
+      Assert.Equal(24, mc.getMapTyp(60, 68));
 
       // Empty rails and stations names are passed over.
       mc = Run("", "", xml);
