@@ -43,6 +43,7 @@ partial class MainCanvas : Canvas {
 		this.renewBlockSize (0) ;
 		this.putDT () ;
 		this.putBalanceName () ;
+		this.setFund () ;
 		if (m_sXML.length () != 0) {
 			// One building per 200 cells, for example 327 on 256×256. Types come out as 25, 26, 37
 			// or 38, so only low-rank houses and offices.

@@ -38,6 +38,8 @@ internal partial class MainCanvas
       // Mono would start in a Desktop folder that need not exist.
       d.InitialDirectory = Environment.CurrentDirectory;
       DialogResult r = d.ShowDialog(m_this);
+      // The next tick counts from the dialog's end, not from the tick that opened it.
+      ((MainCanvas)m_this).m_dwLastRefresh = Module1.timeGetTime();
       // The key let go in the dialog is let go here, and the keys come back to the game.
       Array.Clear(m_this.m_btaKey, 0, m_this.m_btaKey.Length);
       m_this.Focus();

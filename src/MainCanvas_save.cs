@@ -183,7 +183,7 @@ internal partial class MainCanvas
         else
           m_sNickName = new J_String(m_sIME);
         m_b2IME = m_iLogin = 0;
-        m_bLogin = 1;
+        m_bLogin = LoginID[0] != 0 && LoginPass[0] != 0 ? 1 : 0;
         }
       if (m_bSend == 0)
         return;

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Windows.Forms;
 using Xunit;
 
 [Collection("game")]
@@ -85,6 +87,7 @@ public class SaveTests
       while (mc.m_iState != 17)
         Game.tick(mc);
       Assert.Equal(saved, snap(mc));
+      Assert.Equal(((long)saved[1]).ToString("#,0", CultureInfo.InvariantCulture), TUW_Text.m_sa[TUWnd.getText(mc.m_iWndFund, 1)].ToString().Trim());
       Assert.Equal(24, mc.m_iRailSpd);
       Game.tick(mc, 10);
       Assert.True(mc.m_la[0] > (long)saved[0]);
@@ -113,6 +116,20 @@ public class SaveTests
       File.Delete(f);
       }
 
+    /// <summary>
+    /// The tick after a file dialog counts from the dialog's end.
+    /// </summary>
+    [Fact]
+    public void DialogTimeIsNotPlayed()
+      {
+      MainCanvas mc = Game.start();
+      Timer t = new Timer { Interval = 1500 };
+      t.Tick += delegate { t.Stop(); Application.OpenForms[Application.OpenForms.Count - 1].Close(); };
+      t.Start();
+      mc.saveGame();
+      Assert.True(Module1.timeGetTime() - mc.m_dwLastRefresh < 1000);
+      }
+
     static void login(MainCanvas mc)
       {
       string[] s = { "alice", "secret", "Al" };
@@ -127,6 +144,9 @@ public class SaveTests
     public void LoginIsKept()
       {
       MainCanvas mc = Game.start();
+      mc.login(0);
+      Game.type(mc, "alice");
+      Assert.Equal(0, mc.m_bLogin);
       login(mc);
       Assert.Equal("alice", mc.toString(mc.LoginID).ToString());
       Assert.Equal("secret", mc.toString(mc.LoginPass).ToString());
