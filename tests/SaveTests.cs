@@ -71,6 +71,12 @@ public class SaveTests
       Assert.Equal(Map.m_aTyC.Select(b => (byte)b), s[4]);
       Assert.Equal(Train.obj.Length, s[24].Length);
       File.Delete(f);
+      // The tick after the Save dialog counts from the dialog's end.
+      Timer t = new Timer { Interval = 1500 };
+      t.Tick += delegate { t.Stop(); Application.OpenForms[Application.OpenForms.Count - 1].Close(); };
+      t.Start();
+      mc.saveGame();
+      Assert.True(Module1.timeGetTime() - mc.m_dwLastRefresh < 1000);
       }
 
     [Fact]
@@ -114,20 +120,6 @@ public class SaveTests
       Assert.All(Map.m_aSLC.Skip(sl.Length / 2 + 1), z => Assert.Equal(0, z));
       Assert.Equal(0, Train.size());
       File.Delete(f);
-      }
-
-    /// <summary>
-    /// The tick after a file dialog counts from the dialog's end.
-    /// </summary>
-    [Fact]
-    public void DialogTimeIsNotPlayed()
-      {
-      MainCanvas mc = Game.start();
-      Timer t = new Timer { Interval = 1500 };
-      t.Tick += delegate { t.Stop(); Application.OpenForms[Application.OpenForms.Count - 1].Close(); };
-      t.Start();
-      mc.saveGame();
-      Assert.True(Module1.timeGetTime() - mc.m_dwLastRefresh < 1000);
       }
 
     static void login(MainCanvas mc)
