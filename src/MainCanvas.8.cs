@@ -435,7 +435,12 @@ public void putSignal2D(int rn) {
     int size = Math.Max(1, m_iBlockSize / 6);
     m_tug.m_g.fillRect(pos[1] - m_iBlockSize / 10, pos[0] - m_iBlockSize / 10, size, size);
 }
-public void putCarPrm() {}
+public void putCarPrm() {
+    Traveler o = Traveler.obj[m_iIdx];
+    int[] pos = o.getRYX();
+    TUWnd.setString(m_iWndCarPrm, 0, new J_String(pos == null ? "Arrived" : "Trip " + o.m_swDI));
+    TUWnd.setString(m_iWndCarPrm, 1, new J_String(pos == null ? "" : "At " + pos[0] / m_swa[6] + "," + pos[1] / m_swa[6]));
+}
 public int getMainHeight() {
     int height = Frame.getHeight() - getFontSizeBig() * 3;
     return height;

@@ -122,6 +122,7 @@ internal partial class MainCanvas : Canvas
 	public int m_iWaitPassenger;
 
 	public int m_iIdx;
+	public Traveler m_oTraveler;
 
 	public int m_iRailSpd;
 	public int m_iArrowY;

@@ -465,13 +465,18 @@ internal partial class MainCanvas
       checkRename();
       if (m_bTrainLock != 0)
         setCursorTrain();
-      // A followed group that has arrived is no longer followed.
+      // A picked group whose record went to another group closes its dialog; a followed group
+      // that has arrived is no longer followed or viewed.
+      if ((m_bTravelerCmd | m_bCarCmd) != 0 && Traveler.obj[m_iIdx] != m_oTraveler)
+        execTravelerCmd(2);
       if ((m_bTravelerLock | m_bCarLock) != 0 && setCursorTraveler() == 0)
-        m_bTravelerLock = m_bCarLock = 0;
+        m_bTravelerLock = m_bCarLock = m_bTravelerView = m_bCarView = 0;
       if ((m_bTrainLock | m_bTravelerLock | m_bCarLock) != 0)
         m_bRepaint = 1;
       if (m_bTravelerCmd != 0)
         putTravelerPrm();
+      if (m_bCarCmd != 0)
+        putCarPrm();
       if (m_iMsgWait > 0 && (m_iMsgWait -= ms) <= 0)
         {
         m_iMsgWait = 0;

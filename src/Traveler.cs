@@ -262,7 +262,8 @@ internal class Traveler
       }
 
     /// <summary>
-    /// Starts a group of np on destination di with ft ms already spent; returns its id or -1.
+    /// Starts a group of np on destination di with ft ms already spent; returns its id or -1. The
+    /// group gets a new record, so a holder of the old record sees that the id went to another group.
     /// </summary>
     public static int add(int di, int np, int ft)
       {
@@ -276,7 +277,7 @@ internal class Traveler
           return -1;
         resize(Route.grow(n, m_max));
         }
-      Traveler o = obj[i];
+      Traveler o = obj[i] = new Traveler();
       o.m_swDI = (short)di;
       o.m_swNP = (short)np;
       o.m_sdwFT = ft;

@@ -122,8 +122,29 @@ public class PeopleTests
       Assert.Equal(1, mc.m_bTravelerView);
       Assert.Equal(4, mc.m_sba[5]);
       Game.paint(mc);
+      // To the end of its trip the dialog shows this group alone; Follow and View end on arrival,
+      // the dialog when another group takes its record.
+      int d = t.m_swDI;
+      for (int k = 0; Traveler.obj[g] == t && k < 20000; k++)
+        {
+        mc.nextFrame(250, 0);
+        Game.tick(mc);
+        Assert.Equal(t.m_swDI == d ? 1 : 0, mc.m_bTravelerLock | mc.m_bTravelerView);
+        if (mc.m_bTravelerCmd != 0)
+          Assert.Equal(t.m_swDI == d ? "Trip " + d : "Arrived", TUW_Text.m_sa[mc.m_iWndTravelerPrm * 256 + 1].ToString());
+        }
+      Assert.Equal(0, mc.m_bTravelerCmd);
       mc.execTravelerCmd(2);
       Assert.Equal(0, mc.m_bTravelerCmd | mc.m_bTravelerLock | mc.m_bTravelerView | mc.m_sba[2] & 2);
+      // A car's dialog shows its trip and place as it drives.
+      int c = find(mc, o => o.getTransfer() >= 0 && Transfer.m_typ[o.getTransfer()] == 5);
+      mc.m_iaChoiceWnd = new[] { 6, c };
+      mc.execChoiceWnd(0);
+      mc.nextFrame(250, 0);
+      Game.tick(mc);
+      p = Traveler.obj[c].getRYX();
+      Assert.Equal("Trip " + Traveler.obj[c].m_swDI, TUW_Text.m_sa[mc.m_iWndCarPrm * 256].ToString());
+      Assert.Equal("At " + p[0] / mc.m_swa[6] + "," + p[1] / mc.m_swa[6], TUW_Text.m_sa[mc.m_iWndCarPrm * 256 + 1].ToString());
       }
 
     [Fact]

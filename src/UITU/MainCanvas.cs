@@ -253,6 +253,7 @@
           break;
         case 4:
           this.m_iIdx = a;
+          this.m_oTraveler = Traveler.obj[a];
           this.m_bTravelerCmd = 1;
           this.m_bCursorR = (byte)0;
           this.putTravelerPrm();
@@ -260,6 +261,7 @@
           break;
         case 5:
           this.m_iIdx = a;
+          this.m_oTraveler = Traveler.obj[a];
           this.m_bCarCmd = 1;
           this.m_bCursorR = (byte)0;
           this.putCarPrm();
