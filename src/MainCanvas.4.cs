@@ -594,9 +594,11 @@ internal partial class MainCanvas : Canvas
 			{
 				this.m_iDiaPos += this.m_iDiaPS;
 			}
+			// A range run back past midnight moves its start a day on, so it stays the upper end.
 			if (this.m_iDiaPS == 1 && this.m_iDiaPos < 0)
 			{
 				this.m_iDiaPos = 143;
+				this.m_iDiaPF += this.m_iDiaPF >= 0 ? 144 : 0;
 			}
 			this.m_bRepaint = 1;
 		}

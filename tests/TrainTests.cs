@@ -312,6 +312,15 @@ public class TrainTests
         Game.press(mc, Keys.Left);
       mc.execDiaSet(1);
       Assert.Equal(new sbyte[] { 1, 1, 1, 1 }, new[] { Form.m_DD[a], Form.m_DD[a + 1], Form.m_DD[a + 2], Form.m_DD[a + 3] });
+      // ... also when it runs back past midnight: 00:10 back to 23:40 sets those four slots only.
+      mc.m_iDiaPos = 1;
+      mc.execDiaCmd(1);
+      for (int i = 0; i < 3; i++)
+        Game.press(mc, Keys.Left);
+      mc.execDiaSet(2);
+      a = fo2 * 144;
+      Assert.Equal(new sbyte[] { 2, 2, 2, 2 }, new[] { Form.m_DD[a + 142], Form.m_DD[a + 143], Form.m_DD[a], Form.m_DD[a + 1] });
+      Assert.NotEqual(2, Form.m_DD[a + 2]);
       }
 
     [Fact]
