@@ -183,6 +183,7 @@ public void putMsg(J_String s, int t) {
 J_String str=new J_String(s);
 TUWnd.setString(m_iWndMsg,0,str);
 m_iMsgWait=t;
+m_bRepaint=1;
 }
 public void putDiaData_fill(int x, int y, int c) {
 m_tug.setColor(c);

@@ -175,11 +175,17 @@ public class SaveTests
         while (!Directory.Exists(dir))
           System.Threading.Thread.Sleep(100);
         System.Threading.Thread.Sleep(500);
+        // With time stopped the message of the last chunk's tick is painted without a key.
+        Game.press(mc, Keys.F1);
         string f = temp();
         mc.saveGame(new J_String(f));
         mc.sendGame();
         for (int i = 0; i < 1000 && mc.m_bSend != 0; i++)
+          {
+          Game.paint(mc);
           Game.tick(mc);
+          }
+        Assert.Equal(1, mc.m_bWaitingPaint);
         Assert.Equal("id=alice&pass=secret&apl=tu&cmd=save&nick=Al", File.ReadAllText(Path.Combine(dir, "1.txt")));
         Assert.Equal(File.ReadAllBytes(f), File.ReadAllBytes(Path.Combine(dir, "1.sav")));
         Assert.Equal("Game sent", msg(mc));
