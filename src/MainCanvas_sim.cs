@@ -139,7 +139,6 @@ internal partial class MainCanvas
       {
       m_sba[2] ^= 1;
       putMsg(new J_String((m_sba[2] & 1) != 0 ? "Stopped" : "Running"), 2000);
-      m_bRepaint = 1;
       }
 
     public void upSpeed()
@@ -159,7 +158,6 @@ internal partial class MainCanvas
     void putSpeed()
       {
       putMsg(num("Speed x", pow_2(m_sba[3] - 1)), 2000);
-      m_bRepaint = 1;
       }
 
     /// <summary>
