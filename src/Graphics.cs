@@ -186,15 +186,15 @@ internal class Graphics
       }
 
     /// <summary>
-    /// The bitmap is deleted before its DC, and the DC pointer is cleared so that lock() can make a
-    /// new one.
+    /// The DC is deleted before its bitmap, which stays selected into it until then, and the DC
+    /// pointer is cleared so that lock() can make a new one.
     /// </summary>
     public unsafe void _deleteDCC()
       {
       if (m_hDCC!=null)
         {
-        Module1.DeleteObject((void*)m_hBMP);
         Module1.DeleteDC(m_hDCC);
+        Module1.DeleteObject((void*)m_hBMP);
         m_hDCC=null;
         }
       return;

@@ -251,8 +251,11 @@ internal partial class Graphics3D
               				{
               				n=i;
               				}
-            			// m_color is indexed even when it is null, so lines need a colour array.
-            			m_glColor3f(obj.m_color[n]);
+            			// Without a colour array a line stays white.
+            			if (obj.m_color != null)
+              				{
+              				m_glColor3f(obj.m_color[n]);
+              				}
             			Module1.glBegin(GL_LINES);
             			for (j=0; j<2; j++)
               				{
@@ -285,6 +288,14 @@ internal partial class Graphics3D
                 					m_glMaterialfv(obj.m_color[k]);
                 					}
               				}
+              			else if (obj.m_iBlendMode != 0)
+                				{
+                				// Blended as the quads below are.
+                				Module1.glEnable(GL_BLEND);
+                				Module1.glDepthMask(0);
+                				Module1.glBlendFunc(GL_SRC_ALPHA,GL_ONE_MINUS_SRC_ALPHA);
+                				m_glColor4f(obj.m_color != null ? obj.m_color[k] : 16777215,obj.m_fTransparency);
+                				}
               			else if (obj.m_color != null)
                 				{
                 				m_glColor3f(obj.m_color[k]);
@@ -301,6 +312,11 @@ internal partial class Graphics3D
               				m_glVertex3iv(obj.m_vertex, i*9+j*3);
               				}
             			Module1.glEnd();
+            			if (obj.m_iBlendMode != 0)
+              				{
+              				Module1.glDepthMask(1);
+              				Module1.glDisable(GL_BLEND);
+              				}
             			}
           		break;
         case 4:
@@ -331,7 +347,7 @@ internal partial class Graphics3D
                 				// hide what is behind them.
                 				Module1.glDepthMask(0);
                 				Module1.glBlendFunc(GL_SRC_ALPHA,GL_ONE_MINUS_SRC_ALPHA);
-                				m_glColor4f(obj.m_color[n],obj.m_fTransparency);
+                				m_glColor4f(obj.m_color != null ? obj.m_color[n] : 16777215,obj.m_fTransparency);
                 				}
               			else if (obj.m_color != null)
                 				{

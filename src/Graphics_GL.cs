@@ -86,10 +86,11 @@ SupportClass.wgl.glEnd();
 
 
 /// <summary>
-/// Restarts the per-frame depth counter used by drawLine and fillRect.
+/// Restarts the per-frame depth counter used by drawLine and fillRect at the far end of the
+/// ortho range, so a frame's 2D primitives stay inside it.
 /// </summary>
 public override void @lock(){
-m_iDSCnt=-500;
+m_iDSCnt=-32000;
 }
 
 
@@ -99,6 +100,6 @@ m_iDSCnt=-500;
 public override void unlock(byte a){
 SupportClass.wgl.glFlush();
 SupportClass.wgl.SwapBuffers(SupportClass.wgl.wglGetCurrentDC());
-m_iDSCnt=-500;
+m_iDSCnt=-32000;
 }
 }

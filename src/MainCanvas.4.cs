@@ -125,7 +125,7 @@ internal partial class MainCanvas : Canvas
 				this.m_iVR--;
 				if (oldVR == 0)
 				{
-					this.m_iVR -= 360;
+					this.m_iVR += 360;
 				}
 				this.m_bRepaint = 1;
 			}
@@ -189,7 +189,7 @@ internal partial class MainCanvas : Canvas
 				this.m_iVR--;
 				if (oldVR == 0)
 				{
-					this.m_iVR -= 360;
+					this.m_iVR += 360;
 				}
 				this.m_bRepaint = 1;
 			}
@@ -441,6 +441,7 @@ internal partial class MainCanvas : Canvas
 			{
 				Train.m_BuyColor[index] += 1 << shift;
 			}
+			this.putBuyTrainPrm();
 			this.m_bRepaint = 1;
 		}
 		int result;
@@ -897,7 +898,7 @@ internal partial class MainCanvas : Canvas
 				{
 					return TUWnd2.m_ia2Pos[this.m_iWndYesNo] + 1;
 				}
-				TUWnd.swapTextColor(iWnd, this.m_iYesNoY + 2);
+				TUWnd.swapTextColor(iWnd, this.m_iYesNoY + 6);
 				// With bSub and choice 1 selected, the dialog stays open and returns 0.
 				if (TUWnd2.m_ia2Pos[this.m_iWndYesNo] != 0)
 				{

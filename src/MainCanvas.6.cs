@@ -377,7 +377,7 @@ partial class MainCanvas : Canvas {
 			// advances.
 			nz = (z + part) / zscl;
 			if (m_iCmdNow == 1311) {
-				if (nz < -19 || nz > Map.getZ_RYX(fm + dy, r + dx)) {
+				if (nz < -19 || nz > Map.getZ_RYX(fm + bDYV, r + bDXV)) {
 					break;
 				}
 			} else if (m_iCmdNow != 1211) {
@@ -385,7 +385,7 @@ partial class MainCanvas : Canvas {
 					if (FastMath.abs((float) (nz - Map.getZ_RYX(fm + bDYV, r + bDXV))) > 1) {
 						break;
 					}
-				} else if (nz + 1 < Map.getZ_RYX(fm + dy, r + dx)) {
+				} else if (nz + 1 < Map.getZ_RYX(fm + bDYV, r + bDXV)) {
 					break;
 				}
 			}

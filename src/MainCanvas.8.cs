@@ -536,7 +536,7 @@ public int readDIS(DataInputStream dis, J_String s) {
                 break;
             }
         }
-        s = new J_String(buf, 0, len);
+        s.op_Assign(new J_String(buf, 0, len));
     } catch (Exception) {
     }
     return len;

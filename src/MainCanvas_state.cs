@@ -279,9 +279,6 @@ internal partial class MainCanvas
       else if (m_bBuyTrainPrm != 0)
         {
         r = checkBuyTrainPrmKey();
-        // The handler shows a left step itself; a right step is shown here.
-        if ((m_sbaKey[3] & 3) != 0)
-          putBuyTrainPrm();
         if (r > 0 && buyTrain() != 0)
           {
           m_bBuyTrainPrm = m_bBuyTrainList = m_bTrain = 0;

@@ -27,14 +27,15 @@ partial class MainCanvas:Canvas{
       }
       addRail(slope,m_iRailSpd,fz , fy , fx , tz , ty , tx);
     }
-    // dy, dx must be taken before m_iF* is overwritten with the new end.
-    int dy , dx;
+    // dz, dy, dx must be taken before m_iF* is overwritten with the new end.
+    int dz , dy , dx;
+    dz = m_iNZ - m_iFZ;
     dy = m_iNY - m_iFY;
     dx = m_iNX - m_iFX;
     m_iFZ = m_iNZ;
     m_iFY = m_iNY;
     m_iFX = m_iNX;
-    m_sdwa[12] = m_iNZ + m_iNZ - m_iFZ;
+    m_sdwa[12] = m_iNZ + dz;
     // The next proposed end repeats the last step. For example, going from (10,10) to (14,12)
     // proposes (18,14).
     m_sdwa[13] =  m_iNY + dy;

@@ -84,7 +84,7 @@ for(oi=ci=0;oi<ve.Length;){
 
 /// <summary>
 /// Adds nothing when va is null, or when both ca and tc are null. The primitive count is va.Length
-/// divided by n (2, 3 or 4).
+/// divided by 3n, n (2, 3 or 4) vertices of 3 coordinates each.
 /// </summary>
 public void addPrimitive(Group gr,int type,byte nor,int[] va,int[] ca,int[] tc) {int param=0,n=2;Primitive pmt;
 if(va!=null){
@@ -94,7 +94,7 @@ if(type==4) n=4;
 if(ca!=null) param|=2048;
 else if(tc!=null) param|=12304;
 else return;
-pmt=new Primitive(type,param,va.Length/n);
+pmt=new Primitive(type,param,va.Length/(n*3));
 JSystem.arraycopy(va,0,pmt.getVertexArray(),0,va.Length);
 if(ca!=null) JSystem.arraycopy(ca,0,pmt.getColorArray(),0,ca.Length);
 else         JSystem.arraycopy(tc,0,pmt.getTextureCoordArray(),0,tc.Length);
@@ -247,9 +247,10 @@ gr=getGroup(nor);
 g3.renderObject3D(gr,tr);}
 
 /// <summary>
-/// Recolours only the p-list quads.
+/// Recolours only the p-list quads, if there are any.
 /// </summary>
 public void setColor(int clr) {int i;
+if(m_qpc!=null)
 for(i=m_qpc.Length-1;i>=0;i--) m_qpc[i]=clr;
 }
 }

@@ -376,12 +376,12 @@ internal partial class MainCanvas : Canvas {
         if (m_la[1] + getAssets() < price) {
             return 0;
         }
+        if (Train.@add(num, typ, com, getYM()) < 0) {
+            return 0;
+        }
         m_lAssetsT += price;
         addFund(-price);
-        if (Train.@add(num, typ, com, getYM()) >= 0) {
-            return 1;
-        }
-        return 0;
+        return 1;
     }
 
     public void buyAssetsL(long l) {

@@ -15,6 +15,8 @@ public class LanguageTests
       Primitive p = (Primitive)gr.getElement(0);
       Assert.Equal(2, p.size());
       Assert.Equal(new[] { 0xff0000, 0xff0000 }, p.getColorArray());
+      // The mesh's own group holds one primitive for its one quad.
+      Assert.Equal(1, ((Primitive)a.getGroup(1).getElement(0)).size());
       }
 
     [Fact]

@@ -93,6 +93,10 @@ public class SaveTests
       while (mc.m_iState != 17)
         Game.tick(mc);
       Assert.Equal(saved, snap(mc));
+      // A slot's name is read into the string given.
+      J_String n = new J_String();
+      Assert.Equal(2, mc.readDIS(new DataInputStream(new ByteArrayInputStream(new sbyte[] { 49, 50, 0 }, 0, 3)), n));
+      Assert.Equal("12", n.ToString());
       Assert.Equal(((long)saved[1]).ToString("#,0", CultureInfo.InvariantCulture), TUW_Text.m_sa[TUWnd.getText(mc.m_iWndFund, 1)].ToString().Trim());
       Assert.Equal(24, mc.m_iRailSpd);
       Game.tick(mc, 10);

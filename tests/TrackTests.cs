@@ -154,6 +154,13 @@ public class TrackTests
       Lay(mc, 1211, 0, 72, y, x + 600, y - 200, x + 1000);
       Assert.Equal(y, mc.m_iNY);
       Assert.Equal(x + 600, mc.m_iNX);
+      // On flat ground at 0 with a rise to 4 at x + 500, a level line stops where the next step
+      // (50 on) lies more than 1 above it.
+      for (int my = 55; my <= 56; my++)
+        for (int mx = 39; mx <= 47; mx++)
+          Map.setSLv(my, mx, (short)(mx == 45 ? 4 : 0));
+      Lay(mc, 1111, 0, 0, 5550, x, 5550, x + 600);
+      Assert.Equal(x + 400, mc.m_iNX);
       }
 
     [Fact]

@@ -191,6 +191,9 @@ public class TrainTests
       Game.press(mc, Keys.Enter);
       Assert.Equal(2, Train.obj[0].m_rc);
       Assert.Equal(fund - 2L * Train.getPrice(0), mc.m_la[1]);
+      // A slot already taken adds no train and charges nothing.
+      Assert.Equal(0, mc.buyTrain_main(0, 1, 0));
+      Assert.Equal(fund - 2L * Train.getPrice(0), mc.m_la[1]);
       // Placed facing against the way the rail was laid, it runs that way.
       cursor(4050, 5000);
       Game.press(mc, Keys.Enter);

@@ -122,7 +122,7 @@ using System.Media;
       J_String cs = null;
 
       s = 0;
-      cs = null;
+      cs = new J_String();
       s = readDIS(dis, cs) + 1;
       // readDIS returning 0 means no record here, and 0 is reported. Only the array kinds already
       // present in mtp are read, so mtp must be laid out like the writer's.
