@@ -88,6 +88,12 @@ internal partial class MainCanvas
       J_String s = new J_String("file:///".PadRight(20));
       s.op_AdditionAssignment(fn);
       DataOutputStream dos = Connector.openDataOutputStream(s._toCP());
+      // A file that cannot be created is not saved to.
+      if (dos.m_h == null)
+        {
+        putMsg(new J_String("Not possible"), 3000);
+        return;
+        }
       foreach (MTP m in getSaveAry())
         SPWrite(dos, m, -1);
       dos.close();

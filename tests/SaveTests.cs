@@ -71,6 +71,8 @@ public class SaveTests
       Assert.Equal(Map.m_aTyC.Select(b => (byte)b), s[4]);
       Assert.Equal(Train.obj.Length, s[24].Length);
       File.Delete(f);
+      mc.saveGame(new J_String(Path.Combine(f, "x.sav")));
+      Assert.Equal("Not possible", msg(mc));
       // The tick after the Save dialog counts from the dialog's end.
       Timer t = new Timer { Interval = 1500 };
       t.Tick += delegate { t.Stop(); Application.OpenForms[Application.OpenForms.Count - 1].Close(); };
