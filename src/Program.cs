@@ -38,7 +38,7 @@ internal static class Program
       mc.startWnd();
       J_String[] f = new J_String[3];
       for (int i = 0; i < 3; i++)
-        f[i] = new J_String(i < args.Length ? args[i] : "");
+        f[i] = new J_String(i < args.Length && System.IO.File.Exists(args[i]) ? args[i] : "");
       mc.setStartFile(f[0]._toCP(), f[1]._toCP(), f[2]._toCP());
       mc.m_dwLastRefresh = Module1.timeGetTime();
       return mc;

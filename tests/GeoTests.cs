@@ -101,8 +101,8 @@ public class GeoTests
       Assert.Equal(24, mc.getMapTyp(18, 60));
       Assert.Equal(24, mc.getMapTyp(60, 68));
 
-      // Empty rails and stations names are passed over.
-      mc = Run("", "", xml);
+      // An empty rails name and a stations file that is not there are passed over.
+      mc = Run(Path.Combine(Path.GetTempPath(), "geotest.none.csv"), "", xml);
       Assert.Equal(250, Map.getZ(64, 64));
       Assert.Equal(0, Rails());
       Assert.Equal(0, FoBuild.size());
