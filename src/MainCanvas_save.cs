@@ -94,9 +94,24 @@ internal partial class MainCanvas
         putMsg(new J_String("Not possible"), 3000);
         return;
         }
-      foreach (MTP m in getSaveAry())
-        SPWrite(dos, m, -1);
-      dos.close();
+      // A write that fails (a full disk) says Not possible too; the file is closed either way.
+      try
+        {
+        try
+          {
+          foreach (MTP m in getSaveAry())
+            SPWrite(dos, m, -1);
+          }
+        finally
+          {
+          dos.close();
+          }
+        }
+      catch (System.IO.IOException)
+        {
+        putMsg(new J_String("Not possible"), 3000);
+        return;
+        }
       m_lSaveDT = m_la[0];
       putMsg(new J_String("Game saved"), 3000);
       }

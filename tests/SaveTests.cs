@@ -71,6 +71,11 @@ public class SaveTests
       Assert.Equal(Map.m_aTyC.Select(b => (byte)b), s[4]);
       Assert.Equal(Train.obj.Length, s[24].Length);
       File.Delete(f);
+      // A full disk: the save is not possible, and the file is closed.
+      int fds = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+      mc.saveGame(new J_String("/dev/full"));
+      Assert.Equal("Not possible", msg(mc));
+      Assert.Equal(fds, Directory.GetFileSystemEntries("/proc/self/fd").Length);
       mc.saveGame(new J_String(Path.Combine(f, "x.sav")));
       Assert.Equal("Not possible", msg(mc));
       // The tick after the Save dialog counts from the dialog's end.
