@@ -175,8 +175,29 @@ public class PeopleTests
       int w = Destination.m_swaC[d * 8], r1 = Transfer.m_swaC[w * Transfer.K + 1];
       Assert.Equal(0, Transfer.m_typ[w]);
       Assert.Equal(new short[] { (short)(fy + 5), (short)(fx + 4) }, Route.m_sw.Skip(r1 * 4 + 2).Take(2));
+      // A road trip over two or more crossing legs, with room for two Routes: the first crossing
+      // leg fails, and the trip is refused with its Routes freed.
+      int[] c = null;
+      for (int i = 0; c == null && i < Crossing.m_my.Length; i++)
+        for (int j = 0; c == null && j < Crossing.m_my.Length; j++)
+          {
+          int cy = Crossing.m_my[i], cx = Crossing.m_mx[i], ey = Crossing.m_my[j], ex = Crossing.m_mx[j];
+          int ca = Map.searchRoadNei4(cy, cx, 0), ea = Map.searchRoadNei4(ey, ex, 0);
+          int[] via = Crossing.getViaList(cy + Sub.getVY4(ca), cx + Sub.getVX4(ca), ey + Sub.getVY4(ea), ex + Sub.getVX4(ea));
+          if (via != null && via.Length >= 5 && via.Length < Transfer.K && Math.Abs(ey - cy) + Math.Abs(ex - cx) > (7 - mc.m_sba[17]) * 16
+              && Station.getStList(cy, cx, (9 - mc.m_sba[17]) * 5).Length == 0)
+            c = new[] { cy, cx, ey, ex };
+          }
+      int[] fill = new int[0];
+      int routes = count(Route.m_sw, 4), max = Route.m_max;
+      Route.m_max = Route.m_sw.Length / 4;
+      while (Route.m_max - count(Route.m_sw, 4) > 2)
+        fill = TUJLib.agg(fill, Route.add(0, 0, 0, 1));
+      Assert.Equal(-1, mc.createDestination(c[0], c[1], c[2], c[3], 0, 0));
+      Assert.Equal(routes + fill.Length, count(Route.m_sw, 4));
+      Transfer.removeRoute(fill);
+      Route.m_max = max;
       // With no Transfer slot left the trip is refused and its Routes freed.
-      int routes = count(Route.m_sw, 4);
       Transfer.m_max = Transfer.m_typ.Length;
       while (Transfer.add(3, 0, 0, 0, 0, new int[0]) >= 0)
         {

@@ -194,6 +194,10 @@ public class TrackTests
       Assert.Equal(n, Rail.size());
       Assert.Equal(fund, mc.m_la[1]);
       Assert.Equal(g, Map.getZ_RYX(6050, 4000));
+      // Ground between two points closer than a step (here one point) still takes the line's height.
+      Lay(mc, 1211, 0, 30, 7050, 4000, 7050, 4000);
+      mc.constructMorido();
+      Assert.Equal(30.0, Map.getZ_RYX(7050, 4000), 6);
       }
 
     [Fact]
