@@ -20,7 +20,7 @@ g2=m_gl;
 return g2;}
 
 public unsafe void repaint() {
-SupportClass.user32.InvalidateRect(m_hWnd,null,0);
+Module1.InvalidateRect(m_hWnd,null,0);
 }
 
 /// <summary>

@@ -21,23 +21,23 @@ return c2;
 /// modelview, so it does not rely on the 3D state left by earlier calls.
 /// </summary>
 public override void drawLine(int x1,int y1,int x2,int y2){int ds;
-SupportClass.wgl.glMatrixMode(0x1701);
-SupportClass.wgl.glLoadIdentity();
-SupportClass.wgl.glOrtho(0,((float)(m_iSizeX-1)),0,((float)(m_iSizeY-1)),0,32767);
-SupportClass.wgl.glMatrixMode(0x1700);
-SupportClass.wgl.glLoadIdentity();
+Module1.glMatrixMode(0x1701);
+Module1.glLoadIdentity();
+Module1.glOrtho(0,((float)(m_iSizeX-1)),0,((float)(m_iSizeY-1)),0,32767);
+Module1.glMatrixMode(0x1700);
+Module1.glLoadIdentity();
 // GL's y axis points up, so rows counted from the top are flipped against the window height.
 y1=m_iSizeY-y1;
 y2=m_iSizeY-y2;
 Graphics3D.m_glColor3f(toGLColor(m_iColor));
 
-SupportClass.wgl.glBegin(1);
+Module1.glBegin(1);
     // Every 2D primitive gets the next depth value. A later draw therefore lies at a greater z
     // than earlier ones within the same frame.
     ds=m_iDSCnt++;
-    SupportClass.wgl.glVertex3i(x1,y1,ds);
-    SupportClass.wgl.glVertex3i(x2,y2,ds);
-SupportClass.wgl.glEnd();
+    Module1.glVertex3i(x1,y1,ds);
+    Module1.glVertex3i(x2,y2,ds);
+Module1.glEnd();
 }
 
 
@@ -46,9 +46,9 @@ SupportClass.wgl.glEnd();
 /// primitives of the frame.
 /// </summary>
 public override void drawLine(int x1,int y1,int x2,int y2,int d){
-SupportClass.wgl.glLineWidth(d);
+Module1.glLineWidth(d);
 drawLine(x1,y1,x2,y2);
-SupportClass.wgl.glLineWidth(1);
+Module1.glLineWidth(1);
 }
 
 
@@ -64,24 +64,24 @@ drawLine(x,      y+height,      x+width,y+height);
 
 
 public override void fillRect(int x,int y,int width,int height){int ds;
-SupportClass.wgl.glMatrixMode(0x1701);
-SupportClass.wgl.glLoadIdentity();
-SupportClass.wgl.glOrtho(0,((float)(m_iSizeX-1)),0,((float)(m_iSizeY-1)),0,32767);
-SupportClass.wgl.glMatrixMode(0x1700);
-SupportClass.wgl.glLoadIdentity();
+Module1.glMatrixMode(0x1701);
+Module1.glLoadIdentity();
+Module1.glOrtho(0,((float)(m_iSizeX-1)),0,((float)(m_iSizeY-1)),0,32767);
+Module1.glMatrixMode(0x1700);
+Module1.glLoadIdentity();
 y=m_iSizeY-y;
 // After the y flip the rectangle has to extend downward, so the height is negated.
 height=-height;
 Graphics3D.m_glColor3f(toGLColor(m_iColor));
 
 // Mode 7 is GL_QUADS. The four corners are given in order around the rectangle.
-SupportClass.wgl.glBegin(7);
+Module1.glBegin(7);
     ds=m_iDSCnt++;
-    SupportClass.wgl.glVertex3i(x      ,y               ,ds);
-    SupportClass.wgl.glVertex3i(x      ,y+height        ,ds);
-    SupportClass.wgl.glVertex3i(x+width,y+height        ,ds);
-    SupportClass.wgl.glVertex3i(x+width,y               ,ds);
-SupportClass.wgl.glEnd();
+    Module1.glVertex3i(x      ,y               ,ds);
+    Module1.glVertex3i(x      ,y+height        ,ds);
+    Module1.glVertex3i(x+width,y+height        ,ds);
+    Module1.glVertex3i(x+width,y               ,ds);
+Module1.glEnd();
 }
 
 
@@ -97,9 +97,9 @@ m_iDSCnt=-32000;
 /// <summary>
 /// Presents the frame, then resets the depth counter for the next one.
 /// </summary>
-public override void unlock(byte a){
-SupportClass.wgl.glFlush();
-SupportClass.wgl.SwapBuffers(SupportClass.wgl.wglGetCurrentDC());
+public override unsafe void unlock(byte a){
+Module1.glFlush();
+Module1.SwapBuffers(Module1.wglGetCurrentDC());
 m_iDSCnt=-32000;
 }
 }

@@ -242,7 +242,7 @@ internal partial class MainCanvas : Canvas
 		// 16 moves 2*m_swa[6].
 		if (m_iMouseL > 1 && m_bCursorMap != 0 && m_sba[5] < 2)
 		{
-			if (NativeCall.GetKeyState(16) < 0)
+			if (Module1.GetKeyState(16) < 0)
 			{
 				num4 = m_iMouseLRCY + (m_iMouseY - m_iMouseLY) * 5 * m_swa[6] / m_iBlockSize;
 				num3 = m_iMouseLRCX + (m_iMouseLX - m_iMouseX) * 5 * m_swa[6] / m_iBlockSize;
@@ -262,7 +262,7 @@ internal partial class MainCanvas : Canvas
 		// Holding Shift (GetKeyState(16) < 0) leaves wheel notches pending. Each notch changes
 		// m_swa[2] by m_swa[2]/8+1, e.g. 24 gives 4. The step is retried until renewBlockSize
 		// returns nonzero, and only one try is made when m_sba[5] >= 2.
-		while (m_iMouseWheel > 0 && NativeCall.GetKeyState(16) >= 0)
+		while (m_iMouseWheel > 0 && Module1.GetKeyState(16) >= 0)
 		{
 			m_iMouseWheel--;
 			do
@@ -275,7 +275,7 @@ internal partial class MainCanvas : Canvas
 			while (true);
 			m_bRepaint = 1;
 		}
-		while (m_iMouseWheel < 0 && NativeCall.GetKeyState(16) >= 0)
+		while (m_iMouseWheel < 0 && Module1.GetKeyState(16) >= 0)
 		{
 			m_iMouseWheel++;
 			do
@@ -578,7 +578,7 @@ internal partial class MainCanvas : Canvas
 		}
 		if (m_iMouseL > 1 && m_bCursorMap != 0 && m_sba[5] < 2)
 		{
-			if (NativeCall.GetKeyState(16) < 0)
+			if (Module1.GetKeyState(16) < 0)
 			{
 				num2 = m_iMouseLRCY + (m_iMouseY - m_iMouseLY) * 5 * m_swa[6] / m_iBlockSize;
 				num = m_iMouseLRCX + (m_iMouseLX - m_iMouseX) * 5 * m_swa[6] / m_iBlockSize;
@@ -595,7 +595,7 @@ internal partial class MainCanvas : Canvas
 				m_bRepaint = 1;
 			}
 		}
-		while (m_iMouseWheel > 0 && NativeCall.GetKeyState(16) >= 0)
+		while (m_iMouseWheel > 0 && Module1.GetKeyState(16) >= 0)
 		{
 			m_iMouseWheel--;
 			do
@@ -608,7 +608,7 @@ internal partial class MainCanvas : Canvas
 			while (true);
 			m_bRepaint = 1;
 		}
-		while (m_iMouseWheel < 0 && NativeCall.GetKeyState(16) >= 0)
+		while (m_iMouseWheel < 0 && Module1.GetKeyState(16) >= 0)
 		{
 			m_iMouseWheel++;
 			do

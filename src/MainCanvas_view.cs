@@ -360,7 +360,7 @@
     public unsafe uint m_GetFileSize(sbyte* fn)
     {
       // GENERIC_READ, OPEN_EXISTING and FILE_ATTRIBUTE_NORMAL, with no sharing.
-      void* file = Module1.CreateFileA(fn, uint.MaxValue << 31, 0U, (Ntkernel.SECURITY_ATTRIBUTES*)null, 3U, 128U, (void*)null);
+      void* file = Module1.CreateFileA(fn, uint.MaxValue << 31, 0U, (SECURITY_ATTRIBUTES*)null, 3U, 128U, (void*)null);
       uint fileSize = Module1.GetFileSize(file, (uint*)null);
       Module1.CloseHandle(file);
       return fileSize;

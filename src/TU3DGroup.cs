@@ -49,7 +49,7 @@ deleteDList();
 
 public void deleteDList() {
 if(m_uiDList!=0) {
-SupportClass.wgl.glDeleteLists(m_uiDList,1);
+Module1.glDeleteLists(m_uiDList,1);
 m_uiDList=0;
 }}
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// Stands in for kernel32 (files on System.IO, Sleep, lstrlenA), winmm (timeGetTime), user32
-/// (GetKeyState) and the C runtime (atoi, strchr).
+/// (GetKeyState, InvalidateRect) and the C runtime (atoi, strchr).
 /// </summary>
 internal static unsafe partial class Module1
   {
@@ -15,7 +15,7 @@ internal static unsafe partial class Module1
     /// </summary>
     public static readonly bool[] s_baKeyDown = new bool[256];
 
-    public static void* CreateFileA(sbyte* name, uint access, uint share, Ntkernel.SECURITY_ATTRIBUTES* sa, uint disposition, uint flags, void* tmpl)
+    public static void* CreateFileA(sbyte* name, uint access, uint share, SECURITY_ATTRIBUTES* sa, uint disposition, uint flags, void* tmpl)
       {
       try
         {
@@ -99,6 +99,18 @@ internal static unsafe partial class Module1
     public static short GetKeyState(int vk)
       {
       return (short)(s_baKeyDown[vk & 255] ? -128 : 0);
+      }
+
+    /// <summary>
+    /// Asks the window of hWnd to repaint; 0 when the handle is no window.
+    /// </summary>
+    public static int InvalidateRect(HWND__* hWnd, void* lpRect, int bErase)
+      {
+      Control c = Handles.get(hWnd) as Control;
+      if (c == null)
+        return 0;
+      c.Invalidate();
+      return 1;
       }
 
     public static int atoi(sbyte* s)
