@@ -1,8 +1,8 @@
 internal partial class Graphics3D
   {
-    private const uint GL_LINES = 1;
+    internal const uint GL_LINES = 1;
     private const uint GL_TRIANGLES = 4;
-    private const uint GL_QUADS = 7;
+    internal const uint GL_QUADS = 7;
     private const uint GL_DEPTH_BUFFER_BIT = 256;
     private const uint GL_GREATER = 516;
     private const uint GL_SRC_ALPHA = 770;
@@ -16,8 +16,8 @@ internal partial class Graphics3D
     private const uint GL_TEXTURE_2D = 3553;
     private const uint GL_INT = 5124;
     private const uint GL_FLOAT = 5126;
-    private const uint GL_MODELVIEW = 5888;
-    private const uint GL_PROJECTION = 5889;
+    internal const uint GL_MODELVIEW = 5888;
+    internal const uint GL_PROJECTION = 5889;
     private const int GL_LINEAR = 9729;
     private const uint GL_TEXTURE_MAG_FILTER = 10240;
     private const uint GL_TEXTURE_MIN_FILTER = 10241;

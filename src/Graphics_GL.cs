@@ -21,17 +21,17 @@ return c2;
 /// modelview, so it does not rely on the 3D state left by earlier calls.
 /// </summary>
 public override void drawLine(int x1,int y1,int x2,int y2){int ds;
-Module1.glMatrixMode(0x1701);
+Module1.glMatrixMode(Graphics3D.GL_PROJECTION);
 Module1.glLoadIdentity();
 Module1.glOrtho(0,((float)(m_iSizeX-1)),0,((float)(m_iSizeY-1)),0,32767);
-Module1.glMatrixMode(0x1700);
+Module1.glMatrixMode(Graphics3D.GL_MODELVIEW);
 Module1.glLoadIdentity();
 // GL's y axis points up, so rows counted from the top are flipped against the window height.
 y1=m_iSizeY-y1;
 y2=m_iSizeY-y2;
 Graphics3D.m_glColor3f(toGLColor(m_iColor));
 
-Module1.glBegin(1);
+Module1.glBegin(Graphics3D.GL_LINES);
     // Every 2D primitive gets the next depth value. A later draw therefore lies at a greater z
     // than earlier ones within the same frame.
     ds=m_iDSCnt++;
@@ -64,18 +64,18 @@ drawLine(x,      y+height,      x+width,y+height);
 
 
 public override void fillRect(int x,int y,int width,int height){int ds;
-Module1.glMatrixMode(0x1701);
+Module1.glMatrixMode(Graphics3D.GL_PROJECTION);
 Module1.glLoadIdentity();
 Module1.glOrtho(0,((float)(m_iSizeX-1)),0,((float)(m_iSizeY-1)),0,32767);
-Module1.glMatrixMode(0x1700);
+Module1.glMatrixMode(Graphics3D.GL_MODELVIEW);
 Module1.glLoadIdentity();
 y=m_iSizeY-y;
 // After the y flip the rectangle has to extend downward, so the height is negated.
 height=-height;
 Graphics3D.m_glColor3f(toGLColor(m_iColor));
 
-// Mode 7 is GL_QUADS. The four corners are given in order around the rectangle.
-Module1.glBegin(7);
+// The four corners are given in order around the rectangle.
+Module1.glBegin(Graphics3D.GL_QUADS);
     ds=m_iDSCnt++;
     Module1.glVertex3i(x      ,y               ,ds);
     Module1.glVertex3i(x      ,y+height        ,ds);
