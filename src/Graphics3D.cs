@@ -13,7 +13,7 @@ internal partial class Graphics3D
     private const uint GL_DEPTH_TEST = 2929;
     private const uint GL_ALPHA_TEST = 3008;
     private const uint GL_BLEND = 3042;
-    private const uint GL_TEXTURE_2D = 3553;
+    internal const uint GL_TEXTURE_2D = 3553;
     private const uint GL_INT = 5124;
     private const uint GL_FLOAT = 5126;
     internal const uint GL_MODELVIEW = 5888;

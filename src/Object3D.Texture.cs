@@ -45,9 +45,9 @@ internal partial class Object3D
           }
       uint tex;
       Module1.glGenTextures(1, &tex);
-      Module1.glBindTexture(0x0DE1, tex);
+      Module1.glBindTexture(Graphics3D.GL_TEXTURE_2D, tex);
       fixed (byte* p = px)
-        Module1.glTexImage2D(0x0DE1, 0, 0x1908, w, h, 0, 0x1908, 0x1401, p);
+        Module1.glTexImage2D(Graphics3D.GL_TEXTURE_2D, 0, 0x1908, w, h, 0, 0x1908, 0x1401, p);
       Texture t = new Texture();
       t.m_iTex = tex;
       t.m_iTexW = w;
