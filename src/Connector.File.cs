@@ -9,7 +9,7 @@ internal partial class Connector
     /// </summary>
     public static unsafe void* CreateFile_write(sbyte* path)
       {
-      void* h = Module1.CreateFileA(path, 0x40000000, 0, null, 2, 0x80, null);
+      void* h = Module1.CreateFileA(path, Module1.GENERIC_WRITE, 0, null, 2, 0x80, null);
       return h == (void*)-1 ? null : h;
       }
   }

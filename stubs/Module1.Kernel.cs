@@ -8,7 +8,7 @@ using System.Windows.Forms;
 /// </summary>
 internal static unsafe partial class Module1
   {
-    private const uint GENERIC_WRITE = 0x40000000;
+    internal const uint GENERIC_WRITE = 0x40000000;
 
     /// <summary>
     /// Keys held down, by virtual-key code; the window's key events keep it.
