@@ -15,7 +15,7 @@ internal class BMP
     /// </summary>
     public int toUnsigned(int idx)
       {
-      int i = (int)m_sba[idx];
+      int i = m_sba[idx];
       if (i<0)
         {
         i = i+256;

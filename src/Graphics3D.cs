@@ -267,7 +267,7 @@ internal partial class Graphics3D
         case 3:
           		// A nonzero result means the arrays were already drawn, so the loop below is
           		// skipped.
-          		if (drawArrays(GL_TRIANGLES,obj) != (byte)0)
+          		if (drawArrays(GL_TRIANGLES,obj) != 0)
             			{
             			break;
             			}
@@ -320,7 +320,7 @@ internal partial class Graphics3D
             			}
           		break;
         case 4:
-          		if (drawArrays(GL_QUADS,obj) != (byte)0)
+          		if (drawArrays(GL_QUADS,obj) != 0)
             			{
             			break;
             			}

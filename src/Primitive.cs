@@ -246,12 +246,12 @@ internal class Primitive : DrawableObject3D
           {
           // Odd indices are V and are flipped so that row 0 is the top; a texture height of 1
           // divides by zero.
-          m_texture[i] = (int)(m_iTexH-m_texOrg[i]-1)/(float)(m_iTexH-1);
+          m_texture[i] = (m_iTexH-m_texOrg[i]-1)/(float)(m_iTexH-1);
           }
         else
           {
           // U = x/(width-1), so the last column maps to 1.0.
-          m_texture[i] = (int)m_texOrg[i]/(float)(m_iTexW-1);
+          m_texture[i] = m_texOrg[i]/(float)(m_iTexW-1);
           }
         }
       } /* checkTextureCoord() */
