@@ -49,12 +49,12 @@ internal class Graphics
       // in.
       HPEN__* hPen = Module1.CreatePen(0,d,(uint)m_iColor);
       void* hPen1;
-      hPen1=Module1.SelectObject(m_hDC,(void*)hPen);
+      hPen1=Module1.SelectObject(m_hDC,hPen);
       Module1.MoveToEx(m_hDC,x1,y1,null);
       Module1.LineTo(m_hDC,x2,y2);
       Module1.LineTo(m_hDC,x1,y1);
       Module1.SelectObject(m_hDC,hPen1);
-      Module1.DeleteObject((void*)hPen);
+      Module1.DeleteObject(hPen);
       } /* drawLine() */
 
     virtual
@@ -94,11 +94,11 @@ internal class Graphics
       void* hBrush = Module1.CreateSolidBrush((uint)m_iColor);
       HPEN__* hPen = Module1.CreatePen(0,1,(uint)m_iColor);
       void* hBrush1 = Module1.SelectObject(m_hDC,hBrush);
-      void* hPen1 = Module1.SelectObject(m_hDC,(void*)hPen);
+      void* hPen1 = Module1.SelectObject(m_hDC,hPen);
       Module1.Polygon(m_hDC,pt,n);
       Module1.SelectObject(m_hDC,hPen1);
       Module1.SelectObject(m_hDC,hBrush1);
-      Module1.DeleteObject((void*)hPen);
+      Module1.DeleteObject(hPen);
       Module1.DeleteObject(hBrush);
       } /* fillPolygon() */
 
@@ -111,10 +111,10 @@ internal class Graphics
       {
       HFONT__* hFont1;
       Module1.SetTextColor(m_hDC,(uint)m_iColor);
-      hFont1 = (HFONT__*)Module1.SelectObject(m_hDC,(void*)m_font.m_hf);
+      hFont1 = (HFONT__*)Module1.SelectObject(m_hDC,m_font.m_hf);
       Module1.SetBkMode(m_hDC,TRANSPARENT);
       Module1.TextOutA(m_hDC,x,y,str,Module1.lstrlenA(str));
-      Module1.SelectObject(m_hDC,(void*)hFont1);
+      Module1.SelectObject(m_hDC,hFont1);
       } /* drawString() */
 
     /// <summary>
@@ -137,7 +137,7 @@ internal class Graphics
         {
         m_hDCC = Module1.CreateCompatibleDC(m_hDCO);
         m_hBMP = Module1.CreateCompatibleBitmap(m_hDCO,m_iSizeX,m_iSizeY);
-        Module1.SelectObject(m_hDCC,(void*)m_hBMP);
+        Module1.SelectObject(m_hDCC,m_hBMP);
         Module1.BitBlt(m_hDCC,0,0,m_iSizeX,m_iSizeY,m_hDC,0,0,SRCCOPY);
         }
       m_hDC=m_hDCC;
@@ -194,7 +194,7 @@ internal class Graphics
       if (m_hDCC!=null)
         {
         Module1.DeleteDC(m_hDCC);
-        Module1.DeleteObject((void*)m_hBMP);
+        Module1.DeleteObject(m_hBMP);
         m_hDCC=null;
         }
       return;

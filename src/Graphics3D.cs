@@ -154,14 +154,14 @@ internal partial class Graphics3D
           return 0;
           }
         Module1.glEnableClientState(GL_NORMAL_ARRAY);
-        Module1.glNormalPointer(GL_FLOAT,0,(void *)pr.getNormalPtr());
+        Module1.glNormalPointer(GL_FLOAT,0,pr.getNormalPtr());
         }
       Module1.glEnableClientState(GL_VERTEX_ARRAY);
-      Module1.glVertexPointer(3,GL_INT,0,(void *)pr.getVertexPtr());
+      Module1.glVertexPointer(3,GL_INT,0,pr.getVertexPtr());
       if (pr.m_texture != null)
         {
         Module1.glEnableClientState(GL_TEXTURE_COORD_ARRAY);
-        Module1.glTexCoordPointer(2,GL_FLOAT,0,(void *)pr.getTexCoordPtr());
+        Module1.glTexCoordPointer(2,GL_FLOAT,0,pr.getTexCoordPtr());
         }
       else if (pr.m_color==null)
         {
@@ -175,7 +175,7 @@ internal partial class Graphics3D
       else
         {
         Module1.glEnableClientState(GL_COLOR_ARRAY);
-        Module1.glColorPointer(3,GL_FLOAT,0,(void *)pr.getColorPtr());
+        Module1.glColorPointer(3,GL_FLOAT,0,pr.getColorPtr());
         }
       // The vertex count is primitives times vertices per primitive.
       Module1.glDrawArrays(mode,0,pr.m_iCnt*pr.m_iPrimitiveType);
