@@ -48,12 +48,12 @@ internal class Graphics
       // A fresh pen is made for each call and deleted once the previous pen has been selected back
       // in.
       HPEN__* hPen = Module1.CreatePen(0,d,(uint)m_iColor);
-      void* hPen1;
-      hPen1=Module1.SelectObject(m_hDC,hPen);
+      void* hOldPen;
+      hOldPen=Module1.SelectObject(m_hDC,hPen);
       Module1.MoveToEx(m_hDC,x1,y1,null);
       Module1.LineTo(m_hDC,x2,y2);
       Module1.LineTo(m_hDC,x1,y1);
-      Module1.SelectObject(m_hDC,hPen1);
+      Module1.SelectObject(m_hDC,hOldPen);
       Module1.DeleteObject(hPen);
       } /* drawLine() */
 
@@ -93,11 +93,11 @@ internal class Graphics
         }
       void* hBrush = Module1.CreateSolidBrush((uint)m_iColor);
       HPEN__* hPen = Module1.CreatePen(0,1,(uint)m_iColor);
-      void* hBrush1 = Module1.SelectObject(m_hDC,hBrush);
-      void* hPen1 = Module1.SelectObject(m_hDC,hPen);
+      void* hOldBrush = Module1.SelectObject(m_hDC,hBrush);
+      void* hOldPen = Module1.SelectObject(m_hDC,hPen);
       Module1.Polygon(m_hDC,pt,n);
-      Module1.SelectObject(m_hDC,hPen1);
-      Module1.SelectObject(m_hDC,hBrush1);
+      Module1.SelectObject(m_hDC,hOldPen);
+      Module1.SelectObject(m_hDC,hOldBrush);
       Module1.DeleteObject(hPen);
       Module1.DeleteObject(hBrush);
       } /* fillPolygon() */
@@ -109,12 +109,12 @@ internal class Graphics
     virtual
     public unsafe void drawString(sbyte* str,int x,int y)
       {
-      HFONT__* hFont1;
+      HFONT__* hOldFont;
       Module1.SetTextColor(m_hDC,(uint)m_iColor);
-      hFont1 = (HFONT__*)Module1.SelectObject(m_hDC,m_font.m_hf);
+      hOldFont = (HFONT__*)Module1.SelectObject(m_hDC,m_font.m_hf);
       Module1.SetBkMode(m_hDC,TRANSPARENT);
       Module1.TextOutA(m_hDC,x,y,str,Module1.lstrlenA(str));
-      Module1.SelectObject(m_hDC,hFont1);
+      Module1.SelectObject(m_hDC,hOldFont);
       } /* drawString() */
 
     /// <summary>

@@ -204,7 +204,7 @@ internal partial class Graphics3D
     public void renderObject3D(DrawableObject3D obj,Transform transform)
       {
       int j;
-      Group gg = null;
+      Group group = null;
       // Resets the material cache on each call, including recursive calls for group members.
       s_iMaterial=-1;
       switch (obj.m_iType)
@@ -214,10 +214,10 @@ internal partial class Graphics3D
           		renderObject3D_Primitive((Primitive)obj,transform);
           		break;
         case 7:
-          		gg=(Group)obj;
-          		for (j=0; j<gg.getNumElements(); j++)
+          		group=(Group)obj;
+          		for (j=0; j<group.getNumElements(); j++)
             			{
-            			renderObject3D((DrawableObject3D)gg.getElement(j),transform);
+            			renderObject3D((DrawableObject3D)group.getElement(j),transform);
             			}
           		break;
         }

@@ -135,14 +135,14 @@ return i3;}
 /// Keeps null as null. Otherwise src is taken as x,y,z triples.
 /// </summary>
 public int[] addVertex(int[] src,int z,int y,int x) {int i,n;int[] dst=null;
-int[] i3;
-if(src==null) i3=null;
+int[] ret;
+if(src==null) ret=null;
 else {n=src.Length;dst=new int[n];
  for(i=n-3;i>=0;i-=3) {dst[i]=src[i]+x;
   dst[i+1]=src[i+1]+y;
   dst[i+2]=src[i+2]+z;}
- i3=dst;
-}return i3;}
+ ret=dst;
+}return ret;}
 
 public int[] getColorArray(int type,byte nor) {int[] ia;
 if(type==2)
@@ -197,20 +197,20 @@ return ia;}
 /// adding 0.5 before truncating. With ha=za=0, sx=sz=1, the point (10,0,0) moved by x=5 becomes
 /// (15,0,0).
 /// </summary>
-public static int[] getVertexArray(int[] v,double z,double y,double x,double ha,double za,double sx,double sz) {int i,ix,iy;int[] ia=null;
+public static int[] getVertexArray(int[] v,double z,double y,double x,double ha,double za,double sx,double sz) {int i,n;int[] ia=null;
 double a=0,b=0,c=0;
 double px,py;
 
-int[] i3;
- if(v==null) i3=null;
+int[] ret;
+ if(v==null) ret=null;
  else {
-  ix=v.Length;
-  ia=new int[ix];
+  n=v.Length;
+  ia=new int[n];
   py=Math.Cos(ha);
   px=Math.Sin(ha);
   double r =Math.Cos(za);
   double s=Math.Sin(za);
-  for(i=ix-3;i>=0;i-=3) {
+  for(i=n-3;i>=0;i-=3) {
    c=v[i+2]*sz;
    b=v[i+1];
    a=v[i]*sx;
@@ -218,9 +218,9 @@ int[] i3;
    ia[i+1]=(int)(b*py+a*px+.5+y);
    ia[i+2]=(int)(c+a*s+.5+z);
   }
-  i3=ia;
+  ret=ia;
  }
- return i3;}
+ return ret;}
 
 
 public int[] getVertexArray(int type,byte nor,double z,double y,double x,double ha,double za,double sx,double sz) {int[] ia;

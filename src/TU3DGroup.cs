@@ -164,16 +164,16 @@ int[] ia=TUJLib.arrayadd(a,t3.getTextureCoordArray(type,nor));
 return ia;}
 
 public void addGroupPrimitive(int type,int param,int n,int[] ve,int[] tc,int[] co) {int i,j,k;Primitive pmt=null;
- int b=2,g;
- if(type==3)b=3;
- if(type==4)b=4;
+ int verts=2,last;
+ if(type==3)verts=3;
+ if(type==4)verts=4;
  // Splits the primitives into chunks of at most 32767. For example, n=70000 gives chunks of 32767,
  // 32767 and 2466.
- for(i=0,g=n/32767 ;i<=g ;++i) {
-  j=i==g?n%32767:32767;k=i*32767;
+ for(i=0,last=n/32767 ;i<=last ;++i) {
+  j=i==last?n%32767:32767;k=i*32767;
   pmt=new Primitive(type,param,j);
-  JSystem.arraycopy(ve,k*b*3,pmt.getVertexArray(),   0,j*b*3);
-  if(tc!=null) {JSystem.arraycopy(tc,k*b*2,pmt.getTextureCoordArray(),0,j*b*2);pmt.setTexture(m_tex);}
+  JSystem.arraycopy(ve,k*verts*3,pmt.getVertexArray(),   0,j*verts*3);
+  if(tc!=null) {JSystem.arraycopy(tc,k*verts*2,pmt.getTextureCoordArray(),0,j*verts*2);pmt.setTexture(m_tex);}
   else         JSystem.arraycopy(co,k    ,pmt.getColorArray(),       0,j);
   if((param&512)!=0) createNormalArray(pmt);
   m_gr.addElement(pmt);
