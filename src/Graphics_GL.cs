@@ -97,7 +97,7 @@ m_iDSCnt=-32000;
 /// <summary>
 /// Presents the frame, then resets the depth counter for the next one.
 /// </summary>
-public override unsafe void unlock(byte a){
+public override unsafe void unlock(byte forced){
 Module1.glFlush();
 Module1.SwapBuffers(Module1.wglGetCurrentDC());
 m_iDSCnt=-32000;

@@ -38,11 +38,11 @@ internal partial class HttpConnection
         }
       #endregion
 
-    public void setRequestMethod(int a)
+    public void setRequestMethod(int method)
       {
       }
 
-    public unsafe void setRequestProperty(sbyte* a, sbyte* b)
+    public unsafe void setRequestProperty(sbyte* key, sbyte* value)
       {
       }
 

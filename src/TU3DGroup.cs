@@ -253,8 +253,8 @@ return b;}
 /// <summary>
 /// Both paths free the display list.
 /// </summary>
-protected virtual void Dispose( [MarshalAs(UnmanagedType.U1)] bool A_0) {
-if (A_0) { this.agc(); } else {
+protected virtual void Dispose( [MarshalAs(UnmanagedType.U1)] bool disposing) {
+if (disposing) { this.agc(); } else {
  this.agd(); }
 }
 
