@@ -39,11 +39,11 @@ public TU3DGroup(float x,float y,float z) {
  start(x,y,z);
 }
 
-private void agc() {
+private void onDispose() {
 deleteDList();
 }
 
-private void agd() {
+private void onFinalize() {
 deleteDList();
 }
 
@@ -254,8 +254,8 @@ return b;}
 /// Both paths free the display list.
 /// </summary>
 protected virtual void Dispose( [MarshalAs(UnmanagedType.U1)] bool disposing) {
-if (disposing) { this.agc(); } else {
- this.agd(); }
+if (disposing) { this.onDispose(); } else {
+ this.onFinalize(); }
 }
 
 public void Dispose() {Dispose(true);GC.SuppressFinalize(this);}
