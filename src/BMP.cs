@@ -20,8 +20,7 @@ internal class BMP
         {
         i = i+256;
         }
-      int ret = i;
-      return ret;
+      return i;
       }
 
     /// <summary>
@@ -30,18 +29,15 @@ internal class BMP
     /// </summary>
     public int toInt(int offset)
       {
-      int i, ret, ofs;
+      int i;
       i = toUnsigned(offset);
       offset = offset+1;
-      ofs = offset;
-      i = i+toUnsigned(ofs)*256;
+      i = i+toUnsigned(offset)*256;
       offset = offset+1;
-      ofs = offset;
-      i = i+toUnsigned(ofs)*65536;
+      i = i+toUnsigned(offset)*65536;
       offset = offset+1;
       i = i+m_sba[offset]*16777216;
-      ret = i;
-      return ret;
+      return i;
       }
 
     /// <summary>
@@ -49,37 +45,31 @@ internal class BMP
     /// </summary>
     public short toShort(int offset)
       {
-      short us, ret;
-      int ofs = offset;
-      us = (short)(toUnsigned(ofs));
+      short us;
+      us = (short)(toUnsigned(offset));
       offset = offset+1;
       us = (short)(us+m_sba[offset]*256);
-      ret = us;
-      return ret;
+      return us;
       }
 
     public int getWidth()
       {
-      int i = toInt(18);
-      return i;
+      return toInt(18);
       }
 
     public int getHeight()
       {
-      int i = toInt(22);
-      return i;
+      return toInt(22);
       }
 
     public int getBitsPixel()
       {
-      int i = toShort(28);
-      return i;
+      return toShort(28);
       }
 
     public int getClrUsed()
       {
-      int i = toInt(46);
-      return i;
+      return toInt(46);
       }
 
     /// <summary>
@@ -88,8 +78,7 @@ internal class BMP
     /// </summary>
     public int getPalette(int n,int t)
       {
-      int i = toUnsigned(n*4+54+t);
-      return i;
+      return toUnsigned(n*4+54+t);
       }
 
     /// <summary>
