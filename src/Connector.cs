@@ -7,8 +7,7 @@ internal partial class Connector
     /// </summary>
     public static unsafe HttpConnection open(sbyte* url,int mode,byte timeouts)
       {
-      HttpConnection ret = new HttpConnection(url);
-      return ret;
+      return new HttpConnection(url);
       } /* Open() */
 
     /// <summary>
@@ -19,7 +18,6 @@ internal partial class Connector
       DataOutputStream ret = null;
       ret = new DataOutputStream();
       ret.m_h = CreateFile_write(s + 20);
-      DataOutputStream ret1 = ret;
-      return ret1;
+      return ret;
       } /* OpenDataOutputStream() */
   }

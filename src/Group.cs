@@ -36,13 +36,11 @@ internal class Group : DrawableObject3D
     /// </summary>
     public Object3D getElement(int index)
       {
-      Object3D ret = m_oa[index];
-      return ret;
+      return m_oa[index];
       } /* getElement() */
 
     public int getNumElements()
       {
-      int ret = m_iNum;
-      return ret;
+      return m_iNum;
       } /* getNumElements() */
   }

@@ -48,14 +48,12 @@ internal partial class HttpConnection
 
     public InputStream openInputStream()
       {
-      InputStream ret = m_dis;
-      return ret;
+      return m_dis;
       } /* openInputStream() */
 
     public OutputStream openOutputStream()
       {
-      OutputStream ret = m_dos;
-      return ret;
+      return m_dos;
       } /* openOutputStream() */
 
     /// <summary>
@@ -63,14 +61,12 @@ internal partial class HttpConnection
     /// </summary>
     public DataInputStream openDataInputStream()
       {
-      DataInputStream ret = new DataInputStream(m_dis);
-      return ret;
+      return new DataInputStream(m_dis);
       } /* openDataInputStream() */
 
     public DataOutputStream openDataOutputStream()
       {
-      DataOutputStream ret = m_dos;
-      return ret;
+      return m_dos;
       } /* openDataOutputStream() */
 
     /// <summary>

@@ -19,11 +19,9 @@ internal partial class InputStream
     /// </summary>
     public sbyte[] _getPtr()
       {
-      sbyte[] ret_0;
       if (m_ca==null)
         _ReadFile();
-      ret_0 = m_ca;
-      return ret_0;
+      return m_ca;
       }
 
     /// <summary>

@@ -16,7 +16,6 @@ internal partial class Object3D : JObject
     public static Texture createInstance(InputStream @is)
       {
       int[] textureSize = new int[3];
-      Texture ret = createInstance(@is, textureSize, null);
-      return ret;
+      return createInstance(@is, textureSize, null);
       }
   }

@@ -165,8 +165,7 @@ internal class Primitive : DrawableObject3D
     public int[] getColorArray()
       {
       m_color_f = null;
-      int[] ret = m_color;
-      return ret;
+      return m_color;
       } /* getColorArray() */
 
     /// <summary>
@@ -176,8 +175,7 @@ internal class Primitive : DrawableObject3D
     public int[] getNormalArray()
       {
       m_normal_f = null;
-      int[] ret = m_normal;
-      return ret;
+      return m_normal;
       }
 
     /// <summary>
@@ -187,7 +185,6 @@ internal class Primitive : DrawableObject3D
     public float[] getNormalArray_f()
       {
       int i, j;
-      float[] ret;
       if (m_normal_f==null)
         {
         // Each 3-value face normal becomes m_iPrimitiveType copies, so the length is multiplied by
@@ -208,26 +205,22 @@ internal class Primitive : DrawableObject3D
             }
           }
         }
-      ret = m_normal_f;
-      return ret;
+      return m_normal_f;
       }
 
     public int[] getPointSpriteArray()
       {
-      int[] ret = m_pointsprite;
-      return ret;
+      return m_pointsprite;
       } /* getPointSpriteArray() */
 
     public int getPrimitiveType()
       {
-      int ret = m_iPrimitiveType;
-      return ret;
+      return m_iPrimitiveType;
       } /* getPrimitiveType() */
 
     public int[] getVertexArray()
       {
-      int[] ret = m_vertex;
-      return ret;
+      return m_vertex;
       } /* getVertexArray() */
 
     /// <summary>
@@ -261,10 +254,8 @@ internal class Primitive : DrawableObject3D
     /// </summary>
     public int[] getTextureCoordArray()
       {
-      int[] ret;
       m_bTextureCoord=1;
-      ret=m_texOrg;
-      return ret;
+      return m_texOrg;
       } /* getTextureCoordArray() */
 
     /// <summary>
@@ -298,7 +289,6 @@ internal class Primitive : DrawableObject3D
 
     public int size()
       {
-      int ret = m_iCnt;
-      return ret;
+      return m_iCnt;
       } /* size() */
   }

@@ -43,19 +43,16 @@ internal class Vector3D
 
     public float getX()
       {
-      float ret = m_x;
-      return ret;
+      return m_x;
       } /* getX() */
 
     public float getY()
       {
-      float ret = m_y;
-      return ret;
+      return m_y;
       } /* getY() */
 
     public float getZ()
       {
-      float ret = m_z;
-      return ret;
+      return m_z;
       } /* getZ() */
   }
