@@ -122,8 +122,7 @@ internal class Graphics
     /// </summary>
     public static int getColorOfRGB(int r,int g,int b)
       {
-      int ret = (r & 0xff) | ((g & 0xff)<<8) | ((b & 0xff)<<16);
-      return ret;
+      return (r & 0xff) | ((g & 0xff)<<8) | ((b & 0xff)<<16);
       } /* getColorOfRGB() */
 
     /// <summary>

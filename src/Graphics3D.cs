@@ -52,7 +52,7 @@ internal partial class Graphics3D
     /// </summary>
     public Graphics3D()
       {
-      Graphics3D obj = new Graphics3D(0.8f,0.9f,1.0f);
+      new Graphics3D(0.8f,0.9f,1.0f);
       }
 
     private int m_bLightAMBIENT;
@@ -142,7 +142,6 @@ internal partial class Graphics3D
     /// </summary>
     public unsafe byte drawArrays(uint mode,Primitive pr)
       {
-      byte ret;
       if (pr.m_iBlendMode != 0)
         {
         return 0;
@@ -194,8 +193,7 @@ internal partial class Graphics3D
         {
         Module1.glDisableClientState(GL_COLOR_ARRAY);
         }
-      ret = 1;
-      return ret;
+      return 1;
       } /* drawArrays() */
 
     /// <summary>

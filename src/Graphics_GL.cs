@@ -8,12 +8,11 @@ public static uint[] m_glia=new uint[65535];
 /// <summary>
 /// Swaps red and blue, so 0xRRGGBB becomes 0xBBGGRR. For example 0x123456 gives 0x563412.
 /// </summary>
-public int toGLColor(int c){int r,g,b,c2;
+public int toGLColor(int c){int r,g,b;
 r=(c>>16)&0xff;
 g=((c>>8)&0xff);
 b=(c&0xff);
-c2=(b<<16)|(g<<8)|r;
-return c2;
+return (b<<16)|(g<<8)|r;
 }
 
 /// <summary>

@@ -18,8 +18,7 @@ internal partial class HttpConnection
       /// </summary>
       public HttpConnection(J_String url)
         {
-        J_String s1 = new J_String(url);
-        init(s1);
+        init(new J_String(url));
         }
 
       /// <summary>
@@ -32,8 +31,7 @@ internal partial class HttpConnection
 
         J_String s1 = null;
         s1 = new J_String(url);
-        J_String s2 = new J_String(s1);
-        if (init(s2)==0)
+        if (init(new J_String(s1))==0)
           throw new IOException();
         }
       #endregion

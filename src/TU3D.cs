@@ -128,8 +128,7 @@ public int[] addTextureCoord(int[] dest,int[] src,int idx,int size,int y,int x) 
 ia=new int[size];
 for(i=0;size>0;size-=2) {ia[i++]=src[idx++]+x;
  ia[i++]=src[idx++]+y;}
-int[] i3=TUJLib.arrayadd(dest,ia);
-return i3;}
+return TUJLib.arrayadd(dest,ia);}
 
 /// <summary>
 /// Keeps null as null. Otherwise src is taken as x,y,z triples.
@@ -242,9 +241,8 @@ if(m_tpt==null&&m_tnt==null&&m_qpt==null&&m_qnt==null)b=0;
 else b=1;
 return b;}
 
-public void render(Graphics3D g3,Transform tr,byte nor) {Group gr;
-gr=getGroup(nor);
-g3.renderObject3D(gr,tr);}
+public void render(Graphics3D g3,Transform tr,byte nor) {
+g3.renderObject3D(getGroup(nor),tr);}
 
 /// <summary>
 /// Recolours only the p-list quads, if there are any.

@@ -152,16 +152,13 @@ m_qtnv=addVertexArray   (4,m_qtnv,t3,0,z,y,x,ha,za,sx,sz);
 m_qtnt=addTextureCoordArray(4,m_qtnt,t3,0);}
 
 public int[] addVertexArray(int type,int[] v,TU3D t3,byte nor,double z,double y,double x,double ha,double za,double sx,double sz) {
-int[] ia=TUJLib.arrayadd(v,t3.getVertexArray(type,nor,z,y,x,ha,za,sx,sz));
-return ia;}
+return TUJLib.arrayadd(v,t3.getVertexArray(type,nor,z,y,x,ha,za,sx,sz));}
 
 public int[] addColorArray(int type,int[] a,TU3D t3,byte nor) {
-int[] ia=TUJLib.arrayadd(a,t3.getColorArray(type,nor));
-return ia;}
+return TUJLib.arrayadd(a,t3.getColorArray(type,nor));}
 
 public int[] addTextureCoordArray(int type,int[] a,TU3D t3,byte nor) {
-int[] ia=TUJLib.arrayadd(a,t3.getTextureCoordArray(type,nor));
-return ia;}
+return TUJLib.arrayadd(a,t3.getTextureCoordArray(type,nor));}
 
 public void addGroupPrimitive(int type,int param,int n,int[] ve,int[] tc,int[] co) {int i,j,k;Primitive pmt=null;
  int verts=2,last;
@@ -207,8 +204,7 @@ public static Vector3D createNormalArray(int[] ia,int idx) {Vector3D v3=null,vl=
 v3=new Vector3D(ia[idx+3]-ia[idx  ],ia[idx+4]-ia[idx+1],ia[idx+5]-ia[idx+2]);
 vl=new Vector3D(ia[idx+6]-ia[idx  ],ia[idx+7]-ia[idx+1],ia[idx+8]-ia[idx+2]);
 v3.cross(vl);
-Vector3D v2=v3;
-return v2;}
+return v3;}
 
 public static void createNormalArray(Primitive pr) {int i;
  int[] na=null;Vector3D vn=null;
@@ -243,12 +239,11 @@ if(m_gr==null) {
 return m_gr ;}
 
 public byte render(Graphics3D g3) {
-Transform tr;byte b;
+Transform tr;
 tr=new Transform();
 tr.translate(m_tx,m_ty,m_tz);
 g3.renderObject3D(getGroup(),tr);
-b=0;
-return b;}
+return 0;}
 
 /// <summary>
 /// Both paths free the display list.
