@@ -114,11 +114,11 @@ partial class MainCanvas : Canvas {
 	}
 
 	public void drawArrow() {
-		int bEY;
-		int bEX;
-		int a;
-		int b;
-		int c;
+		int vy;
+		int vx;
+		int half;
+		int py;
+		int sx;
 		int[] iDY = null;
 		int[] iDX = null;
 
@@ -127,22 +127,22 @@ partial class MainCanvas : Canvas {
 		}
 		// The arrow vector has length 100, so dividing by 50 scales it to about one block. The tip
 		// is drawn two of those ahead, and y is negated because P rows run upward.
-		a = (m_iBlockSize + 1) / 2;
-		int[] dv2 = getArrowVYX();
-		bEX = dv2[1] * a / 50;
-		bEY = dv2[0] * a / 50;
-		b = getPYfromRY(m_sdwa[13]);
-		c = getSXfromRX(m_sdwa[14]);
+		half = (m_iBlockSize + 1) / 2;
+		int[] arrow = getArrowVYX();
+		vx = arrow[1] * half / 50;
+		vy = arrow[0] * half / 50;
+		py = getPYfromRY(m_sdwa[13]);
+		sx = getSXfromRX(m_sdwa[14]);
 		iDY = new int[3];
 		iDX = new int[3];
-		iDY[0] = b - bEY * 2;
-		iDX[0] = c + bEX * 2;
-		b = b + bEY / 4;
-		c = c - bEX / 4;
-		iDX[1] = c + bEY / 2;
-		iDY[1] = b + bEX / 2;
-		iDX[2] = c - bEY / 2;
-		iDY[2] = b - bEX / 2;
+		iDY[0] = py - vy * 2;
+		iDX[0] = sx + vx * 2;
+		py = py + vy / 4;
+		sx = sx - vx / 4;
+		iDX[1] = sx + vy / 2;
+		iDY[1] = py + vx / 2;
+		iDX[2] = sx - vy / 2;
+		iDY[2] = py - vx / 2;
 		m_tug.setColor(0xff0000);
 		m_tug.m_g.fillPolygon(iDX, iDY, 3);
 	}
@@ -169,7 +169,7 @@ partial class MainCanvas : Canvas {
 		return ev;
 	}
 
-	public int getDiffAngle(int z, int y, int x, int w, int v) {
+	public int getDiffAngle(int z, int y, int x, int vy, int vx) {
 		int[] iSTRZYX = null;
 		int azdiff = 0;
 
@@ -177,7 +177,7 @@ partial class MainCanvas : Canvas {
 		if (iSTRZYX == null) {
 			azdiff = -1;
 		} else if (iSTRZYX.Length == 1) {
-			azdiff = Rail.diffAngleYX360(w, v, iSTRZYX[0]);
+			azdiff = Rail.diffAngleYX360(vy, vx, iSTRZYX[0]);
 		} else {
 			azdiff = -2;
 		}
@@ -194,48 +194,48 @@ partial class MainCanvas : Canvas {
 		int my;
 		int mx;
 		int z;
-		int r;
+		int rx;
 		int dy, dx, dz;
-		float faY;
+		float lineAng;
 		int gyM;
 		int gxM;
-		int nxt;
-		int[] toppo;
-		int[] iANOAA = null;
-		int[] lnav = null;
+		int ny;
+		int[] ends;
+		int[] rails = null;
+		int[] passing = null;
 		int[] mesh = null;
-		int dem, txm;
-		int okidu;
+		int tmx, tmy;
+		int nx;
 		int part;
 		float aadiff;
 		float ang;
 		int my2;
 		int mx2;
-		int fm;
-		int gm_mx2;
-		int gnv;
-		int rpt;
+		int ry;
+		int tx;
+		int ty;
+		int grad;
 		int zscl;
 		int step;
 		int sumy, sumx;
-		int rnav;
+		int i;
 		int mi;
 		int nz;
 
-		rpt = m_iCmdPrm;
+		grad = m_iCmdPrm;
 		m_sqwCost = 0;
 		my = m_iFY / m_swa[7];
 		mx = m_iFX / m_swa[7];
-		txm = m_sdwa[13] / m_swa[7];
-		dem = m_sdwa[14] / m_swa[7];
-		dy = txm - my;
-		dx = dem - mx;
+		tmy = m_sdwa[13] / m_swa[7];
+		tmx = m_sdwa[14] / m_swa[7];
+		dy = tmy - my;
+		dx = tmx - mx;
 		// Dividing by the GCD gives the smallest integer step in the same direction. For example,
 		// a difference of (6, 4) becomes a step of (3, 2).
 		int gcd = TUJLib.getGCD(dy, dx);
 		gyM = dy / gcd;
 		gxM = dx / gcd;
-		faY = TUJLib.getAngleYX360f(gyM, gxM);
+		lineAng = TUJLib.getAngleYX360f(gyM, gxM);
 		aadiff = getDiffAngle((int) m_iFZ, (int) m_iFY, (int) m_iFX, (int) gyM, (int) gxM);
 		// The result is -1 when there is no rail here and -2 when there is more than one, and both
 		// pass this check. Only a single rail meeting the new line at an angle between 27 and 153
@@ -247,8 +247,8 @@ partial class MainCanvas : Canvas {
 		// The value 32767 means the height change is spread over the whole run. In that case part
 		// is the height gained per step. Any other value is a gradient multiplied by the step
 		// length.
-		if (rpt != 32767) {
-			part = (int) ((double) rpt * FastMath.sqrt(gyM * gyM + gxM * gxM));
+		if (grad != 32767) {
+			part = (int) ((double) grad * FastMath.sqrt(gyM * gyM + gxM * gxM));
 		} else {
 			int ddy = m_sdwa[13] - m_iFY;
 			int ddx = m_sdwa[14] - m_iFX;
@@ -259,16 +259,16 @@ partial class MainCanvas : Canvas {
 		// divides it back down.
 		zscl = m_swa[6] / m_swa[7];
 		z = m_iFZ * zscl;
-		fm = m_iFY;
-		r = m_iFX;
+		ry = m_iFY;
+		rx = m_iFX;
 		m_sqwCost = 0;
-		var bDYV = gyM * m_swa[7];
-		var bDXV = gxM * m_swa[7];
+		var stepRY = gyM * m_swa[7];
+		var stepRX = gxM * m_swa[7];
 		// Command 1311 needs a start between depth -19 and the ground. Other commands, except
 		// 1211, need the start to be no lower than the ground one step ahead.
 		if (
-			(m_iCmdNow == 1311 && (m_iFZ < -19 || m_iFZ > Map.getZ_RYX(fm + bDYV, r + bDXV))) ||
-			(m_iCmdNow != 1311 && m_iCmdNow != 1211 && m_iFZ < Map.getZ_RYX(fm + bDYV, r + bDXV))) {
+			(m_iCmdNow == 1311 && (m_iFZ < -19 || m_iFZ > Map.getZ_RYX(ry + stepRY, rx + stepRX))) ||
+			(m_iCmdNow != 1311 && m_iCmdNow != 1211 && m_iFZ < Map.getZ_RYX(ry + stepRY, rx + stepRX))) {
 			return;
 		}
 		my2		= my + gyM;
@@ -280,26 +280,26 @@ partial class MainCanvas : Canvas {
 		sumx = 0;
 		// Step 0 is the start point itself. It is only checked, never priced as a move.
 		for (step = 0; ; ++step, z += part, my += gyM, mx += gxM) {
-			fm = my * m_swa[7];
-			r = mx * m_swa[7];
+			ry = my * m_swa[7];
+			rx = mx * m_swa[7];
 			sumy += gyM;
 			sumx += gxM;
 			// This caps the total offset at 16384 units in either axis.
 			if (abs(sumy * m_swa[7]) >= 16384 || abs(sumx * m_swa[7]) >= 16384) {
 				break;
 			}
-			toppo = Rail.searchRailEnd(z / zscl, fm, r);
-			if (toppo != null) {
+			ends = Rail.searchRailEnd(z / zscl, ry, rx);
+			if (ends != null) {
 				// A point where three or more rail ends meet stops the run. The run backs off one
 				// step unless it is still at the start.
-				if (toppo.Length > 2) { // 3 or more
+				if (ends.Length > 2) { // 3 or more
 					if (step > 0) {
 						my -= gyM;
 						mx -= gxM;
 					}
 					break;
-				} else if (toppo.Length == 2) { // 2
-					if (FoBuild.searchIndex_ri(toppo[0]) >= 0 || FoBuild.searchIndex_ri(toppo[1]) >= 0) {
+				} else if (ends.Length == 2) { // 2
+					if (FoBuild.searchIndex_ri(ends[0]) >= 0 || FoBuild.searchIndex_ri(ends[1]) >= 0) {
 						if (step > 0) {
 							my -= gyM;
 							mx -= gxM;
@@ -310,29 +310,29 @@ partial class MainCanvas : Canvas {
 				// At the start, a rail end more than 30 degrees off blocks the run. Further along,
 				// any rail end stops it, one step short unless it lies on the same line and is a
 				// start or end there.
-				for (rnav = toppo.Length - 1; rnav >= 0; --rnav) {
-					ang = TUJLib.diffAngle90f(faY, Rail.getAngleYX360f(toppo[rnav]));
+				for (i = ends.Length - 1; i >= 0; --i) {
+					ang = TUJLib.diffAngle90f(lineAng, Rail.getAngleYX360f(ends[i]));
 					if (step == 0) {
 						if (ang > 30) {
 							break;
 						}
 					} else if (ang > 30 || ang == 0) {
-						if (ang != 0 || Rail.isStartEnd(toppo[rnav], z / zscl, fm, r) == 0) {
+						if (ang != 0 || Rail.isStartEnd(ends[i], z / zscl, ry, rx) == 0) {
 							my -= gyM;
 							mx -= gxM;
 						}
 						break;
 					}
 				}
-				if (rnav >= 0 || step != 0) {
+				if (i >= 0 || step != 0) {
 					break;
 				}
 			}
 			// At the start (with no rail end) or at the target, a rail passing through that
 			// Bunki.isSet rejects stops the run here.
-			if ((step == 0 && toppo == null) || (my == txm && mx == dem)) {
-				iANOAA = Rail.getAll_RZYX(z / zscl, fm, r);
-				if (iANOAA != null && Bunki.isSet(z / zscl, fm, r, faY, Rail.getVectorY(iANOAA[0]), Rail.getVectorX(iANOAA[0])) == 0) {
+			if ((step == 0 && ends == null) || (my == tmy && mx == tmx)) {
+				rails = Rail.getAll_RZYX(z / zscl, ry, rx);
+				if (rails != null && Bunki.isSet(z / zscl, ry, rx, lineAng, Rail.getVectorY(rails[0]), Rail.getVectorX(rails[0])) == 0) {
 					if (step != 0) {
 						my -= gyM;
 						mx -= gxM;
@@ -340,16 +340,16 @@ partial class MainCanvas : Canvas {
 					break;
 				}
 			} else if (step != 0) {
-				lnav = Rail.getAll_RZYX(z / zscl, fm, r);
-				if (lnav != null) {
-					for (rnav = lnav.Length - 1; rnav >= 0; --rnav) {
-						if (TUJLib.diffAngle90f(faY, Rail.getAngleYX360f(lnav[rnav])) == 0 && Rail.isStartEnd(lnav[rnav], z / zscl, fm, r) == 0) {
+				passing = Rail.getAll_RZYX(z / zscl, ry, rx);
+				if (passing != null) {
+					for (i = passing.Length - 1; i >= 0; --i) {
+						if (TUJLib.diffAngle90f(lineAng, Rail.getAngleYX360f(passing[i])) == 0 && Rail.isStartEnd(passing[i], z / zscl, ry, rx) == 0) {
 							my -= gyM;
 							mx -= gxM;
 							break;
 						}
 					}
-					if (rnav >= 0) {
+					if (i >= 0) {
 						break;
 					}
 				}
@@ -359,7 +359,7 @@ partial class MainCanvas : Canvas {
 			}
 			// The run stops one step short if any cell that would be bought is of type 24. The
 			// loop only ends with mi at 0 when none is.
-			mesh = getUseMeshRail_Buy(m_iFY, m_iFX, fm, r, 19);
+			mesh = getUseMeshRail_Buy(m_iFY, m_iFX, ry, rx, 19);
 			for (mi = mesh.Length; mi > 0; mi -= 2) {
 				if (getMapTyp(mesh[mi - 2], mesh[mi - 1]) == 24) {
 					break;
@@ -370,91 +370,91 @@ partial class MainCanvas : Canvas {
 				mx -= gxM;
 				break;
 			}
-			if (my == txm && mx == dem) {
+			if (my == tmy && mx == tmx) {
 				break;
 			}
 			// nz is the height at the next step. It is checked against the ground before the loop
 			// advances.
 			nz = (z + part) / zscl;
 			if (m_iCmdNow == 1311) {
-				if (nz < -19 || nz > Map.getZ_RYX(fm + bDYV, r + bDXV)) {
+				if (nz < -19 || nz > Map.getZ_RYX(ry + stepRY, rx + stepRX)) {
 					break;
 				}
 			} else if (m_iCmdNow != 1211) {
-				if (rpt == 32767) {
-					if (FastMath.abs((float) (nz - Map.getZ_RYX(fm + bDYV, r + bDXV))) > 1) {
+				if (grad == 32767) {
+					if (FastMath.abs((float) (nz - Map.getZ_RYX(ry + stepRY, rx + stepRX))) > 1) {
 						break;
 					}
-				} else if (nz + 1 < Map.getZ_RYX(fm + bDYV, r + bDXV)) {
+				} else if (nz + 1 < Map.getZ_RYX(ry + stepRY, rx + stepRX)) {
 					break;
 				}
 			}
-			nxt	= my + gyM;
-			okidu	= mx + gxM;
-			if (nxt < 0 || nxt > Map.m_gy || okidu < 0 || okidu > Map.m_gx) {
+			ny	= my + gyM;
+			nx	= mx + gxM;
+			if (ny < 0 || ny > Map.m_gy || nx < 0 || nx > Map.m_gx) {
 				break;
 			}
 		}
 
 		// Converts z back to unscaled height before pricing.
 		z = z / zscl;
-		fm = my * m_swa[7];
-		r = mx * m_swa[7];
+		ry = my * m_swa[7];
+		rx = mx * m_swa[7];
 		dz = z - m_iFZ;
-		dy = fm - m_iFY;
-		dx = r - m_iFX;
+		dy = ry - m_iFY;
+		dx = rx - m_iFX;
 		m_sqwCost = m_sqwCost + getRailCost(dz, dy, dx, m_iRailSpd);
 		if (s == 0) {
-			{   byte p95;
-				if (rpt != 32767) {
-					p95 = 1;
+			{   byte el;
+				if (grad != 32767) {
+					el = 1;
 				} else {
-					p95 = 0;
+					el = 0;
 				}
-				putRail(m_iFZ, m_iFY, m_iFX, z, fm, r, 0xffff00, p95);
+				putRail(m_iFZ, m_iFY, m_iFX, z, ry, rx, 0xffff00, el);
 			}
 			m_sdwa[12] = z;
 			m_iNZ = z;
-			m_iNY = fm;
-			m_iNX = r;
+			m_iNY = ry;
+			m_iNX = rx;
 		} else {
-			addRail(typ, m_iRailSpd, m_iFZ, m_iFY, m_iFX, z, fm, r);
+			addRail(typ, m_iRailSpd, m_iFZ, m_iFY, m_iFX, z, ry, rx);
 			m_iFZ = z;
-			m_iFY = fm;
-			m_iFX = r;
+			m_iFY = ry;
+			m_iFX = rx;
 			// Moves the target by the same delta, so a repeated call keeps the same direction and
 			// length.
 			m_sdwa[12] = z + dz;
-			m_sdwa[13] = fm + dy;
-			m_sdwa[14] = r + dx;
+			m_sdwa[13] = ry + dy;
+			m_sdwa[14] = rx + dx;
 			m_sdwa[15] = m_sdwa[15] + dy;
 			m_sdwa[16] = m_sdwa[16] + dx;
 			// Clamps the target and the view centre (m_sdwa[15..16]) to the range from m_swa[6] to
 			// the map size times m_swa[6].
 			if (m_sdwa[13] < Map.m_my * m_swa[6]) {
-				gnv = m_sdwa[13];
+				ty = m_sdwa[13];
 			} else {
-				gnv = Map.m_my * m_swa[6];
+				ty = Map.m_my * m_swa[6];
 			}
-			m_sdwa[13] = gnv;
+			m_sdwa[13] = ty;
 			if (m_sdwa[14] < Map.m_mx * m_swa[6]) {
-				gm_mx2 = m_sdwa[14];
+				tx = m_sdwa[14];
 			} else {
-				gm_mx2 = Map.m_mx * m_swa[6];
+				tx = Map.m_mx * m_swa[6];
 			}
-			m_sdwa[14] = gm_mx2;
+			m_sdwa[14] = tx;
 			if (m_sdwa[13] > m_swa[6]) {
-				gnv = m_sdwa[13];
+				ty = m_sdwa[13];
 			} else {
-				gnv = m_swa[6];
+				ty = m_swa[6];
 			}
-			m_sdwa[13] = gnv;
+			m_sdwa[13] = ty;
 			if (m_sdwa[14] > m_swa[6]) {
-				gm_mx2 = m_sdwa[14];
+				tx = m_sdwa[14];
 			} else {
-				gm_mx2 = m_swa[6];
+				tx = m_swa[6];
 			}
-			m_sdwa[14] = gm_mx2;
+			m_sdwa[14] = tx;
 			if (m_sdwa[15] < Map.m_my * m_swa[6]) {
 				my = m_sdwa[15];
 			} else {
@@ -563,19 +563,19 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int[] getUseMeshRail_Buy(int fy, int fx, int ty, int tx, int len) {
-		int okwka = 0;
-		int[] norsame = null;
+		int i = 0;
+		int[] mesh = null;
 		int[] re = null;
 
-		norsame = Sub.getUseMeshRail(fy, fx, ty, tx, len);
+		mesh = Sub.getUseMeshRail(fy, fx, ty, tx, len);
 		re = new int[0];
-		for (okwka = 0; okwka < norsame.Length; okwka += 2) {
-			switch (getMapTyp(norsame[okwka], norsame[okwka + 1])) {
+		for (i = 0; i < mesh.Length; i += 2) {
+			switch (getMapTyp(mesh[i], mesh[i + 1])) {
 				case 6: case 1: case 7: {
 					break;
 				} default: {
-					re = TUJLib.agg(re, norsame[okwka + 0]);
-					re = TUJLib.agg(re, norsame[okwka + 1]);
+					re = TUJLib.agg(re, mesh[i + 0]);
+					re = TUJLib.agg(re, mesh[i + 1]);
 					break;
 				}
 			}
