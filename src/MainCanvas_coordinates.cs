@@ -236,7 +236,7 @@ partial class MainCanvas : Canvas {
 		gyM = dy / gcd;
 		gxM = dx / gcd;
 		lineAng = TUJLib.getAngleYX360f(gyM, gxM);
-		aadiff = getDiffAngle((int) m_iFZ, (int) m_iFY, (int) m_iFX, (int) gyM, (int) gxM);
+		aadiff = getDiffAngle(m_iFZ, m_iFY, m_iFX, gyM, gxM);
 		// The result is -1 when there is no rail here and -2 when there is more than one, and both
 		// pass this check. Only a single rail meeting the new line at an angle between 27 and 153
 		// degrees blocks it.
