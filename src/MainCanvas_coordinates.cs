@@ -46,8 +46,7 @@ partial class MainCanvas : Canvas {
 		int[] a = null;
 
 		a = getBuildingList(t);
-		int id = a[RND_get(a.Length)];
-		return id;
+		return a[RND_get(a.Length)];
 	}
 
 	/// <summary>
@@ -94,14 +93,12 @@ partial class MainCanvas : Canvas {
 	}
 
 	public float distance(int a, int b) {
-		float dis;
 		int iy;
 		int ix;
 
 		iy = Station.m_y[a] - Station.m_y[b];
 		ix = Station.m_x[a] - Station.m_x[b];
-		dis = (float) Math.Sqrt(iy * iy + ix * ix);
-		return dis;
+		return (float) Math.Sqrt(iy * iy + ix * ix);
 	}
 
 	/// <summary>
@@ -109,8 +106,7 @@ partial class MainCanvas : Canvas {
 	/// 3600000 = 1.
 	/// </summary>
 	public int getScheduledSpeed(float l, long ms) {
-		int spd = (int) ((double) l * (float) pow_2(m_sba[17] - 1) * 360000d / (float) ms);
-		return spd;
+		return (int) ((double) l * (float) pow_2(m_sba[17] - 1) * 360000d / (float) ms);
 	}
 
 	public void drawArrow() {
@@ -601,24 +597,15 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getClrR(int c) {
-		int re;
-
-		re = getByteFromInt(c, 2);
-		return re;
+		return getByteFromInt(c, 2);
 	}
 
 	public int getClrG(int c) {
-		int re;
-
-		re = getByteFromInt(c, 1);
-		return re;
+		return getByteFromInt(c, 1);
 	}
 
 	public int getClrB(int c) {
-		int re;
-
-		re = getByteFromInt(c, 0);
-		return re;
+		return getByteFromInt(c, 0);
 	}
 
 	public int getByteFromInt(int v, int n) {
@@ -637,32 +624,20 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getDiaRecordTime() {
-		int re;
-
 		// m_la[0] is in milliseconds. This is the time within a week of 604,800,000 ms.
-		re = (int) (m_la[0] % (7 * 24 * 3600_000));
-		return re;
+		return (int) (m_la[0] % (7 * 24 * 3600_000));
 	}
 
 	public int getMYfromSY(int y) {
-		int ppy;
-
-		ppy = getMYfromRY(getRYfromSY(y));
-		return ppy;
+		return getMYfromRY(getRYfromSY(y));
 	}
 
 	public int getMYfromPY(int y) {
-		int ppy;
-
-		ppy = getMYfromRY(getRYfromPY(y));
-		return ppy;
+		return getMYfromRY(getRYfromPY(y));
 	}
 
 	public int getMYfromRY(int y) {
-		int ppy;
-
-		ppy = y / m_swa[6];
-		return ppy;
+		return y / m_swa[6];
 	}
 
 	/// <summary>
@@ -670,12 +645,9 @@ partial class MainCanvas : Canvas {
 	/// the same rows flipped: P = height − S − 1.
 	/// </summary>
 	public int getRYfromSY(int y) {
-		int ppy;
-
 		y = y - Frame.getHeight() / 2;
 		y = y * m_swa[6] / m_iBlockSize;
-		ppy = y + m_sdwa[15];
-		return ppy;
+		return y + m_sdwa[15];
 	}
 
 	public double getRYfromSYf(int y) {
@@ -689,93 +661,57 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getRYfromPY(int y) {
-		int ppy;
-
-		ppy = getRYfromSY(Frame.getHeight() - y - 1);
-		return ppy;
+		return getRYfromSY(Frame.getHeight() - y - 1);
 	}
 
 	public double getRYfromPYf(int y) {
-		double ppy;
-
-		ppy = getRYfromSYf(Frame.getHeight() - y - 1);
-		return ppy;
+		return getRYfromSYf(Frame.getHeight() - y - 1);
 	}
 
 	public int getRYfromMY(int y) {
-		int ppy;
-
-		ppy = y * m_swa[6];
-		return ppy;
+		return y * m_swa[6];
 	}
 
 	public int getRYfromMYC(int y) {
-		int ppy;
-
-		ppy = getRYfromMY(y) + m_swa[6] / 2;
-		return ppy;
+		return getRYfromMY(y) + m_swa[6] / 2;
 	}
 
 	public int getSYfromMY(int y) {
-		int ppy;
-
-		ppy = getSYfromRY(y * m_swa[6]);
-		return ppy;
+		return getSYfromRY(y * m_swa[6]);
 	}
 
 	public int getPYfromMY(int y) {
-		int ppy;
-
-		ppy = Frame.getHeight() - getSYfromMY(y) - 1;
-		return ppy;
+		return Frame.getHeight() - getSYfromMY(y) - 1;
 	}
 
 	public int getPYfromMY_AY() {
-		int ppy;
-		
-		ppy = getPYfromMY(m_swa[4]);
-		return ppy;
+		return getPYfromMY(m_swa[4]);
 	}
 
 	public int getSYfromRY(int y) {
-		int ppy;
-		
 		// The two terms are divided separately. Because of this rounding, the result can differ by
 		// one pixel from an exact inverse of getRYfromSY.
 		y = y * m_iBlockSize / m_swa[6];
 		y = y - m_sdwa[15] * m_iBlockSize / m_swa[6];
-		ppy = y + Frame.getHeight() / 2;
-		return ppy;
+		return y + Frame.getHeight() / 2;
 	}
 
 	public int getPYfromRY(int y) {
-		int ppy;
-
-		ppy = Frame.getHeight() - getSYfromRY(y) - 1;
-		return ppy;
+		return Frame.getHeight() - getSYfromRY(y) - 1;
 	}
 
 	public int getMXfromSX(int x) {
-		int ppx;
-
-		ppx = getMXfromRX(getRXfromSX(x));
-		return ppx;
+		return getMXfromRX(getRXfromSX(x));
 	}
 
 	public int getMXfromRX(int x) {
-		int ppx;
-
-		ppx = x / m_swa[6];
-		return ppx;
+		return x / m_swa[6];
 	}
 
 	public int getRXfromSX(int x) {
-		int ppx;
-
 		x = x - Frame.getWidth() / 2;
 		x = x * m_swa[6] / m_iBlockSize;
-		ppx = x + m_sdwa[16];
-		return ppx;
+		return x + m_sdwa[16];
 	}
 
 	public double getRXfromSXf(int x) {
@@ -789,40 +725,25 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getRXfromMX(int x) {
-		int ppx;
-
-		ppx = x * m_swa[6];
-		return ppx;
+		return x * m_swa[6];
 	}
 
 	public int getRXfromMXC(int x) {
-		int ppx;
-
-		ppx = getRXfromMX(x) + m_swa[6] / 2;
-		return ppx;
+		return getRXfromMX(x) + m_swa[6] / 2;
 	}
 
 	public int getSXfromMX(int x) {
-		int ppx;
-
-		ppx = getSXfromRX(x * m_swa[6]);
-		return ppx;
+		return getSXfromRX(x * m_swa[6]);
 	}
 
 	public int getSXfromMX_AX() {
-		int ppx;
-		
-		ppx = getSXfromMX(m_swa[5]);
-		return ppx;
+		return getSXfromMX(m_swa[5]);
 	}
 
 	public int getSXfromRX(int x) {
-		int ppx;
-
 		x = x * m_iBlockSize / m_swa[6];
 		x = x - m_sdwa[16] * m_iBlockSize / m_swa[6];
-		ppx = x + Frame.getWidth() / 2;
-		return ppx;
+		return x + Frame.getWidth() / 2;
 	}
 
 	public double getBYfromPY(int y) {
@@ -836,39 +757,26 @@ partial class MainCanvas : Canvas {
 	}
 
 	public double getBXfromSX(int x) {
-		double ppx;
-
-		double rbx = getRXfromSXf(x);
-
-		ppx = rbx * m_iBMPWidth / (m_swa[6] * m_swa[1]);
-		return ppx;
+		return getRXfromSXf(x) * m_iBMPWidth / (m_swa[6] * m_swa[1]);
 	}
 
 	public double getBHfromSH(int h) {
-		double rbx = (double) m_iBMPHeight * h / m_iBlockSize / m_swa[0];
-		return rbx;
+		return (double) m_iBMPHeight * h / m_iBlockSize / m_swa[0];
 	}
 
 	public double getBWfromSW(int w) {
-		double rbx = (double) m_iBMPWidth * w / m_iBlockSize / m_swa[1];
-		return rbx;
+		return (double) m_iBMPWidth * w / m_iBlockSize / m_swa[1];
 	}
 
 	public int getDiaTime7() {
-		int re;
-
 		// Counts ten-minute slots. There are 1008 in a week (7 × 144), and getDiaTime uses 144 per
 		// day. For example, 7808400000 ms gives 13014 slots, which is slot 918 of the week and
 		// slot 54 of the day (09:00).
-		re = (int) (m_la[0] / 1000 / 60 / 10 % 1008);
-		return re;
+		return (int) (m_la[0] / 1000 / 60 / 10 % 1008);
 	}
 
 	public int getDiaTime() {
-		int re;
-
-		re = (int) (m_la[0] / 1000 / 60 / 10 % 144);
-		return re;
+		return (int) (m_la[0] / 1000 / 60 / 10 % 144);
 	}
 
 	public int getDirection(int p) {
@@ -927,24 +835,15 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getFontSize() {
-		int a;
-
-		a = getDJFont().getHeight();
-		return a;
+		return getDJFont().getHeight();
 	}
 
 	public int getFontSizeBig() {
-		int a;
-
-		a = getDJFontBig().getHeight();
-		return a;
+		return getDJFontBig().getHeight();
 	}
 
 	public int getFontSizeSmall() {
-		int a;
-
-		a = getDJFontSmall().getHeight();
-		return a;
+		return getDJFontSmall().getHeight();
 	}
 
 	public void setFontSmall() {
@@ -956,45 +855,27 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getHour(int ams) {
-		int re;
-
-		re = (int) ((m_la[0] + ams) / 1000 / 60 / 60);
-		return re;
+		return (int) ((m_la[0] + ams) / 1000 / 60 / 60);
 	}
 
 	public int getHour() {
-		int re;
-
-		re = getHour(0);
-		return re;
+		return getHour(0);
 	}
 
 	public long getLandValue(int v) {
-		long a;
-
-		a = pow_2_16(v / 2) / 4;
-		return a;
+		return pow_2_16(v / 2) / 4;
 	}
 
 	public long getLandValue_myx(int my, int mx) {
-		long a;
-
-		a = getLandValue(getMapVal_byx(my / Map.m_bms, mx / Map.m_bms));
-		return a;
+		return getLandValue(getMapVal_byx(my / Map.m_bms, mx / Map.m_bms));
 	}
 
 	public long getLandValue_byx(int by, int bx) {
-		long a;
-
-		a = getLandValue(getMapVal_byx(by, bx));
-		return a;
+		return getLandValue(getMapVal_byx(by, bx));
 	}
 
 	public int getTextWidth() {
-		int re;
-
-		re = Frame.getWidth() * 2 / getFontSize();
-		return re;
+		return Frame.getWidth() * 2 / getFontSize();
 	}
 
 	public int getVector(int d) {
@@ -1033,17 +914,11 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getVectorDiffFromD(int a, int b) {
-		int re;
-
-		re = getVectorDiff(getVector(a), getVector(b));
-		return re;
+		return getVectorDiff(getVector(a), getVector(b));
 	}
 
 	public int getMapVal_myx(int my, int mx) {
-		int val;
-
-		val = getMapVal_byx(my / Map.m_bms, mx / Map.m_bms);
-		return val;
+		return getMapVal_byx(my / Map.m_bms, mx / Map.m_bms);
 	}
 
 	public int getMapVal_byx(int by, int bx) {
@@ -1058,10 +933,7 @@ partial class MainCanvas : Canvas {
 	}
 
 	public float getNeiMapValAvg_myx(int my, int mx) {
-		float val;
-
-		val = getNeiMapValAvg_byx(my / Map.m_bms, mx / Map.m_bms);
-		return val;
+		return getNeiMapValAvg_byx(my / Map.m_bms, mx / Map.m_bms);
 	}
 
 	public float getNeiMapValAvg_byx(int by, int bx) {
@@ -1121,10 +993,7 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getNeiMapValMax_myx(int my, int mx) {
-		int val;
-
-		val = getNeiMapValMax_byx(my / Map.m_bms, mx / Map.m_bms);
-		return val;
+		return getNeiMapValMax_byx(my / Map.m_bms, mx / Map.m_bms);
 	}
 
 	public int getMapTyp(int y, int x) { // my mx
@@ -1169,10 +1038,7 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int[] getArrowVYX() {
-		int[] re;
-
-		re = TUJLib.getVector_Len(m_iArrowY, m_iArrowX, 100);
-		return re;
+		return TUJLib.getVector_Len(m_iArrowY, m_iArrowX, 100);
 	}
 
 	public void startGame_main1() {
