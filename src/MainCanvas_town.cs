@@ -50,17 +50,17 @@ partial class MainCanvas : Canvas
 	}
 	public void createMap_extendRoadC_main( int ry, int rx, int vy, int vx )
 	{
-		int by, bx, k, fy, fx, d;
-		by = vy; bx = vx;
+		int dy, dx, k, fy, fx, d;
+		dy = vy; dx = vx;
 		for( k = 0; ; k++ ){
 			fy = ry; fx = rx;
-			if( by == 0 ){
-				fx = fx + bx * m_swa[6];
-			} else if( bx == 0 ){
-				fy = fy + by * m_swa[6];
+			if( dy == 0 ){
+				fx = fx + dx * m_swa[6];
+			} else if( dx == 0 ){
+				fy = fy + dy * m_swa[6];
 			} else {
-				fy = fy + by * ( m_swa[6] / 2 );
-				fx = fx + bx * ( m_swa[6] / 2 );
+				fy = fy + dy * ( m_swa[6] / 2 );
+				fx = fx + dx * ( m_swa[6] / 2 );
 			}
 			// The midpoint of the step, divided by the tile size m_swa[6], gives the tile crossed.
 			// With size 16, start (56, 96) and heading (0, 1), fx = 112, so the midpoint (56, 104)
@@ -81,16 +81,16 @@ partial class MainCanvas : Canvas
 				// one may straighten only on a tile boundary, so walks stay on edges.
 				if( ( k % 4 ) == 0 ){
 					if( vy == 0 ){
-						if( by == 0 ){
-							by = by + ( RND_get( 3 ) - 1 );
+						if( dy == 0 ){
+							dy = dy + ( RND_get( 3 ) - 1 );
 						} else if( rx % m_swa[6] == 0 && RND_get( 2 ) == 0 ){
-							by = 0;
+							dy = 0;
 						}
 					} else {
-						if( bx == 0 ){
-							bx = bx + ( RND_get( 3 ) - 1 );
+						if( dx == 0 ){
+							dx = dx + ( RND_get( 3 ) - 1 );
 						} else if( ry % m_swa[6] == 0 && RND_get( 2 ) == 0 ){
-							bx = 0;
+							dx = 0;
 						}
 					}
 				}
@@ -299,13 +299,13 @@ partial class MainCanvas : Canvas
 	}
 	public void createModel_main( Model m, int[] po, int[] co, int[] li, int cy, int cx )
 	{
-		int r, n, l, i, j, m2, m1, ind, coind;
-		int[] primN = null; int[] primP = null; int[] primn = null; int[] primp = null;
-		if( m.m_prTN != null ) primN = m.m_prTN.getTextureCoordArray();
-		if( m.m_prTP != null ) primP = m.m_prTP.getTextureCoordArray();
-		if( m.m_prQN != null ) primn = m.m_prQN.getTextureCoordArray();
-		if( m.m_prQP != null ) primp = m.m_prQP.getTextureCoordArray();
-		r = 0; m2 = 0; m1 = 0; l = 0; j = 0; i = 0; ind = 0;
+		int qn, n, l, i, qp, tn, tp, ind, uv;
+		int[] texTN = null; int[] texTP = null; int[] texQN = null; int[] texQP = null;
+		if( m.m_prTN != null ) texTN = m.m_prTN.getTextureCoordArray();
+		if( m.m_prTP != null ) texTP = m.m_prTP.getTextureCoordArray();
+		if( m.m_prQN != null ) texQN = m.m_prQN.getTextureCoordArray();
+		if( m.m_prQP != null ) texQP = m.m_prQP.getTextureCoordArray();
+		qn = 0; tn = 0; tp = 0; l = 0; qp = 0; i = 0; ind = 0;
 		// po holds faces as a count (3 or 4) followed by count * 3 coordinates. co holds count u,v
 		// pairs per face, offset by cx and cy.
 		while( l < po.Length ){
@@ -313,40 +313,40 @@ partial class MainCanvas : Canvas
 			case 3:
 				l = l + 10;
 				for( n = 0; n < 6; n++ ){
-					coind = co[ind];
+					uv = co[ind];
 					ind++;
 					if( ( n & 1 ) == 0 ){
-						coind = coind + cx;
+						uv = uv + cx;
 					} else {
-						coind = coind + cy;
+						uv = uv + cy;
 					}
 					// With normals on, faces lit -1 go to the 0x200 primitives. This split must
 					// match createPrimitive_Po so the UVs line up with the vertices.
 					if( li[i] < 0 && m_bBuNorNow != 0 ){
-						primP[m1] = coind;
-						m1++;
+						texTP[tp] = uv;
+						tp++;
 					} else {
-						primN[m2] = coind;
-						m2++;
+						texTN[tn] = uv;
+						tn++;
 					}
 				}
 				break;
 			default:
 				l = l + 13;
 				for( n = 0; n < 8; n++ ){
-					coind = co[ind];
+					uv = co[ind];
 					ind++;
 					if( ( n & 1 ) == 0 ){
-						coind = coind + cx;
+						uv = uv + cx;
 					} else {
-						coind = coind + cy;
+						uv = uv + cy;
 					}
 					if( li[i] < 0 && m_bBuNorNow != 0 ){
-						primp[j] = coind;
-						j++;
+						texQP[qp] = uv;
+						qp++;
 					} else {
-						primn[r] = coind;
-						r++;
+						texQN[qn] = uv;
+						qn++;
 					}
 				}
 				break;
@@ -356,7 +356,7 @@ partial class MainCanvas : Canvas
 	}
 	public Primitive createPrimitive( int[] ia, int type )
 	{
-		int i, n, ind, cnt;
+		int i, n, nor, cnt;
 		Primitive p = null;
 		int[] primArray;
 		int po_num;
@@ -372,9 +372,9 @@ partial class MainCanvas : Canvas
 		if( cnt == 0 ){
 			return null;
 		} else {
-			ind = 0;
-			if( m_bBuNorNow != 0 ) ind = 0x200;
-			p = new Primitive( type, ind | 0x800, cnt );
+			nor = 0;
+			if( m_bBuNorNow != 0 ) nor = 0x200;
+			p = new Primitive( type, nor | 0x800, cnt );
 			primArray = p.getVertexArray();
 			cnt = 0;
 			for( n = 0; n < ia.Length; n++ ){
@@ -481,26 +481,26 @@ partial class MainCanvas : Canvas
 	public int[] readBuildingColor( int t )
 	{
 		int i;
-		int[] p1 = null; int[] p3 = null;
+		int[] homeClr = null; int[] officeClr = null;
 		if( t < 37 ){
 			t = t - 25;
-			p1 = new int[10];
+			homeClr = new int[10];
 			// Colours come in pairs with -1. Homes subtract (t - 25) * 0x4080C from the first
 			// four, e.g. twice that for type 27. The last colour is not changed.
-			p1[0] = 16772829; p1[1] = -1; p1[2] = 13421772; p1[3] = -1; p1[4] = 16772829; p1[5] = -1; p1[6] = 13421772; p1[7] = -1; p1[8] = 11184810; p1[9] = -1;
+			homeClr[0] = 16772829; homeClr[1] = -1; homeClr[2] = 13421772; homeClr[3] = -1; homeClr[4] = 16772829; homeClr[5] = -1; homeClr[6] = 13421772; homeClr[7] = -1; homeClr[8] = 11184810; homeClr[9] = -1;
 			for( i = 0; i < 8; i = i + 2 ){
-				p1[i] = p1[i] - t * 0x4080C;
+				homeClr[i] = homeClr[i] - t * 0x4080C;
 			}
-			return p1;
+			return homeClr;
 		}
 		t = t - 37;
-		p3 = new int[10];
-		p3[0] = 12303291; p3[1] = -1; p3[2] = 11184810; p3[3] = -1; p3[4] = 12303291; p3[5] = -1; p3[6] = 11184810; p3[7] = -1; p3[8] = 13421772; p3[9] = -1;
+		officeClr = new int[10];
+		officeClr[0] = 12303291; officeClr[1] = -1; officeClr[2] = 11184810; officeClr[3] = -1; officeClr[4] = 12303291; officeClr[5] = -1; officeClr[6] = 11184810; officeClr[7] = -1; officeClr[8] = 13421772; officeClr[9] = -1;
 		for( i = 0; i < 10; i = i + 2 ){
 			// Offices darken all five colours by (t - 37) * 0x80808.
-			p3[i] = p3[i] - t * 0x80808;
+			officeClr[i] = officeClr[i] - t * 0x80808;
 		}
-		return p3;
+		return officeClr;
 	}
 	public Vector3D createNormalArray( int[] ia, int idx )
 	{
@@ -514,20 +514,20 @@ partial class MainCanvas : Canvas
 	}
 	public void createNormalArray( Primitive pr )
 	{
-		int i, cnt;
-		int[] primArray = null;
+		int i, stride;
+		int[] normals = null;
 		Vector3D v = null;
 		if( m_bBuNorNow == 0 ) return;
 		// 12 ints per quad, 9 per triangle.
-		cnt = 12;
-		if( pr.getPrimitiveType() == 3 ) cnt = 9;
-		primArray = pr.getNormalArray();
+		stride = 12;
+		if( pr.getPrimitiveType() == 3 ) stride = 9;
+		normals = pr.getNormalArray();
 		for( i = 0; i < pr.size(); i++ ){
-			v = createNormalArray( pr.getVertexArray(), i * cnt );
-			primArray[i * 3] = ( int )( v.getX() * 4096.0d );
-			primArray[i * 3 + 1] = ( int )( v.getY() * 4096.0d );
-			primArray[i * 3 + 2] = ( int )( v.getZ() * 4096.0d );
-			Primitive.normalize( primArray, i * 3 );
+			v = createNormalArray( pr.getVertexArray(), i * stride );
+			normals[i * 3] = ( int )( v.getX() * 4096.0d );
+			normals[i * 3 + 1] = ( int )( v.getY() * 4096.0d );
+			normals[i * 3 + 2] = ( int )( v.getZ() * 4096.0d );
+			Primitive.normalize( normals, i * 3 );
 		}
 	}
 	public void checkMapVal_myx( int my, int mx )
@@ -612,7 +612,7 @@ partial class MainCanvas : Canvas
 	}
 	public void develop_main( int st, int sb )
 	{
-		int i, j, k, p, k1, p1, sz, my, mx; int d;
+		int i, j, k, p, officeEv, homeEv, sz, my, mx; int d;
 		if( sb >= 0 ){
 			st = StBuild.obj[sb].m_st;
 			my = StBuild.obj[sb].m_my; mx = StBuild.obj[sb].m_mx;
@@ -647,7 +647,7 @@ partial class MainCanvas : Canvas
 			i = t + my; j = p + mx;
 			if( isConstruct( i, j ) == 0 ) break;
 			checkMapVal_myx( i, j );
-			p1 = eviction( i, j );
+			homeEv = eviction( i, j );
 			int a;
 			int neighbor = getRoadNeighbor( i, j );
 			a = 5 / ( neighbor + 1 );
@@ -656,8 +656,8 @@ partial class MainCanvas : Canvas
 			if( k > 2386092 ) k = 2386092;
 			// Size falls with distance. a is 5, 2, 1, 1, 1 for 0 to 4 road neighbours, so tiles
 			// near roads get larger buildings.
-			sz = ( int )( Math.sqrt( Math.sqrt( RND_get( k * 500 ) + k * 400 ) ) / ( ( abs( t ) + abs( p ) ) * a / r + 5 ) - p1 );
-			if( sz < 1 || sz < p1 && getMapTyp( i, j ) != 5 ) break;
+			sz = ( int )( Math.sqrt( Math.sqrt( RND_get( k * 500 ) + k * 400 ) ) / ( ( abs( t ) + abs( p ) ) * a / r + 5 ) - homeEv );
+			if( sz < 1 || sz < homeEv && getMapTyp( i, j ) != 5 ) break;
 			if( sz >= 12 ) sz = 12;
 			// Demand drops by sz^2 * 128, e.g. 18432 for size 12, and is floored at zero.
 			Station.m_PDH[st] = Station.m_PDH[st] - sz * sz * 128;
@@ -678,7 +678,7 @@ partial class MainCanvas : Canvas
 			j = sy + my; i = sx + mx;
 			if( isConstruct( j, i ) == 0 ) break;
 			checkMapVal_myx( j, i );
-			k1 = eviction( j, i );
+			officeEv = eviction( j, i );
 			// p is a -1 size penalty unless an office (type 37 or more) is next to the tile.
 			if( getMapTyp( j - 1, i ) >= 37 ) p = 0;
 			if( getMapTyp( j + 1, i ) >= 37 ) p = 0;
@@ -697,8 +697,8 @@ partial class MainCanvas : Canvas
 			// multiply k by up to 16.
 			if( k > 2386092 ) k = 2386092;
 			// mx is reused for the size. The station column is not read again after this.
-			mx = ( int )( Math.sqrt( Math.sqrt( RND_get( k * 500 ) + k * 400 ) ) / ( ( abs( sy ) + abs( sx ) ) * a / r + 5 ) - k1 + p );
-			if( mx < 1 || mx < k1 && getMapTyp( j, i ) != 5 ) break;
+			mx = ( int )( Math.sqrt( Math.sqrt( RND_get( k * 500 ) + k * 400 ) ) / ( ( abs( sy ) + abs( sx ) ) * a / r + 5 ) - officeEv + p );
+			if( mx < 1 || mx < officeEv && getMapTyp( j, i ) != 5 ) break;
 			if( mx >= 12 ) mx = 12;
 			Station.m_PDO[st] = Station.m_PDO[st] - mx * mx * 128;
 			if( Station.m_PDO[st] < 0 ) Station.m_PDO[st] = 0;
