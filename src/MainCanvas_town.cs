@@ -228,19 +228,19 @@ partial class MainCanvas : Canvas
 	}
 	public Model createModel( int t )
 	{
-		Model obj = null;
+		Model model = null;
 		int texNo; int[] p1, p2, p4, p5, p7, p8, p10, p11, p13;
 		Texture texture = null;
-		obj = new Model();
-		obj.m_gr = new Group(); obj.m_prTN = createPrimitive( t, 3, 0 );
-		if( obj.m_prTN != null ) obj.m_gr.addElement( obj.m_prTN );
-		obj.m_prQN = createPrimitive( t, 4, 0 );
-		if( obj.m_prQN != null ) obj.m_gr.addElement( obj.m_prQN );
+		model = new Model();
+		model.m_gr = new Group(); model.m_prTN = createPrimitive( t, 3, 0 );
+		if( model.m_prTN != null ) model.m_gr.addElement( model.m_prTN );
+		model.m_prQN = createPrimitive( t, 4, 0 );
+		if( model.m_prQN != null ) model.m_gr.addElement( model.m_prQN );
 		if( m_bBuNorNow != 0 ){
-			obj.m_prTP = createPrimitive( t, 3, 0x200 );
-			if( obj.m_prTP != null ) obj.m_gr.addElement( obj.m_prTP );
-			obj.m_prQP = createPrimitive( t, 4, 0x200 );
-			if( obj.m_prQP != null ) obj.m_gr.addElement( obj.m_prQP );
+			model.m_prTP = createPrimitive( t, 3, 0x200 );
+			if( model.m_prTP != null ) model.m_gr.addElement( model.m_prTP );
+			model.m_prQP = createPrimitive( t, 4, 0x200 );
+			if( model.m_prQP != null ) model.m_gr.addElement( model.m_prQP );
 		}
 		switch( t ){
 		case 13: case 20: case 15: case 23: case 25: case 26: case 27: case 37: case 38: case 39: case 4:
@@ -257,10 +257,10 @@ partial class MainCanvas : Canvas
 			if( t == 39 ) texNo = 5;
 			if( t == 4 ) texNo = 5;
 			texture = null; texture = m_texMain[texNo];
-			if( obj.m_prTN != null ) obj.m_prTN.setTexture( texture );
-			if( obj.m_prTP != null ) obj.m_prTP.setTexture( texture );
-			if( obj.m_prQN != null ) obj.m_prQN.setTexture( texture );
-			if( obj.m_prQP != null ) obj.m_prQP.setTexture( texture );
+			if( model.m_prTN != null ) model.m_prTN.setTexture( texture );
+			if( model.m_prTP != null ) model.m_prTP.setTexture( texture );
+			if( model.m_prQN != null ) model.m_prQN.setTexture( texture );
+			if( model.m_prQP != null ) model.m_prQP.setTexture( texture );
 			break;
 		}
 		if( t == 13 ){
@@ -269,33 +269,33 @@ partial class MainCanvas : Canvas
 			p2 = new int[8];
 			p2[0] = 0; p2[1] = 0; p2[2] = 63; p2[3] = 0; p2[4] = 63; p2[5] = 63; p2[6] = 0; p2[7] = 63;
 			p13 = new int[1]; p13[0] = -1;
-			createModel_main( obj, p1, p2, p13, 0, 0 );
+			createModel_main( model, p1, p2, p13, 0, 0 );
 		} else if( t == 20 ){
 			p4 = new int[13];
 			p4[0] = 4; p4[1] = -50; p4[2] = -50; p4[3] = 0; p4[4] = 50; p4[5] = -50; p4[6] = 0; p4[7] = 50; p4[8] = 50; p4[9] = 0; p4[10] = -50; p4[11] = 50; p4[12] = 0;
 			p5 = new int[8];
 			p5[0] = 0; p5[1] = 0; p5[2] = 63; p5[3] = 0; p5[4] = 63; p5[5] = 63; p5[6] = 0; p5[7] = 63;
 			p10 = new int[1]; p10[0] = -1;
-			createModel_main( obj, p4, p5, p10, 0, 0 );
+			createModel_main( model, p4, p5, p10, 0, 0 );
 		} else if( t == 15 ){
 			p7 = new int[13];
 			p7[0] = 4; p7[1] = -50; p7[2] = -50; p7[3] = 0; p7[4] = 50; p7[5] = -50; p7[6] = 0; p7[7] = 50; p7[8] = 50; p7[9] = 0; p7[10] = -50; p7[11] = 50; p7[12] = 0;
 			p8 = new int[8];
 			p8[0] = 0; p8[1] = 0; p8[2] = 63; p8[3] = 0; p8[4] = 63; p8[5] = 63; p8[6] = 0; p8[7] = 63;
 			p11 = new int[1]; p11[0] = -1;
-			createModel_main( obj, p7, p8, p11, 0, 0 );
+			createModel_main( model, p7, p8, p11, 0, 0 );
 		} else if( t == 23 ){
 			p13 = new int[13];
 			p13[0] = 4; p13[1] = -50; p13[2] = -50; p13[3] = 0; p13[4] = 50; p13[5] = -50; p13[6] = 0; p13[7] = 50; p13[8] = 50; p13[9] = 0; p13[10] = -50; p13[11] = 50; p13[12] = 0;
 			p1 = new int[8];
 			p1[0] = 0; p1[1] = 0; p1[2] = 63; p1[3] = 0; p1[4] = 63; p1[5] = 63; p1[6] = 0; p1[7] = 63;
 			p2 = new int[1]; p2[0] = -1;
-			createModel_main( obj, p13, p1, p2, 0, 0 );
+			createModel_main( model, p13, p1, p2, 0, 0 );
 		} else {
-			obj.setColor( readBuildingColor( t ) );
-			obj.useColor( 0 );
+			model.setColor( readBuildingColor( t ) );
+			model.useColor( 0 );
 		}
-		return obj;
+		return model;
 	}
 	public void createModel_main( Model m, int[] po, int[] co, int[] li, int cy, int cx )
 	{
