@@ -229,7 +229,7 @@ partial class MainCanvas : Canvas
 	public Model createModel( int t )
 	{
 		Model model = null;
-		int texNo; int[] p1, p2, p4, p5, p7, p8, p10, p11, p13;
+		int texNo; int[] po, co, li;
 		Texture texture = null;
 		model = new Model();
 		model.m_gr = new Group(); model.m_prTN = createPrimitive( t, 3, 0 );
@@ -264,33 +264,33 @@ partial class MainCanvas : Canvas
 			break;
 		}
 		if( t == 13 ){
-			p1 = new int[13];
-			p1[0] = 4; p1[1] = -50; p1[2] = -50; p1[3] = 0; p1[4] = 50; p1[5] = -50; p1[6] = 0; p1[7] = 50; p1[8] = 50; p1[9] = 0; p1[10] = -50; p1[11] = 50; p1[12] = 0;
-			p2 = new int[8];
-			p2[0] = 0; p2[1] = 0; p2[2] = 63; p2[3] = 0; p2[4] = 63; p2[5] = 63; p2[6] = 0; p2[7] = 63;
-			p13 = new int[1]; p13[0] = -1;
-			createModel_main( model, p1, p2, p13, 0, 0 );
+			po = new int[13];
+			po[0] = 4; po[1] = -50; po[2] = -50; po[3] = 0; po[4] = 50; po[5] = -50; po[6] = 0; po[7] = 50; po[8] = 50; po[9] = 0; po[10] = -50; po[11] = 50; po[12] = 0;
+			co = new int[8];
+			co[0] = 0; co[1] = 0; co[2] = 63; co[3] = 0; co[4] = 63; co[5] = 63; co[6] = 0; co[7] = 63;
+			li = new int[1]; li[0] = -1;
+			createModel_main( model, po, co, li, 0, 0 );
 		} else if( t == 20 ){
-			p4 = new int[13];
-			p4[0] = 4; p4[1] = -50; p4[2] = -50; p4[3] = 0; p4[4] = 50; p4[5] = -50; p4[6] = 0; p4[7] = 50; p4[8] = 50; p4[9] = 0; p4[10] = -50; p4[11] = 50; p4[12] = 0;
-			p5 = new int[8];
-			p5[0] = 0; p5[1] = 0; p5[2] = 63; p5[3] = 0; p5[4] = 63; p5[5] = 63; p5[6] = 0; p5[7] = 63;
-			p10 = new int[1]; p10[0] = -1;
-			createModel_main( model, p4, p5, p10, 0, 0 );
+			po = new int[13];
+			po[0] = 4; po[1] = -50; po[2] = -50; po[3] = 0; po[4] = 50; po[5] = -50; po[6] = 0; po[7] = 50; po[8] = 50; po[9] = 0; po[10] = -50; po[11] = 50; po[12] = 0;
+			co = new int[8];
+			co[0] = 0; co[1] = 0; co[2] = 63; co[3] = 0; co[4] = 63; co[5] = 63; co[6] = 0; co[7] = 63;
+			li = new int[1]; li[0] = -1;
+			createModel_main( model, po, co, li, 0, 0 );
 		} else if( t == 15 ){
-			p7 = new int[13];
-			p7[0] = 4; p7[1] = -50; p7[2] = -50; p7[3] = 0; p7[4] = 50; p7[5] = -50; p7[6] = 0; p7[7] = 50; p7[8] = 50; p7[9] = 0; p7[10] = -50; p7[11] = 50; p7[12] = 0;
-			p8 = new int[8];
-			p8[0] = 0; p8[1] = 0; p8[2] = 63; p8[3] = 0; p8[4] = 63; p8[5] = 63; p8[6] = 0; p8[7] = 63;
-			p11 = new int[1]; p11[0] = -1;
-			createModel_main( model, p7, p8, p11, 0, 0 );
+			po = new int[13];
+			po[0] = 4; po[1] = -50; po[2] = -50; po[3] = 0; po[4] = 50; po[5] = -50; po[6] = 0; po[7] = 50; po[8] = 50; po[9] = 0; po[10] = -50; po[11] = 50; po[12] = 0;
+			co = new int[8];
+			co[0] = 0; co[1] = 0; co[2] = 63; co[3] = 0; co[4] = 63; co[5] = 63; co[6] = 0; co[7] = 63;
+			li = new int[1]; li[0] = -1;
+			createModel_main( model, po, co, li, 0, 0 );
 		} else if( t == 23 ){
-			p13 = new int[13];
-			p13[0] = 4; p13[1] = -50; p13[2] = -50; p13[3] = 0; p13[4] = 50; p13[5] = -50; p13[6] = 0; p13[7] = 50; p13[8] = 50; p13[9] = 0; p13[10] = -50; p13[11] = 50; p13[12] = 0;
-			p1 = new int[8];
-			p1[0] = 0; p1[1] = 0; p1[2] = 63; p1[3] = 0; p1[4] = 63; p1[5] = 63; p1[6] = 0; p1[7] = 63;
-			p2 = new int[1]; p2[0] = -1;
-			createModel_main( model, p13, p1, p2, 0, 0 );
+			po = new int[13];
+			po[0] = 4; po[1] = -50; po[2] = -50; po[3] = 0; po[4] = 50; po[5] = -50; po[6] = 0; po[7] = 50; po[8] = 50; po[9] = 0; po[10] = -50; po[11] = 50; po[12] = 0;
+			co = new int[8];
+			co[0] = 0; co[1] = 0; co[2] = 63; co[3] = 0; co[4] = 63; co[5] = 63; co[6] = 0; co[7] = 63;
+			li = new int[1]; li[0] = -1;
+			createModel_main( model, po, co, li, 0, 0 );
 		} else {
 			model.setColor( readBuildingColor( t ) );
 			model.useColor( 0 );
@@ -394,28 +394,28 @@ partial class MainCanvas : Canvas
 	}
 	public Primitive createPrimitive( int t, int p, int no )
 	{
-		int[] p1, p4, p7, p10, p13;
-		int[] normal = null;
+		int[] po;
+		int[] li = null;
 		if( t == 13 ){
-			p1 = new int[13];
-			p1[0] = 4; p1[1] = -50; p1[2] = -50; p1[3] = 0; p1[4] = 50; p1[5] = -50; p1[6] = 0; p1[7] = 50; p1[8] = 50; p1[9] = 0; p1[10] = -50; p1[11] = 50; p1[12] = 0;
-			p10 = new int[1]; p10[0] = -1;
-			return createPrimitive_Po( p1, p, p10, no );
+			po = new int[13];
+			po[0] = 4; po[1] = -50; po[2] = -50; po[3] = 0; po[4] = 50; po[5] = -50; po[6] = 0; po[7] = 50; po[8] = 50; po[9] = 0; po[10] = -50; po[11] = 50; po[12] = 0;
+			li = new int[1]; li[0] = -1;
+			return createPrimitive_Po( po, p, li, no );
 		} else if( t == 20 ){
-			p4 = new int[13];
-			p4[0] = 4; p4[1] = -50; p4[2] = -50; p4[3] = 0; p4[4] = 50; p4[5] = -50; p4[6] = 0; p4[7] = 50; p4[8] = 50; p4[9] = 0; p4[10] = -50; p4[11] = 50; p4[12] = 0;
-			p13 = new int[1]; p13[0] = -1;
-			return createPrimitive_Po( p4, p, p13, no );
+			po = new int[13];
+			po[0] = 4; po[1] = -50; po[2] = -50; po[3] = 0; po[4] = 50; po[5] = -50; po[6] = 0; po[7] = 50; po[8] = 50; po[9] = 0; po[10] = -50; po[11] = 50; po[12] = 0;
+			li = new int[1]; li[0] = -1;
+			return createPrimitive_Po( po, p, li, no );
 		} else if( t == 15 ){
-			p7 = new int[13];
-			p7[0] = 4; p7[1] = -50; p7[2] = -50; p7[3] = 0; p7[4] = 50; p7[5] = -50; p7[6] = 0; p7[7] = 50; p7[8] = 50; p7[9] = 0; p7[10] = -50; p7[11] = 50; p7[12] = 0;
-			normal = new int[1]; normal[0] = -1;
-			return createPrimitive_Po( p7, p, normal, no );
+			po = new int[13];
+			po[0] = 4; po[1] = -50; po[2] = -50; po[3] = 0; po[4] = 50; po[5] = -50; po[6] = 0; po[7] = 50; po[8] = 50; po[9] = 0; po[10] = -50; po[11] = 50; po[12] = 0;
+			li = new int[1]; li[0] = -1;
+			return createPrimitive_Po( po, p, li, no );
 		} else if( t == 23 ){
-			p10 = new int[13];
-			p10[0] = 4; p10[1] = -50; p10[2] = -50; p10[3] = 0; p10[4] = 50; p10[5] = -50; p10[6] = 0; p10[7] = 50; p10[8] = 50; p10[9] = 0; p10[10] = -50; p10[11] = 50; p10[12] = 0;
-			p13 = new int[1]; p13[0] = -1;
-			return createPrimitive_Po( p10, p, p13, no );
+			po = new int[13];
+			po[0] = 4; po[1] = -50; po[2] = -50; po[3] = 0; po[4] = 50; po[5] = -50; po[6] = 0; po[7] = 50; po[8] = 50; po[9] = 0; po[10] = -50; po[11] = 50; po[12] = 0;
+			li = new int[1]; li[0] = -1;
+			return createPrimitive_Po( po, p, li, no );
 		} else if( no == 0 && m_bBuNorNow != 0 ) return null;
 		return createPrimitive( t, p );
 	}
