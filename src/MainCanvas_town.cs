@@ -188,8 +188,7 @@ partial class MainCanvas : Canvas
 	}
 	public byte isRoad( int my, int mx )
 	{
-		byte ans = isRoad( getMapTyp( my, mx ) );
-		return ans;
+		return isRoad( getMapTyp( my, mx ) );
 	}
 	public byte isRoad( int t )
 	{
@@ -256,7 +255,7 @@ partial class MainCanvas : Canvas
 			if( t == 38 ) texNo = 5;
 			if( t == 39 ) texNo = 5;
 			if( t == 4 ) texNo = 5;
-			texture = null; texture = m_texMain[texNo];
+			texture = m_texMain[texNo];
 			if( model.m_prTN != null ) model.m_prTN.setTexture( texture );
 			if( model.m_prTP != null ) model.m_prTP.setTexture( texture );
 			if( model.m_prQN != null ) model.m_prQN.setTexture( texture );
@@ -722,17 +721,14 @@ partial class MainCanvas : Canvas
 	}
 	public int getDI_dyx( int dy, int dx )
 	{
-		int n = ( dy % 49 ) * 49 + dx % 49;
-		return n;
+		return ( dy % 49 ) * 49 + dx % 49;
 	}
 	public int getDI_ryx( int ry, int rx )
 	{
-		int n = getDI_dyx( ry / 800, rx / 800 );
-		return n;
+		return getDI_dyx( ry / 800, rx / 800 );
 	}
 	public int getDI_myx( int my, int mx ){
-		int n = getDI_ryx( my * m_swa[6], mx * m_swa[6] );
-		return n;
+		return getDI_ryx( my * m_swa[6], mx * m_swa[6] );
 	}
 	public void constructBuilding( int my, int mx, int t, int owner )
 	{
