@@ -318,7 +318,7 @@ public void putRail2D_main(int rn, int c, byte el, byte hs) {
     }
     if (hs != 0) {
         if (m_sba[12] != 0) {
-            int trainIdx = Heisoku.m_ti[(int)Rail.m_iHS[rn]];
+            int trainIdx = Heisoku.m_ti[Rail.m_iHS[rn]];
             if (trainIdx >= 0) {
                 c = Train.m_Clr[trainIdx];
             }
@@ -329,7 +329,7 @@ public void putRail2D_main(int rn, int c, byte el, byte hs) {
         if (m_sba[12] == 0) {
             return;
         }
-        int trainIdx = Heisoku.m_ti[(int)Rail.m_iHS[rn]];
+        int trainIdx = Heisoku.m_ti[Rail.m_iHS[rn]];
         if (trainIdx < 0) {
             return;
         }
@@ -502,7 +502,7 @@ public void renewSumLv() {
 public void setMapIdxAll() {
     for (int i = 0; i < Building.size(); i++) {
         if (Building.isValid(i) != 0) {
-            setMapIdx((int)Building.obj[i].m_my, (int)Building.obj[i].m_mx, i);
+            setMapIdx(Building.obj[i].m_my, Building.obj[i].m_mx, i);
             addBlockP(Building.obj[i].m_my / Map.m_bms, Building.obj[i].m_mx / Map.m_bms, Building.obj[i].m_type);
         }
     }
@@ -523,7 +523,7 @@ public void setMapIdxAll() {
         if (StBuild.isValid(i) == 0) {
             continue;
         }
-        setMapIdx((int)StBuild.obj[i].m_my, (int)StBuild.obj[i].m_mx, i);
+        setMapIdx(StBuild.obj[i].m_my, StBuild.obj[i].m_mx, i);
     }
 }
 public int readDIS(DataInputStream dis, J_String s) {
