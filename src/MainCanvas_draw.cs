@@ -144,26 +144,19 @@ public void createDrawPrimitive(Group gr, int typ, int[] po, int[] co, byte nor)
     }
 }
 public float get3DPosY() {
-    float pos = (float)(FastMath.sin(m_swa[3]) * 13856d);
-    return pos;
+    return (float)(FastMath.sin(m_swa[3]) * 13856d);
 }
 public float get3DPosX() {
-    float pos = (float)(FastMath.cos(m_swa[3]) * 13856d);
-    return pos;
+    return (float)(FastMath.cos(m_swa[3]) * 13856d);
 }
 public float get3DVY() {
-    float v = FastMath.sin(m_swa[3]);
-    return v;
+    return FastMath.sin(m_swa[3]);
 }
 public float get3DVX() {
-    float v = FastMath.cos(m_swa[3]);
-    return v;
+    return FastMath.cos(m_swa[3]);
 }
 public int getRailColor(int rn) {
-int rt=Rail.m_spd[rn];
-int c;
-c=getRailColor_spd(rt);
-return c;
+return getRailColor_spd(Rail.m_spd[rn]);
 }
 public int getRailColor_spd(int spd) {
 int c=0x808000;
@@ -176,8 +169,7 @@ m_prRail2.getColorArray()[0]=c;
 public unsafe void putMsg(sbyte* s,int t) {
 J_String str=null;
 str=new J_String(s);
-J_String str2=new J_String(str);
-putMsg(str2,t);
+putMsg(new J_String(str),t);
 }
 public void putMsg(J_String s, int t) {
 J_String str=new J_String(s);
@@ -424,8 +416,7 @@ public void putSignal2D(int rn) {
     angle = (angle + 270) % 360;
     pos[0] += (int)((double)FastMath.sin(angle) * m_iBlockSize / 5d);
     pos[1] += (int)((double)FastMath.cos(angle) * m_iBlockSize / 5d);
-    int state = Signal.m_st[signalIdx];
-    switch (state) {
+    switch (Signal.m_st[signalIdx]) {
     case 0:
         m_tug.setColor(0xff0000);
         break;
@@ -443,8 +434,7 @@ public void putCarPrm() {
     TUWnd.setString(m_iWndCarPrm, 1, new J_String(pos == null ? "" : "At " + pos[0] / m_swa[6] + "," + pos[1] / m_swa[6]));
 }
 public int getMainHeight() {
-    int height = Frame.getHeight() - getFontSizeBig() * 3;
-    return height;
+    return Frame.getHeight() - getFontSizeBig() * 3;
 }
 public void setTakeTrainInf() {
     if (m_iTrainIdx < 0) {
@@ -457,8 +447,7 @@ public void setTakeTrainInf() {
     }
 }
 public long getAssets() {
-    long assets = m_la[4] + m_la[6] + m_la[8] + m_la[10];
-    return assets;
+    return m_la[4] + m_la[6] + m_la[8] + m_la[10];
 }
 public void setCursorTrain() {
 m_sdwa[15]=Train.getRCY(m_iTrainIdx,0);m_sdwa[16]=Train.getRCX(m_iTrainIdx,0);m_sdwa[13]=m_sdwa[15];m_sdwa[14]=m_sdwa[16];m_lMCZ=Train.getRZ(m_iTrainIdx,0)
@@ -565,20 +554,16 @@ public void readDIS(DataInputStream dis, sbyte[] v) {
 try{dis.read(v);}catch(Exception){}}
 public long[] readDISAry(DataInputStream dis, long[] v) {
 int len=dis.readInt();if(len/8!=v.Length){v=new long[len/8];}readDIS(dis,v);
-long[] r1=v;
-return r1;}
+return v;}
 public int[] readDISAry(DataInputStream dis, int[] v) {
 int len=dis.readInt();if(len/4!=v.Length){v=new int[len/4];}readDIS(dis,v);
-int[] r1=v;
-return r1;}
+return v;}
 public short[] readDISAry(DataInputStream dis, short[] v) {
 int len=dis.readInt();if(len/2!=v.Length){v=new short[len/2];}readDIS(dis,v);
-short[] r1=v;
-return r1;}
+return v;}
 public sbyte[] readDISAry(DataInputStream dis, sbyte[] v) {
 int len=dis.readInt();if(len!=v.Length){v=new sbyte[len];}readDIS(dis,v);
-sbyte[] r1=v;
-return r1;}
+return v;}
 public void changeRail() {
     if (m_iaRailList == null) {
         return;
