@@ -117,14 +117,14 @@ public void createDrawPrimitive(Group gr, int typ, int[] po, int[] co, byte nor)
     }
     int done = 0;
     while (done < faceCount) {
-        int num = faceCount - done;
-        if (num > 255) {
-            num = 255;
+        int count = faceCount - done;
+        if (count > 255) {
+            count = 255;
         }
-        Primitive prim = new Primitive(primType, attr, num);
+        Primitive prim = new Primitive(primType, attr, count);
         int[] vertices = prim.getVertexArray();
         int[] texCoords = prim.getTextureCoordArray();
-        for (int face = 0; face < num; face++) {
+        for (int face = 0; face < count; face++) {
             for (int corner = 0; corner < typ; corner++) {
                 int vi = (face * typ + corner) * 3;
                 vertices[vi] = po[done * stride + vi];
@@ -140,7 +140,7 @@ public void createDrawPrimitive(Group gr, int typ, int[] po, int[] co, byte nor)
         }
         prim.setTexture(m_texMain[5]);
         gr.addElement(prim);
-        done += num;
+        done += count;
     }
 }
 public float get3DPosY() {
