@@ -46,8 +46,7 @@ partial class MainCanvas : Canvas {
 		int[] a = null;
 
 		a = getBuildingList(t);
-		int id = a[RND_get(a.Length)];
-		return id;
+		return a[RND_get(a.Length)];
 	}
 
 	/// <summary>
@@ -94,14 +93,12 @@ partial class MainCanvas : Canvas {
 	}
 
 	public float distance(int a, int b) {
-		float dis;
 		int iy;
 		int ix;
 
 		iy = Station.m_y[a] - Station.m_y[b];
 		ix = Station.m_x[a] - Station.m_x[b];
-		dis = (float) Math.Sqrt(iy * iy + ix * ix);
-		return dis;
+		return (float) Math.Sqrt(iy * iy + ix * ix);
 	}
 
 	/// <summary>
@@ -109,16 +106,15 @@ partial class MainCanvas : Canvas {
 	/// 3600000 = 1.
 	/// </summary>
 	public int getScheduledSpeed(float l, long ms) {
-		int spd = (int) ((double) l * (float) pow_2(m_sba[17] - 1) * 360000d / (float) ms);
-		return spd;
+		return (int) ((double) l * (float) pow_2(m_sba[17] - 1) * 360000d / (float) ms);
 	}
 
 	public void drawArrow() {
-		int bEY;
-		int bEX;
-		int a;
-		int b;
-		int c;
+		int vy;
+		int vx;
+		int half;
+		int py;
+		int sx;
 		int[] iDY = null;
 		int[] iDX = null;
 
@@ -127,22 +123,22 @@ partial class MainCanvas : Canvas {
 		}
 		// The arrow vector has length 100, so dividing by 50 scales it to about one block. The tip
 		// is drawn two of those ahead, and y is negated because P rows run upward.
-		a = (m_iBlockSize + 1) / 2;
-		int[] dv2 = getArrowVYX();
-		bEX = dv2[1] * a / 50;
-		bEY = dv2[0] * a / 50;
-		b = getPYfromRY(m_sdwa[13]);
-		c = getSXfromRX(m_sdwa[14]);
+		half = (m_iBlockSize + 1) / 2;
+		int[] arrow = getArrowVYX();
+		vx = arrow[1] * half / 50;
+		vy = arrow[0] * half / 50;
+		py = getPYfromRY(m_sdwa[13]);
+		sx = getSXfromRX(m_sdwa[14]);
 		iDY = new int[3];
 		iDX = new int[3];
-		iDY[0] = b - bEY * 2;
-		iDX[0] = c + bEX * 2;
-		b = b + bEY / 4;
-		c = c - bEX / 4;
-		iDX[1] = c + bEY / 2;
-		iDY[1] = b + bEX / 2;
-		iDX[2] = c - bEY / 2;
-		iDY[2] = b - bEX / 2;
+		iDY[0] = py - vy * 2;
+		iDX[0] = sx + vx * 2;
+		py = py + vy / 4;
+		sx = sx - vx / 4;
+		iDX[1] = sx + vy / 2;
+		iDY[1] = py + vx / 2;
+		iDX[2] = sx - vy / 2;
+		iDY[2] = py - vx / 2;
 		m_tug.setColor(0xff0000);
 		m_tug.m_g.fillPolygon(iDX, iDY, 3);
 	}
@@ -169,7 +165,7 @@ partial class MainCanvas : Canvas {
 		return ev;
 	}
 
-	public int getDiffAngle(int z, int y, int x, int w, int v) {
+	public int getDiffAngle(int z, int y, int x, int vy, int vx) {
 		int[] iSTRZYX = null;
 		int azdiff = 0;
 
@@ -177,7 +173,7 @@ partial class MainCanvas : Canvas {
 		if (iSTRZYX == null) {
 			azdiff = -1;
 		} else if (iSTRZYX.Length == 1) {
-			azdiff = Rail.diffAngleYX360(w, v, iSTRZYX[0]);
+			azdiff = Rail.diffAngleYX360(vy, vx, iSTRZYX[0]);
 		} else {
 			azdiff = -2;
 		}
@@ -194,49 +190,49 @@ partial class MainCanvas : Canvas {
 		int my;
 		int mx;
 		int z;
-		int r;
+		int rx;
 		int dy, dx, dz;
-		float faY;
+		float lineAng;
 		int gyM;
 		int gxM;
-		int nxt;
-		int[] toppo;
-		int[] iANOAA = null;
-		int[] lnav = null;
+		int ny;
+		int[] ends;
+		int[] rails = null;
+		int[] passing = null;
 		int[] mesh = null;
-		int dem, txm;
-		int okidu;
+		int tmx, tmy;
+		int nx;
 		int part;
 		float aadiff;
 		float ang;
 		int my2;
 		int mx2;
-		int fm;
-		int gm_mx2;
-		int gnv;
-		int rpt;
+		int ry;
+		int tx;
+		int ty;
+		int grad;
 		int zscl;
 		int step;
 		int sumy, sumx;
-		int rnav;
+		int i;
 		int mi;
 		int nz;
 
-		rpt = m_iCmdPrm;
+		grad = m_iCmdPrm;
 		m_sqwCost = 0;
 		my = m_iFY / m_swa[7];
 		mx = m_iFX / m_swa[7];
-		txm = m_sdwa[13] / m_swa[7];
-		dem = m_sdwa[14] / m_swa[7];
-		dy = txm - my;
-		dx = dem - mx;
+		tmy = m_sdwa[13] / m_swa[7];
+		tmx = m_sdwa[14] / m_swa[7];
+		dy = tmy - my;
+		dx = tmx - mx;
 		// Dividing by the GCD gives the smallest integer step in the same direction. For example,
 		// a difference of (6, 4) becomes a step of (3, 2).
 		int gcd = TUJLib.getGCD(dy, dx);
 		gyM = dy / gcd;
 		gxM = dx / gcd;
-		faY = TUJLib.getAngleYX360f(gyM, gxM);
-		aadiff = getDiffAngle((int) m_iFZ, (int) m_iFY, (int) m_iFX, (int) gyM, (int) gxM);
+		lineAng = TUJLib.getAngleYX360f(gyM, gxM);
+		aadiff = getDiffAngle(m_iFZ, m_iFY, m_iFX, gyM, gxM);
 		// The result is -1 when there is no rail here and -2 when there is more than one, and both
 		// pass this check. Only a single rail meeting the new line at an angle between 27 and 153
 		// degrees blocks it.
@@ -247,8 +243,8 @@ partial class MainCanvas : Canvas {
 		// The value 32767 means the height change is spread over the whole run. In that case part
 		// is the height gained per step. Any other value is a gradient multiplied by the step
 		// length.
-		if (rpt != 32767) {
-			part = (int) ((double) rpt * FastMath.sqrt(gyM * gyM + gxM * gxM));
+		if (grad != 32767) {
+			part = (int) ((double) grad * FastMath.sqrt(gyM * gyM + gxM * gxM));
 		} else {
 			int ddy = m_sdwa[13] - m_iFY;
 			int ddx = m_sdwa[14] - m_iFX;
@@ -259,16 +255,16 @@ partial class MainCanvas : Canvas {
 		// divides it back down.
 		zscl = m_swa[6] / m_swa[7];
 		z = m_iFZ * zscl;
-		fm = m_iFY;
-		r = m_iFX;
+		ry = m_iFY;
+		rx = m_iFX;
 		m_sqwCost = 0;
-		var bDYV = gyM * m_swa[7];
-		var bDXV = gxM * m_swa[7];
+		var stepRY = gyM * m_swa[7];
+		var stepRX = gxM * m_swa[7];
 		// Command 1311 needs a start between depth -19 and the ground. Other commands, except
 		// 1211, need the start to be no lower than the ground one step ahead.
 		if (
-			(m_iCmdNow == 1311 && (m_iFZ < -19 || m_iFZ > Map.getZ_RYX(fm + bDYV, r + bDXV))) ||
-			(m_iCmdNow != 1311 && m_iCmdNow != 1211 && m_iFZ < Map.getZ_RYX(fm + bDYV, r + bDXV))) {
+			(m_iCmdNow == 1311 && (m_iFZ < -19 || m_iFZ > Map.getZ_RYX(ry + stepRY, rx + stepRX))) ||
+			(m_iCmdNow != 1311 && m_iCmdNow != 1211 && m_iFZ < Map.getZ_RYX(ry + stepRY, rx + stepRX))) {
 			return;
 		}
 		my2		= my + gyM;
@@ -280,26 +276,26 @@ partial class MainCanvas : Canvas {
 		sumx = 0;
 		// Step 0 is the start point itself. It is only checked, never priced as a move.
 		for (step = 0; ; ++step, z += part, my += gyM, mx += gxM) {
-			fm = my * m_swa[7];
-			r = mx * m_swa[7];
+			ry = my * m_swa[7];
+			rx = mx * m_swa[7];
 			sumy += gyM;
 			sumx += gxM;
 			// This caps the total offset at 16384 units in either axis.
 			if (abs(sumy * m_swa[7]) >= 16384 || abs(sumx * m_swa[7]) >= 16384) {
 				break;
 			}
-			toppo = Rail.searchRailEnd(z / zscl, fm, r);
-			if (toppo != null) {
+			ends = Rail.searchRailEnd(z / zscl, ry, rx);
+			if (ends != null) {
 				// A point where three or more rail ends meet stops the run. The run backs off one
 				// step unless it is still at the start.
-				if (toppo.Length > 2) { // 3 or more
+				if (ends.Length > 2) { // 3 or more
 					if (step > 0) {
 						my -= gyM;
 						mx -= gxM;
 					}
 					break;
-				} else if (toppo.Length == 2) { // 2
-					if (FoBuild.searchIndex_ri(toppo[0]) >= 0 || FoBuild.searchIndex_ri(toppo[1]) >= 0) {
+				} else if (ends.Length == 2) { // 2
+					if (FoBuild.searchIndex_ri(ends[0]) >= 0 || FoBuild.searchIndex_ri(ends[1]) >= 0) {
 						if (step > 0) {
 							my -= gyM;
 							mx -= gxM;
@@ -310,29 +306,29 @@ partial class MainCanvas : Canvas {
 				// At the start, a rail end more than 30 degrees off blocks the run. Further along,
 				// any rail end stops it, one step short unless it lies on the same line and is a
 				// start or end there.
-				for (rnav = toppo.Length - 1; rnav >= 0; --rnav) {
-					ang = TUJLib.diffAngle90f(faY, Rail.getAngleYX360f(toppo[rnav]));
+				for (i = ends.Length - 1; i >= 0; --i) {
+					ang = TUJLib.diffAngle90f(lineAng, Rail.getAngleYX360f(ends[i]));
 					if (step == 0) {
 						if (ang > 30) {
 							break;
 						}
 					} else if (ang > 30 || ang == 0) {
-						if (ang != 0 || Rail.isStartEnd(toppo[rnav], z / zscl, fm, r) == 0) {
+						if (ang != 0 || Rail.isStartEnd(ends[i], z / zscl, ry, rx) == 0) {
 							my -= gyM;
 							mx -= gxM;
 						}
 						break;
 					}
 				}
-				if (rnav >= 0 || step != 0) {
+				if (i >= 0 || step != 0) {
 					break;
 				}
 			}
 			// At the start (with no rail end) or at the target, a rail passing through that
 			// Bunki.isSet rejects stops the run here.
-			if ((step == 0 && toppo == null) || (my == txm && mx == dem)) {
-				iANOAA = Rail.getAll_RZYX(z / zscl, fm, r);
-				if (iANOAA != null && Bunki.isSet(z / zscl, fm, r, faY, Rail.getVectorY(iANOAA[0]), Rail.getVectorX(iANOAA[0])) == 0) {
+			if ((step == 0 && ends == null) || (my == tmy && mx == tmx)) {
+				rails = Rail.getAll_RZYX(z / zscl, ry, rx);
+				if (rails != null && Bunki.isSet(z / zscl, ry, rx, lineAng, Rail.getVectorY(rails[0]), Rail.getVectorX(rails[0])) == 0) {
 					if (step != 0) {
 						my -= gyM;
 						mx -= gxM;
@@ -340,16 +336,16 @@ partial class MainCanvas : Canvas {
 					break;
 				}
 			} else if (step != 0) {
-				lnav = Rail.getAll_RZYX(z / zscl, fm, r);
-				if (lnav != null) {
-					for (rnav = lnav.Length - 1; rnav >= 0; --rnav) {
-						if (TUJLib.diffAngle90f(faY, Rail.getAngleYX360f(lnav[rnav])) == 0 && Rail.isStartEnd(lnav[rnav], z / zscl, fm, r) == 0) {
+				passing = Rail.getAll_RZYX(z / zscl, ry, rx);
+				if (passing != null) {
+					for (i = passing.Length - 1; i >= 0; --i) {
+						if (TUJLib.diffAngle90f(lineAng, Rail.getAngleYX360f(passing[i])) == 0 && Rail.isStartEnd(passing[i], z / zscl, ry, rx) == 0) {
 							my -= gyM;
 							mx -= gxM;
 							break;
 						}
 					}
-					if (rnav >= 0) {
+					if (i >= 0) {
 						break;
 					}
 				}
@@ -359,7 +355,7 @@ partial class MainCanvas : Canvas {
 			}
 			// The run stops one step short if any cell that would be bought is of type 24. The
 			// loop only ends with mi at 0 when none is.
-			mesh = getUseMeshRail_Buy(m_iFY, m_iFX, fm, r, 19);
+			mesh = getUseMeshRail_Buy(m_iFY, m_iFX, ry, rx, 19);
 			for (mi = mesh.Length; mi > 0; mi -= 2) {
 				if (getMapTyp(mesh[mi - 2], mesh[mi - 1]) == 24) {
 					break;
@@ -370,91 +366,91 @@ partial class MainCanvas : Canvas {
 				mx -= gxM;
 				break;
 			}
-			if (my == txm && mx == dem) {
+			if (my == tmy && mx == tmx) {
 				break;
 			}
 			// nz is the height at the next step. It is checked against the ground before the loop
 			// advances.
 			nz = (z + part) / zscl;
 			if (m_iCmdNow == 1311) {
-				if (nz < -19 || nz > Map.getZ_RYX(fm + bDYV, r + bDXV)) {
+				if (nz < -19 || nz > Map.getZ_RYX(ry + stepRY, rx + stepRX)) {
 					break;
 				}
 			} else if (m_iCmdNow != 1211) {
-				if (rpt == 32767) {
-					if (FastMath.abs((float) (nz - Map.getZ_RYX(fm + bDYV, r + bDXV))) > 1) {
+				if (grad == 32767) {
+					if (FastMath.abs((float) (nz - Map.getZ_RYX(ry + stepRY, rx + stepRX))) > 1) {
 						break;
 					}
-				} else if (nz + 1 < Map.getZ_RYX(fm + bDYV, r + bDXV)) {
+				} else if (nz + 1 < Map.getZ_RYX(ry + stepRY, rx + stepRX)) {
 					break;
 				}
 			}
-			nxt	= my + gyM;
-			okidu	= mx + gxM;
-			if (nxt < 0 || nxt > Map.m_gy || okidu < 0 || okidu > Map.m_gx) {
+			ny	= my + gyM;
+			nx	= mx + gxM;
+			if (ny < 0 || ny > Map.m_gy || nx < 0 || nx > Map.m_gx) {
 				break;
 			}
 		}
 
 		// Converts z back to unscaled height before pricing.
 		z = z / zscl;
-		fm = my * m_swa[7];
-		r = mx * m_swa[7];
+		ry = my * m_swa[7];
+		rx = mx * m_swa[7];
 		dz = z - m_iFZ;
-		dy = fm - m_iFY;
-		dx = r - m_iFX;
+		dy = ry - m_iFY;
+		dx = rx - m_iFX;
 		m_sqwCost = m_sqwCost + getRailCost(dz, dy, dx, m_iRailSpd);
 		if (s == 0) {
-			{   byte p95;
-				if (rpt != 32767) {
-					p95 = 1;
+			{   byte el;
+				if (grad != 32767) {
+					el = 1;
 				} else {
-					p95 = 0;
+					el = 0;
 				}
-				putRail(m_iFZ, m_iFY, m_iFX, z, fm, r, 0xffff00, p95);
+				putRail(m_iFZ, m_iFY, m_iFX, z, ry, rx, 0xffff00, el);
 			}
 			m_sdwa[12] = z;
 			m_iNZ = z;
-			m_iNY = fm;
-			m_iNX = r;
+			m_iNY = ry;
+			m_iNX = rx;
 		} else {
-			addRail(typ, m_iRailSpd, m_iFZ, m_iFY, m_iFX, z, fm, r);
+			addRail(typ, m_iRailSpd, m_iFZ, m_iFY, m_iFX, z, ry, rx);
 			m_iFZ = z;
-			m_iFY = fm;
-			m_iFX = r;
+			m_iFY = ry;
+			m_iFX = rx;
 			// Moves the target by the same delta, so a repeated call keeps the same direction and
 			// length.
 			m_sdwa[12] = z + dz;
-			m_sdwa[13] = fm + dy;
-			m_sdwa[14] = r + dx;
+			m_sdwa[13] = ry + dy;
+			m_sdwa[14] = rx + dx;
 			m_sdwa[15] = m_sdwa[15] + dy;
 			m_sdwa[16] = m_sdwa[16] + dx;
 			// Clamps the target and the view centre (m_sdwa[15..16]) to the range from m_swa[6] to
 			// the map size times m_swa[6].
 			if (m_sdwa[13] < Map.m_my * m_swa[6]) {
-				gnv = m_sdwa[13];
+				ty = m_sdwa[13];
 			} else {
-				gnv = Map.m_my * m_swa[6];
+				ty = Map.m_my * m_swa[6];
 			}
-			m_sdwa[13] = gnv;
+			m_sdwa[13] = ty;
 			if (m_sdwa[14] < Map.m_mx * m_swa[6]) {
-				gm_mx2 = m_sdwa[14];
+				tx = m_sdwa[14];
 			} else {
-				gm_mx2 = Map.m_mx * m_swa[6];
+				tx = Map.m_mx * m_swa[6];
 			}
-			m_sdwa[14] = gm_mx2;
+			m_sdwa[14] = tx;
 			if (m_sdwa[13] > m_swa[6]) {
-				gnv = m_sdwa[13];
+				ty = m_sdwa[13];
 			} else {
-				gnv = m_swa[6];
+				ty = m_swa[6];
 			}
-			m_sdwa[13] = gnv;
+			m_sdwa[13] = ty;
 			if (m_sdwa[14] > m_swa[6]) {
-				gm_mx2 = m_sdwa[14];
+				tx = m_sdwa[14];
 			} else {
-				gm_mx2 = m_swa[6];
+				tx = m_swa[6];
 			}
-			m_sdwa[14] = gm_mx2;
+			m_sdwa[14] = tx;
 			if (m_sdwa[15] < Map.m_my * m_swa[6]) {
 				my = m_sdwa[15];
 			} else {
@@ -563,19 +559,19 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int[] getUseMeshRail_Buy(int fy, int fx, int ty, int tx, int len) {
-		int okwka = 0;
-		int[] norsame = null;
+		int i = 0;
+		int[] mesh = null;
 		int[] re = null;
 
-		norsame = Sub.getUseMeshRail(fy, fx, ty, tx, len);
+		mesh = Sub.getUseMeshRail(fy, fx, ty, tx, len);
 		re = new int[0];
-		for (okwka = 0; okwka < norsame.Length; okwka += 2) {
-			switch (getMapTyp(norsame[okwka], norsame[okwka + 1])) {
+		for (i = 0; i < mesh.Length; i += 2) {
+			switch (getMapTyp(mesh[i], mesh[i + 1])) {
 				case 6: case 1: case 7: {
 					break;
 				} default: {
-					re = TUJLib.agg(re, norsame[okwka + 0]);
-					re = TUJLib.agg(re, norsame[okwka + 1]);
+					re = TUJLib.agg(re, mesh[i + 0]);
+					re = TUJLib.agg(re, mesh[i + 1]);
 					break;
 				}
 			}
@@ -601,24 +597,15 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getClrR(int c) {
-		int re;
-
-		re = getByteFromInt(c, 2);
-		return re;
+		return getByteFromInt(c, 2);
 	}
 
 	public int getClrG(int c) {
-		int re;
-
-		re = getByteFromInt(c, 1);
-		return re;
+		return getByteFromInt(c, 1);
 	}
 
 	public int getClrB(int c) {
-		int re;
-
-		re = getByteFromInt(c, 0);
-		return re;
+		return getByteFromInt(c, 0);
 	}
 
 	public int getByteFromInt(int v, int n) {
@@ -637,32 +624,20 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getDiaRecordTime() {
-		int re;
-
 		// m_la[0] is in milliseconds. This is the time within a week of 604,800,000 ms.
-		re = (int) (m_la[0] % (7 * 24 * 3600_000));
-		return re;
+		return (int) (m_la[0] % (7 * 24 * 3600_000));
 	}
 
 	public int getMYfromSY(int y) {
-		int ppy;
-
-		ppy = getMYfromRY(getRYfromSY(y));
-		return ppy;
+		return getMYfromRY(getRYfromSY(y));
 	}
 
 	public int getMYfromPY(int y) {
-		int ppy;
-
-		ppy = getMYfromRY(getRYfromPY(y));
-		return ppy;
+		return getMYfromRY(getRYfromPY(y));
 	}
 
 	public int getMYfromRY(int y) {
-		int ppy;
-
-		ppy = y / m_swa[6];
-		return ppy;
+		return y / m_swa[6];
 	}
 
 	/// <summary>
@@ -670,12 +645,9 @@ partial class MainCanvas : Canvas {
 	/// the same rows flipped: P = height − S − 1.
 	/// </summary>
 	public int getRYfromSY(int y) {
-		int ppy;
-
 		y = y - Frame.getHeight() / 2;
 		y = y * m_swa[6] / m_iBlockSize;
-		ppy = y + m_sdwa[15];
-		return ppy;
+		return y + m_sdwa[15];
 	}
 
 	public double getRYfromSYf(int y) {
@@ -689,93 +661,57 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getRYfromPY(int y) {
-		int ppy;
-
-		ppy = getRYfromSY(Frame.getHeight() - y - 1);
-		return ppy;
+		return getRYfromSY(Frame.getHeight() - y - 1);
 	}
 
 	public double getRYfromPYf(int y) {
-		double ppy;
-
-		ppy = getRYfromSYf(Frame.getHeight() - y - 1);
-		return ppy;
+		return getRYfromSYf(Frame.getHeight() - y - 1);
 	}
 
 	public int getRYfromMY(int y) {
-		int ppy;
-
-		ppy = y * m_swa[6];
-		return ppy;
+		return y * m_swa[6];
 	}
 
 	public int getRYfromMYC(int y) {
-		int ppy;
-
-		ppy = getRYfromMY(y) + m_swa[6] / 2;
-		return ppy;
+		return getRYfromMY(y) + m_swa[6] / 2;
 	}
 
 	public int getSYfromMY(int y) {
-		int ppy;
-
-		ppy = getSYfromRY(y * m_swa[6]);
-		return ppy;
+		return getSYfromRY(y * m_swa[6]);
 	}
 
 	public int getPYfromMY(int y) {
-		int ppy;
-
-		ppy = Frame.getHeight() - getSYfromMY(y) - 1;
-		return ppy;
+		return Frame.getHeight() - getSYfromMY(y) - 1;
 	}
 
 	public int getPYfromMY_AY() {
-		int ppy;
-		
-		ppy = getPYfromMY(m_swa[4]);
-		return ppy;
+		return getPYfromMY(m_swa[4]);
 	}
 
 	public int getSYfromRY(int y) {
-		int ppy;
-		
 		// The two terms are divided separately. Because of this rounding, the result can differ by
 		// one pixel from an exact inverse of getRYfromSY.
 		y = y * m_iBlockSize / m_swa[6];
 		y = y - m_sdwa[15] * m_iBlockSize / m_swa[6];
-		ppy = y + Frame.getHeight() / 2;
-		return ppy;
+		return y + Frame.getHeight() / 2;
 	}
 
 	public int getPYfromRY(int y) {
-		int ppy;
-
-		ppy = Frame.getHeight() - getSYfromRY(y) - 1;
-		return ppy;
+		return Frame.getHeight() - getSYfromRY(y) - 1;
 	}
 
 	public int getMXfromSX(int x) {
-		int ppx;
-
-		ppx = getMXfromRX(getRXfromSX(x));
-		return ppx;
+		return getMXfromRX(getRXfromSX(x));
 	}
 
 	public int getMXfromRX(int x) {
-		int ppx;
-
-		ppx = x / m_swa[6];
-		return ppx;
+		return x / m_swa[6];
 	}
 
 	public int getRXfromSX(int x) {
-		int ppx;
-
 		x = x - Frame.getWidth() / 2;
 		x = x * m_swa[6] / m_iBlockSize;
-		ppx = x + m_sdwa[16];
-		return ppx;
+		return x + m_sdwa[16];
 	}
 
 	public double getRXfromSXf(int x) {
@@ -789,40 +725,25 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getRXfromMX(int x) {
-		int ppx;
-
-		ppx = x * m_swa[6];
-		return ppx;
+		return x * m_swa[6];
 	}
 
 	public int getRXfromMXC(int x) {
-		int ppx;
-
-		ppx = getRXfromMX(x) + m_swa[6] / 2;
-		return ppx;
+		return getRXfromMX(x) + m_swa[6] / 2;
 	}
 
 	public int getSXfromMX(int x) {
-		int ppx;
-
-		ppx = getSXfromRX(x * m_swa[6]);
-		return ppx;
+		return getSXfromRX(x * m_swa[6]);
 	}
 
 	public int getSXfromMX_AX() {
-		int ppx;
-		
-		ppx = getSXfromMX(m_swa[5]);
-		return ppx;
+		return getSXfromMX(m_swa[5]);
 	}
 
 	public int getSXfromRX(int x) {
-		int ppx;
-
 		x = x * m_iBlockSize / m_swa[6];
 		x = x - m_sdwa[16] * m_iBlockSize / m_swa[6];
-		ppx = x + Frame.getWidth() / 2;
-		return ppx;
+		return x + Frame.getWidth() / 2;
 	}
 
 	public double getBYfromPY(int y) {
@@ -836,39 +757,26 @@ partial class MainCanvas : Canvas {
 	}
 
 	public double getBXfromSX(int x) {
-		double ppx;
-
-		double rbx = getRXfromSXf(x);
-
-		ppx = rbx * m_iBMPWidth / (m_swa[6] * m_swa[1]);
-		return ppx;
+		return getRXfromSXf(x) * m_iBMPWidth / (m_swa[6] * m_swa[1]);
 	}
 
 	public double getBHfromSH(int h) {
-		double rbx = (double) m_iBMPHeight * h / m_iBlockSize / m_swa[0];
-		return rbx;
+		return (double) m_iBMPHeight * h / m_iBlockSize / m_swa[0];
 	}
 
 	public double getBWfromSW(int w) {
-		double rbx = (double) m_iBMPWidth * w / m_iBlockSize / m_swa[1];
-		return rbx;
+		return (double) m_iBMPWidth * w / m_iBlockSize / m_swa[1];
 	}
 
 	public int getDiaTime7() {
-		int re;
-
 		// Counts ten-minute slots. There are 1008 in a week (7 × 144), and getDiaTime uses 144 per
 		// day. For example, 7808400000 ms gives 13014 slots, which is slot 918 of the week and
 		// slot 54 of the day (09:00).
-		re = (int) (m_la[0] / 1000 / 60 / 10 % 1008);
-		return re;
+		return (int) (m_la[0] / 1000 / 60 / 10 % 1008);
 	}
 
 	public int getDiaTime() {
-		int re;
-
-		re = (int) (m_la[0] / 1000 / 60 / 10 % 144);
-		return re;
+		return (int) (m_la[0] / 1000 / 60 / 10 % 144);
 	}
 
 	public int getDirection(int p) {
@@ -927,24 +835,15 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getFontSize() {
-		int a;
-
-		a = getDJFont().getHeight();
-		return a;
+		return getDJFont().getHeight();
 	}
 
 	public int getFontSizeBig() {
-		int a;
-
-		a = getDJFontBig().getHeight();
-		return a;
+		return getDJFontBig().getHeight();
 	}
 
 	public int getFontSizeSmall() {
-		int a;
-
-		a = getDJFontSmall().getHeight();
-		return a;
+		return getDJFontSmall().getHeight();
 	}
 
 	public void setFontSmall() {
@@ -956,45 +855,27 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getHour(int ams) {
-		int re;
-
-		re = (int) ((m_la[0] + ams) / 1000 / 60 / 60);
-		return re;
+		return (int) ((m_la[0] + ams) / 1000 / 60 / 60);
 	}
 
 	public int getHour() {
-		int re;
-
-		re = getHour(0);
-		return re;
+		return getHour(0);
 	}
 
 	public long getLandValue(int v) {
-		long a;
-
-		a = pow_2_16(v / 2) / 4;
-		return a;
+		return pow_2_16(v / 2) / 4;
 	}
 
 	public long getLandValue_myx(int my, int mx) {
-		long a;
-
-		a = getLandValue(getMapVal_byx(my / Map.m_bms, mx / Map.m_bms));
-		return a;
+		return getLandValue(getMapVal_byx(my / Map.m_bms, mx / Map.m_bms));
 	}
 
 	public long getLandValue_byx(int by, int bx) {
-		long a;
-
-		a = getLandValue(getMapVal_byx(by, bx));
-		return a;
+		return getLandValue(getMapVal_byx(by, bx));
 	}
 
 	public int getTextWidth() {
-		int re;
-
-		re = Frame.getWidth() * 2 / getFontSize();
-		return re;
+		return Frame.getWidth() * 2 / getFontSize();
 	}
 
 	public int getVector(int d) {
@@ -1033,17 +914,11 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getVectorDiffFromD(int a, int b) {
-		int re;
-
-		re = getVectorDiff(getVector(a), getVector(b));
-		return re;
+		return getVectorDiff(getVector(a), getVector(b));
 	}
 
 	public int getMapVal_myx(int my, int mx) {
-		int val;
-
-		val = getMapVal_byx(my / Map.m_bms, mx / Map.m_bms);
-		return val;
+		return getMapVal_byx(my / Map.m_bms, mx / Map.m_bms);
 	}
 
 	public int getMapVal_byx(int by, int bx) {
@@ -1058,10 +933,7 @@ partial class MainCanvas : Canvas {
 	}
 
 	public float getNeiMapValAvg_myx(int my, int mx) {
-		float val;
-
-		val = getNeiMapValAvg_byx(my / Map.m_bms, mx / Map.m_bms);
-		return val;
+		return getNeiMapValAvg_byx(my / Map.m_bms, mx / Map.m_bms);
 	}
 
 	public float getNeiMapValAvg_byx(int by, int bx) {
@@ -1121,10 +993,7 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int getNeiMapValMax_myx(int my, int mx) {
-		int val;
-
-		val = getNeiMapValMax_byx(my / Map.m_bms, mx / Map.m_bms);
-		return val;
+		return getNeiMapValMax_byx(my / Map.m_bms, mx / Map.m_bms);
 	}
 
 	public int getMapTyp(int y, int x) { // my mx
@@ -1169,10 +1038,7 @@ partial class MainCanvas : Canvas {
 	}
 
 	public int[] getArrowVYX() {
-		int[] re;
-
-		re = TUJLib.getVector_Len(m_iArrowY, m_iArrowX, 100);
-		return re;
+		return TUJLib.getVector_Len(m_iArrowY, m_iArrowX, 100);
 	}
 
 	public void startGame_main1() {

@@ -117,14 +117,14 @@ public void createDrawPrimitive(Group gr, int typ, int[] po, int[] co, byte nor)
     }
     int done = 0;
     while (done < faceCount) {
-        int num = faceCount - done;
-        if (num > 255) {
-            num = 255;
+        int count = faceCount - done;
+        if (count > 255) {
+            count = 255;
         }
-        Primitive prim = new Primitive(primType, attr, num);
+        Primitive prim = new Primitive(primType, attr, count);
         int[] vertices = prim.getVertexArray();
         int[] texCoords = prim.getTextureCoordArray();
-        for (int face = 0; face < num; face++) {
+        for (int face = 0; face < count; face++) {
             for (int corner = 0; corner < typ; corner++) {
                 int vi = (face * typ + corner) * 3;
                 vertices[vi] = po[done * stride + vi];
@@ -140,30 +140,23 @@ public void createDrawPrimitive(Group gr, int typ, int[] po, int[] co, byte nor)
         }
         prim.setTexture(m_texMain[5]);
         gr.addElement(prim);
-        done += num;
+        done += count;
     }
 }
 public float get3DPosY() {
-    float pos = (float)(FastMath.sin(m_swa[3]) * 13856d);
-    return pos;
+    return (float)(FastMath.sin(m_swa[3]) * 13856d);
 }
 public float get3DPosX() {
-    float pos = (float)(FastMath.cos(m_swa[3]) * 13856d);
-    return pos;
+    return (float)(FastMath.cos(m_swa[3]) * 13856d);
 }
 public float get3DVY() {
-    float v = FastMath.sin(m_swa[3]);
-    return v;
+    return FastMath.sin(m_swa[3]);
 }
 public float get3DVX() {
-    float v = FastMath.cos(m_swa[3]);
-    return v;
+    return FastMath.cos(m_swa[3]);
 }
 public int getRailColor(int rn) {
-int rt=Rail.m_spd[rn];
-int c;
-c=getRailColor_spd(rt);
-return c;
+return getRailColor_spd(Rail.m_spd[rn]);
 }
 public int getRailColor_spd(int spd) {
 int c=0x808000;
@@ -176,8 +169,7 @@ m_prRail2.getColorArray()[0]=c;
 public unsafe void putMsg(sbyte* s,int t) {
 J_String str=null;
 str=new J_String(s);
-J_String str2=new J_String(str);
-putMsg(str2,t);
+putMsg(new J_String(str),t);
 }
 public void putMsg(J_String s, int t) {
 J_String str=new J_String(s);
@@ -318,7 +310,7 @@ public void putRail2D_main(int rn, int c, byte el, byte hs) {
     }
     if (hs != 0) {
         if (m_sba[12] != 0) {
-            int trainIdx = Heisoku.m_ti[(int)Rail.m_iHS[rn]];
+            int trainIdx = Heisoku.m_ti[Rail.m_iHS[rn]];
             if (trainIdx >= 0) {
                 c = Train.m_Clr[trainIdx];
             }
@@ -329,7 +321,7 @@ public void putRail2D_main(int rn, int c, byte el, byte hs) {
         if (m_sba[12] == 0) {
             return;
         }
-        int trainIdx = Heisoku.m_ti[(int)Rail.m_iHS[rn]];
+        int trainIdx = Heisoku.m_ti[Rail.m_iHS[rn]];
         if (trainIdx < 0) {
             return;
         }
@@ -424,8 +416,7 @@ public void putSignal2D(int rn) {
     angle = (angle + 270) % 360;
     pos[0] += (int)((double)FastMath.sin(angle) * m_iBlockSize / 5d);
     pos[1] += (int)((double)FastMath.cos(angle) * m_iBlockSize / 5d);
-    int state = Signal.m_st[signalIdx];
-    switch (state) {
+    switch (Signal.m_st[signalIdx]) {
     case 0:
         m_tug.setColor(0xff0000);
         break;
@@ -443,8 +434,7 @@ public void putCarPrm() {
     TUWnd.setString(m_iWndCarPrm, 1, new J_String(pos == null ? "" : "At " + pos[0] / m_swa[6] + "," + pos[1] / m_swa[6]));
 }
 public int getMainHeight() {
-    int height = Frame.getHeight() - getFontSizeBig() * 3;
-    return height;
+    return Frame.getHeight() - getFontSizeBig() * 3;
 }
 public void setTakeTrainInf() {
     if (m_iTrainIdx < 0) {
@@ -457,8 +447,7 @@ public void setTakeTrainInf() {
     }
 }
 public long getAssets() {
-    long assets = m_la[4] + m_la[6] + m_la[8] + m_la[10];
-    return assets;
+    return m_la[4] + m_la[6] + m_la[8] + m_la[10];
 }
 public void setCursorTrain() {
 m_sdwa[15]=Train.getRCY(m_iTrainIdx,0);m_sdwa[16]=Train.getRCX(m_iTrainIdx,0);m_sdwa[13]=m_sdwa[15];m_sdwa[14]=m_sdwa[16];m_lMCZ=Train.getRZ(m_iTrainIdx,0)
@@ -502,7 +491,7 @@ public void renewSumLv() {
 public void setMapIdxAll() {
     for (int i = 0; i < Building.size(); i++) {
         if (Building.isValid(i) != 0) {
-            setMapIdx((int)Building.obj[i].m_my, (int)Building.obj[i].m_mx, i);
+            setMapIdx(Building.obj[i].m_my, Building.obj[i].m_mx, i);
             addBlockP(Building.obj[i].m_my / Map.m_bms, Building.obj[i].m_mx / Map.m_bms, Building.obj[i].m_type);
         }
     }
@@ -523,7 +512,7 @@ public void setMapIdxAll() {
         if (StBuild.isValid(i) == 0) {
             continue;
         }
-        setMapIdx((int)StBuild.obj[i].m_my, (int)StBuild.obj[i].m_mx, i);
+        setMapIdx(StBuild.obj[i].m_my, StBuild.obj[i].m_mx, i);
     }
 }
 public int readDIS(DataInputStream dis, J_String s) {
@@ -565,20 +554,16 @@ public void readDIS(DataInputStream dis, sbyte[] v) {
 try{dis.read(v);}catch(Exception){}}
 public long[] readDISAry(DataInputStream dis, long[] v) {
 int len=dis.readInt();if(len/8!=v.Length){v=new long[len/8];}readDIS(dis,v);
-long[] r1=v;
-return r1;}
+return v;}
 public int[] readDISAry(DataInputStream dis, int[] v) {
 int len=dis.readInt();if(len/4!=v.Length){v=new int[len/4];}readDIS(dis,v);
-int[] r1=v;
-return r1;}
+return v;}
 public short[] readDISAry(DataInputStream dis, short[] v) {
 int len=dis.readInt();if(len/2!=v.Length){v=new short[len/2];}readDIS(dis,v);
-short[] r1=v;
-return r1;}
+return v;}
 public sbyte[] readDISAry(DataInputStream dis, sbyte[] v) {
 int len=dis.readInt();if(len!=v.Length){v=new sbyte[len];}readDIS(dis,v);
-sbyte[] r1=v;
-return r1;}
+return v;}
 public void changeRail() {
     if (m_iaRailList == null) {
         return;
