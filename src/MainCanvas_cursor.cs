@@ -24,9 +24,9 @@ internal partial class MainCanvas : Canvas
 			stepUp = holdRate * ms / 384;
 		}
 		// Bit 2 of the key state forces at least one step when the ms-based step rounds down to 0.
-		stepUp = ((stepUp <= ((int)m_sbaKey[0] & 2) / 2) ? ((int)m_sbaKey[0] & 2) / 2 : stepUp);
+		stepUp = ((stepUp <= (m_sbaKey[0] & 2) / 2) ? (m_sbaKey[0] & 2) / 2 : stepUp);
 		// Caps the step so m_swa[4] never passes m_swa[0]-1.
-		stepUp = ((stepUp >= (int)m_swa[0] - (int)m_swa[4] - 1) ? ((int)m_swa[0] - (int)m_swa[4] - 1) : stepUp);
+		stepUp = ((stepUp >= m_swa[0] - m_swa[4] - 1) ? (m_swa[0] - m_swa[4] - 1) : stepUp);
 		stepDown = 0;
 		if (m_sbaKey[1] == 1)
 		{
@@ -36,7 +36,7 @@ internal partial class MainCanvas : Canvas
 		{
 			stepDown = holdRate * ms / 384;
 		}
-		stepDown = ((stepDown <= ((int)m_sbaKey[1] & 2) / 2) ? ((int)m_sbaKey[1] & 2) / 2 : stepDown);
+		stepDown = ((stepDown <= (m_sbaKey[1] & 2) / 2) ? (m_sbaKey[1] & 2) / 2 : stepDown);
 		// Caps the step at m_swa[4] so the row never goes negative.
 		stepDown = ((stepDown >= m_swa[4]) ? m_swa[4] : stepDown);
 		stepLeft = 0;
@@ -48,7 +48,7 @@ internal partial class MainCanvas : Canvas
 		{
 			stepLeft = holdRate * ms / 384;
 		}
-		stepLeft = ((stepLeft <= ((int)m_sbaKey[2] & 2) / 2) ? ((int)m_sbaKey[2] & 2) / 2 : stepLeft);
+		stepLeft = ((stepLeft <= (m_sbaKey[2] & 2) / 2) ? (m_sbaKey[2] & 2) / 2 : stepLeft);
 		stepLeft = ((stepLeft >= m_swa[5]) ? m_swa[5] : stepLeft);
 		stepRight = 0;
 		if (m_sbaKey[3] == 1)
@@ -59,8 +59,8 @@ internal partial class MainCanvas : Canvas
 		{
 			stepRight = holdRate * ms / 384;
 		}
-		stepRight = ((stepRight <= ((int)m_sbaKey[3] & 2) / 2) ? ((int)m_sbaKey[3] & 2) / 2 : stepRight);
-		stepRight = ((stepRight >= (int)m_swa[1] - (int)m_swa[5] - 1) ? ((int)m_swa[1] - (int)m_swa[5] - 1) : stepRight);
+		stepRight = ((stepRight <= (m_sbaKey[3] & 2) / 2) ? (m_sbaKey[3] & 2) / 2 : stepRight);
+		stepRight = ((stepRight >= m_swa[1] - m_swa[5] - 1) ? (m_swa[1] - m_swa[5] - 1) : stepRight);
 		// Modes below 2 move the map cursor by cells; higher modes move the 3D camera.
 		if (m_sba[5] < 2)
 		{
@@ -143,7 +143,7 @@ internal partial class MainCanvas : Canvas
 				// When m_swa[3] is a multiple of 90 the step follows the view vector scaled by
 				// m_swa[6]*1000; otherwise each axis moves a fixed half block with the sign of the
 				// view component.
-				if ((int)m_swa[3] % 90 == 0)
+				if (m_swa[3] % 90 == 0)
 				{
 					int unit = m_swa[6] * 1000;
 					viewY = (int)((float)unit * (double)get3DVY());
@@ -267,7 +267,7 @@ internal partial class MainCanvas : Canvas
 			m_iMouseWheel--;
 			do
 			{
-				if (m_swa[2] <= 3 || renewBlockSize(-((int)m_swa[2] / 8 + 1)) != 0 || m_sba[5] >= 2)
+				if (m_swa[2] <= 3 || renewBlockSize(-(m_swa[2] / 8 + 1)) != 0 || m_sba[5] >= 2)
 				{
 					break;
 				}
@@ -280,7 +280,7 @@ internal partial class MainCanvas : Canvas
 			m_iMouseWheel++;
 			do
 			{
-				if (renewBlockSize((int)m_swa[2] / 8 + 1) != 0 || m_sba[5] >= 2)
+				if (renewBlockSize(m_swa[2] / 8 + 1) != 0 || m_sba[5] >= 2)
 				{
 					break;
 				}
@@ -355,7 +355,7 @@ internal partial class MainCanvas : Canvas
 		{
 			stepUp = holdRate * ms / 384;
 		}
-		stepUp = ((stepUp <= ((int)m_sbaKey[0] & 2) / 2) ? ((int)m_sbaKey[0] & 2) / 2 : stepUp);
+		stepUp = ((stepUp <= (m_sbaKey[0] & 2) / 2) ? (m_sbaKey[0] & 2) / 2 : stepUp);
 		stepDown = 0;
 		if (m_sbaKey[1] == 1)
 		{
@@ -365,7 +365,7 @@ internal partial class MainCanvas : Canvas
 		{
 			stepDown = holdRate * ms / 384;
 		}
-		stepDown = ((stepDown <= ((int)m_sbaKey[1] & 2) / 2) ? ((int)m_sbaKey[1] & 2) / 2 : stepDown);
+		stepDown = ((stepDown <= (m_sbaKey[1] & 2) / 2) ? (m_sbaKey[1] & 2) / 2 : stepDown);
 		stepLeft = 0;
 		if (m_sbaKey[2] == 1)
 		{
@@ -375,7 +375,7 @@ internal partial class MainCanvas : Canvas
 		{
 			stepLeft = holdRate * ms / 384;
 		}
-		stepLeft = ((stepLeft <= ((int)m_sbaKey[2] & 2) / 2) ? ((int)m_sbaKey[2] & 2) / 2 : stepLeft);
+		stepLeft = ((stepLeft <= (m_sbaKey[2] & 2) / 2) ? (m_sbaKey[2] & 2) / 2 : stepLeft);
 		stepRight = 0;
 		if (m_sbaKey[3] == 1)
 		{
@@ -385,7 +385,7 @@ internal partial class MainCanvas : Canvas
 		{
 			stepRight = holdRate * ms / 384;
 		}
-		stepRight = ((stepRight <= ((int)m_sbaKey[3] & 2) / 2) ? ((int)m_sbaKey[3] & 2) / 2 : stepRight);
+		stepRight = ((stepRight <= (m_sbaKey[3] & 2) / 2) ? (m_sbaKey[3] & 2) / 2 : stepRight);
 		if (m_sba[5] < 2)
 		{
 			int moveRY = 0;
@@ -480,7 +480,7 @@ internal partial class MainCanvas : Canvas
 			int camDX = 0;
 			if (m_sba[5] == 2)
 			{
-				if ((int)m_swa[3] % 90 == 0)
+				if (m_swa[3] % 90 == 0)
 				{
 					int unit = m_swa[7] * 1000;
 					viewY = (int)((float)unit * (double)get3DVY());
@@ -545,7 +545,7 @@ internal partial class MainCanvas : Canvas
 				m_la[18] += camDX;
 				// In axis-aligned mode 2 the position truncates to whole multiples of
 				// m_swa[7]*1000.
-				if (m_sba[5] == 2 && (int)m_swa[3] % 90 == 0)
+				if (m_sba[5] == 2 && m_swa[3] % 90 == 0)
 				{
 					int unit = m_swa[7] * 1000;
 					m_la[17] /= unit;
@@ -600,7 +600,7 @@ internal partial class MainCanvas : Canvas
 			m_iMouseWheel--;
 			do
 			{
-				if (m_swa[2] <= 3 || renewBlockSize(-((int)m_swa[2] / 8 + 1)) != 0 || m_sba[5] >= 2)
+				if (m_swa[2] <= 3 || renewBlockSize(-(m_swa[2] / 8 + 1)) != 0 || m_sba[5] >= 2)
 				{
 					break;
 				}
@@ -613,7 +613,7 @@ internal partial class MainCanvas : Canvas
 			m_iMouseWheel++;
 			do
 			{
-				if (renewBlockSize((int)m_swa[2] / 8 + 1) != 0 || m_sba[5] >= 2)
+				if (renewBlockSize(m_swa[2] / 8 + 1) != 0 || m_sba[5] >= 2)
 				{
 					break;
 				}
