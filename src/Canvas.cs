@@ -15,9 +15,9 @@ public  static Canvas m_this;
 public Canvas() {
 }
 
-public Graphics getGraphics() {Graphics g2;
-g2=m_gl;
-return g2;}
+public Graphics getGraphics() {
+return m_gl;
+}
 
 public unsafe void repaint() {
 Module1.InvalidateRect(m_hWnd,null,0);
@@ -66,9 +66,7 @@ int v;
 if(m_btaKey[0x14b]>0)v=1;else v=0;
 int w;
 if(m_btaKey[0x14d]>0)w=1;else w=0;
-int x;
-x=a   +   b*2  +   c*4  +   d*8  +   f*16  +   g*32  +    h*64  +   i*128  +   k*256  +   l*512  +m*1048576+    n*2097152+   o*4194304+    p*1024+    r*2048+  s*524288+   t*131072 +   v*65536   +  w*262144;
-return x;
+return a   +   b*2  +   c*4  +   d*8  +   f*16  +   g*32  +    h*64  +   i*128  +   k*256  +   l*512  +m*1048576+    n*2097152+   o*4194304+    p*1024+    r*2048+  s*524288+   t*131072 +   v*65536   +  w*262144;
 }
 
 public  unsafe virtual void processIMEEvent(sbyte* s) {
