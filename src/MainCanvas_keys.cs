@@ -134,8 +134,8 @@ internal partial class MainCanvas : Canvas
 		{
 			// Both factors are powers of two, e.g. m_sba[17] = 2 gives speedScale 2 and a handle
 			// range of -4000..4000. The elapsed ms is scaled by m_sba[3] in the same way.
-			int speedScale = this.pow_2((int)(this.m_sba[17] - 1));
-			ms *= this.pow_2((int)(this.m_sba[3] - 1));
+			int speedScale = this.pow_2(this.m_sba[17] - 1);
+			ms *= this.pow_2(this.m_sba[3] - 1);
 			if ((MainCanvas.m_sbaKey[0] & 3) != 0)
 			{
 				this.m_iDriveMaxSpeed += ms;
@@ -962,8 +962,8 @@ internal partial class MainCanvas : Canvas
 			int seaLevel = this.m_iFZ + dz * i / steps;
 			int y = this.m_iFY + dy * i / steps;
 			int x = this.m_iFX + dx * i / steps;
-			int blockY = y / (int)this.m_swa[6];
-			int blockX = x / (int)this.m_swa[6];
+			int blockY = y / this.m_swa[6];
+			int blockX = x / this.m_swa[6];
 			// Height is set once per block of size m_swa[6], plus on the final step so the end
 			// point always gets its exact height.
 			if (lastBlockY != blockY || lastBlockX != blockX || i == steps)
