@@ -561,15 +561,13 @@ internal partial class MainCanvas : Canvas
 
 	public int getDiaDatWndY()
 	{
-		int y = 5 * this.m_fontT.getHeight() + this.getFontSize();
-		return y;
+		return 5 * this.m_fontT.getHeight() + this.getFontSize();
 	}
 
 	public int getDiaWndSize()
 	{
 		// Number of font-height rows that fit below the data window.
-		int size = (Frame.getHeight() - this.getDiaDatWndY() - this.getFontSize()) / this.getFontSize();
-		return size;
+		return (Frame.getHeight() - this.getDiaDatWndY() - this.getFontSize()) / this.getFontSize();
 	}
 
 	public int toFormDiaIdx(int n)
@@ -580,8 +578,7 @@ internal partial class MainCanvas : Canvas
 		{
 			idx = 6;
 		}
-		int result = idx;
-		return result;
+		return idx;
 	}
 
 	public int checkDiaKey(int iWnd)
