@@ -251,10 +251,10 @@ internal partial class MainCanvas : Canvas
 		if ((MainCanvas.m_sbaKey[0] & 3) != 0)
 		{
 			TUW_Text.swapColor(TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC));
-			int iTrainC = this.m_iTrainC;
+			int oldTrainC = this.m_iTrainC;
 			this.m_iTrainC--;
 			// At the top row the cursor stays put and the list scrolls up one entry instead.
-			if (iTrainC == 0)
+			if (oldTrainC == 0)
 			{
 				this.m_iTrainC = 0;
 				if (this.m_iTrainS > 0)
@@ -467,9 +467,9 @@ internal partial class MainCanvas : Canvas
 		if ((MainCanvas.m_sbaKey[0] & 3) != 0)
 		{
 			TUW_Text.swapColor(TUWnd.getText(this.m_iWndBuyTrainList, this.m_iBuyTrainC));
-			int iBuyTrainC = this.m_iBuyTrainC;
+			int oldBuyTrainC = this.m_iBuyTrainC;
 			this.m_iBuyTrainC--;
-			if (iBuyTrainC == 0)
+			if (oldBuyTrainC == 0)
 			{
 				this.m_iBuyTrainC = 0;
 				if (this.m_iBuyTrainS > 0)
