@@ -140,7 +140,7 @@ internal partial class MainCanvas : Canvas
 	public int m_bCStation;
 	public int m_bCTrain;
 	public int m_bCSignal;
-	public int m_bCPorp;
+	public int m_bCProp;
 	public int m_bCRoad;
 	public int m_bCFunc;
 	public int m_bCInfo;
