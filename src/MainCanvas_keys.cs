@@ -134,8 +134,8 @@ internal partial class MainCanvas : Canvas
 		{
 			// Both factors are powers of two, e.g. m_sba[17] = 2 gives speedScale 2 and a handle
 			// range of -4000..4000. The elapsed ms is scaled by m_sba[3] in the same way.
-			int speedScale = this.pow_2((int)(this.m_sba[17] - 1));
-			ms *= this.pow_2((int)(this.m_sba[3] - 1));
+			int speedScale = this.pow_2(this.m_sba[17] - 1);
+			ms *= this.pow_2(this.m_sba[3] - 1);
 			if ((MainCanvas.m_sbaKey[0] & 3) != 0)
 			{
 				this.m_iDriveMaxSpeed += ms;
@@ -251,10 +251,10 @@ internal partial class MainCanvas : Canvas
 		if ((MainCanvas.m_sbaKey[0] & 3) != 0)
 		{
 			TUW_Text.swapColor(TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC));
-			int iTrainC = this.m_iTrainC;
+			int oldTrainC = this.m_iTrainC;
 			this.m_iTrainC--;
 			// At the top row the cursor stays put and the list scrolls up one entry instead.
-			if (iTrainC == 0)
+			if (oldTrainC == 0)
 			{
 				this.m_iTrainC = 0;
 				if (this.m_iTrainS > 0)
@@ -467,9 +467,9 @@ internal partial class MainCanvas : Canvas
 		if ((MainCanvas.m_sbaKey[0] & 3) != 0)
 		{
 			TUW_Text.swapColor(TUWnd.getText(this.m_iWndBuyTrainList, this.m_iBuyTrainC));
-			int iBuyTrainC = this.m_iBuyTrainC;
+			int oldBuyTrainC = this.m_iBuyTrainC;
 			this.m_iBuyTrainC--;
-			if (iBuyTrainC == 0)
+			if (oldBuyTrainC == 0)
 			{
 				this.m_iBuyTrainC = 0;
 				if (this.m_iBuyTrainS > 0)
@@ -561,15 +561,13 @@ internal partial class MainCanvas : Canvas
 
 	public int getDiaDatWndY()
 	{
-		int y = 5 * this.m_fontT.getHeight() + this.getFontSize();
-		return y;
+		return 5 * this.m_fontT.getHeight() + this.getFontSize();
 	}
 
 	public int getDiaWndSize()
 	{
 		// Number of font-height rows that fit below the data window.
-		int size = (Frame.getHeight() - this.getDiaDatWndY() - this.getFontSize()) / this.getFontSize();
-		return size;
+		return (Frame.getHeight() - this.getDiaDatWndY() - this.getFontSize()) / this.getFontSize();
 	}
 
 	public int toFormDiaIdx(int n)
@@ -580,8 +578,7 @@ internal partial class MainCanvas : Canvas
 		{
 			idx = 6;
 		}
-		int result = idx;
-		return result;
+		return idx;
 	}
 
 	public int checkDiaKey(int iWnd)
@@ -962,8 +959,8 @@ internal partial class MainCanvas : Canvas
 			int seaLevel = this.m_iFZ + dz * i / steps;
 			int y = this.m_iFY + dy * i / steps;
 			int x = this.m_iFX + dx * i / steps;
-			int blockY = y / (int)this.m_swa[6];
-			int blockX = x / (int)this.m_swa[6];
+			int blockY = y / this.m_swa[6];
+			int blockX = x / this.m_swa[6];
 			// Height is set once per block of size m_swa[6], plus on the final step so the end
 			// point always gets its exact height.
 			if (lastBlockY != blockY || lastBlockX != blockX || i == steps)
