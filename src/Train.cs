@@ -10,7 +10,7 @@ internal class Train
   {
     const int MASK = 0x3fffffff, DIR = 1 << 30;
     /// <summary>Dia ring entries and name bytes per train.</summary>
-    const int K = 32, L = 32;
+    const int DIA_LEN = 32, NAME_LEN = 32;
     /// <summary>Standing time at a stop and at a dead end, in ticks.</summary>
     const int DWELL = 750, TURN = 250;
 
@@ -112,10 +112,10 @@ internal class Train
       m_IncomeM = Rail.grow(m_IncomeM, n, 0L);
       m_IncomeY = Rail.grow(m_IncomeY, n, 0L);
       m_DiaIdx = Rail.grow(m_DiaIdx, n, (short)0);
-      m_aDiaFo = Rail.grow(m_aDiaFo, n * K, (short)-1);
-      m_aDiaAr = Rail.grow(m_aDiaAr, n * K, 0);
-      m_aDiaLe = Rail.grow(m_aDiaLe, n * K, -1);
-      m_sName = Rail.grow(m_sName, n * L, (sbyte)0);
+      m_aDiaFo = Rail.grow(m_aDiaFo, n * DIA_LEN, (short)-1);
+      m_aDiaAr = Rail.grow(m_aDiaAr, n * DIA_LEN, 0);
+      m_aDiaLe = Rail.grow(m_aDiaLe, n * DIA_LEN, -1);
+      m_sName = Rail.grow(m_sName, n * NAME_LEN, (sbyte)0);
       }
 
     public static int size()
@@ -194,11 +194,11 @@ internal class Train
       m_ac[num] = 0;
       m_IncomeD[num] = m_IncomeM[num] = m_IncomeY[num] = 0;
       m_DiaIdx[num] = 0;
-      for (int j = 0; j < K; j++)
-        m_aDiaFo[num * K + j] = -1;
+      for (int j = 0; j < DIA_LEN; j++)
+        m_aDiaFo[num * DIA_LEN + j] = -1;
       byte[] nm = System.Text.Encoding.ASCII.GetBytes("Train " + m_n[num]);
-      for (int j = 0; j < L; j++)
-        m_sName[num * L + j] = (sbyte)(j < nm.Length ? nm[j] : 0);
+      for (int j = 0; j < NAME_LEN; j++)
+        m_sName[num * NAME_LEN + j] = (sbyte)(j < nm.Length ? nm[j] : 0);
       return num;
       }
 
@@ -358,7 +358,7 @@ internal class Train
           return 0;
           }
         m_SP[t] = -DWELL;
-        int i = t * K + (m_DiaIdx[t] = (short)((m_DiaIdx[t] + 1) % K));
+        int i = t * DIA_LEN + (m_DiaIdx[t] = (short)((m_DiaIdx[t] + 1) % DIA_LEN));
         m_aDiaFo[i] = m_NF[t];
         m_aDiaAr[i] = weekMs();
         m_aDiaLe[i] = -1;
@@ -379,7 +379,7 @@ internal class Train
 
     public static void leave(int t, int weekMs)
       {
-      m_aDiaLe[t * K + m_DiaIdx[t]] = weekMs;
+      m_aDiaLe[t * DIA_LEN + m_DiaIdx[t]] = weekMs;
       m_lLastMS[t] = Sub.m_la[0];
       m_SP[t] = 0;
       m_ac[t] = 3;
@@ -543,9 +543,9 @@ internal class Train
         if (isArrange(t) == 0 || isTestRun(t) != 0)
           continue;
         byte f = 0;
-        for (int j = 1; j <= K; j++)
+        for (int j = 1; j <= DIA_LEN; j++)
           {
-          int fo = m_aDiaFo[t * K + (m_DiaIdx[t] + j) % K];
+          int fo = m_aDiaFo[t * DIA_LEN + (m_DiaIdx[t] + j) % DIA_LEN];
           if (fo < 0)
             continue;
           if (f != 0 && Form.m_st[fo] == toSt)
@@ -563,9 +563,9 @@ internal class Train
     public static J_String getName(int t)
       {
       int n = 0;
-      while (n < L && m_sName[t * L + n] != 0)
+      while (n < NAME_LEN && m_sName[t * NAME_LEN + n] != 0)
         n++;
-      return new J_String(m_sName, t * L, n);
+      return new J_String(m_sName, t * NAME_LEN, n);
       }
 
     public static int getRSIndex(int t, int car)
