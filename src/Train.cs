@@ -169,37 +169,37 @@ internal class Train
       return 0;
       }
 
-    public static int add(int num, int typ, int com, int ym)
+    public static int add(int t, int typ, int com, int ym)
       {
-      if (num < 0 || num >= m_max || isValid(num) != 0 || com < 1 || com > 127 || typ < 0 || typ >= m_sSpecName.Length)
+      if (t < 0 || t >= m_max || isValid(t) != 0 || com < 1 || com > 127 || typ < 0 || typ >= m_sSpecName.Length)
         return -1;
-      int r = Train_rs.alloc(num, com, ym);
+      int r = Train_rs.alloc(t, com, ym);
       if (r < 0)
         return -1;
-      if (num >= size())
-        resize(num + 1);
+      if (t >= size())
+        resize(t + 1);
       short no = 0;
       for (int i = 0; i < size(); i++)
         no = Math.Max(no, m_n[i]);
-      m_n[num] = (short)(no + 1);
-      obj[num].m_rc = (sbyte)com;
-      obj[num].m_rs = (short)r;
-      m_Typ[num] = (sbyte)typ;
-      m_Clr[num] = m_BuyColor[typ];
-      m_NF[num] = -2;
-      m_NP[num] = -1;
-      m_re[num] = -1;
-      m_di[num] = 0;
-      m_SP[num] = 0;
-      m_ac[num] = 0;
-      m_IncomeD[num] = m_IncomeM[num] = m_IncomeY[num] = 0;
-      m_DiaIdx[num] = 0;
+      m_n[t] = (short)(no + 1);
+      obj[t].m_rc = (sbyte)com;
+      obj[t].m_rs = (short)r;
+      m_Typ[t] = (sbyte)typ;
+      m_Clr[t] = m_BuyColor[typ];
+      m_NF[t] = -2;
+      m_NP[t] = -1;
+      m_re[t] = -1;
+      m_di[t] = 0;
+      m_SP[t] = 0;
+      m_ac[t] = 0;
+      m_IncomeD[t] = m_IncomeM[t] = m_IncomeY[t] = 0;
+      m_DiaIdx[t] = 0;
       for (int j = 0; j < DIA_LEN; j++)
-        m_aDiaFo[num * DIA_LEN + j] = -1;
-      byte[] nm = System.Text.Encoding.ASCII.GetBytes("Train " + m_n[num]);
+        m_aDiaFo[t * DIA_LEN + j] = -1;
+      byte[] nm = System.Text.Encoding.ASCII.GetBytes("Train " + m_n[t]);
       for (int j = 0; j < NAME_LEN; j++)
-        m_sName[num * NAME_LEN + j] = (sbyte)(j < nm.Length ? nm[j] : 0);
-      return num;
+        m_sName[t * NAME_LEN + j] = (sbyte)(j < nm.Length ? nm[j] : 0);
+      return t;
       }
 
     public static void sell(int t)
