@@ -24,7 +24,7 @@ internal static class Form
       int[] f = FoBuild.getAll_RYX(y, x);
       int[] a = new int[0];
       for (int i = 0; f != null && i < f.Length; i++)
-        if (Array.IndexOf(a, (int)FoBuild.m_fo[f[i]]) < 0)
+        if (Array.IndexOf(a, FoBuild.m_fo[f[i]]) < 0)
           a = TUJLib.agg(a, FoBuild.m_fo[f[i]]);
       return a;
       }
