@@ -102,12 +102,12 @@ internal static partial class Block
     private static void set(short[] a, int bi, int kind, int v)
       {
       int i = bi * 8 + m_sbC[bi * 2 + kind];
-      int b = m_swC[bi * 2 + kind];
+      int balance = m_swC[bi * 2 + kind];
       if (v >= 0)
-        b = Math.Min(8, b + 1);
+        balance = Math.Min(8, balance + 1);
       else if (v < -1 && a[i] == -1)
-        b = Math.Max(-8, b - 1);
-      m_swC[bi * 2 + kind] = (short)b;
+        balance = Math.Max(-8, balance - 1);
+      m_swC[bi * 2 + kind] = (short)balance;
       a[i] = (short)v;
       }
   }

@@ -48,15 +48,15 @@ internal static class Station
     /// </summary>
     public static byte isYard(int st)
       {
-      byte y = 0;
+      byte yard = 0;
       for (int fb = 0; fb < FoBuild.size(); fb++)
         if (FoBuild.isValid(fb) != 0 && Form.m_st[FoBuild.m_fo[fb]] == st)
           {
           if (FoBuild.m_typ[fb] != 0)
             return 0;
-          y = 1;
+          yard = 1;
           }
-      return y;
+      return yard;
       }
 
     /// <summary>
