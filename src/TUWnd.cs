@@ -107,9 +107,9 @@ internal class TUWnd2 : TUWnd
       }
 
     /// <summary>
-    /// Takes the lowest free id. v and w are the height and width words, f the back colour.
+    /// Takes the lowest free id. height and width are the size words, back the back colour.
     /// </summary>
-    public static int add(int y, int x, int v, int w, int f)
+    public static int add(int y, int x, int height, int width, int back)
       {
       int id = 1;
       while (id < m_iaN.Length && m_iaN[id] >= 0)
@@ -118,9 +118,9 @@ internal class TUWnd2 : TUWnd
         resize(id * 2);
       m_iaLY[id] = y;
       m_iaLX[id] = x;
-      m_iaVW[id] = v;
-      m_iaLW[id] = w;
-      m_iaB[id] = f;
+      m_iaVW[id] = height;
+      m_iaLW[id] = width;
+      m_iaB[id] = back;
       m_iaF[id] = 0x808080;
       m_iaN[id] = 0;
       m_iaFH[id] = 0;
@@ -272,10 +272,10 @@ internal class TUWnd2 : TUWnd
       return -1;
       }
 
-    public static void _wm_size(int h, int w, int fontSize)
+    public static void _wm_size(int height, int width, int fontSize)
       {
-      m_iSH = h;
-      m_iSW = w;
+      m_iSH = height;
+      m_iSW = width;
       m_iFS = fontSize;
       for (int i = 1; i < m_iaN.Length; i++)
         if (m_iaN[i] >= 0)
