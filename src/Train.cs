@@ -10,7 +10,7 @@ internal class Train
   {
     const int MASK = 0x3fffffff, DIR = 1 << 30;
     /// <summary>Dia ring entries and name bytes per train.</summary>
-    const int K = 32, L = 32;
+    const int DIA_LEN = 32, NAME_LEN = 32;
     /// <summary>Standing time at a stop and at a dead end, in ticks.</summary>
     const int DWELL = 750, TURN = 250;
 
@@ -112,10 +112,10 @@ internal class Train
       m_IncomeM = Rail.grow(m_IncomeM, n, 0L);
       m_IncomeY = Rail.grow(m_IncomeY, n, 0L);
       m_DiaIdx = Rail.grow(m_DiaIdx, n, (short)0);
-      m_aDiaFo = Rail.grow(m_aDiaFo, n * K, (short)-1);
-      m_aDiaAr = Rail.grow(m_aDiaAr, n * K, 0);
-      m_aDiaLe = Rail.grow(m_aDiaLe, n * K, -1);
-      m_sName = Rail.grow(m_sName, n * L, (sbyte)0);
+      m_aDiaFo = Rail.grow(m_aDiaFo, n * DIA_LEN, (short)-1);
+      m_aDiaAr = Rail.grow(m_aDiaAr, n * DIA_LEN, 0);
+      m_aDiaLe = Rail.grow(m_aDiaLe, n * DIA_LEN, -1);
+      m_sName = Rail.grow(m_sName, n * NAME_LEN, (sbyte)0);
       }
 
     public static int size()
@@ -169,37 +169,37 @@ internal class Train
       return 0;
       }
 
-    public static int add(int num, int typ, int com, int ym)
+    public static int add(int t, int typ, int com, int ym)
       {
-      if (num < 0 || num >= m_max || isValid(num) != 0 || com < 1 || com > 127 || typ < 0 || typ >= m_sSpecName.Length)
+      if (t < 0 || t >= m_max || isValid(t) != 0 || com < 1 || com > 127 || typ < 0 || typ >= m_sSpecName.Length)
         return -1;
-      int r = Train_rs.alloc(num, com, ym);
+      int r = Train_rs.alloc(t, com, ym);
       if (r < 0)
         return -1;
-      if (num >= size())
-        resize(num + 1);
+      if (t >= size())
+        resize(t + 1);
       short no = 0;
       for (int i = 0; i < size(); i++)
         no = Math.Max(no, m_n[i]);
-      m_n[num] = (short)(no + 1);
-      obj[num].m_rc = (sbyte)com;
-      obj[num].m_rs = (short)r;
-      m_Typ[num] = (sbyte)typ;
-      m_Clr[num] = m_BuyColor[typ];
-      m_NF[num] = -2;
-      m_NP[num] = -1;
-      m_re[num] = -1;
-      m_di[num] = 0;
-      m_SP[num] = 0;
-      m_ac[num] = 0;
-      m_IncomeD[num] = m_IncomeM[num] = m_IncomeY[num] = 0;
-      m_DiaIdx[num] = 0;
-      for (int j = 0; j < K; j++)
-        m_aDiaFo[num * K + j] = -1;
-      byte[] nm = System.Text.Encoding.ASCII.GetBytes("Train " + m_n[num]);
-      for (int j = 0; j < L; j++)
-        m_sName[num * L + j] = (sbyte)(j < nm.Length ? nm[j] : 0);
-      return num;
+      m_n[t] = (short)(no + 1);
+      obj[t].m_rc = (sbyte)com;
+      obj[t].m_rs = (short)r;
+      m_Typ[t] = (sbyte)typ;
+      m_Clr[t] = m_BuyColor[typ];
+      m_NF[t] = -2;
+      m_NP[t] = -1;
+      m_re[t] = -1;
+      m_di[t] = 0;
+      m_SP[t] = 0;
+      m_ac[t] = 0;
+      m_IncomeD[t] = m_IncomeM[t] = m_IncomeY[t] = 0;
+      m_DiaIdx[t] = 0;
+      for (int j = 0; j < DIA_LEN; j++)
+        m_aDiaFo[t * DIA_LEN + j] = -1;
+      byte[] nm = System.Text.Encoding.ASCII.GetBytes("Train " + m_n[t]);
+      for (int j = 0; j < NAME_LEN; j++)
+        m_sName[t * NAME_LEN + j] = (sbyte)(j < nm.Length ? nm[j] : 0);
+      return t;
       }
 
     public static void sell(int t)
@@ -358,7 +358,7 @@ internal class Train
           return 0;
           }
         m_SP[t] = -DWELL;
-        int i = t * K + (m_DiaIdx[t] = (short)((m_DiaIdx[t] + 1) % K));
+        int i = t * DIA_LEN + (m_DiaIdx[t] = (short)((m_DiaIdx[t] + 1) % DIA_LEN));
         m_aDiaFo[i] = m_NF[t];
         m_aDiaAr[i] = weekMs();
         m_aDiaLe[i] = -1;
@@ -379,7 +379,7 @@ internal class Train
 
     public static void leave(int t, int weekMs)
       {
-      m_aDiaLe[t * K + m_DiaIdx[t]] = weekMs;
+      m_aDiaLe[t * DIA_LEN + m_DiaIdx[t]] = weekMs;
       m_lLastMS[t] = Sub.m_la[0];
       m_SP[t] = 0;
       m_ac[t] = 3;
@@ -543,9 +543,9 @@ internal class Train
         if (isArrange(t) == 0 || isTestRun(t) != 0)
           continue;
         byte f = 0;
-        for (int j = 1; j <= K; j++)
+        for (int j = 1; j <= DIA_LEN; j++)
           {
-          int fo = m_aDiaFo[t * K + (m_DiaIdx[t] + j) % K];
+          int fo = m_aDiaFo[t * DIA_LEN + (m_DiaIdx[t] + j) % DIA_LEN];
           if (fo < 0)
             continue;
           if (f != 0 && Form.m_st[fo] == toSt)
@@ -563,9 +563,9 @@ internal class Train
     public static J_String getName(int t)
       {
       int n = 0;
-      while (n < L && m_sName[t * L + n] != 0)
+      while (n < NAME_LEN && m_sName[t * NAME_LEN + n] != 0)
         n++;
-      return new J_String(m_sName, t * L, n);
+      return new J_String(m_sName, t * NAME_LEN, n);
       }
 
     public static int getRSIndex(int t, int car)
