@@ -222,7 +222,7 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// One tick of the game (jobs: keys, the state's work, the mouse edges, painting).
+    /// One tick of the game (keys, the state's work, the mouse edges, painting).
     /// </summary>
     public void tick()
       {

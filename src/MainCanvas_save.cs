@@ -68,7 +68,7 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Menu action (job 30): asks for a file name, then saves.
+    /// Menu action: asks for a file name, then saves.
     /// </summary>
     public unsafe void saveGame()
       {
@@ -117,7 +117,7 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Menu action (job 4): asks for a saved game, then loads it.
+    /// Menu action: asks for a saved game, then loads it.
     /// </summary>
     public unsafe void loadGame()
       {
@@ -155,7 +155,7 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Menu action (job 5), the Login rows: 0 the ID, 1 the password, 2 the nickname, typed in the
+    /// Menu action, the Login rows: 0 the ID, 1 the password, 2 the nickname, typed in the
     /// text entry.
     /// </summary>
     public void login(int row)
@@ -165,7 +165,7 @@ internal partial class MainCanvas
       }
 
     /// <summary>
-    /// Menu action (job 31): connects, writes the header and starts sending the slots, one chunk
+    /// Menu action: connects, writes the header and starts sending the slots, one chunk
     /// per tick while m_bSend is set.
     /// </summary>
     public unsafe void sendGame()
