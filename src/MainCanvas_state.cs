@@ -376,7 +376,7 @@ internal partial class MainCanvas
     private int cursorR(int ms)
       {
       int r = checkCursorKeyR(ms);
-      int[] a = Rail.getAllR(m_sdwa[13], m_sdwa[14], (byte)0);
+      int[] a = Rail.getAllR(m_sdwa[13], m_sdwa[14], 0);
       if (a != null && a.Length > 0)
         m_sdwa[12] = Rail.getZ(a[0], m_sdwa[13], m_sdwa[14]);
       return r;
