@@ -5,7 +5,6 @@ using System;
 /// </summary>
 internal partial class MainCanvas
   {
-    private const uint GL_DEPTH_TEST = 2929, GL_CULL_FACE = 2884, GL_TEXTURE_2D = 3553;
     private static readonly int[] s_iaMeshClr = { 0x225511, 0x99ffff, 0xddcc66, 0xaa9933, 0x225511, 0x114422, 0xc0b890, 0x998866 };
 
     /// <summary>
@@ -22,7 +21,7 @@ internal partial class MainCanvas
       // to stay inside the clip range.
       int ds = m_gl.m_iDSCnt;
       new Graphics3D(0f, 0f, 0.4f);
-      Module1.glDisable(GL_DEPTH_TEST);
+      Module1.glDisable(Graphics3D.GL_DEPTH_TEST);
       m_gl.m_iDSCnt = -32000;
       if (m_iState == 17 && m_bPutMap == 0)
         paint2D(g);
@@ -38,7 +37,7 @@ internal partial class MainCanvas
           }
         }
       m_gl.m_iDSCnt = ds;
-      Module1.glEnable(GL_DEPTH_TEST);
+      Module1.glEnable(Graphics3D.GL_DEPTH_TEST);
       }
 
     /// <summary>
@@ -126,16 +125,16 @@ internal partial class MainCanvas
       {
       float u0 = (float)(getBXfromSX(x0) / m_iBMPWidth), u1 = u0 + (float)(getBWfromSW(x1 - x0) / m_iBMPWidth);
       float v0 = 1 - (float)(getBYfromPY(y0) / m_iBMPHeight), v1 = v0 - (float)(getBHfromSH(y1 - y0) / m_iBMPHeight);
-      Module1.glMatrixMode(0x1701);
+      Module1.glMatrixMode(Graphics3D.GL_PROJECTION);
       Module1.glLoadIdentity();
       Module1.glOrtho(0, Frame.getWidth(), Frame.getHeight(), 0, -1, 1);
-      Module1.glMatrixMode(0x1700);
+      Module1.glMatrixMode(Graphics3D.GL_MODELVIEW);
       Module1.glLoadIdentity();
-      Module1.glBindTexture(GL_TEXTURE_2D, (uint)m_hBMP);
-      Module1.glTexParameteri(GL_TEXTURE_2D, 0x2801, 0x2601);
-      Module1.glEnable(GL_TEXTURE_2D);
+      Module1.glBindTexture(Graphics3D.GL_TEXTURE_2D, (uint)m_hBMP);
+      Module1.glTexParameteri(Graphics3D.GL_TEXTURE_2D, Graphics3D.GL_TEXTURE_MIN_FILTER, Graphics3D.GL_LINEAR);
+      Module1.glEnable(Graphics3D.GL_TEXTURE_2D);
       Module1.glColor3f(1, 1, 1);
-      Module1.glBegin(7);
+      Module1.glBegin(Graphics3D.GL_QUADS);
       Module1.glTexCoord2f(u0, v0);
       Module1.glVertex3i(x0, y0, 0);
       Module1.glTexCoord2f(u0, v1);
@@ -145,8 +144,8 @@ internal partial class MainCanvas
       Module1.glTexCoord2f(u1, v0);
       Module1.glVertex3i(x1, y0, 0);
       Module1.glEnd();
-      Module1.glDisable(GL_TEXTURE_2D);
-      Module1.glBindTexture(GL_TEXTURE_2D, 0);
+      Module1.glDisable(Graphics3D.GL_TEXTURE_2D);
+      Module1.glBindTexture(Graphics3D.GL_TEXTURE_2D, 0);
       }
 
     public Model[] m_moaBuilding;
@@ -163,7 +162,7 @@ internal partial class MainCanvas
       {
       int w = Frame.getWidth(), h = Frame.getHeight(), m = m_swa[6], cs = Put3D.m_iChunk, n = cs / m;
       new Graphics3D(0.8f, 0.9f, 1.0f);
-      Module1.glDisable(GL_CULL_FACE);
+      Module1.glDisable(Graphics3D.GL_CULL_FACE);
       float cy = m_la[15] / 1000f, cx = m_la[16] / 1000f, cz = m_lMCZ / 1000f, ey, ex, ez;
       // R per pixel: as in 2D at this zoom, but taken along the longer side of the screen, as
       // setPutArea sizes the put area, so that the ground seen stays inside it.
@@ -214,7 +213,7 @@ internal partial class MainCanvas
       Module1.gluLookAt(ex, ey, ez, cx, cy, cz, 0, 0, 1);
       // The sun, high in the south-east.
       float* sun = stackalloc float[] { 3, -5, 10, 0 };
-      Module1.glLightfv(0x4000, 0x1203, sun);
+      Module1.glLightfv(Graphics3D.GL_LIGHT0, 0x1203, sun);
       putCursorR(g);
       if (m_prRail1 == null)
         setPrimitiveTrack();

@@ -17,7 +17,7 @@ internal partial class MainCanvas
         m_tug.m_g = g;
         g.@lock();
         if (g == m_gl)
-          Module1.glClear(0x100);
+          Module1.glClear(Graphics3D.GL_DEPTH_BUFFER_BIT);
         setFontStandard();
         if (m_iState >= 14 && m_iState != 16)
           paintMap(g);
