@@ -105,25 +105,25 @@ using System.Media;
       }
     }
     public void saveGameNet_read_close(HttpConnection hc)
-    { InputStream Is = null;
-      sbyte[] abyte0 = null;
+    { InputStream input = null;
+      sbyte[] buffer = null;
 
       hc.connect();
-      abyte0 = new sbyte[1024];
-      Is = hc.openInputStream();
+      buffer = new sbyte[1024];
+      input = hc.openInputStream();
       // At most 1024 bytes of the response are read before the stream and the connection are
       // closed.
-      int min = Is.read(abyte0);
-      Is.close();
+      input.read(buffer);
+      input.close();
       hc.close();
     }
     public int SPRead(DataInputStream dis, MTP mtp)
-    { int s, r;
-      J_String cs = null;
+    { int s;
+      J_String name = null;
 
       s = 0;
-      cs = new J_String();
-      s = readDIS(dis, cs) + 1;
+      name = new J_String();
+      s = readDIS(dis, name) + 1;
       // readDIS returning 0 means no record here, and 0 is reported. Only the array kinds already
       // present in mtp are read, so mtp must be laid out like the writer's.
       if(s == 1)
@@ -132,8 +132,7 @@ using System.Media;
       if(mtp.sw != null) mtp.sw = readDISAry(dis, mtp.sw);
       if(mtp.sdw != null) mtp.sdw = readDISAry(dis, mtp.sdw);
       if(mtp.sqw != null) mtp.sqw = readDISAry(dis, mtp.sqw);
-      r = s + mtp.size() + 4;
-      return r;
+      return s + mtp.size() + 4;
     }
     public int SPWrite(DataOutputStream dos, MTP mtp, int idx)
     { int r;
@@ -301,12 +300,12 @@ using System.Media;
       m_iaTrainPassenger = null;
     }
     public int writeDOS(DataOutputStream dos, J_String s)
-    { sbyte[] b1 = null;
+    { sbyte[] bytes = null;
 
-      b1 = s.getBytes();
-      writeDOS(dos, b1);
+      bytes = s.getBytes();
+      writeDOS(dos, bytes);
       dos.writeByte(0);
-      return b1.Length + 4;
+      return bytes.Length + 4;
     }
     public void writeDOS(DataOutputStream dos, Int64[] dt)
     { int i;
@@ -357,14 +356,12 @@ using System.Media;
     public int writeDOSAry(DataOutputStream dos, int[] dt, int idx)
     { if(idx <= 0)
         dos.writeInt(dt.Length * 4);
-      int i = writeDOS(dos, dt, idx);
-      return i;
+      return writeDOS(dos, dt, idx);
     }
     public int writeDOSAry(DataOutputStream dos, short[] dt, int idx)
     { if(idx <= 0)
         dos.writeInt(dt.Length * 2);
-      int i = writeDOS(dos, dt, idx);
-      return i;
+      return writeDOS(dos, dt, idx);
     }
     public void writeDOSAry(DataOutputStream dos, sbyte[] dt)
     { dos.writeInt(dt.Length);
