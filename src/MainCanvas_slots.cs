@@ -7,22 +7,22 @@ using System.Media;
   {
     public void removeFoBuild(int my, int mx)
     { int i, j;
-      byte flag;
+      byte removed;
       int[] m = null;
       int st;
       st = Station.searchStIndex_myx(my, mx);
       m = Rail.getAllM(my, mx, 0, 32767);
-      flag = 0;
+      removed = 0;
       j = 0;
       for(i = 0; i < m.Length; i++)
-      { flag |= Heisoku.removeFoBuild_rail(m[i]);
+      { removed |= Heisoku.removeFoBuild_rail(m[i]);
         // j ends as the largest value of length / m_swa[6] + 1 seen in the loop, and is used as
         // the half-width of the area rescanned below.
         j = (j > Rail.length_cm(m[i]) / m_swa[6] + 1)
              ? j : Rail.length_cm(m[i]) / m_swa[6] + 1;
       }
       // If nothing was removed, the area is not rescanned and no fee is charged.
-      if(flag == 0)
+      if(removed == 0)
         return;
       if(Station.isValid(st) == 0)
         Traveler.remove_Station(st);
@@ -67,10 +67,10 @@ using System.Media;
     public void renewPassenger(int nt)
     { int my;
       int mx;
-      int bi;
-      int bt;
+      int by;
+      int oIn;
       int bx;
-      int tmp;
+      int hIn;
       int typ;
 
       // restore runs on every call; the random demolition below runs only when nt is 0.
@@ -79,14 +79,14 @@ using System.Media;
         return;
       my = RND_get(m_swa[0]);
       mx = RND_get(m_swa[1]);
-      bi = my / Map.m_bms;
+      by = my / Map.m_bms;
       bx = mx / Map.m_bms;
-      tmp = Block.getHIn(bi, bx);
-      bt = Block.getOIn(bi, bx);
+      hIn = Block.getHIn(by, bx);
+      oIn = Block.getOIn(by, bx);
       // A tile of type 25..36 reverts to 3 when the block's H index is negative and either O is
       // non-negative or H is lower. The block's land value then drops by 2.
-      if(tmp < 0)
-      { if(bt < 0 || tmp < bt)
+      if(hIn < 0)
+      { if(oIn < 0 || hIn < oIn)
         { typ = getMapTyp(my, mx);
           if(typ >= 25 && typ <= 36)
           { setMapTyp(my, mx, 3);
@@ -94,8 +94,8 @@ using System.Media;
           }
         }
       }
-      if(bt < 0)
-      { if(tmp < 0 || bt < tmp)
+      if(oIn < 0)
+      { if(hIn < 0 || oIn < hIn)
         { typ = getMapTyp(my, mx);
           if(typ >= 37 && typ <= 48)
           { setMapTyp(my, mx, 3);
@@ -438,48 +438,48 @@ using System.Media;
       setFund();
     }
     public int getEquityRatio()
-    { Int64 ll;
+    { Int64 assets;
       // A non-negative balance counts as 100. Otherwise the result is (assets + balance) * 100 /
       // assets: assets 5000 and balance -2000 give 60. Zero assets give 0.
       if(m_la[1] >= 0)
         return 100;
-      ll = getAssets();
-      if(ll == 0)
+      assets = getAssets();
+      if(assets == 0)
         return 0;
-      return (int)((ll + m_la[1]) * 100 / ll);
+      return (int)((assets + m_la[1]) * 100 / assets);
     }
     public int getCapitalState()
-    { int ir;
+    { int state;
       // Ratio 100 or 60 gives 0, 20 gives 1, and 5 gives 3. Debt larger than assets always gives
       // 4.
-      ir = 3 - getEquityRatio() / 10;
-      ir = (ir < 0) ? 0 : ir;
-      ir = ((getAssets() < -m_la[1]) ? 4 : ir);
-      return ir;
+      state = 3 - getEquityRatio() / 10;
+      state = (state < 0) ? 0 : state;
+      state = ((getAssets() < -m_la[1]) ? 4 : state);
+      return state;
     }
     public void setMapTyp(int y, int x, int t, int p)
-    { int bi, bj, tt;
+    { int by, bx, oldTyp;
       if(y < 0 || y >= m_swa[0] || x < 0 || x >= m_swa[1])
         return;
-      tt = Map.m_aTyp[y * m_swa[1] + x];
-      bi = y / Map.m_bms;
-      bj = x  / Map.m_bms;
+      oldTyp = Map.m_aTyp[y * m_swa[1] + x];
+      by = y / Map.m_bms;
+      bx = x  / Map.m_bms;
 
       // The old tile's contribution is taken off the block counters before the type is
-      // overwritten. 25 - tt - 1 is the negative of what addBlockP adds, e.g. tt = 30 removes 6
-      // from HP.
-      if(tt >= 25 && tt <= 36)
-        Block.addHP(bi, bj, 25 - tt - 1);
-      if(tt >= 37 && tt <= 48)
-        Block.addOP(bi, bj, 37 - tt - 1);
-      if(tt == 24)
-        Block.addOP(bi, bj, -5);
+      // overwritten. 25 - oldTyp - 1 is the negative of what addBlockP adds, e.g. oldTyp = 30
+      // removes 6 from HP.
+      if(oldTyp >= 25 && oldTyp <= 36)
+        Block.addHP(by, bx, 25 - oldTyp - 1);
+      if(oldTyp >= 37 && oldTyp <= 48)
+        Block.addOP(by, bx, 37 - oldTyp - 1);
+      if(oldTyp == 24)
+        Block.addOP(by, bx, -5);
 
       Map.m_aTyp[y * m_swa[1] + x] = (sbyte)t;
       m_sdwaMapIdx[y * m_swa[1] + x] = p;
-      addBlockP(bi, bj, t);
+      addBlockP(by, bx, t);
       // Drops the block's 3D object so it is rebuilt with the new tile type.
-      Put3D.deleteObject(bi, bj);
+      Put3D.deleteObject(by, bx);
     }
     public void setMapTyp(int[] yx, int t)
     { int i;
@@ -620,35 +620,35 @@ using System.Media;
     
     public void renewCostForm(byte yard)
     { int i, j;
-      int[] ppa = null;
-      int[] tmp = null;
-      ppa = Rail.getAll_RZYX(m_iFZ, m_sdwa[13], m_sdwa[14]);
-      if(ppa == null)
+      int[] toRails = null;
+      int[] fromRails = null;
+      toRails = Rail.getAll_RZYX(m_iFZ, m_sdwa[13], m_sdwa[14]);
+      if(toRails == null)
       { m_sqwCost = -1;
         return;
       }
-      tmp = Rail.getAll_RZYX(m_iFZ, m_iFY, m_iFX);
-      if(tmp == null)
-        tmp = new int[0];
+      fromRails = Rail.getAll_RZYX(m_iFZ, m_iFY, m_iFX);
+      if(fromRails == null)
+        fromRails = new int[0];
       // Picks the first rail found both at the cursor and at the start point that has no FoBuild
       // and no branch at either end. Its cost is length * 100, or just the length in a yard. -1
       // means no such rail.
-      for(i = 0; i < ppa.Length; i++)
-      { for(j = 0; j < tmp.Length; j++)
-          if(ppa[i] == tmp[j])
+      for(i = 0; i < toRails.Length; i++)
+      { for(j = 0; j < fromRails.Length; j++)
+          if(toRails[i] == fromRails[j])
             break;
-        if(j == tmp.Length)
+        if(j == fromRails.Length)
           continue;
         int tz, fz;
-        fz = Rail.getZ(ppa[i], m_iFY, m_iFX);
-        tz = Rail.getZ(ppa[i], m_sdwa[13], m_sdwa[14]);
-        if(FoBuild.searchIndex_rail(ppa[i]) >= 0)
+        fz = Rail.getZ(toRails[i], m_iFY, m_iFX);
+        tz = Rail.getZ(toRails[i], m_sdwa[13], m_sdwa[14]);
+        if(FoBuild.searchIndex_rail(toRails[i]) >= 0)
           continue;
         if(Bunki.searchIndex(fz, m_iFY, m_iFX) >= 0
             || Bunki.searchIndex(tz, m_sdwa[13], m_sdwa[14]) >= 0)
             continue;
 
-        m_iCmdPrm = ppa[i];
+        m_iCmdPrm = toRails[i];
         m_iFZ = fz;
         m_sdwa[12] = tz;
         m_sqwCost = TUJLib.getLength(m_iFZ, m_iFY, m_iFX
@@ -658,37 +658,37 @@ using System.Media;
           m_sqwCost /= 100;
         break;
       }
-      if(i == ppa.Length)
+      if(i == toRails.Length)
         m_sqwCost = -1;
     }
     public void renewCostRForm()
     { int i, j;
-      int[] ppa = null;
-      int[] tmp = null;
+      int[] toFbs = null;
+      int[] fromFbs = null;
 
       // Identical start and end points cannot form a platform.
       if(m_sdwa[13] == m_iFY && m_sdwa[14] == m_iFX)
       { m_sqwCost = -1;
         return;
       }
-      ppa = FoBuild.getAll_RYX(m_sdwa[13], m_sdwa[14]);
-      if(ppa == null)
+      toFbs = FoBuild.getAll_RYX(m_sdwa[13], m_sdwa[14]);
+      if(toFbs == null)
       { m_sqwCost = -1;
         return;
       }
-      tmp = FoBuild.getAll_RYX(m_iFY, m_iFX);
-      for(i = 0; i < ppa.Length; i++)
-      { for(j = 0; j < tmp.Length; j++)
-          if(ppa[i] == tmp[j])
+      fromFbs = FoBuild.getAll_RYX(m_iFY, m_iFX);
+      for(i = 0; i < toFbs.Length; i++)
+      { for(j = 0; j < fromFbs.Length; j++)
+          if(toFbs[i] == fromFbs[j])
             break;
-        if(j == tmp.Length)
+        if(j == fromFbs.Length)
           continue;
-        m_iCmdPrm = ppa[i];
+        m_iCmdPrm = toFbs[i];
         m_sqwCost = 1000;
-        m_iNZ = FoBuild.getZ(ppa[i], m_sdwa[13], m_sdwa[14]);
+        m_iNZ = FoBuild.getZ(toFbs[i], m_sdwa[13], m_sdwa[14]);
         break;
       }
-      if(i == ppa.Length)
+      if(i == toFbs.Length)
         m_sqwCost = -1;
     }
     public void buildProp()
