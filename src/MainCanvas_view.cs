@@ -5,7 +5,7 @@
       if (typ == 0) typ = 1;
       m_bTrainLock = 1;
       m_iTrainView = typ;
-      m_sba[5] = (sbyte)((int)m_sba[5] | 8);
+      m_sba[5] = (sbyte)(m_sba[5] | 8);
       to3D();
       // Assigned after to3D(), so any view values it sets are overridden here.
       m_iVA = 8000;
@@ -19,7 +19,7 @@
     {
       m_bTravelerLock = 1;
       m_bTravelerView = 1;
-      m_sba[5] = (sbyte)((int)m_sba[5] | 8);
+      m_sba[5] = (sbyte)(m_sba[5] | 8);
       to3D();
       m_iVA = 8000;
       m_iVV = 15;
@@ -31,7 +31,7 @@
     {
       m_bCarLock = 1;
       m_bCarView = 1;
-      m_sba[5] = (sbyte)((int)m_sba[5] | 8);
+      m_sba[5] = (sbyte)(m_sba[5] | 8);
       to3D();
       m_iVA = 8000;
       m_iVV = 12;
@@ -55,31 +55,31 @@
       {
         m_bCarView = 0;
       }
-      else if (m_bTrainLock != 0 && (int)m_sba[5] == 4)
+      else if (m_bTrainLock != 0 && m_sba[5] == 4)
       {
         startTrainView(-m_iTrainView);
         m_bRepaint = 1;
         return;
       }
-      else if (m_bTravelerLock != 0 && (int)m_sba[5] == 4)
+      else if (m_bTravelerLock != 0 && m_sba[5] == 4)
       {
         startTravelerView();
         m_bRepaint = 1;
         return;
       }
-      else if (m_bCarLock != 0 && (int)m_sba[5] == 4)
+      else if (m_bCarLock != 0 && m_sba[5] == 4)
       {
         startCarView();
         m_bRepaint = 1;
         return;
       }
-      if ((int)m_sba[5] == 0)
+      if (m_sba[5] == 0)
         to2D();
-      else if ((int)m_sba[5] == 1)
+      else if (m_sba[5] == 1)
         toQV2();
-      else if ((int)m_sba[5] == 2)
+      else if (m_sba[5] == 2)
         to3D();
-      else if ((int)m_sba[5] == 3)
+      else if (m_sba[5] == 3)
         to3D();
       else
         to2DH();
@@ -88,8 +88,8 @@
 
     public int[] getAllRail_FR()
     {
-      int[] railStartEnd1 = Rail.getAll_StartEnd((int)this.m_iFY, (int)this.m_iFX);
-      int[] railStartEnd2 = Rail.getAll_StartEnd((int)this.m_sdwa[13], (int)this.m_sdwa[14]);
+      int[] railStartEnd1 = Rail.getAll_StartEnd(this.m_iFY, this.m_iFX);
+      int[] railStartEnd2 = Rail.getAll_StartEnd(this.m_sdwa[13], this.m_sdwa[14]);
       int[] destinationArray = new int[0];
       // Returns rails found at both points. An empty array is returned, not null, when the second
       // lookup is null.
@@ -125,7 +125,7 @@
       return destinationArray;
     }
 
-    public int[] getRailListM(byte be) => this.getRailListM((int)this.m_swa[4], (int)this.m_swa[5], be);
+    public int[] getRailListM(byte be) => this.getRailListM(this.m_swa[4], this.m_swa[5], be);
 
     public int[] getRailListM(byte be, byte re)
     {
@@ -136,21 +136,21 @@
       }
       else
       {
-        int[] newArray = (int[])null;
-        int y = (int)this.m_iFY;
+        int[] newArray = null;
+        int y = this.m_iFY;
         // Visits every cell from (m_iFY, m_iFX) to (m_swa[4], m_swa[5]), both corners included,
         // and ends only when each coordinate reaches its target exactly.
         while (true)
         {
-          int x = (int)this.m_iFX;
+          int x = this.m_iFX;
           while (true)
           {
             newArray = TUJLib.arrayadd(newArray, this.getRailListM(y, x, be));
-            if (x == (int)this.m_swa[5])
+            if (x == this.m_swa[5])
               break;
             x += this.getSign(this.m_swa[5] - this.m_iFX);
           }
-          if (y == (int)this.m_swa[4])
+          if (y == this.m_swa[4])
             break;
           y += this.getSign(this.m_swa[4] - this.m_iFY);
         }
@@ -163,9 +163,9 @@
 
     public int[] getRailListR(int y, int x, byte be) => this.getRailListR_main(Rail.getAllR(y, x, be));
 
-    public int[] getRailListR(byte be) => this.getRailListR((int)this.m_sdwa[13], (int)this.m_sdwa[14], be);
+    public int[] getRailListR(byte be) => this.getRailListR(this.m_sdwa[13], this.m_sdwa[14], be);
 
-    public int[] getRailListRA(byte be) => this.getRailListR((int)this.m_iFY, (int)this.m_iFX, (int)this.m_sdwa[13], (int)this.m_sdwa[14], be);
+    public int[] getRailListRA(byte be) => this.getRailListR(this.m_iFY, this.m_iFX, this.m_sdwa[13], this.m_sdwa[14], be);
 
     /// <summary>
     /// Each rail yields five ints: its index, from y, from x, to y, to x, so two rails give ten
@@ -176,7 +176,7 @@
       int[] array;
       if (ra == null)
       {
-        array = (int[])null;
+        array = null;
       }
       else
       {
@@ -196,7 +196,7 @@
 
     public void setArrowPoint()
     {
-      int[] numArray = Rail.searchRailEnd((int)Bunki.m_z[this.m_iIdx], (int)this.m_sdwa[13], (int)this.m_sdwa[14]);
+      int[] numArray = Rail.searchRailEnd(Bunki.m_z[this.m_iIdx], this.m_sdwa[13], this.m_sdwa[14]);
       // Uses end 1 if it connects, otherwise end 2, otherwise end 0; the low bit of the window
       // position picks the direction.
       int index = Rail.getConnect(numArray[1], 1) >= 0 ? 1 : (Rail.getConnect(numArray[2], 1) >= 0 ? 2 : 0);
@@ -217,11 +217,11 @@
       {
         case 0:
           this.m_iTrainIdx = a;
-          this.m_iaTrainPassenger = (int[])null;
+          this.m_iaTrainPassenger = null;
           this.m_bTrainCmd = 1;
-          this.m_bCursorR = (byte)0;
+          this.m_bCursorR = 0;
           this.putTrainPrm();
-          this.m_sba[2] = (sbyte)((int)this.m_sba[2] | 2);
+          this.m_sba[2] = (sbyte)(this.m_sba[2] | 2);
           break;
         case 1:
           this.m_iIdx = a;
@@ -232,14 +232,14 @@
           this.m_iDiaPS = 1;
           this.m_bDiaC = 0;
           this.m_iWndForm_p = this.m_iWndFormState;
-          this.m_sba[2] = (sbyte)((int)this.m_sba[2] | 2);
+          this.m_sba[2] = (sbyte)(this.m_sba[2] | 2);
           break;
         case 2:
           this.m_iIdx = a;
           this.m_bStation = 1;
           this.m_iWndStation_p = this.m_iWndStationWait;
           TUWnd2.startCmd(this.m_iWndStationCmd);
-          this.m_sba[2] = (sbyte)((int)this.m_sba[2] | 2);
+          this.m_sba[2] = (sbyte)(this.m_sba[2] | 2);
           break;
         case 3:
           this.m_iIdx = a;
@@ -249,23 +249,23 @@
           this.m_iDiaPF = -1;
           this.m_iDiaPS = 1;
           this.m_bDiaC = 0;
-          this.m_sba[2] = (sbyte)((int)this.m_sba[2] | 2);
+          this.m_sba[2] = (sbyte)(this.m_sba[2] | 2);
           break;
         case 4:
           this.m_iIdx = a;
           this.m_oTraveler = Traveler.obj[a];
           this.m_bTravelerCmd = 1;
-          this.m_bCursorR = (byte)0;
+          this.m_bCursorR = 0;
           this.putTravelerPrm();
-          this.m_sba[2] = (sbyte)((int)this.m_sba[2] | 2);
+          this.m_sba[2] = (sbyte)(this.m_sba[2] | 2);
           break;
         case 5:
           this.m_iIdx = a;
           this.m_oTraveler = Traveler.obj[a];
           this.m_bCarCmd = 1;
-          this.m_bCursorR = (byte)0;
+          this.m_bCursorR = 0;
           this.putCarPrm();
-          this.m_sba[2] = (sbyte)((int)this.m_sba[2] | 2);
+          this.m_sba[2] = (sbyte)(this.m_sba[2] | 2);
           break;
       }
     }
@@ -275,8 +275,8 @@
       TUWnd2._wm_size(this.Frame.getHeight(), this.Frame.getWidth(), this.getFontSize());
       TUWnd2._wm_size_main(this.m_iWndDiaM, this.m_fontM.getHeight());
       TUWnd2._wm_size_main(this.m_iWndDiaTime, this.m_fontM.getHeight());
-      TUWnd2.setTextFont(this.m_iWndDiaM, (int)this.m_fontM.getHeight());
-      TUWnd2.setTextFont(this.m_iWndDiaTime, (int)this.m_fontM.getHeight());
+      TUWnd2.setTextFont(this.m_iWndDiaM, this.m_fontM.getHeight());
+      TUWnd2.setTextFont(this.m_iWndDiaTime, this.m_fontM.getHeight());
       // The train list is rebuilt only while it is shown.
       if (this.m_bTrain == 0)
         return;
@@ -305,13 +305,13 @@
       TUWnd2.endCmd(this.m_iWndTitleHajime);
       this.setMeshSize(100);
       this.setMapSize(256, 256);
-      this.m_bLoad = (byte)0;
-      this.m_bRepaint = (byte)1;
+      this.m_bLoad = 0;
+      this.m_bRepaint = 1;
     }
 
     public void createChoiceWnd(int y, int x)
     {
-      this.m_iaChoiceWnd = (int[])null;
+      this.m_iaChoiceWnd = null;
       // Only one choice window exists; the previous one is erased first.
       if (this.m_iWndChoice != 0)
         TUWnd2.erase(this.m_iWndChoice);
@@ -327,7 +327,7 @@
     {
       // When m_sba[2] is positive the backlog is cleared both before and after stepping, so none
       // of it survives.
-      if ((int)this.m_sba[2] > 0)
+      if (this.m_sba[2] > 0)
         this.m_iNextCount = 0;
       if (iMS < 40)
         return;
@@ -340,12 +340,12 @@
         iNF = 26;
         this.m_iNextCount = 0;
       }
-      int num = this.pow_2((int)this.m_sba[3] - 1);
-      if (this.m_bPaint == (byte)0)
+      int num = this.pow_2(this.m_sba[3] - 1);
+      if (this.m_bPaint == 0)
         this.m_iNextCount -= this.nextFrame(iNF * num, 0) / num;
       else
-        this.m_bWaitNF = (byte)1;
-      if ((int)this.m_sba[2] <= 0)
+        this.m_bWaitNF = 1;
+      if (this.m_sba[2] <= 0)
         return;
       this.m_iNextCount = 0;
     }
@@ -360,8 +360,8 @@
     public unsafe uint m_GetFileSize(sbyte* fn)
     {
       // GENERIC_READ, OPEN_EXISTING and FILE_ATTRIBUTE_NORMAL, with no sharing.
-      void* file = Module1.CreateFileA(fn, uint.MaxValue << 31, 0U, (SECURITY_ATTRIBUTES*)null, 3U, 128U, (void*)null);
-      uint fileSize = Module1.GetFileSize(file, (uint*)null);
+      void* file = Module1.CreateFileA(fn, 0x80000000, 0U, null, 3U, 128U, null);
+      uint fileSize = Module1.GetFileSize(file, null);
       Module1.CloseHandle(file);
       return fileSize;
     }
@@ -386,10 +386,10 @@
     public unsafe int[] CSVtoArray(sbyte* s)
     {
       // An empty string gives null. "1,2,3" gives {1,2,3}, and a trailing comma adds no entry.
-      if (*s == (sbyte)0)
-        return (int[])null;
+      if (*s == 0)
+        return null;
       int[] newArray = new int[0];
-      while (*s != (sbyte)0)
+      while (*s != 0)
       {
         newArray = TUJLib.agg(newArray, Module1.atoi(s));
         sbyte* sbytePtr = Module1.strchr(s, 44);
