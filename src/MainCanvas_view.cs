@@ -88,24 +88,24 @@
 
     public int[] getAllRail_FR()
     {
-      int[] railStartEnd1 = Rail.getAll_StartEnd(this.m_iFY, this.m_iFX);
-      int[] railStartEnd2 = Rail.getAll_StartEnd(this.m_sdwa[13], this.m_sdwa[14]);
-      int[] destinationArray = new int[0];
+      int[] fromRails = Rail.getAll_StartEnd(this.m_iFY, this.m_iFX);
+      int[] toRails = Rail.getAll_StartEnd(this.m_sdwa[13], this.m_sdwa[14]);
+      int[] rails = new int[0];
       // Returns rails found at both points. An empty array is returned, not null, when the second
       // lookup is null.
-      if (railStartEnd2 != null)
+      if (toRails != null)
       {
-        for (int sourceIndex = 0; sourceIndex < railStartEnd1.Length; ++sourceIndex)
+        for (int i = 0; i < fromRails.Length; ++i)
         {
-          int num = railStartEnd1[sourceIndex];
-          for (int index = 0; index < railStartEnd2.Length; ++index)
+          int rail = fromRails[i];
+          for (int j = 0; j < toRails.Length; ++j)
           {
-            if (num == railStartEnd2[index])
-              destinationArray = TUJLib.agg(destinationArray, num);
+            if (rail == toRails[j])
+              rails = TUJLib.agg(rails, rail);
           }
         }
       }
-      return destinationArray;
+      return rails;
     }
 
     public int[] getRailListM(int y, int x, byte be)
@@ -116,27 +116,27 @@
       int length = 0;
       if (all != null)
         length = all.Length;
-      int[] destinationArray = new int[0];
-      for (int sourceIndex = 0; sourceIndex < length; ++sourceIndex)
+      int[] list = new int[0];
+      for (int i = 0; i < length; ++i)
       {
-        destinationArray = TUJLib.agg(destinationArray, all[sourceIndex]);
-        destinationArray = TUJLib.arrayadd(destinationArray, Rail.getCrossM(all[sourceIndex], y, x));
+        list = TUJLib.agg(list, all[i]);
+        list = TUJLib.arrayadd(list, Rail.getCrossM(all[i], y, x));
       }
-      return destinationArray;
+      return list;
     }
 
     public int[] getRailListM(byte be) => this.getRailListM(this.m_swa[4], this.m_swa[5], be);
 
     public int[] getRailListM(byte be, byte re)
     {
-      int[] array;
+      int[] result;
       if (re == 0)
       {
-        array = this.getRailListM(be);
+        result = this.getRailListM(be);
       }
       else
       {
-        int[] newArray = null;
+        int[] list = null;
         int y = this.m_iFY;
         // Visits every cell from (m_iFY, m_iFX) to (m_swa[4], m_swa[5]), both corners included,
         // and ends only when each coordinate reaches its target exactly.
@@ -145,7 +145,7 @@
           int x = this.m_iFX;
           while (true)
           {
-            newArray = TUJLib.arrayadd(newArray, this.getRailListM(y, x, be));
+            list = TUJLib.arrayadd(list, this.getRailListM(y, x, be));
             if (x == this.m_swa[5])
               break;
             x += this.getSign(this.m_swa[5] - this.m_iFX);
@@ -154,9 +154,9 @@
             break;
           y += this.getSign(this.m_swa[4] - this.m_iFY);
         }
-        array = TUJLib.eraseRepeatN(newArray, 5);
+        result = TUJLib.eraseRepeatN(list, 5);
       }
-      return array;
+      return result;
     }
 
     public int[] getRailListR(int fy, int fx, int ty, int tx, byte be) => this.getRailListR_main(Rail.getAllR(fy, fx, ty, tx, be));
@@ -173,34 +173,34 @@
     /// </summary>
     public int[] getRailListR_main(int[] ra)
     {
-      int[] array;
+      int[] result;
       if (ra == null)
       {
-        array = null;
+        result = null;
       }
       else
       {
-        int[] destinationArray = new int[0];
-        for (int index = 0; index < ra.Length; ++index)
+        int[] list = new int[0];
+        for (int i = 0; i < ra.Length; ++i)
         {
-          destinationArray = TUJLib.agg(destinationArray, ra[index]);
-          destinationArray = TUJLib.agg(destinationArray, Rail.m_iFY[ra[index]]);
-          destinationArray = TUJLib.agg(destinationArray, Rail.m_iFX[ra[index]]);
-          destinationArray = TUJLib.agg(destinationArray, Rail.m_iTY[ra[index]]);
-          destinationArray = TUJLib.agg(destinationArray, Rail.m_iTX[ra[index]]);
+          list = TUJLib.agg(list, ra[i]);
+          list = TUJLib.agg(list, Rail.m_iFY[ra[i]]);
+          list = TUJLib.agg(list, Rail.m_iFX[ra[i]]);
+          list = TUJLib.agg(list, Rail.m_iTY[ra[i]]);
+          list = TUJLib.agg(list, Rail.m_iTX[ra[i]]);
         }
-        array = destinationArray;
+        result = list;
       }
-      return array;
+      return result;
     }
 
     public void setArrowPoint()
     {
-      int[] numArray = Rail.searchRailEnd(Bunki.m_z[this.m_iIdx], this.m_sdwa[13], this.m_sdwa[14]);
+      int[] rails = Rail.searchRailEnd(Bunki.m_z[this.m_iIdx], this.m_sdwa[13], this.m_sdwa[14]);
       // Uses end 1 if it connects, otherwise end 2, otherwise end 0; the low bit of the window
       // position picks the direction.
-      int index = Rail.getConnect(numArray[1], 1) >= 0 ? 1 : (Rail.getConnect(numArray[2], 1) >= 0 ? 2 : 0);
-      int vector = Rail.getConnect(numArray[index], TUWnd2.m_ia2Pos[this.m_iWndBunkiDia] & 1);
+      int n = Rail.getConnect(rails[1], 1) >= 0 ? 1 : (Rail.getConnect(rails[2], 1) >= 0 ? 2 : 0);
+      int vector = Rail.getConnect(rails[n], TUWnd2.m_ia2Pos[this.m_iWndBunkiDia] & 1);
       this.m_iArrowY = Rail.getVectorY(vector);
       this.m_iArrowX = Rail.getVectorX(vector);
       this.m_iArrowR = -1;
@@ -340,9 +340,9 @@
         iNF = 26;
         this.m_iNextCount = 0;
       }
-      int num = this.pow_2(this.m_sba[3] - 1);
+      int scale = this.pow_2(this.m_sba[3] - 1);
       if (this.m_bPaint == 0)
-        this.m_iNextCount -= this.nextFrame(iNF * num, 0) / num;
+        this.m_iNextCount -= this.nextFrame(iNF * scale, 0) / scale;
       else
         this.m_bWaitNF = 1;
       if (this.m_sba[2] <= 0)
@@ -388,17 +388,17 @@
       // An empty string gives null. "1,2,3" gives {1,2,3}, and a trailing comma adds no entry.
       if (*s == 0)
         return null;
-      int[] newArray = new int[0];
+      int[] values = new int[0];
       while (*s != 0)
       {
-        newArray = TUJLib.agg(newArray, Module1.atoi(s));
-        sbyte* sbytePtr = Module1.strchr(s, 44);
-        if (sbytePtr != null)
-          s = sbytePtr + 1;
+        values = TUJLib.agg(values, Module1.atoi(s));
+        sbyte* comma = Module1.strchr(s, 44);
+        if (comma != null)
+          s = comma + 1;
         else
           break;
       }
-      return newArray;
+      return values;
     }
 
     public unsafe int createModelPlugin(
