@@ -136,7 +136,7 @@ partial class MainCanvas : Canvas {
 		if (b == 0) {
 			return 0 ; // null
 		}
-		int l, k, i, h;
+		int l, k, i;
 		l = m_iBlockSize ;
 		m_swa [2] += (short) a ;
 		// Zoom is kept at 3 or more, and capped at 116 only when m_sba[5] > 1.
@@ -156,9 +156,9 @@ partial class MainCanvas : Canvas {
 		i = this.getSXfromRX (m_sdwa [14]) ;
 		// Block size is b*8/zoom/10, but never below c; for example, b = 800 and zoom 10 give 64.
 		if (b * 8 / m_swa [2] / 10 > c) {
-			m_iBlockSize = h = b * 8 / m_swa [2] / 10 ;
+			m_iBlockSize = b * 8 / m_swa [2] / 10 ;
 		} else {
-			m_iBlockSize = h = c ;
+			m_iBlockSize = c ;
 		}
 		// Moves the view centre by however far the cursor's screen point shifted, converted back
 		// to real units, so zooming pivots on the cursor.
@@ -304,15 +304,13 @@ public byte renewDestination_main () {
 			px = cx + b [a] / Map.m_bms ;
 			py = cy + b [a] % Map.m_bms ;
 			if (Map.isHouse (px, py) != 0) {
-				return (int)(Building.searchIndex (px, py)) ;
+				return Building.searchIndex (px, py) ;
 			}
 		}
 		return -1 ; // null
 	}
     public int rndHouse () {
-		int i ;
-		i = Building.nextHouse () ;
-		return (int)(i) ;
+		return Building.nextHouse () ;
 	}
     public int rndOffice (int bi) {
 		int a ;
@@ -328,15 +326,13 @@ public byte renewDestination_main () {
 			px = cx + b [a] / Map.m_bms ;
 			py = cy + b [a] % Map.m_bms ;
 			if (Map.isOffice (px, py) != 0) {
-				return (int)(Building.searchIndex (px, py)) ;
+				return Building.searchIndex (px, py) ;
 			}
 		}
 		return -1 ; // null
 	}
     public int rndOffice () {
-		int i ;
-		i = Building.nextOffice () ;
-		return (int)(i) ;
+		return Building.nextOffice () ;
 	}
     /// <summary>
     /// Types 25 to 36 are houses and 37 to 48 offices, the same ranges used by getConstructionCost
@@ -515,11 +511,11 @@ public void putCursorR (Graphics g) {
 			g.drawRect (sx - 4, sy - 4, 9, 9) ;
 		}
 		if (m_iFT == 0 || m_iFT == 1 || m_iFT == 2) {
-			this.extendRail (0,(int) m_iFT) ;
+			this.extendRail (0, m_iFT) ;
 			this.setWndCost (m_sqwCost) ;
 		}
 		if (m_iFT == 50 || m_iFT == 60) {
-			this.putRail (m_iFZ,(int) m_iFY,(int) m_iFX,(int) m_sdwa [12],(int) m_sdwa [13],(int) m_sdwa [14],0xff,m_iFZ > 0 || m_sdwa [12] > 0 ? (byte)1 : (byte)0) ;
+			this.putRail (m_iFZ, m_iFY, m_iFX, m_sdwa [12], m_sdwa [13], m_sdwa [14],0xff,m_iFZ > 0 || m_sdwa [12] > 0 ? (byte)1 : (byte)0) ;
 		}
 		if (m_iFT == 100) {
 			this.selectRegion (m_iFY, m_iFX, m_swa [4], m_swa [5], -1) ;
@@ -803,10 +799,10 @@ public void drawMesh (Graphics g, int y, int x, int s, int c) {
 					case 6:
 						n = this.getMapIdx (e, f) ;
 						if (n != -1 && FoBuild.isValid (n) != 0) {
-							if (FoBuild.m_typ [(int)(n)] == 0) {
+							if (FoBuild.m_typ [n] == 0) {
 								a = 0xaacccc ;
 							} else {
-								m = (int)(Form.m_st [(int)(FoBuild.m_fo [(int)(n)])]) ;
+								m = Form.m_st [FoBuild.m_fo [n]] ;
 								s = Station.m_PDH [m] < Station.m_PDO [m] ? Station.m_PDH [m] :Station.m_PDO [m] ;
 								if (s >= 0) {
 									a = 0xcccccc ;
@@ -863,8 +859,8 @@ public void drawMesh (Graphics g, int y, int x, int s, int c) {
 			if (Rail.isValid (bn) == 0) {
 				continue ;
 			}
-			if (m_sba [12] != 0 && Heisoku.m_ti [(int)(Rail.m_iHS [bn])] >= 0) {
-				b = Train.m_Clr [(int)(Heisoku.m_ti [(int)(Rail.m_iHS [bn])])] ;
+			if (m_sba [12] != 0 && Heisoku.m_ti [Rail.m_iHS [bn]] >= 0) {
+				b = Train.m_Clr [Heisoku.m_ti [Rail.m_iHS [bn]]] ;
 			} else if (m_sba [14] != 0) {
 				b = this.getRailColor (bn) ;
 			} else if (Rail.isElevated (bn) != 0) {
