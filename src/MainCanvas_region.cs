@@ -136,8 +136,8 @@ partial class MainCanvas : Canvas {
 		if (b == 0) {
 			return 0 ; // null
 		}
-		int l, k, i;
-		l = m_iBlockSize ;
+		int oldSize, sy, sx;
+		oldSize = m_iBlockSize ;
 		m_swa [2] += (short) a ;
 		// Zoom is kept at 3 or more, and capped at 116 only when m_sba[5] > 1.
 		if (m_swa [2] <= 3) {
@@ -152,8 +152,8 @@ partial class MainCanvas : Canvas {
 		} else {
 			c = b / m_swa [0] ;
 		}
-		k = this.getSYfromRY (m_sdwa [13]) ;
-		i = this.getSXfromRX (m_sdwa [14]) ;
+		sy = this.getSYfromRY (m_sdwa [13]) ;
+		sx = this.getSXfromRX (m_sdwa [14]) ;
 		// Block size is b*8/zoom/10, but never below c; for example, b = 800 and zoom 10 give 64.
 		if (b * 8 / m_swa [2] / 10 > c) {
 			m_iBlockSize = b * 8 / m_swa [2] / 10 ;
@@ -162,8 +162,8 @@ partial class MainCanvas : Canvas {
 		}
 		// Moves the view centre by however far the cursor's screen point shifted, converted back
 		// to real units, so zooming pivots on the cursor.
-		m_sdwa [15] = m_sdwa [15] + (this.getSYfromRY (m_sdwa [13]) - k) * m_swa [6] / m_iBlockSize ;
-		m_sdwa [16] = m_sdwa [16] + (this.getSXfromRX (m_sdwa [14]) - i) * m_swa [6] / m_iBlockSize ;
+		m_sdwa [15] = m_sdwa [15] + (this.getSYfromRY (m_sdwa [13]) - sy) * m_swa [6] / m_iBlockSize ;
+		m_sdwa [16] = m_sdwa [16] + (this.getSXfromRX (m_sdwa [14]) - sx) * m_swa [6] / m_iBlockSize ;
 		// Keeps a ×1000 copy; setPutArea reads it back divided by 1000 when m_sba[5] >= 2.
 		m_la [15] = m_sdwa [15] * 1000 ; m_la [16] = m_sdwa [16] * 1000 ;
 		if (a > 0) {
@@ -172,7 +172,7 @@ partial class MainCanvas : Canvas {
 		
 		// Reports a change only if the block size changed, a zoom-in hit the floor c, or the zoom
 		// is pinned at 116 in modes above 1.
-		if (l == m_iBlockSize && (m_iBlockSize != c || a <= 0) && (m_swa [2] != 116 || m_sba [5] <= 1)) {
+		if (oldSize == m_iBlockSize && (m_iBlockSize != c || a <= 0) && (m_swa [2] != 116 || m_sba [5] <= 1)) {
 			return 0 ; // null
 		}
 		return 1 ; // true
@@ -290,21 +290,21 @@ public byte renewDestination_main () {
 	}
     public int rndHouse (int bi) {
 		int a ;
-		int [] b = null;
+		int [] order = null;
 		int bs;
-		int cx, cy;
+		int my0, mx0;
 		bs = Map.m_bms ;
 		// Visits the block's cells in the random order from RND_getAry and returns the first house
 		// found, or -1 if none.
-		b = Sub.RND_getAry (bs * bs) ;
-		cx = bi / Sub.m_iBX * Map.m_bms ;
-		cy = bi % Sub.m_iBX * Map.m_bms ;
+		order = Sub.RND_getAry (bs * bs) ;
+		my0 = bi / Sub.m_iBX * Map.m_bms ;
+		mx0 = bi % Sub.m_iBX * Map.m_bms ;
 		for (a = 0 ; a < Map.m_bms * Map.m_bms ; a++) {
-			int px, py;
-			px = cx + b [a] / Map.m_bms ;
-			py = cy + b [a] % Map.m_bms ;
-			if (Map.isHouse (px, py) != 0) {
-				return Building.searchIndex (px, py) ;
+			int my, mx;
+			my = my0 + order [a] / Map.m_bms ;
+			mx = mx0 + order [a] % Map.m_bms ;
+			if (Map.isHouse (my, mx) != 0) {
+				return Building.searchIndex (my, mx) ;
 			}
 		}
 		return -1 ; // null
@@ -314,19 +314,19 @@ public byte renewDestination_main () {
 	}
     public int rndOffice (int bi) {
 		int a ;
-		int [] b = null;
+		int [] order = null;
 		int bs;
-		int cx, cy;
+		int my0, mx0;
 		bs = Map.m_bms ;
-		b = Sub.RND_getAry (bs * bs) ;
-		cx = bi / Sub.m_iBX * Map.m_bms ;
-		cy = bi % Sub.m_iBX * Map.m_bms ;
+		order = Sub.RND_getAry (bs * bs) ;
+		my0 = bi / Sub.m_iBX * Map.m_bms ;
+		mx0 = bi % Sub.m_iBX * Map.m_bms ;
 		for (a = 0 ; a < Map.m_bms * Map.m_bms ; a++) {
-			int px, py;
-			px = cx + b [a] / Map.m_bms ;
-			py = cy + b [a] % Map.m_bms ;
-			if (Map.isOffice (px, py) != 0) {
-				return Building.searchIndex (px, py) ;
+			int my, mx;
+			my = my0 + order [a] / Map.m_bms ;
+			mx = mx0 + order [a] % Map.m_bms ;
+			if (Map.isOffice (my, mx) != 0) {
+				return Building.searchIndex (my, mx) ;
 			}
 		}
 		return -1 ; // null
@@ -345,10 +345,10 @@ public byte renewDestination_main () {
 		return (byte)((t >= 37 && t <= 48) ? 1 : 0) ;
 	}
     public void getTimeString (ref J_String a, long t) {
-		Calendar b;
-		b = Calendar.getInstance () ;
-		b.setTimeInMillis (t) ;
-		this.getTimeString_main (ref a, b) ;
+		Calendar c;
+		c = Calendar.getInstance () ;
+		c.setTimeInMillis (t) ;
+		this.getTimeString_main (ref a, c) ;
 	}
 public void getTimeString_main (ref J_String a, Calendar c) {
 		int w;
@@ -402,59 +402,59 @@ public void prePaint () {
 		this.callPaint () ;
 	}
     public byte setPutArea () {
-		int a, b, c, d, f;
-		int h, i, k, l;
+		int half, cx, cy, spanX, spanY;
+		int tx, ty, fx, fy;
 		
 		if (Frame.getWidth () == 0 || Frame.getHeight () == 0) {
 			return 0 ; // null
 		}
 		// Half-size of the view in cells: zoom*100 stretched along the longer screen side, then
 		// divided by m_swa[6], adjusted by mode and clamped to 8 to 190.
-		d = f = m_swa [2] * 100 ;
+		spanX = spanY = m_swa [2] * 100 ;
 		if (Frame.getWidth () < Frame.getHeight ()) {
-			f = f * Frame.getHeight () / Frame.getWidth () ;
+			spanY = spanY * Frame.getHeight () / Frame.getWidth () ;
 		} else {
-			d = d * Frame.getWidth () / Frame.getHeight () ;
+			spanX = spanX * Frame.getWidth () / Frame.getHeight () ;
 		}
-		a = (f > d ? f : d) / m_swa [6] + 1 ;
+		half = (spanY > spanX ? spanY : spanX) / m_swa [6] + 1 ;
 		if (m_sba [5] == 4) {
-			a = a * 3 / 2 ;
+			half = half * 3 / 2 ;
 		} else if (m_sba [5] < 2) {
-			a = a * 3 / 4 ;
+			half = half * 3 / 4 ;
 		}
-		a = a > 8 ? a : 8 ;
-		a = a < 190 ? a : 190 ;
+		half = half > 8 ? half : 8 ;
+		half = half < 190 ? half : 190 ;
 		if (m_sba [5] < 2) {
-			c = m_sdwa [15] ;
-			b = m_sdwa [16] ;
+			cy = m_sdwa [15] ;
+			cx = m_sdwa [16] ;
 		} else {
-			c = (int)(m_la [15] / 1000) ;
-			b = (int)(m_la [16] / 1000) ;
+			cy = (int)(m_la [15] / 1000) ;
+			cx = (int)(m_la [16] / 1000) ;
 		}
-		Put3D.setCYX (c, b) ;
+		Put3D.setCYX (cy, cx) ;
 		// Bounds are kept in 8-cell chunks; the method returns 1 only when the chunk range moved.
-		l = (c / m_swa [6] - a) / 8 ;
-		k = (b / m_swa [6] - a) / 8 ;
-		i = (c / m_swa [6] + a) / 8 ;
-		h = (b / m_swa [6] + a) / 8 ;
-		byte fFlg;
-		if (m_iPFY != l || m_iPFX != k || m_iPTY != i || m_iPTX != h) {
-			fFlg = 1 ; // true
+		fy = (cy / m_swa [6] - half) / 8 ;
+		fx = (cx / m_swa [6] - half) / 8 ;
+		ty = (cy / m_swa [6] + half) / 8 ;
+		tx = (cx / m_swa [6] + half) / 8 ;
+		byte moved;
+		if (m_iPFY != fy || m_iPFX != fx || m_iPTY != ty || m_iPTX != tx) {
+			moved = 1 ; // true
 		} else {
-			fFlg = 0 ; // null
+			moved = 0 ; // null
 		}
-		m_iPFY = l ;
-		m_iPFX = k ;
-		m_iPTY = i ;
-		m_iPTX = h ;
+		m_iPFY = fy ;
+		m_iPFX = fx ;
+		m_iPTY = ty ;
+		m_iPTX = tx ;
 		Map.m_rfy = this.getRYfromMY (m_iPFY * 8) ;
 		Map.m_rfx = this.getRXfromMX (m_iPFX * 8) ;
 		// -1 makes the far edge inclusive.
 		Map.m_rty = this.getRYfromMY (m_iPTY * 8 + 8) - 1 ;
 		Map.m_rtx = this.getRXfromMX (m_iPTX * 8 + 8) - 1 ;
-		Put3D.setScope (a / 8) ;
+		Put3D.setScope (half / 8) ;
 
-		return fFlg ;
+		return moved ;
 	}
     public byte renewPutArea () {
 		if (m_bPaint != 0 || m_bWaitingPaint != 0) {
@@ -576,23 +576,23 @@ public void putCursorR (Graphics g) {
 		}
 		return a ;
 	}
-    public long selectRegion (int y, int x, int w, int v, int s) {
+    public long selectRegion (int y, int x, int ty, int tx, int s) {
 		int i, j;
-		long m = 0;
+		long landValue = 0;
 		m_iaMeshList = null ;
 		// In modes above 1, selections are marked in m_sbaSelectRegion instead of drawn, so the
 		// marks are cleared first.
 		if (m_sba [5] > 1) {
-			for (int bg = 0 ; bg < m_swa [0]*m_swa [1] ; bg++) {
-				m_sbaSelectRegion [bg] = 0 ;
+			for (int n = 0 ; n < m_swa [0]*m_swa [1] ; n++) {
+				m_sbaSelectRegion [n] = 0 ;
 			}
 		}
 		m_sqwCost = 0 ;
 		m_tug.setColor (0x666666) ;
 		// Both ends are inclusive and either direction works. The step sign comes from the fixed
-		// start, and the loop breaks on reaching w or v.
-		for (i = y ; ; i += this.getSign (w - y)) {
-			for (j = x ; ; j += this.getSign (v - x)) {
+		// start, and the loop breaks on reaching ty or tx.
+		for (i = y ; ; i += this.getSign (ty - y)) {
+			for (j = x ; ; j += this.getSign (tx - x)) {
 				// s >= -1 means buyable land, and s >= 0 also retypes it. s from -9 to -2 means
 				// type 2 cells, and -3 turns them into 3. s = -10 means type 6 cells at 20 each.
 				// Lower values only collect types 1, 3, 4 and 5 into m_iaMeshList.
@@ -604,7 +604,7 @@ public void putCursorR (Graphics g) {
 							m_tug.m_g.drawRect (this.getSXfromMX (j), this.getPYfromMY (i) - m_iBlockSize, m_iBlockSize, m_iBlockSize) ;
 						}
 						m_sqwCost += this.getPrice (i, j) ;
-						m += this.getLandValue_myx (i, j) ;
+						landValue += this.getLandValue_myx (i, j) ;
 						if (s >= 0) {
 							this.setMapTyp (i, j, s) ;
 						}
@@ -645,16 +645,16 @@ public void putCursorR (Graphics g) {
 							break ;
 						}
 				}
-				if (j == v) {
+				if (j == tx) {
 					break ;
 				}
 			}
-			if (i == w) {
+			if (i == ty) {
 				break ;
 			}
 		}
 		// Returns only the land value; m_sqwCost also holds building costs.
-		return m ;
+		return landValue ;
 	}
     public void selectRegionR (int fy, int fx, int ty, int tx) {
 		if (m_sba [5] >= 2) {
@@ -753,69 +753,69 @@ public void putCursorR (Graphics g) {
 		this.LongToFundString (ref sp, (long) Train.getPrice (id) * (long)(m_iBuyTrainCom + 1), 13) ;
 		TUWnd.setString (m_iWndBuyTrainPrm, 11, sp) ;
 	}
-public void drawMesh (Graphics g, int y, int x, int s, int c) {
+public void drawMesh (Graphics g, int x, int y, int s, int c) {
 		m_tug.setColor (c) ;
 		if (m_bPutSketch == 0) {
-			g.fillRect (y, x, s, s) ;
+			g.fillRect (x, y, s, s) ;
 		} else if (m_sba [11] != 0) {
 			if (m_iBlockSize > 14) {
-				y++ ;
 				x++ ;
+				y++ ;
 				s -= 2 ;
 			}
-			g.drawRect (y, x, s, s) ;
+			g.drawRect (x, y, s, s) ;
 			if (m_iBlockSize > 10) {
-				g.drawRect (y + 1, x + 1, s - 2, s - 2) ;
+				g.drawRect (x + 1, y + 1, s - 2, s - 2) ;
 			}
 		}
 	}
     public void putMapS (Graphics g) {
 		m_tug.setColor (0x66) ;
 		g.fillRect (0, 0, Frame.getWidth (), Frame.getHeight ()) ;
-		int b, a;
-		int h, i, k, m, n, p, r, s;
-		// Minimap is centred with one pixel per cell. k is the bottom row, so map row 0 is drawn
-		// at the bottom.
-		i = Frame.getHeight () / 2 - Map.m_my / 2 ;
-		h = Frame.getWidth () / 2 - Map.m_mx / 2 ;
+		int railClr, clr;
+		int left, top, bottom, st, fb, sizeX, sizeY, s;
+		// Minimap is centred with one pixel per cell. bottom is the bottom row, so map row 0 is
+		// drawn at the bottom.
+		top = Frame.getHeight () / 2 - Map.m_my / 2 ;
+		left = Frame.getWidth () / 2 - Map.m_mx / 2 ;
 		m_tug.setColor (0x225511) ;
-		g.fillRect (h, i, Map.m_mx, Map.m_my) ;
-		k = i + Map.m_my - 1 ;
-		for (int e = 0 ; e < Map.m_my ; e++) {
-			for (int f = 0 ; f < Map.m_mx ; f++) {
-				switch (this.getMapTyp (e, f)) {
+		g.fillRect (left, top, Map.m_mx, Map.m_my) ;
+		bottom = top + Map.m_my - 1 ;
+		for (int my = 0 ; my < Map.m_my ; my++) {
+			for (int mx = 0 ; mx < Map.m_mx ; mx++) {
+				switch (this.getMapTyp (my, mx)) {
 					case 1:
-						a = 0x99ffff ;
+						clr = 0x99ffff ;
 						break ;
 					case 2:
-						a = 0xddcc66 ;
+						clr = 0xddcc66 ;
 						break ;
 					case 3:
-						a = 0xaa9933 ;
+						clr = 0xaa9933 ;
 						break ;
 					case 5:
-						a = 0x114422 ;
+						clr = 0x114422 ;
 						break ;
 					case 6:
-						n = this.getMapIdx (e, f) ;
-						if (n != -1 && FoBuild.isValid (n) != 0) {
-							if (FoBuild.m_typ [n] == 0) {
-								a = 0xaacccc ;
+						fb = this.getMapIdx (my, mx) ;
+						if (fb != -1 && FoBuild.isValid (fb) != 0) {
+							if (FoBuild.m_typ [fb] == 0) {
+								clr = 0xaacccc ;
 							} else {
-								m = Form.m_st [FoBuild.m_fo [n]] ;
-								s = Station.m_PDH [m] < Station.m_PDO [m] ? Station.m_PDH [m] :Station.m_PDO [m] ;
+								st = Form.m_st [FoBuild.m_fo [fb]] ;
+								s = Station.m_PDH [st] < Station.m_PDO [st] ? Station.m_PDH [st] :Station.m_PDO [st] ;
 								if (s >= 0) {
-									a = 0xcccccc ;
+									clr = 0xcccccc ;
 								} else {
-									a = s * 0x201 + 0xffff80 ;
+									clr = s * 0x201 + 0xffff80 ;
 								}
 							}
 						} else {
-							a = 0xc0b890 ;
+							clr = 0xc0b890 ;
 						}
 						break ;
 					case 24:
-						a = 0xffffff ;
+						clr = 0xffffff ;
 						break ;
 					case 25:
 					case 26:
@@ -829,7 +829,7 @@ public void drawMesh (Graphics g, int y, int x, int s, int c) {
 					case 34:
 					case 35:
 					case 36:
-						a = 0xbbbbff ;
+						clr = 0xbbbbff ;
 						break ;
 					case 37:
 					case 38:
@@ -843,50 +843,50 @@ public void drawMesh (Graphics g, int y, int x, int s, int c) {
 					case 46:
 					case 47:
 					case 48:
-						a = 0xffbbbb ;
+						clr = 0xffbbbb ;
 						break ;
 					default:
-						a = -1 ;
+						clr = -1 ;
 						break ;
 				}
 				// Types with no colour leave the background showing.
-				if (a >= 0) {
-					m_tug.setPixel (h + f, k - e, a) ;
+				if (clr >= 0) {
+					m_tug.setPixel (left + mx, bottom - my, clr) ;
 				}
 			}
 		}
-		for (int bn = 0 ; bn < Rail.size () ; bn++) {
-			if (Rail.isValid (bn) == 0) {
+		for (int rn = 0 ; rn < Rail.size () ; rn++) {
+			if (Rail.isValid (rn) == 0) {
 				continue ;
 			}
-			if (m_sba [12] != 0 && Heisoku.m_ti [Rail.m_iHS [bn]] >= 0) {
-				b = Train.m_Clr [Heisoku.m_ti [Rail.m_iHS [bn]]] ;
+			if (m_sba [12] != 0 && Heisoku.m_ti [Rail.m_iHS [rn]] >= 0) {
+				railClr = Train.m_Clr [Heisoku.m_ti [Rail.m_iHS [rn]]] ;
 			} else if (m_sba [14] != 0) {
-				b = this.getRailColor (bn) ;
-			} else if (Rail.isElevated (bn) != 0) {
-				b = 0xffeeee ;
+				railClr = this.getRailColor (rn) ;
+			} else if (Rail.isElevated (rn) != 0) {
+				railClr = 0xffeeee ;
 			} else {
-				b = 0xffffff ;
+				railClr = 0xffffff ;
 			}
-			m_tug.setColor (b) ;
+			m_tug.setColor (railClr) ;
 			// Rail ends are divided by m_swa[6] to get minimap pixels.
-			g.drawLine (h + Rail.m_iFX [bn] / m_swa [6], k - Rail.m_iFY [bn] / m_swa [6], h + Rail.m_iTX [bn] / m_swa [6], k - Rail.m_iTY [bn] / m_swa [6]) ;
+			g.drawLine (left + Rail.m_iFX [rn] / m_swa [6], bottom - Rail.m_iFY [rn] / m_swa [6], left + Rail.m_iTX [rn] / m_swa [6], bottom - Rail.m_iTY [rn] / m_swa [6]) ;
 		}
 		if (m_sba [12] != 0) {
-			for (int t = 0 ; t < Train.size () ; t++) {
-				if (Train.isArrange (t) == 0) {
+			for (int ti = 0 ; ti < Train.size () ; ti++) {
+				if (Train.isArrange (ti) == 0) {
 					continue ;
 				}
-				m_tug.setColor (Train.m_Clr [t]) ;
-				for (int tb = 0 ; Train.getRSIndex (t, tb) >= 0 ; tb++) {
-					m_tug.setPixel (h + Train.getRCX (t, tb) / m_swa [6], k - Train.getRCY (t, tb) / m_swa [6]) ;
+				m_tug.setColor (Train.m_Clr [ti]) ;
+				for (int tb = 0 ; Train.getRSIndex (ti, tb) >= 0 ; tb++) {
+					m_tug.setPixel (left + Train.getRCX (ti, tb) / m_swa [6], bottom - Train.getRCY (ti, tb) / m_swa [6]) ;
 				}
 			}
 		}
-		r = this.getPutSizeY () ;
-		p = this.getPutSizeX () ;
+		sizeY = this.getPutSizeY () ;
+		sizeX = this.getPutSizeX () ;
 		m_tug.setColor ( 0xffffff) ;
 		// Outlines the current view around m_swa[4] and m_swa[5].
-		g.drawRect (h + m_swa [5] - p / 2, k - m_swa [4] - r / 2, p, r) ;
+		g.drawRect (left + m_swa [5] - sizeX / 2, bottom - m_swa [4] - sizeY / 2, sizeX, sizeY) ;
 	}
 }
