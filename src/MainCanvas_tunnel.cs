@@ -137,14 +137,10 @@ partial class MainCanvas:Canvas{
     return retu;
   }
   public int constructStation(byte yard,int my , int mx){
-    int retu;
-    retu = constructStation(yard,my,mx,searchStIndexNeighbor(my , mx));
-    return retu;
+    return constructStation(yard,my,mx,searchStIndexNeighbor(my , mx));
   }
   public int constructStation(){
-    int retu;
-    retu = constructStation((byte)0,m_swa[4],m_swa[5]);
-    return retu;
+    return constructStation(0,m_swa[4],m_swa[5]);
   }
 
   /// <summary>
@@ -153,7 +149,6 @@ partial class MainCanvas:Canvas{
   /// </summary>
   public int searchStIndexNeighbor(int my, int mx){
     int st;
-    int retu;
     st = getStIndex(my , mx);
     if(st >= 0){
     }else{
@@ -191,8 +186,7 @@ partial class MainCanvas:Canvas{
 	}
       }
     }
-    retu = st;
-    return retu;
+    return st;
   }
   
   public int getStIndex(int my, int mx){
@@ -235,15 +229,11 @@ partial class MainCanvas:Canvas{
   }
 
   public int constructFoBuild(byte yard,int fz , int fy , int fx , int tz , int ty , int tx){
-    int retu;
-    retu = constructFoBuild(yard , fz, fy, fx, tz , ty , tx , -1, -1);
-    return retu;
+    return constructFoBuild(yard , fz, fy, fx, tz , ty , tx , -1, -1);
   }
 
   public int constructFoBuild(byte yard){
-    int retu;
-    retu = constructFoBuild(yard,m_iFZ,m_iFY,m_iFX,m_sdwa[12],m_sdwa[13],m_sdwa[14]);
-    return retu;
+    return constructFoBuild(yard,m_iFZ,m_iFY,m_iFX,m_sdwa[12],m_sdwa[13],m_sdwa[14]);
   }
 
   
@@ -504,9 +494,7 @@ partial class MainCanvas:Canvas{
 			      ma[2] = fozen;
 			      ma[3] = w4;
 			      ma[4] = w2;
-			      int totuzen;
-			      totuzen = Destination.add(fmy , fmx , tmy , tmx , ma);
-			      retu = totuzen;
+			      retu = Destination.add(fmy , fmx , tmy , tmx , ma);
 			    }
 			  }
 			}
@@ -721,7 +709,6 @@ partial class MainCanvas:Canvas{
   /// values 7,6,5,5 from the current cell give 2.
   /// </summary>
   public int createRoute_len(int[] ma , int y, int x , int v , int v2){
-    int retu;
     int doi;
     doi = 0;
     while(createRoute_min(ma,y,x,v,v2) != 0){
@@ -729,8 +716,7 @@ partial class MainCanvas:Canvas{
       y += v;
       x += v2;
     }
-    retu = doi;
-    return retu;
+    return doi;
   }
   /// <summary>
   /// Returns 1 only when the neighbour is on the map, has been reached (nonzero), and is smaller
@@ -753,7 +739,7 @@ partial class MainCanvas:Canvas{
       if(X == 0){
 	retu = 0;
       }else {
-	retu = X < ma[y * m_swa[1] + x] ? (byte)1 : (byte)0;
+	retu = X < ma[y * m_swa[1] + x] ? 1 : 0;
       }
     }
     return (byte)retu;
@@ -810,9 +796,9 @@ partial class MainCanvas:Canvas{
 	}
       }
       //スタート地点計算
-      m_swa[4] = (short)(RND_get((int)m_swa[0] / 3) + m_swa[0] / 3);
+      m_swa[4] = (short)(RND_get(m_swa[0] / 3) + m_swa[0] / 3);
       my = m_swa[4];
-      m_swa[5] = (short)(RND_get((int)m_swa[1] / 3) + m_swa[1] / 3);
+      m_swa[5] = (short)(RND_get(m_swa[1] / 3) + m_swa[1] / 3);
       mx = m_swa[5];
       m_sdwa[13] = m_swa[4] * m_swa[6];
       m_sdwa[14] = m_swa[5] * m_swa[6];
@@ -916,7 +902,7 @@ partial class MainCanvas:Canvas{
 	  constructStation(0 , m7 , mx + mah * 25 * zero);
 	}
 	constructFoBuild(1,80 , m5 , m4 + m_swa[6] * m3 + m_swa[6] * 106 * zero ,80 , m5 , m4 - m_swa[6] * m3 + m_swa[6] * 106 * zero);
-	buyTrain_main((byte)0 , (byte)1 , (byte)0);
+	buyTrain_main(0 , 1 , 0);
 	ecu = Rail.getAll_RZYX(80 , m5 , m4 - m_swa[6] * zero);
 	// The train faces along the first rail found at the start point.
 	Train.setRail(0 , 80 , m5 ,m4, Rail.getVectorY(ecu[0]) ,Rail.getVectorX(ecu[0]));
@@ -932,7 +918,6 @@ partial class MainCanvas:Canvas{
     int w,v;
     int[] noretu;
     int g;
-    int[] j;
     v = rx;
     w = ry;
     int kld,hge;
@@ -946,7 +931,7 @@ partial class MainCanvas:Canvas{
       int fdf;
       int kaq;
       fdf = 9 - m_sba[17];
-      rl = RND_get((int)fdf * 4) + fdf * 2;
+      rl = RND_get(fdf * 4) + fdf * 2;
       if(g > 1){
 	if(vy == 0){
 	  if(v2 == 0){
@@ -969,11 +954,11 @@ partial class MainCanvas:Canvas{
 	rd = w;
 	kaq = v;
 	if(v2 != 0 && w2 != 0){
-	  rd += (int)v2 * (m_swa[6] / 2);
-	  kaq += (int)w2 * (m_swa[6] / 2);
+	  rd += v2 * (m_swa[6] / 2);
+	  kaq += w2 * (m_swa[6] / 2);
 	}else{
-	  rd += (int)v2 * m_swa[6]	;
-	  kaq += (int)w2 * m_swa[6];
+	  rd += v2 * m_swa[6]	;
+	  kaq += w2 * m_swa[6];
 	}
 	
 	// The road cell is the midpoint of each step.
@@ -994,8 +979,7 @@ partial class MainCanvas:Canvas{
     noretu[1] = v;
     noretu[2] = v2;
     noretu[3] = w2;
-    j = noretu;
-    return j;
+    return noretu;
   }
   /// <summary>
   /// Takes a point between arm idx and the next arm, pushes it away from the map centre by a random
@@ -1010,18 +994,18 @@ partial class MainCanvas:Canvas{
     wi = (p[idx] + p[j]) / 2 / m_swa[6];
     wo = (p[idx + 1] + p[j + 1]) / 2 / m_swa[6];
     if(wi < m_swa[0] / 2){
-      wi = wi - RND_get((int)m_swa[0] / 4);
+      wi = wi - RND_get(m_swa[0] / 4);
       wi = wi > 3 ? wi : 3;
     }else{
-      wi = wi + RND_get((int)m_swa[0] / 4);
-      wi = wi < m_swa[0] - 4 ? wi : (int)m_swa[0] - 4;
+      wi = wi + RND_get(m_swa[0] / 4);
+      wi = wi < m_swa[0] - 4 ? wi : m_swa[0] - 4;
     }
     if(wo < m_swa[1] / 2){
-      wo = wo - RND_get((int)m_swa[1] / 4);
+      wo = wo - RND_get(m_swa[1] / 4);
       wo = wo > 3 ? wo : 3;
     }else{
-      wo = wo + RND_get((int)m_swa[1] / 4);
-      wo = wo < m_swa[1] - 4 ? wo : (int)m_swa[1] - 4;
+      wo = wo + RND_get(m_swa[1] / 4);
+      wo = wo < m_swa[1] - 4 ? wo : m_swa[1] - 4;
     }
     
     createMap_extendRoadP_main(curve(p , idx , 90) , wi , wo );
@@ -1029,7 +1013,6 @@ partial class MainCanvas:Canvas{
     retu = new int[2];
     retu[0] = wi;
     retu[1] = wo;
-    int[] methu = retu;
-    return methu;
+    return retu;
   }
 }
