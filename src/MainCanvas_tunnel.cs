@@ -13,19 +13,19 @@ partial class MainCanvas:Canvas{
     moto = Sub.divisionMesh(m_iFZ,m_iFY,m_iFX,m_iNZ,m_iNY,m_iNX);
     // ここで新規のRail
     for(i = 0 ;i < moto.Length - 3;i += 3){
-      int fz , fy , fx , tz , ty , tx , slope;
+      int fz , fy , fx , tz , ty , tx , typ;
       fz = moto[i];
       fy = moto[i + 1];
       fx = moto[i + 2];
       tz = moto[i + 3];
       ty = moto[i + 4];
       tx = moto[i + 5];
-      slope = 3;
+      typ = 3;
       if(Map.getZ_RYX(fy,fx) < fz + 50 || Map.getZ_RYX(ty,tx) < tz + 50 ){
 	//もし、トンネルができなかったら
-	slope = 2;
+	typ = 2;
       }
-      addRail(slope,m_iRailSpd,fz , fy , fx , tz , ty , tx);
+      addRail(typ,m_iRailSpd,fz , fy , fx , tz , ty , tx);
     }
     // dz, dy, dx must be taken before m_iF* is overwritten with the new end.
     int dz , dy , dx;
@@ -102,16 +102,16 @@ partial class MainCanvas:Canvas{
     if(my < 0 || mx < 0){
       retu = -1;
     }else{
-      int si2;
-      si2 = Station.addStBuild(yard, my , mx , si , getYM());
-      if(si2 == -1){
+      int sb;
+      sb = Station.addStBuild(yard, my , mx , si , getYM());
+      if(sb == -1){
 				retu = -1;
 			}else{
 				// Land is bought only when the cell is not already type 2.
 				if ( getMapTyp(my , mx) != 2){
 				  buyAssetsL(getLandValue_myx(my , mx));
 				}
-				setMapTyp(my , mx , 24 , si2);
+				setMapTyp(my , mx , 24 , sb);
 				m_la[5] = m_la[5] + StBuild.getCost();
 				addFund(-StBuild.getCost());
 				clearGroundID(my , mx);
@@ -126,12 +126,12 @@ partial class MainCanvas:Canvas{
 				}else if ( getMapTyp(my, mx - 1) == 6){
 				  mx++;
 				}
-				RoadExtend.add(si2 , my, mx , -1 , 0);
-				RoadExtend.add(si2 , my, mx , 0 , -1);
+				RoadExtend.add(sb , my, mx , -1 , 0);
+				RoadExtend.add(sb , my, mx , 0 , -1);
 
-				RoadExtend.add(si2 , my, mx , 1 , 0);
-				RoadExtend.add(si2 , my, mx , 0 , 1);
-				retu = si2;
+				RoadExtend.add(sb , my, mx , 1 , 0);
+				RoadExtend.add(sb , my, mx , 0 , 1);
+				retu = sb;
 			}
     }
     return retu;
@@ -242,10 +242,10 @@ partial class MainCanvas:Canvas{
     int i = 0;
     // Each block has 8 destination slots; the first whose BI(cip,1) equals bt is returned.
     while(i < 8){
-      int cip;
-      cip = Block.m_swaDH[bf * 8 + i];
-      if(bt == Destination.getBI(cip , 1)){
-	retu = cip;
+      int di;
+      di = Block.m_swaDH[bf * 8 + i];
+      if(bt == Destination.getBI(di , 1)){
+	retu = di;
 	break;
       }
       i++;
@@ -259,10 +259,10 @@ partial class MainCanvas:Canvas{
     int retu = -1;
     int i = 0;
     while(i < 8){
-      int cip;
-      cip = Block.m_swaDO[bf * 8 + i];
-      if(bt == Destination.getBI(cip , 1)){
-	retu = cip;
+      int di;
+      di = Block.m_swaDO[bf * 8 + i];
+      if(bt == Destination.getBI(di , 1)){
+	retu = di;
 	break;
       }
       i++;
@@ -279,19 +279,19 @@ partial class MainCanvas:Canvas{
   /// transfers made so far.
   /// </summary>
   public int createDestination(int fmy , int fmx , int tmy , int tmx , byte walk, byte force){
-    int[] ma = null;
+    int[] legs = null;
     int retu = -1;
-    int[] cao;
-    int[] hoseCo;
+    int[] walkLegs;
+    int[] crossRoutes;
     int fy , fx , ty , tx;
     int[] stf = null;
     int[] stt = null;
     int[] route = null;
-    cao = createTransferW(0 , fmy * m_swa[6] , fmx * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , walk);
+    walkLegs = createTransferW(0 , fmy * m_swa[6] , fmx * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , walk);
     // When within walking range but walk == 0, this returns -1 without trying trains or roads.
-    if(cao != null){
+    if(walkLegs != null){
       if(walk != 0){/*歩行者による移動か？*/
-	retu = Destination.add(fmy , fmx , tmy , tmx , cao);
+	retu = Destination.add(fmy , fmx , tmy , tmx , walkLegs);
       }else{
 	retu = -1;
       }
@@ -304,44 +304,44 @@ partial class MainCanvas:Canvas{
 
       int i = 0;
       while(i < stf.Length){
-	int fz;
-	int tz;
+	int fst;
+	int tst;
 	int j = 0;
 	while(j < stt.Length){
-	  fz = stf[i];
-	  tz = stt[j];
+	  fst = stf[i];
+	  tst = stt[j];
 	  // Only the first station pair with a train route is used. Any later failure returns at once,
 	  // without trying other pairs.
-	  if((route = Train.searchRoute(fz,tz)) != null){
+	  if((route = Train.searchRoute(fst,tst)) != null){
 	    int[] ta;
 	    // Leg order: [0] walk to the boarding station, [1] train (type 6), [2] walk from the
 	    // alighting station.
-	    ma = new int[3];
-	    ta = createTransferW(1 , fmy * m_swa[6] , fmx * m_swa[6] , Station.m_y[fz] * m_swa[6] , Station.m_x[fz] * m_swa[6], 1);
+	    legs = new int[3];
+	    ta = createTransferW(1 , fmy * m_swa[6] , fmx * m_swa[6] , Station.m_y[fst] * m_swa[6] , Station.m_x[fst] * m_swa[6], 1);
 	    if(ta != null){
-	      ma[0] = ta[0];
-	      ta = createTransferW(1 , Station.m_y[tz] * m_swa[6] , Station.m_x[tz] * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , 1);
+	      legs[0] = ta[0];
+	      ta = createTransferW(1 , Station.m_y[tst] * m_swa[6] , Station.m_x[tst] * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , 1);
 	      if(ta == null){
-		Transfer.remove(ma[0]);
+		Transfer.remove(legs[0]);
 		retu = -1;
 		return retu;
 	      }
-	      ma[2] = ta[0];
-	      ma[1] = Transfer.add(6,Station.m_y[fz] , Station.m_x[fz] , Station.m_y[tz] , Station.m_x[tz] , route);
-	      if(ma[1] >= 0){ //作れた
-		int fde;
-		fde = Destination.add(fmy , fmx , tmy , tmx , ma);
+	      legs[2] = ta[0];
+	      legs[1] = Transfer.add(6,Station.m_y[fst] , Station.m_x[fst] , Station.m_y[tst] , Station.m_x[tst] , route);
+	      if(legs[1] >= 0){ //作れた
+		int di;
+		di = Destination.add(fmy , fmx , tmy , tmx , legs);
 		// -2 from Destination.add is retried once after renewDestination(1), and only when force
 		// is set.
-		if(fde == -2 && force != 0){
+		if(di == -2 && force != 0){
 		  renewDestination(1);
-		  fde = Destination.add(fmy , fmx , tmy , tmx , ma);
+		  di = Destination.add(fmy , fmx , tmy , tmx , legs);
 		}
-		retu = fde;
+		retu = di;
 		return retu;
 	      }else{ //作れなかった
-		Transfer.remove(ma[0]);
-		Transfer.remove(ma[2]);
+		Transfer.remove(legs[0]);
+		Transfer.remove(legs[2]);
 		retu = -1;
 		return retu;
 	      }
@@ -356,145 +356,145 @@ partial class MainCanvas:Canvas{
       }
       // Reached only when no station pair had a route, because every found route returns above.
       if(i == stf.Length){
-	int m3,m4,m8,m9;
-	int mf2 = Map.searchRoadNei4(fmy,fmx,0);
-	int mt2 = Map.searchRoadNei4(tmy,tmx,0);
+	int fRoadY,fRoadX,tRoadY,tRoadX;
+	int fv4 = Map.searchRoadNei4(fmy,fmx,0);
+	int tv4 = Map.searchRoadNei4(tmy,tmx,0);
 	int[] move;
-	if(mf2 < 0){
+	if(fv4 < 0){
 	  // エラー
 	  retu = -1;
-	}else if(mt2 < 0){
+	}else if(tv4 < 0){
 	  // エラー
 	  retu = -1;
 	}else {
-	  m3 = fmy + Sub.getVY4(mf2);
-	  m4 = fmx + Sub.getVX4(mf2);
-	  m8 = tmy + Sub.getVY4(mt2);
-	  m9 = tmx + Sub.getVX4(mt2);
-	  move = Crossing.getViaList(m3 , m4 , m8 , m9);
+	  fRoadY = fmy + Sub.getVY4(fv4);
+	  fRoadX = fmx + Sub.getVX4(fv4);
+	  tRoadY = tmy + Sub.getVY4(tv4);
+	  tRoadX = tmx + Sub.getVX4(tv4);
+	  move = Crossing.getViaList(fRoadY , fRoadX , tRoadY , tRoadX);
 	  if(move == null){
 	    // ルートを設定できなかった
 	    retu = -1;
 	  }else{
-	    int szg;
-	    int szh;
-	    int szi;
-	    int szj;
-	    int szk;
-	    int szl;
-	    int szm;
-	    int szn;
+	    int py;
+	    int px;
+	    int fci;
+	    int fcy;
+	    int fcx;
+	    int lv4;
+	    int lcy;
+	    int lcx;
     
 	    // move[1] is the first crossing, move[len-2] is the last, and move[len-1] is a direction
-	    // code used with getVY4/getVX4. szh is reused: first as a crossing index, then as the x of
+	    // code used with getVY4/getVX4. px is reused: first as a crossing index, then as the x of
 	    // the point past the last crossing.
-	    szl = move[move.Length - 1];
-	    szi = move[1];
-	    szh = move[move.Length - 2];
-	    szj = Crossing.m_my[szi];
-	    szk = Crossing.m_mx[szi];
-	    szm = Crossing.m_my[szh];
-	    szn = Crossing.m_mx[szh];
-	    szg = szm + Sub.getVY4(szl);
-	    szh = szn + Sub.getVX4(szl);
-	    int w , w2, w3 , w4;
-	    w = Route.add(fmy , fmx , m3 , m4);
+	    lv4 = move[move.Length - 1];
+	    fci = move[1];
+	    px = move[move.Length - 2];
+	    fcy = Crossing.m_my[fci];
+	    fcx = Crossing.m_mx[fci];
+	    lcy = Crossing.m_my[px];
+	    lcx = Crossing.m_mx[px];
+	    py = lcy + Sub.getVY4(lv4);
+	    px = lcx + Sub.getVX4(lv4);
+	    int w , leg4, leg0 , leg3;
+	    w = Route.add(fmy , fmx , fRoadY , fRoadX);
 	    if( w < 0){
 	      retu = -1;
 	    }else{
-	      w3 = Transfer.add(2,fmy , fmx , m3 , m4 , w , -2 );
-	      if( w3 < 0){
+	      leg0 = Transfer.add(2,fmy , fmx , fRoadY , fRoadX , w , -2 );
+	      if( leg0 < 0){
 		retu = -1;
 	      }else{
-		int w5;
-		w5 =  Route.add(m3 , m4 , szj , szk);
-		if(w5 < 0){
-		  Destination.removeTransfer(w3);
+		int leg1Route;
+		leg1Route =  Route.add(fRoadY , fRoadX , fcy , fcx);
+		if(leg1Route < 0){
+		  Destination.removeTransfer(leg0);
 		  retu = -1;
 		}else{
-		  w = Transfer.add(3,m3 , m4 , szj , szk , w5 , -2 );
+		  w = Transfer.add(3,fRoadY , fRoadX , fcy , fcx , leg1Route , -2 );
 		  if(w < 0){
-		    Route.remove(w5);
-		    Destination.removeTransfer(w3);
+		    Route.remove(leg1Route);
+		    Destination.removeTransfer(leg0);
 		    retu = -1;
 		  }else{
-		    int fozen;
-		    int fndn;
-		    hoseCo = new int[0];
-		    for(fndn = 1;fndn < move.Length - 2 ; fndn++){
-		      fy = Crossing.m_my[move[fndn]];
-		      fx = Crossing.m_mx[move[fndn]];
-		      ty = Crossing.m_my[move[fndn + 1]];
-		      tx = Crossing.m_mx[move[fndn + 1]];
-		      int yari;
-		      yari = Route.add(fy , fx , ty , tx);
-		      if(yari < 0){
+		    int leg2;
+		    int k;
+		    crossRoutes = new int[0];
+		    for(k = 1;k < move.Length - 2 ; k++){
+		      fy = Crossing.m_my[move[k]];
+		      fx = Crossing.m_mx[move[k]];
+		      ty = Crossing.m_my[move[k + 1]];
+		      tx = Crossing.m_mx[move[k + 1]];
+		      int crossRoute;
+		      crossRoute = Route.add(fy , fx , ty , tx);
+		      if(crossRoute < 0){
 			// 失敗
-			Transfer.removeRoute(hoseCo);
-			Destination.removeTransfer(w3);
+			Transfer.removeRoute(crossRoutes);
+			Destination.removeTransfer(leg0);
 			Destination.removeTransfer(w);
 			return -1;
 		      }
-		      hoseCo = TUJLib.agg(hoseCo,yari);
+		      crossRoutes = TUJLib.agg(crossRoutes,crossRoute);
 		    }
-		    fozen = Transfer.add(5 , szj , szk ,  szm , szn  , hoseCo);
-		    if(fozen < 0 ){
+		    leg2 = Transfer.add(5 , fcy , fcx ,  lcy , lcx  , crossRoutes);
+		    if(leg2 < 0 ){
 		      // 失敗
-		      Transfer.removeRoute(hoseCo);
-		      Destination.removeTransfer(w3);
+		      Transfer.removeRoute(crossRoutes);
+		      Destination.removeTransfer(leg0);
 		      Destination.removeTransfer(w);
 		      retu = -1;
 		    }else{
-		      int yari;
-		      int yari2;
+		      int leg3Route1;
+		      int leg3Route2;
 		      
-		      yari = Route.add(szm , szn , szg , szh );
-		      yari2 = Route.add(szg , szh , m8 , m9);
-		      if(yari < 0 || yari2 < 0 ){
+		      leg3Route1 = Route.add(lcy , lcx , py , px );
+		      leg3Route2 = Route.add(py , px , tRoadY , tRoadX);
+		      if(leg3Route1 < 0 || leg3Route2 < 0 ){
 			// 失敗
-			Route.remove(yari);
-			Route.remove(yari2);
-			Destination.removeTransfer(w3);
+			Route.remove(leg3Route1);
+			Route.remove(leg3Route2);
+			Destination.removeTransfer(leg0);
 			Destination.removeTransfer(w);
-			Destination.removeTransfer(fozen);
+			Destination.removeTransfer(leg2);
 			retu = -1;
 		      }else{
-			w4 = Transfer.add(4 , szm , szn , m8 , m9 , yari , yari2);
+			leg3 = Transfer.add(4 , lcy , lcx , tRoadY , tRoadX , leg3Route1 , leg3Route2);
 			
-			if(w4 < 0 ){
+			if(leg3 < 0 ){
 			  // 失敗
-			  Destination.removeTransfer(w3);
+			  Destination.removeTransfer(leg0);
 			  Destination.removeTransfer(w);
-			  Destination.removeTransfer(fozen);
+			  Destination.removeTransfer(leg2);
 			  retu = -1;
 			}else{
-			  int yari3;
-			  yari3 = Route.add(m8 , m9 , tmy , tmx );
-			  if(yari3 < 0){
-			    Destination.removeTransfer(w3);
+			  int leg4Route;
+			  leg4Route = Route.add(tRoadY , tRoadX , tmy , tmx );
+			  if(leg4Route < 0){
+			    Destination.removeTransfer(leg0);
 			    Destination.removeTransfer(w);
-			    Destination.removeTransfer(fozen);
-			    Destination.removeTransfer(w4);
+			    Destination.removeTransfer(leg2);
+			    Destination.removeTransfer(leg3);
 			    retu = -1;
 			  }else{
-			    w2 = Transfer.add(2 , m8 , m9 , tmy , tmx , yari3 , -2 );
+			    leg4 = Transfer.add(2 , tRoadY , tRoadX , tmy , tmx , leg4Route , -2 );
 			    // 失敗
-			    if(w2 < 0){
-			      Destination.removeTransfer(w3);
+			    if(leg4 < 0){
+			      Destination.removeTransfer(leg0);
 			      Destination.removeTransfer(w);
-			      Destination.removeTransfer(fozen);
-			      Destination.removeTransfer(w4);
+			      Destination.removeTransfer(leg2);
+			      Destination.removeTransfer(leg3);
 			      retu = -1;
 			    }else{
 			      // Road trip legs: walk to the road, road to the first crossing, crossing to
 			      // crossing, last crossing to the road by the target, then walk to the target.
-			      ma = new int[5];
-			      ma[0] = w3;
-			      ma[1] = w;
-			      ma[2] = fozen;
-			      ma[3] = w4;
-			      ma[4] = w2;
-			      retu = Destination.add(fmy , fmx , tmy , tmx , ma);
+			      legs = new int[5];
+			      legs[0] = leg0;
+			      legs[1] = w;
+			      legs[2] = leg2;
+			      legs[3] = leg3;
+			      legs[4] = leg4;
+			      retu = Destination.add(fmy , fmx , tmy , tmx , legs);
 			    }
 			  }
 			}
