@@ -527,10 +527,10 @@ partial class MainCanvas:Canvas{
   /// in the rest.
   /// </summary>
   public int[] createTransferW(int typ,int fy , int fx , int ty , int tx , byte make){
-    int[] plrn = null;
+    int[] path = null;
     int[] ma = null;
     int[] routelist = null;
-    int[] retu2 = null;
+    int[] retu = null;
     int fromy, fromx , tomy , tomx;
     int max;
     fromy = fy / m_swa[6];
@@ -542,28 +542,28 @@ partial class MainCanvas:Canvas{
     max = (7 - m_sba[17]) * 16;
     if(Math.Abs(fromy - tomy) + Math.Abs(fromx - tomx) > max){
       // キロリミットOVER
-      retu2 = null;
+      retu = null;
     }else{
     
       // With make == 0 this only checks the distance and returns an empty array, building no
       // routes. Callers use it as an "is this within walking range" test.
       if(make == 0){
-	plrn = new int[0];
-	retu2 = plrn;
+	path = new int[0];
+	retu = path;
       }else{
-	int ldet;
+	int cell;
 	
-	int bydg;
-	int bxdg;
-	int bzkg;
+	int cy;
+	int cx;
+	int ey;
 	int oy , ox;
-	int bagg;
-	int hogehage;
+	int n;
+	int ex;
 	
 	oy = fromy;
 	ox = fromx;
-	bzkg = fromy;
-	hogehage = fromx;
+	ey = fromy;
+	ex = fromx;
 	
 	System.GC.Collect();
 
@@ -573,169 +573,169 @@ partial class MainCanvas:Canvas{
 	ma = new int[m_swa[0] *m_swa[1]];
 	ma[fromy * m_swa[1] + fromx] = 1;
 
-	int ol;
+	int step;
 	  
-	ol = 1;
-	// Only the box oy..bzkg, ox..hogehage is scanned. It grows by one cell per round, clamped to
-	// the map, which is as far as round ol can reach.
-	while(ol < max){
-	  int haa,hea;
-	  haa = oy;
-	  while(haa <= bzkg){
-	    hea = ox;
-	    while(hea <= hogehage){
-	      if(ma[haa * m_swa[1] + hea] != ol){
-		hea++;
+	step = 1;
+	// Only the box oy..ey, ox..ex is scanned. It grows by one cell per round, clamped to
+	// the map, which is as far as round step can reach.
+	while(step < max){
+	  int y,x;
+	  y = oy;
+	  while(y <= ey){
+	    x = ox;
+	    while(x <= ex){
+	      if(ma[y * m_swa[1] + x] != step){
+		x++;
 		continue;
 	      }
-	      ldet = (haa - 1) * m_swa[1] + hea;
-	      if(haa > 0 && ma[ldet] == 0){// ma[]が0のところにol + 1を設定する。
-		ma[ldet] = ol + 1;
+	      cell = (y - 1) * m_swa[1] + x;
+	      if(y > 0 && ma[cell] == 0){// ma[]が0のところにstep + 1を設定する。
+		ma[cell] = step + 1;
 	      }
-	      ldet = (haa + 1) * m_swa[1] + hea;
-	      if(haa < m_swa[0] - 1 && ma[ldet] == 0){
-		ma[ldet] = ol + 1;
+	      cell = (y + 1) * m_swa[1] + x;
+	      if(y < m_swa[0] - 1 && ma[cell] == 0){
+		ma[cell] = step + 1;
 	      }
 
-	      ldet = haa * m_swa[1] + hea - 1;
-	      if(hea > 0 && ma[ldet] == 0){// ma[]が0のところにol + 1を設定する。
-		ma[ldet] = ol + 1;
+	      cell = y * m_swa[1] + x - 1;
+	      if(x > 0 && ma[cell] == 0){// ma[]が0のところにstep + 1を設定する。
+		ma[cell] = step + 1;
 	      }
-	      ldet = haa * m_swa[1] + hea + 1;
-	      if(hea < m_swa[1] - 1 && ma[ldet] == 0){
-		ma[ldet] = ol + 1;
+	      cell = y * m_swa[1] + x + 1;
+	      if(x < m_swa[1] - 1 && ma[cell] == 0){
+		ma[cell] = step + 1;
 	      }
-	      hea++;
+	      x++;
 	    }
-	    haa++;
+	    y++;
 	  }
 	    
 	  if(ma[tomy *m_swa[1] + tomx] > 0){ break;}
 	  if(oy > 0  ){ oy--; }
 	  if(ox > 0  ){ ox--; }
-	  if(bzkg < m_swa[0] - 1  ){ bzkg++; }
-	  if(hogehage < m_swa[1] - 1){ hogehage++;}
-	  ol++;
+	  if(ey < m_swa[0] - 1  ){ ey++; }
+	  if(ex < m_swa[1] - 1){ ex++;}
+	  step++;
 	}
 	// The target was not reached within max rounds.
-	if(ol == max){
-	  retu2 = null;
+	if(step == max){
+	  retu = null;
 	}else{
 	    
-	  plrn = new int[max + 2];
-	  bagg = 0;
-	  plrn[bagg] = tomy;
-	  bagg++;
-	  plrn[bagg] = tomx;
-	  bagg++;
-	  bydg = tomy;
-	  bxdg = tomx;
+	  path = new int[max + 2];
+	  n = 0;
+	  path[n] = tomy;
+	  n++;
+	  path[n] = tomx;
+	  n++;
+	  cy = tomy;
+	  cx = tomx;
 	  // Walks back from the target. In each direction it measures the straight run of strictly
-	  // decreasing values and takes the longest run. Ties go up, down, left, then right. plrn
+	  // decreasing values and takes the longest run. Ties go up, down, left, then right. path
 	  // holds y,x pairs from the target back to the start.
-	  while(bydg != fromy || bxdg != fromx){
-	    int ky , kx , kz , kj;
-	    ky = createRoute_len(ma,bydg , bxdg , -1 , 0);
-	    kx = createRoute_len(ma, bydg , bxdg , 1 , 0);
-	    kz = createRoute_len(ma, bydg , bxdg , 0 , -1);
-	    kj = createRoute_len(ma,bydg , bxdg , 0 , 1);
-	    int kh;
-	    kh = ky > kx ? ky : kx;
-	    kh = kh > kz ? kh : kz;
-	    kh = kh > kj ? kh : kj;
-	    if(kh == ky){
-	      bydg -= ky;
-	    }else if(kh == kx){
-	      bydg += kx;
-	    }else if(kh == kz){
-	      bxdg -= kz;
+	  while(cy != fromy || cx != fromx){
+	    int up , down , left , right;
+	    up = createRoute_len(ma,cy , cx , -1 , 0);
+	    down = createRoute_len(ma, cy , cx , 1 , 0);
+	    left = createRoute_len(ma, cy , cx , 0 , -1);
+	    right = createRoute_len(ma,cy , cx , 0 , 1);
+	    int longest;
+	    longest = up > down ? up : down;
+	    longest = longest > left ? longest : left;
+	    longest = longest > right ? longest : right;
+	    if(longest == up){
+	      cy -= up;
+	    }else if(longest == down){
+	      cy += down;
+	    }else if(longest == left){
+	      cx -= left;
 	    }else{
-	      bxdg += kj;
+	      cx += right;
 	    }
-	    plrn[bagg] = bydg;
-	    bagg++;
-	    plrn[bagg] = bxdg;
-	    bagg++;
-	    // Stop before writing past the end of plrn's max+2 ints.
-	    if(bagg == max + 2){
-	      retu2 = null;
-	      return retu2;
+	    path[n] = cy;
+	    n++;
+	    path[n] = cx;
+	    n++;
+	    // Stop before writing past the end of path's max+2 ints.
+	    if(n == max + 2){
+	      retu = null;
+	      return retu;
 	    }
 	  }
 	  // この先経路検索
 	  routelist = new int[0];
-	  // bagg now points at the start pair, so Routes are added start to target. A trailing -1 ends
+	  // n now points at the start pair, so Routes are added start to target. A trailing -1 ends
 	  // the list.
-	  bagg -= 2;
-	  int boi;
-	  while(bagg > 0){
-	    int bal;
-	    bal = Route.add(plrn[bagg],plrn[bagg + 1] , plrn[bagg - 2] , plrn[bagg - 1]);
-	    if(bal < 0){
+	  n -= 2;
+	  int k;
+	  while(n > 0){
+	    int route;
+	    route = Route.add(path[n],path[n + 1] , path[n - 2] , path[n - 1]);
+	    if(route < 0){
 	      // 経路失敗
 	      Transfer.removeRoute(routelist);
-	      retu2 = null;
-	      return retu2;
+	      retu = null;
+	      return retu;
 	    }
 	      
-	    routelist = TUJLib.agg(routelist,bal);
-	    bagg -= 2;
+	    routelist = TUJLib.agg(routelist,route);
+	    n -= 2;
 	  }
 	  routelist = TUJLib.agg(routelist,-1);
 	    
-	  int hoge;
-	  hoge = Transfer.add(typ,fy , fx , ty , tx , routelist);
-	  if(hoge < 0){
+	  int transfer;
+	  transfer = Transfer.add(typ,fy , fx , ty , tx , routelist);
+	  if(transfer < 0){
 	    // 失敗
 	    Transfer.removeRoute(routelist);
-	    retu2 = null;
+	    retu = null;
 	  }else{
 	    // 成功
-	    retu2 = new int[8];
-	    retu2[0] = hoge;
-	    for(boi = 1 ; boi < 8;boi++){
-	      retu2[boi] = -1;
+	    retu = new int[8];
+	    retu[0] = transfer;
+	    for(k = 1 ; k < 8;k++){
+	      retu[k] = -1;
 	    }
 	  }
 	}
       }
     }
-    return retu2;
+    return retu;
   }
   
   
   /// <summary>
-  /// Counts how many steps in direction (v,v2) keep going strictly downhill in ma. For example,
+  /// Counts how many steps in direction (vy,vx) keep going strictly downhill in ma. For example,
   /// values 7,6,5,5 from the current cell give 2.
   /// </summary>
-  public int createRoute_len(int[] ma , int y, int x , int v , int v2){
-    int doi;
-    doi = 0;
-    while(createRoute_min(ma,y,x,v,v2) != 0){
-      doi++;
-      y += v;
-      x += v2;
+  public int createRoute_len(int[] ma , int y, int x , int vy , int vx){
+    int steps;
+    steps = 0;
+    while(createRoute_min(ma,y,x,vy,vx) != 0){
+      steps++;
+      y += vy;
+      x += vx;
     }
-    return doi;
+    return steps;
   }
   /// <summary>
   /// Returns 1 only when the neighbour is on the map, has been reached (nonzero), and is smaller
   /// than the current cell.
   /// </summary>
-  public byte createRoute_min(int[] ma , int y , int x , int v , int v2){
+  public byte createRoute_min(int[] ma , int y , int x , int vy , int vx){
     int retu;
-    int foze;
-    foze = y + v;
-    int fing;
-    fing = x + v2;
-    if(foze < 0 || fing < 0 || foze >= m_swa[0] || fing >= m_swa[1]){
+    int ny;
+    ny = y + vy;
+    int nx;
+    nx = x + vx;
+    if(ny < 0 || nx < 0 || ny >= m_swa[0] || nx >= m_swa[1]){
       retu = 0;
     }else {
-      // fozeとfingからなるメッシュの値Xとy , x からなるメッシュの値を比べて
+      // nyとnxからなるメッシュの値Xとy , x からなるメッシュの値を比べて
       // y 、xが大きかったら 1 小さかったら0
       
       int X;
-      X = ma[foze * m_swa[1] + fing];
+      X = ma[ny * m_swa[1] + nx];
       if(X == 0){
 	retu = 0;
       }else {
