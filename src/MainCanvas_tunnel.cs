@@ -763,8 +763,8 @@ partial class MainCanvas:Canvas{
     int i , j;
     int my , mx;
     setFund(10000000);
-    int[] routelis = null;
-    int[] ecu;
+    int[] points = null;
+    int[] rails;
     System.GC.Collect();
     
     /* とりあえずカネは足りなくならない
@@ -803,28 +803,28 @@ partial class MainCanvas:Canvas{
       m_sdwa[13] = m_swa[4] * m_swa[6];
       m_sdwa[14] = m_swa[5] * m_swa[6];
       int m7 , m6;
-      int[] idx2;
+      int[] arms;
       m7 = my * m_swa[6] +  m_swa[6] / 2;
       m6 = mx * m_swa[6] +  m_swa[6] / 2;
       
       createRoad(my,mx);
       // Each arm returns 4 ints (end y, end x, direction y, direction x), so extendRoadP reads
       // them at offsets 0, 4, 8 and 12.
-      idx2 = createMap_extendRoadN(m7 , m6 + m_swa[6] / 2 , 0 , 1);
-      idx2 = TUJLib.arrayadd(idx2 , createMap_extendRoadN(m7 + m_swa[6] / 2 , m6 , 1 , 0 ));
-      idx2 = TUJLib.arrayadd(idx2 , createMap_extendRoadN(m7,m6 - m_swa[6] / 2,0,-1 ));
-      idx2 = TUJLib.arrayadd(idx2 , createMap_extendRoadN(m7 - m_swa[6] / 2 , m6 , -1,0));
-      routelis = createMap_extendRoadP(idx2,0);
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadP(idx2,4));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadP(idx2,8));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadP(idx2,12));
+      arms = createMap_extendRoadN(m7 , m6 + m_swa[6] / 2 , 0 , 1);
+      arms = TUJLib.arrayadd(arms , createMap_extendRoadN(m7 + m_swa[6] / 2 , m6 , 1 , 0 ));
+      arms = TUJLib.arrayadd(arms , createMap_extendRoadN(m7,m6 - m_swa[6] / 2,0,-1 ));
+      arms = TUJLib.arrayadd(arms , createMap_extendRoadN(m7 - m_swa[6] / 2 , m6 , -1,0));
+      points = createMap_extendRoadP(arms,0);
+      points = TUJLib.arrayadd(points,createMap_extendRoadP(arms,4));
+      points = TUJLib.arrayadd(points,createMap_extendRoadP(arms,8));
+      points = TUJLib.arrayadd(points,createMap_extendRoadP(arms,12));
 
       // Together with the four calls above, this gives 8 (y,x) points, which the building loop
       // reads.
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8 , m_swa[1] / 4 , m_swa[1] / 8  ));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8, m_swa[1] / 4 , m_swa[1] / 8));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8, m_swa[1] / 4 , m_swa[1] * 5 / 8));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8 , m_swa[1] / 4 , m_swa[1] * 5/ 8));
+      points = TUJLib.arrayadd(points,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8 , m_swa[1] / 4 , m_swa[1] / 8  ));
+      points = TUJLib.arrayadd(points,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8, m_swa[1] / 4 , m_swa[1] / 8));
+      points = TUJLib.arrayadd(points,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8, m_swa[1] / 4 , m_swa[1] * 5 / 8));
+      points = TUJLib.arrayadd(points,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8 , m_swa[1] / 4 , m_swa[1] * 5/ 8));
        
       //建物設置
       m_iIdx = 0;
@@ -832,80 +832,80 @@ partial class MainCanvas:Canvas{
       Building.resize(12 * 24);
       createMap_building(my , mx);
       createMap_building(my,mx);
-      int ze;
-      for(ze = 0;ze < 8;ze++){
-	createMap_building(routelis[ze * 2],routelis[ze * 2 + 1]);
+      int n;
+      for(n = 0;n < 8;n++){
+	createMap_building(points[n * 2],points[n * 2 + 1]);
       }
 
       while(m_iIdx < 288){
 	int y , x;
 	int a;
-	int iiy;
-	x = RND_get(m_swa[0]);
-	y = RND_get(m_swa[1]);
+	int typ;
+	y = RND_get(m_swa[0]);
+	x = RND_get(m_swa[1]);
 
 	// Buildings go only on type 4 cells next to a road.
-	if(getMapTyp(x,y) == 4 && searchNeiRoad4(x,y,0) >= 0)
+	if(getMapTyp(y,x) == 4 && searchNeiRoad4(y,x,0) >= 0)
 	  {
 	    a = m_iIdx++;
 	     
-	    iiy = 25;
+	    typ = 25;
 	    if(RND_get(3) == 0){
-	      iiy = 37;
+	      typ = 37;
 	    }
-	    constructBuilding_main(x,y,iiy , -1 , a );
+	    constructBuilding_main(y,x,typ , -1 , a );
 	  }
       }
       if(m_sba[6] != 0){
 	System.GC.Collect();
 	putDT();
-	int m5,m4,m3,zero;
-	// The line is placed a few cells from the start point, on the side nearer the map centre. zero
-	// is the direction along x and m3 the row offset for the stations.
+	int ry,rx,vy,vx;
+	// The line is placed a few cells from the start point, on the side nearer the map centre. vx
+	// is the direction along x and vy the row offset for the stations.
 	if(my < Map.m_my / 2){
 	  my = my + 7;
-	  m3 = -1;
+	  vy = -1;
 	}else{
 	  my = my - 6;
-	  m3 = 1;
+	  vy = 1;
 	}
 	if(mx < Map.m_mx / 2){
 	  mx = mx + 4;
-	  zero = 1;
+	  vx = 1;
 	}else{
 	  mx = mx - 4;
-	  zero = -1;
+	  vx = -1;
 	}
 	m_swa[4] = (short)my;
 	m_swa[5] = (short)mx;
 	m_sdwa[13] = m_swa[4] * m_swa[6];
 	m_sdwa[14] = m_swa[5] * m_swa[6];
-	m5 = my * m_swa[6] + m_swa[6] / 2;
-	m7 = my + m3;
-	m4 = mx * m_swa[6];
-	m6 = m4 + m_swa[6] * 106 * zero;
+	ry = my * m_swa[6] + m_swa[6] / 2;
+	m7 = my + vy;
+	rx = mx * m_swa[6];
+	m6 = rx + m_swa[6] * 106 * vx;
 	// The rail runs 106 cells plus one extra cell at each end.
-	addRail(0,24,80,m5,m4 - m_swa[6] * zero , 80,  m5 , m6 + m_swa[6] * zero);
-	int mah;
-	int mae;
+	addRail(0,24,80,ry,rx - m_swa[6] * vx , 80,  ry , m6 + m_swa[6] * vx);
+	int pf;
+	int fb;
 	// Five platforms 25 cells apart, with stations only beside the first two. A last platform with
 	// yard 1 sits at the far end.
-	for(mah = 0 ; mah < 5 ; mah++){
-	  mae = constructFoBuild(0,80 , m5 , m4 + m_swa[6] * m3 + m_swa[6] * mah * 25 * zero , 80 , m5 , m4 - m_swa[6] * m3 + m_swa[6] * mah * 25 * zero);
-	  int doze = FoBuild.m_fo[mae];
+	for(pf = 0 ; pf < 5 ; pf++){
+	  fb = constructFoBuild(0,80 , ry , rx + m_swa[6] * vy + m_swa[6] * pf * 25 * vx , 80 , ry , rx - m_swa[6] * vy + m_swa[6] * pf * 25 * vx);
+	  int fo = FoBuild.m_fo[fb];
 	    
-	  for(int doi = 0 ; doi < 144 ; doi++){
-	    Form.m_DD[doze * 144 + doi] = 3;
+	  for(int k = 0 ; k < 144 ; k++){
+	    Form.m_DD[fo * 144 + k] = 3;
 	  }
 	    
-	  if(mah >  1){continue;}
-	  constructStation(0 , m7 , mx + mah * 25 * zero);
+	  if(pf >  1){continue;}
+	  constructStation(0 , m7 , mx + pf * 25 * vx);
 	}
-	constructFoBuild(1,80 , m5 , m4 + m_swa[6] * m3 + m_swa[6] * 106 * zero ,80 , m5 , m4 - m_swa[6] * m3 + m_swa[6] * 106 * zero);
+	constructFoBuild(1,80 , ry , rx + m_swa[6] * vy + m_swa[6] * 106 * vx ,80 , ry , rx - m_swa[6] * vy + m_swa[6] * 106 * vx);
 	buyTrain_main(0 , 1 , 0);
-	ecu = Rail.getAll_RZYX(80 , m5 , m4 - m_swa[6] * zero);
+	rails = Rail.getAll_RZYX(80 , ry , rx - m_swa[6] * vx);
 	// The train faces along the first rail found at the start point.
-	Train.setRail(0 , 80 , m5 ,m4, Rail.getVectorY(ecu[0]) ,Rail.getVectorX(ecu[0]));
+	Train.setRail(0 , 80 , ry ,rx, Rail.getVectorY(rails[0]) ,Rail.getVectorX(rails[0]));
       }
     }
   }
@@ -915,71 +915,71 @@ partial class MainCanvas:Canvas{
   /// 5 cells from any edge and returns the end point and final direction.
   /// </summary>
   public int[] createMap_extendRoadN( int ry , int rx , int vy , int vx){
-    int w,v;
-    int[] noretu;
-    int g;
-    v = rx;
-    w = ry;
-    int kld,hge;
-    g = 0;
-    byte suraicho = 1;
-    int v2 = vy , w2 = vx;
-    while(suraicho == 1){
-      int rl;
-      int rd;
+    int y,x;
+    int[] retu;
+    int runs;
+    x = rx;
+    y = ry;
+    int my,mx;
+    runs = 0;
+    byte extending = 1;
+    int dy = vy , dx = vx;
+    while(extending == 1){
+      int len;
+      int ny;
       
-      int fdf;
-      int kaq;
-      fdf = 9 - m_sba[17];
-      rl = RND_get(fdf * 4) + fdf * 2;
-      if(g > 1){
+      int factor;
+      int nx;
+      factor = 9 - m_sba[17];
+      len = RND_get(factor * 4) + factor * 2;
+      if(runs > 1){
 	if(vy == 0){
-	  if(v2 == 0){
-	    v2 += RND_get(3) - 1;
+	  if(dy == 0){
+	    dy += RND_get(3) - 1;
 	  }else{
-	    if(v % m_swa[6] == 0 && RND_get(2) == 0)
-	      { v2 = 0; }
+	    if(x % m_swa[6] == 0 && RND_get(2) == 0)
+	      { dy = 0; }
 	  }
 	}else{
-	  if(w2 == 0){
-	    w2 += RND_get(3) - 1;
+	  if(dx == 0){
+	    dx += RND_get(3) - 1;
 	  }else{
-	    if(w % m_swa[6] == 0 && RND_get(2) == 0)
-	      { w2 = 0; }
+	    if(y % m_swa[6] == 0 && RND_get(2) == 0)
+	      { dx = 0; }
 	  }
 	}
       }
       
-      while(rl > 0){
-	rd = w;
-	kaq = v;
-	if(v2 != 0 && w2 != 0){
-	  rd += v2 * (m_swa[6] / 2);
-	  kaq += w2 * (m_swa[6] / 2);
+      while(len > 0){
+	ny = y;
+	nx = x;
+	if(dy != 0 && dx != 0){
+	  ny += dy * (m_swa[6] / 2);
+	  nx += dx * (m_swa[6] / 2);
 	}else{
-	  rd += v2 * m_swa[6]	;
-	  kaq += w2 * m_swa[6];
+	  ny += dy * m_swa[6]	;
+	  nx += dx * m_swa[6];
 	}
 	
 	// The road cell is the midpoint of each step.
-	kld = (w + rd) / 2 / m_swa[6];
-	hge = (v + kaq) / 2 / m_swa[6];
-	w = rd;
-	v = kaq;
+	my = (y + ny) / 2 / m_swa[6];
+	mx = (x + nx) / 2 / m_swa[6];
+	y = ny;
+	x = nx;
 	/*　ここで横に伸ばしてもらう。*/
-	createRoad(kld , hge);
-	if(kld == 5 || kld == m_swa[0] - 6 || hge == 5 || hge == m_swa[1] - 6)
-	  { suraicho = 0; break;}
-	rl--;
+	createRoad(my , mx);
+	if(my == 5 || my == m_swa[0] - 6 || mx == 5 || mx == m_swa[1] - 6)
+	  { extending = 0; break;}
+	len--;
       }
-      g++;
+      runs++;
     }
-    noretu = new int[4];
-    noretu[0] = w;
-    noretu[1] = v;
-    noretu[2] = v2;
-    noretu[3] = w2;
-    return noretu;
+    retu = new int[4];
+    retu[0] = y;
+    retu[1] = x;
+    retu[2] = dy;
+    retu[3] = dx;
+    return retu;
   }
   /// <summary>
   /// Takes a point between arm idx and the next arm, pushes it away from the map centre by a random
@@ -987,32 +987,32 @@ partial class MainCanvas:Canvas{
   /// returns it.
   /// </summary>
   public int[] createMap_extendRoadP(int[] p ,int idx){
-    int wi;
-    int wo;
+    int my;
+    int mx;
     int[] retu = null;
     int j = (idx + 4) % p.Length;
-    wi = (p[idx] + p[j]) / 2 / m_swa[6];
-    wo = (p[idx + 1] + p[j + 1]) / 2 / m_swa[6];
-    if(wi < m_swa[0] / 2){
-      wi = wi - RND_get(m_swa[0] / 4);
-      wi = wi > 3 ? wi : 3;
+    my = (p[idx] + p[j]) / 2 / m_swa[6];
+    mx = (p[idx + 1] + p[j + 1]) / 2 / m_swa[6];
+    if(my < m_swa[0] / 2){
+      my = my - RND_get(m_swa[0] / 4);
+      my = my > 3 ? my : 3;
     }else{
-      wi = wi + RND_get(m_swa[0] / 4);
-      wi = wi < m_swa[0] - 4 ? wi : m_swa[0] - 4;
+      my = my + RND_get(m_swa[0] / 4);
+      my = my < m_swa[0] - 4 ? my : m_swa[0] - 4;
     }
-    if(wo < m_swa[1] / 2){
-      wo = wo - RND_get(m_swa[1] / 4);
-      wo = wo > 3 ? wo : 3;
+    if(mx < m_swa[1] / 2){
+      mx = mx - RND_get(m_swa[1] / 4);
+      mx = mx > 3 ? mx : 3;
     }else{
-      wo = wo + RND_get(m_swa[1] / 4);
-      wo = wo < m_swa[1] - 4 ? wo : m_swa[1] - 4;
+      mx = mx + RND_get(m_swa[1] / 4);
+      mx = mx < m_swa[1] - 4 ? mx : m_swa[1] - 4;
     }
     
-    createMap_extendRoadP_main(curve(p , idx , 90) , wi , wo );
-    createMap_extendRoadP_main((curve(p , j , - 90)) , wi , wo );
+    createMap_extendRoadP_main(curve(p , idx , 90) , my , mx );
+    createMap_extendRoadP_main((curve(p , j , - 90)) , my , mx );
     retu = new int[2];
-    retu[0] = wi;
-    retu[1] = wo;
+    retu[0] = my;
+    retu[1] = mx;
     return retu;
   }
 }
