@@ -710,16 +710,16 @@ public void putCursorR (Graphics g) {
 		J_String sp = null;
 		J_String sr = null ;
 		J_String sh = null ;
-		int trm;
+		int maxCom;
 		int[] rgb = null;
-		trm = this.getMaxCompose () ;
+		maxCom = this.getMaxCompose () ;
 		if(m_iBuyTrainCom > 0) {
 			TUWnd.setTextFC (m_iWndBuyTrainPrm, 12, 0xffffff) ;
 		}else{
 			TUWnd.setTextFC (m_iWndBuyTrainPrm, 12, 0x666666) ;
 		}
 		// Arrows turn grey at the limits; the count shown is 1-based.
-		if(m_iBuyTrainCom < trm-1) {
+		if(m_iBuyTrainCom < maxCom-1) {
 			TUWnd.setTextFC (m_iWndBuyTrainPrm, 13, 0xffffff) ;
 		}else{
 			TUWnd.setTextFC (m_iWndBuyTrainPrm, 13, 0x666666) ;
