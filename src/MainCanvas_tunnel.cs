@@ -13,19 +13,19 @@ partial class MainCanvas:Canvas{
     moto = Sub.divisionMesh(m_iFZ,m_iFY,m_iFX,m_iNZ,m_iNY,m_iNX);
     // ここで新規のRail
     for(i = 0 ;i < moto.Length - 3;i += 3){
-      int fz , fy , fx , tz , ty , tx , slope;
+      int fz , fy , fx , tz , ty , tx , typ;
       fz = moto[i];
       fy = moto[i + 1];
       fx = moto[i + 2];
       tz = moto[i + 3];
       ty = moto[i + 4];
       tx = moto[i + 5];
-      slope = 3;
+      typ = 3;
       if(Map.getZ_RYX(fy,fx) < fz + 50 || Map.getZ_RYX(ty,tx) < tz + 50 ){
 	//もし、トンネルができなかったら
-	slope = 2;
+	typ = 2;
       }
-      addRail(slope,m_iRailSpd,fz , fy , fx , tz , ty , tx);
+      addRail(typ,m_iRailSpd,fz , fy , fx , tz , ty , tx);
     }
     // dz, dy, dx must be taken before m_iF* is overwritten with the new end.
     int dz , dy , dx;
@@ -102,16 +102,16 @@ partial class MainCanvas:Canvas{
     if(my < 0 || mx < 0){
       retu = -1;
     }else{
-      int si2;
-      si2 = Station.addStBuild(yard, my , mx , si , getYM());
-      if(si2 == -1){
+      int sb;
+      sb = Station.addStBuild(yard, my , mx , si , getYM());
+      if(sb == -1){
 				retu = -1;
 			}else{
 				// Land is bought only when the cell is not already type 2.
 				if ( getMapTyp(my , mx) != 2){
 				  buyAssetsL(getLandValue_myx(my , mx));
 				}
-				setMapTyp(my , mx , 24 , si2);
+				setMapTyp(my , mx , 24 , sb);
 				m_la[5] = m_la[5] + StBuild.getCost();
 				addFund(-StBuild.getCost());
 				clearGroundID(my , mx);
@@ -126,25 +126,21 @@ partial class MainCanvas:Canvas{
 				}else if ( getMapTyp(my, mx - 1) == 6){
 				  mx++;
 				}
-				RoadExtend.add(si2 , my, mx , -1 , 0);
-				RoadExtend.add(si2 , my, mx , 0 , -1);
+				RoadExtend.add(sb , my, mx , -1 , 0);
+				RoadExtend.add(sb , my, mx , 0 , -1);
 
-				RoadExtend.add(si2 , my, mx , 1 , 0);
-				RoadExtend.add(si2 , my, mx , 0 , 1);
-				retu = si2;
+				RoadExtend.add(sb , my, mx , 1 , 0);
+				RoadExtend.add(sb , my, mx , 0 , 1);
+				retu = sb;
 			}
     }
     return retu;
   }
   public int constructStation(byte yard,int my , int mx){
-    int retu;
-    retu = constructStation(yard,my,mx,searchStIndexNeighbor(my , mx));
-    return retu;
+    return constructStation(yard,my,mx,searchStIndexNeighbor(my , mx));
   }
   public int constructStation(){
-    int retu;
-    retu = constructStation((byte)0,m_swa[4],m_swa[5]);
-    return retu;
+    return constructStation(0,m_swa[4],m_swa[5]);
   }
 
   /// <summary>
@@ -153,7 +149,6 @@ partial class MainCanvas:Canvas{
   /// </summary>
   public int searchStIndexNeighbor(int my, int mx){
     int st;
-    int retu;
     st = getStIndex(my , mx);
     if(st >= 0){
     }else{
@@ -191,8 +186,7 @@ partial class MainCanvas:Canvas{
 	}
       }
     }
-    retu = st;
-    return retu;
+    return st;
   }
   
   public int getStIndex(int my, int mx){
@@ -235,15 +229,11 @@ partial class MainCanvas:Canvas{
   }
 
   public int constructFoBuild(byte yard,int fz , int fy , int fx , int tz , int ty , int tx){
-    int retu;
-    retu = constructFoBuild(yard , fz, fy, fx, tz , ty , tx , -1, -1);
-    return retu;
+    return constructFoBuild(yard , fz, fy, fx, tz , ty , tx , -1, -1);
   }
 
   public int constructFoBuild(byte yard){
-    int retu;
-    retu = constructFoBuild(yard,m_iFZ,m_iFY,m_iFX,m_sdwa[12],m_sdwa[13],m_sdwa[14]);
-    return retu;
+    return constructFoBuild(yard,m_iFZ,m_iFY,m_iFX,m_sdwa[12],m_sdwa[13],m_sdwa[14]);
   }
 
   
@@ -252,10 +242,10 @@ partial class MainCanvas:Canvas{
     int i = 0;
     // Each block has 8 destination slots; the first whose BI(cip,1) equals bt is returned.
     while(i < 8){
-      int cip;
-      cip = Block.m_swaDH[bf * 8 + i];
-      if(bt == Destination.getBI(cip , 1)){
-	retu = cip;
+      int di;
+      di = Block.m_swaDH[bf * 8 + i];
+      if(bt == Destination.getBI(di , 1)){
+	retu = di;
 	break;
       }
       i++;
@@ -269,10 +259,10 @@ partial class MainCanvas:Canvas{
     int retu = -1;
     int i = 0;
     while(i < 8){
-      int cip;
-      cip = Block.m_swaDO[bf * 8 + i];
-      if(bt == Destination.getBI(cip , 1)){
-	retu = cip;
+      int di;
+      di = Block.m_swaDO[bf * 8 + i];
+      if(bt == Destination.getBI(di , 1)){
+	retu = di;
 	break;
       }
       i++;
@@ -289,19 +279,19 @@ partial class MainCanvas:Canvas{
   /// transfers made so far.
   /// </summary>
   public int createDestination(int fmy , int fmx , int tmy , int tmx , byte walk, byte force){
-    int[] ma = null;
+    int[] legs = null;
     int retu = -1;
-    int[] cao;
-    int[] hoseCo;
+    int[] walkLegs;
+    int[] crossRoutes;
     int fy , fx , ty , tx;
     int[] stf = null;
     int[] stt = null;
     int[] route = null;
-    cao = createTransferW(0 , fmy * m_swa[6] , fmx * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , walk);
+    walkLegs = createTransferW(0 , fmy * m_swa[6] , fmx * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , walk);
     // When within walking range but walk == 0, this returns -1 without trying trains or roads.
-    if(cao != null){
+    if(walkLegs != null){
       if(walk != 0){/*歩行者による移動か？*/
-	retu = Destination.add(fmy , fmx , tmy , tmx , cao);
+	retu = Destination.add(fmy , fmx , tmy , tmx , walkLegs);
       }else{
 	retu = -1;
       }
@@ -314,44 +304,44 @@ partial class MainCanvas:Canvas{
 
       int i = 0;
       while(i < stf.Length){
-	int fz;
-	int tz;
+	int fst;
+	int tst;
 	int j = 0;
 	while(j < stt.Length){
-	  fz = stf[i];
-	  tz = stt[j];
+	  fst = stf[i];
+	  tst = stt[j];
 	  // Only the first station pair with a train route is used. Any later failure returns at once,
 	  // without trying other pairs.
-	  if((route = Train.searchRoute(fz,tz)) != null){
+	  if((route = Train.searchRoute(fst,tst)) != null){
 	    int[] ta;
 	    // Leg order: [0] walk to the boarding station, [1] train (type 6), [2] walk from the
 	    // alighting station.
-	    ma = new int[3];
-	    ta = createTransferW(1 , fmy * m_swa[6] , fmx * m_swa[6] , Station.m_y[fz] * m_swa[6] , Station.m_x[fz] * m_swa[6], 1);
+	    legs = new int[3];
+	    ta = createTransferW(1 , fmy * m_swa[6] , fmx * m_swa[6] , Station.m_y[fst] * m_swa[6] , Station.m_x[fst] * m_swa[6], 1);
 	    if(ta != null){
-	      ma[0] = ta[0];
-	      ta = createTransferW(1 , Station.m_y[tz] * m_swa[6] , Station.m_x[tz] * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , 1);
+	      legs[0] = ta[0];
+	      ta = createTransferW(1 , Station.m_y[tst] * m_swa[6] , Station.m_x[tst] * m_swa[6] , tmy * m_swa[6] , tmx * m_swa[6] , 1);
 	      if(ta == null){
-		Transfer.remove(ma[0]);
+		Transfer.remove(legs[0]);
 		retu = -1;
 		return retu;
 	      }
-	      ma[2] = ta[0];
-	      ma[1] = Transfer.add(6,Station.m_y[fz] , Station.m_x[fz] , Station.m_y[tz] , Station.m_x[tz] , route);
-	      if(ma[1] >= 0){ //作れた
-		int fde;
-		fde = Destination.add(fmy , fmx , tmy , tmx , ma);
+	      legs[2] = ta[0];
+	      legs[1] = Transfer.add(6,Station.m_y[fst] , Station.m_x[fst] , Station.m_y[tst] , Station.m_x[tst] , route);
+	      if(legs[1] >= 0){ //作れた
+		int di;
+		di = Destination.add(fmy , fmx , tmy , tmx , legs);
 		// -2 from Destination.add is retried once after renewDestination(1), and only when force
 		// is set.
-		if(fde == -2 && force != 0){
+		if(di == -2 && force != 0){
 		  renewDestination(1);
-		  fde = Destination.add(fmy , fmx , tmy , tmx , ma);
+		  di = Destination.add(fmy , fmx , tmy , tmx , legs);
 		}
-		retu = fde;
+		retu = di;
 		return retu;
 	      }else{ //作れなかった
-		Transfer.remove(ma[0]);
-		Transfer.remove(ma[2]);
+		Transfer.remove(legs[0]);
+		Transfer.remove(legs[2]);
 		retu = -1;
 		return retu;
 	      }
@@ -366,147 +356,145 @@ partial class MainCanvas:Canvas{
       }
       // Reached only when no station pair had a route, because every found route returns above.
       if(i == stf.Length){
-	int m3,m4,m8,m9;
-	int mf2 = Map.searchRoadNei4(fmy,fmx,0);
-	int mt2 = Map.searchRoadNei4(tmy,tmx,0);
+	int fRoadY,fRoadX,tRoadY,tRoadX;
+	int fv4 = Map.searchRoadNei4(fmy,fmx,0);
+	int tv4 = Map.searchRoadNei4(tmy,tmx,0);
 	int[] move;
-	if(mf2 < 0){
+	if(fv4 < 0){
 	  // エラー
 	  retu = -1;
-	}else if(mt2 < 0){
+	}else if(tv4 < 0){
 	  // エラー
 	  retu = -1;
 	}else {
-	  m3 = fmy + Sub.getVY4(mf2);
-	  m4 = fmx + Sub.getVX4(mf2);
-	  m8 = tmy + Sub.getVY4(mt2);
-	  m9 = tmx + Sub.getVX4(mt2);
-	  move = Crossing.getViaList(m3 , m4 , m8 , m9);
+	  fRoadY = fmy + Sub.getVY4(fv4);
+	  fRoadX = fmx + Sub.getVX4(fv4);
+	  tRoadY = tmy + Sub.getVY4(tv4);
+	  tRoadX = tmx + Sub.getVX4(tv4);
+	  move = Crossing.getViaList(fRoadY , fRoadX , tRoadY , tRoadX);
 	  if(move == null){
 	    // ルートを設定できなかった
 	    retu = -1;
 	  }else{
-	    int szg;
-	    int szh;
-	    int szi;
-	    int szj;
-	    int szk;
-	    int szl;
-	    int szm;
-	    int szn;
+	    int py;
+	    int px;
+	    int fci;
+	    int fcy;
+	    int fcx;
+	    int lv4;
+	    int lcy;
+	    int lcx;
     
 	    // move[1] is the first crossing, move[len-2] is the last, and move[len-1] is a direction
-	    // code used with getVY4/getVX4. szh is reused: first as a crossing index, then as the x of
+	    // code used with getVY4/getVX4. px is reused: first as a crossing index, then as the x of
 	    // the point past the last crossing.
-	    szl = move[move.Length - 1];
-	    szi = move[1];
-	    szh = move[move.Length - 2];
-	    szj = Crossing.m_my[szi];
-	    szk = Crossing.m_mx[szi];
-	    szm = Crossing.m_my[szh];
-	    szn = Crossing.m_mx[szh];
-	    szg = szm + Sub.getVY4(szl);
-	    szh = szn + Sub.getVX4(szl);
-	    int w , w2, w3 , w4;
-	    w = Route.add(fmy , fmx , m3 , m4);
+	    lv4 = move[move.Length - 1];
+	    fci = move[1];
+	    px = move[move.Length - 2];
+	    fcy = Crossing.m_my[fci];
+	    fcx = Crossing.m_mx[fci];
+	    lcy = Crossing.m_my[px];
+	    lcx = Crossing.m_mx[px];
+	    py = lcy + Sub.getVY4(lv4);
+	    px = lcx + Sub.getVX4(lv4);
+	    int w , leg4, leg0 , leg3;
+	    w = Route.add(fmy , fmx , fRoadY , fRoadX);
 	    if( w < 0){
 	      retu = -1;
 	    }else{
-	      w3 = Transfer.add(2,fmy , fmx , m3 , m4 , w , -2 );
-	      if( w3 < 0){
+	      leg0 = Transfer.add(2,fmy , fmx , fRoadY , fRoadX , w , -2 );
+	      if( leg0 < 0){
 		retu = -1;
 	      }else{
-		int w5;
-		w5 =  Route.add(m3 , m4 , szj , szk);
-		if(w5 < 0){
-		  Destination.removeTransfer(w3);
+		int leg1Route;
+		leg1Route =  Route.add(fRoadY , fRoadX , fcy , fcx);
+		if(leg1Route < 0){
+		  Destination.removeTransfer(leg0);
 		  retu = -1;
 		}else{
-		  w = Transfer.add(3,m3 , m4 , szj , szk , w5 , -2 );
+		  w = Transfer.add(3,fRoadY , fRoadX , fcy , fcx , leg1Route , -2 );
 		  if(w < 0){
-		    Route.remove(w5);
-		    Destination.removeTransfer(w3);
+		    Route.remove(leg1Route);
+		    Destination.removeTransfer(leg0);
 		    retu = -1;
 		  }else{
-		    int fozen;
-		    int fndn;
-		    hoseCo = new int[0];
-		    for(fndn = 1;fndn < move.Length - 2 ; fndn++){
-		      fy = Crossing.m_my[move[fndn]];
-		      fx = Crossing.m_mx[move[fndn]];
-		      ty = Crossing.m_my[move[fndn + 1]];
-		      tx = Crossing.m_mx[move[fndn + 1]];
-		      int yari;
-		      yari = Route.add(fy , fx , ty , tx);
-		      if(yari < 0){
+		    int leg2;
+		    int k;
+		    crossRoutes = new int[0];
+		    for(k = 1;k < move.Length - 2 ; k++){
+		      fy = Crossing.m_my[move[k]];
+		      fx = Crossing.m_mx[move[k]];
+		      ty = Crossing.m_my[move[k + 1]];
+		      tx = Crossing.m_mx[move[k + 1]];
+		      int crossRoute;
+		      crossRoute = Route.add(fy , fx , ty , tx);
+		      if(crossRoute < 0){
 			// 失敗
-			Transfer.removeRoute(hoseCo);
-			Destination.removeTransfer(w3);
+			Transfer.removeRoute(crossRoutes);
+			Destination.removeTransfer(leg0);
 			Destination.removeTransfer(w);
 			return -1;
 		      }
-		      hoseCo = TUJLib.agg(hoseCo,yari);
+		      crossRoutes = TUJLib.agg(crossRoutes,crossRoute);
 		    }
-		    fozen = Transfer.add(5 , szj , szk ,  szm , szn  , hoseCo);
-		    if(fozen < 0 ){
+		    leg2 = Transfer.add(5 , fcy , fcx ,  lcy , lcx  , crossRoutes);
+		    if(leg2 < 0 ){
 		      // 失敗
-		      Transfer.removeRoute(hoseCo);
-		      Destination.removeTransfer(w3);
+		      Transfer.removeRoute(crossRoutes);
+		      Destination.removeTransfer(leg0);
 		      Destination.removeTransfer(w);
 		      retu = -1;
 		    }else{
-		      int yari;
-		      int yari2;
+		      int leg3Route1;
+		      int leg3Route2;
 		      
-		      yari = Route.add(szm , szn , szg , szh );
-		      yari2 = Route.add(szg , szh , m8 , m9);
-		      if(yari < 0 || yari2 < 0 ){
+		      leg3Route1 = Route.add(lcy , lcx , py , px );
+		      leg3Route2 = Route.add(py , px , tRoadY , tRoadX);
+		      if(leg3Route1 < 0 || leg3Route2 < 0 ){
 			// 失敗
-			Route.remove(yari);
-			Route.remove(yari2);
-			Destination.removeTransfer(w3);
+			Route.remove(leg3Route1);
+			Route.remove(leg3Route2);
+			Destination.removeTransfer(leg0);
 			Destination.removeTransfer(w);
-			Destination.removeTransfer(fozen);
+			Destination.removeTransfer(leg2);
 			retu = -1;
 		      }else{
-			w4 = Transfer.add(4 , szm , szn , m8 , m9 , yari , yari2);
+			leg3 = Transfer.add(4 , lcy , lcx , tRoadY , tRoadX , leg3Route1 , leg3Route2);
 			
-			if(w4 < 0 ){
+			if(leg3 < 0 ){
 			  // 失敗
-			  Destination.removeTransfer(w3);
+			  Destination.removeTransfer(leg0);
 			  Destination.removeTransfer(w);
-			  Destination.removeTransfer(fozen);
+			  Destination.removeTransfer(leg2);
 			  retu = -1;
 			}else{
-			  int yari3;
-			  yari3 = Route.add(m8 , m9 , tmy , tmx );
-			  if(yari3 < 0){
-			    Destination.removeTransfer(w3);
+			  int leg4Route;
+			  leg4Route = Route.add(tRoadY , tRoadX , tmy , tmx );
+			  if(leg4Route < 0){
+			    Destination.removeTransfer(leg0);
 			    Destination.removeTransfer(w);
-			    Destination.removeTransfer(fozen);
-			    Destination.removeTransfer(w4);
+			    Destination.removeTransfer(leg2);
+			    Destination.removeTransfer(leg3);
 			    retu = -1;
 			  }else{
-			    w2 = Transfer.add(2 , m8 , m9 , tmy , tmx , yari3 , -2 );
+			    leg4 = Transfer.add(2 , tRoadY , tRoadX , tmy , tmx , leg4Route , -2 );
 			    // 失敗
-			    if(w2 < 0){
-			      Destination.removeTransfer(w3);
+			    if(leg4 < 0){
+			      Destination.removeTransfer(leg0);
 			      Destination.removeTransfer(w);
-			      Destination.removeTransfer(fozen);
-			      Destination.removeTransfer(w4);
+			      Destination.removeTransfer(leg2);
+			      Destination.removeTransfer(leg3);
 			      retu = -1;
 			    }else{
 			      // Road trip legs: walk to the road, road to the first crossing, crossing to
 			      // crossing, last crossing to the road by the target, then walk to the target.
-			      ma = new int[5];
-			      ma[0] = w3;
-			      ma[1] = w;
-			      ma[2] = fozen;
-			      ma[3] = w4;
-			      ma[4] = w2;
-			      int totuzen;
-			      totuzen = Destination.add(fmy , fmx , tmy , tmx , ma);
-			      retu = totuzen;
+			      legs = new int[5];
+			      legs[0] = leg0;
+			      legs[1] = w;
+			      legs[2] = leg2;
+			      legs[3] = leg3;
+			      legs[4] = leg4;
+			      retu = Destination.add(fmy , fmx , tmy , tmx , legs);
 			    }
 			  }
 			}
@@ -539,10 +527,10 @@ partial class MainCanvas:Canvas{
   /// in the rest.
   /// </summary>
   public int[] createTransferW(int typ,int fy , int fx , int ty , int tx , byte make){
-    int[] plrn = null;
+    int[] path = null;
     int[] ma = null;
     int[] routelist = null;
-    int[] retu2 = null;
+    int[] retu = null;
     int fromy, fromx , tomy , tomx;
     int max;
     fromy = fy / m_swa[6];
@@ -554,28 +542,28 @@ partial class MainCanvas:Canvas{
     max = (7 - m_sba[17]) * 16;
     if(Math.Abs(fromy - tomy) + Math.Abs(fromx - tomx) > max){
       // キロリミットOVER
-      retu2 = null;
+      retu = null;
     }else{
     
       // With make == 0 this only checks the distance and returns an empty array, building no
       // routes. Callers use it as an "is this within walking range" test.
       if(make == 0){
-	plrn = new int[0];
-	retu2 = plrn;
+	path = new int[0];
+	retu = path;
       }else{
-	int ldet;
+	int cell;
 	
-	int bydg;
-	int bxdg;
-	int bzkg;
+	int cy;
+	int cx;
+	int ey;
 	int oy , ox;
-	int bagg;
-	int hogehage;
+	int n;
+	int ex;
 	
 	oy = fromy;
 	ox = fromx;
-	bzkg = fromy;
-	hogehage = fromx;
+	ey = fromy;
+	ex = fromx;
 	
 	System.GC.Collect();
 
@@ -585,175 +573,173 @@ partial class MainCanvas:Canvas{
 	ma = new int[m_swa[0] *m_swa[1]];
 	ma[fromy * m_swa[1] + fromx] = 1;
 
-	int ol;
+	int step;
 	  
-	ol = 1;
-	// Only the box oy..bzkg, ox..hogehage is scanned. It grows by one cell per round, clamped to
-	// the map, which is as far as round ol can reach.
-	while(ol < max){
-	  int haa,hea;
-	  haa = oy;
-	  while(haa <= bzkg){
-	    hea = ox;
-	    while(hea <= hogehage){
-	      if(ma[haa * m_swa[1] + hea] != ol){
-		hea++;
+	step = 1;
+	// Only the box oy..ey, ox..ex is scanned. It grows by one cell per round, clamped to
+	// the map, which is as far as round step can reach.
+	while(step < max){
+	  int y,x;
+	  y = oy;
+	  while(y <= ey){
+	    x = ox;
+	    while(x <= ex){
+	      if(ma[y * m_swa[1] + x] != step){
+		x++;
 		continue;
 	      }
-	      ldet = (haa - 1) * m_swa[1] + hea;
-	      if(haa > 0 && ma[ldet] == 0){// ma[]が0のところにol + 1を設定する。
-		ma[ldet] = ol + 1;
+	      cell = (y - 1) * m_swa[1] + x;
+	      if(y > 0 && ma[cell] == 0){// ma[]が0のところにstep + 1を設定する。
+		ma[cell] = step + 1;
 	      }
-	      ldet = (haa + 1) * m_swa[1] + hea;
-	      if(haa < m_swa[0] - 1 && ma[ldet] == 0){
-		ma[ldet] = ol + 1;
+	      cell = (y + 1) * m_swa[1] + x;
+	      if(y < m_swa[0] - 1 && ma[cell] == 0){
+		ma[cell] = step + 1;
 	      }
 
-	      ldet = haa * m_swa[1] + hea - 1;
-	      if(hea > 0 && ma[ldet] == 0){// ma[]が0のところにol + 1を設定する。
-		ma[ldet] = ol + 1;
+	      cell = y * m_swa[1] + x - 1;
+	      if(x > 0 && ma[cell] == 0){// ma[]が0のところにstep + 1を設定する。
+		ma[cell] = step + 1;
 	      }
-	      ldet = haa * m_swa[1] + hea + 1;
-	      if(hea < m_swa[1] - 1 && ma[ldet] == 0){
-		ma[ldet] = ol + 1;
+	      cell = y * m_swa[1] + x + 1;
+	      if(x < m_swa[1] - 1 && ma[cell] == 0){
+		ma[cell] = step + 1;
 	      }
-	      hea++;
+	      x++;
 	    }
-	    haa++;
+	    y++;
 	  }
 	    
 	  if(ma[tomy *m_swa[1] + tomx] > 0){ break;}
 	  if(oy > 0  ){ oy--; }
 	  if(ox > 0  ){ ox--; }
-	  if(bzkg < m_swa[0] - 1  ){ bzkg++; }
-	  if(hogehage < m_swa[1] - 1){ hogehage++;}
-	  ol++;
+	  if(ey < m_swa[0] - 1  ){ ey++; }
+	  if(ex < m_swa[1] - 1){ ex++;}
+	  step++;
 	}
 	// The target was not reached within max rounds.
-	if(ol == max){
-	  retu2 = null;
+	if(step == max){
+	  retu = null;
 	}else{
 	    
-	  plrn = new int[max + 2];
-	  bagg = 0;
-	  plrn[bagg] = tomy;
-	  bagg++;
-	  plrn[bagg] = tomx;
-	  bagg++;
-	  bydg = tomy;
-	  bxdg = tomx;
+	  path = new int[max + 2];
+	  n = 0;
+	  path[n] = tomy;
+	  n++;
+	  path[n] = tomx;
+	  n++;
+	  cy = tomy;
+	  cx = tomx;
 	  // Walks back from the target. In each direction it measures the straight run of strictly
-	  // decreasing values and takes the longest run. Ties go up, down, left, then right. plrn
+	  // decreasing values and takes the longest run. Ties go up, down, left, then right. path
 	  // holds y,x pairs from the target back to the start.
-	  while(bydg != fromy || bxdg != fromx){
-	    int ky , kx , kz , kj;
-	    ky = createRoute_len(ma,bydg , bxdg , -1 , 0);
-	    kx = createRoute_len(ma, bydg , bxdg , 1 , 0);
-	    kz = createRoute_len(ma, bydg , bxdg , 0 , -1);
-	    kj = createRoute_len(ma,bydg , bxdg , 0 , 1);
-	    int kh;
-	    kh = ky > kx ? ky : kx;
-	    kh = kh > kz ? kh : kz;
-	    kh = kh > kj ? kh : kj;
-	    if(kh == ky){
-	      bydg -= ky;
-	    }else if(kh == kx){
-	      bydg += kx;
-	    }else if(kh == kz){
-	      bxdg -= kz;
+	  while(cy != fromy || cx != fromx){
+	    int up , down , left , right;
+	    up = createRoute_len(ma,cy , cx , -1 , 0);
+	    down = createRoute_len(ma, cy , cx , 1 , 0);
+	    left = createRoute_len(ma, cy , cx , 0 , -1);
+	    right = createRoute_len(ma,cy , cx , 0 , 1);
+	    int longest;
+	    longest = up > down ? up : down;
+	    longest = longest > left ? longest : left;
+	    longest = longest > right ? longest : right;
+	    if(longest == up){
+	      cy -= up;
+	    }else if(longest == down){
+	      cy += down;
+	    }else if(longest == left){
+	      cx -= left;
 	    }else{
-	      bxdg += kj;
+	      cx += right;
 	    }
-	    plrn[bagg] = bydg;
-	    bagg++;
-	    plrn[bagg] = bxdg;
-	    bagg++;
-	    // Stop before writing past the end of plrn's max+2 ints.
-	    if(bagg == max + 2){
-	      retu2 = null;
-	      return retu2;
+	    path[n] = cy;
+	    n++;
+	    path[n] = cx;
+	    n++;
+	    // Stop before writing past the end of path's max+2 ints.
+	    if(n == max + 2){
+	      retu = null;
+	      return retu;
 	    }
 	  }
 	  // この先経路検索
 	  routelist = new int[0];
-	  // bagg now points at the start pair, so Routes are added start to target. A trailing -1 ends
+	  // n now points at the start pair, so Routes are added start to target. A trailing -1 ends
 	  // the list.
-	  bagg -= 2;
-	  int boi;
-	  while(bagg > 0){
-	    int bal;
-	    bal = Route.add(plrn[bagg],plrn[bagg + 1] , plrn[bagg - 2] , plrn[bagg - 1]);
-	    if(bal < 0){
+	  n -= 2;
+	  int k;
+	  while(n > 0){
+	    int route;
+	    route = Route.add(path[n],path[n + 1] , path[n - 2] , path[n - 1]);
+	    if(route < 0){
 	      // 経路失敗
 	      Transfer.removeRoute(routelist);
-	      retu2 = null;
-	      return retu2;
+	      retu = null;
+	      return retu;
 	    }
 	      
-	    routelist = TUJLib.agg(routelist,bal);
-	    bagg -= 2;
+	    routelist = TUJLib.agg(routelist,route);
+	    n -= 2;
 	  }
 	  routelist = TUJLib.agg(routelist,-1);
 	    
-	  int hoge;
-	  hoge = Transfer.add(typ,fy , fx , ty , tx , routelist);
-	  if(hoge < 0){
+	  int transfer;
+	  transfer = Transfer.add(typ,fy , fx , ty , tx , routelist);
+	  if(transfer < 0){
 	    // 失敗
 	    Transfer.removeRoute(routelist);
-	    retu2 = null;
+	    retu = null;
 	  }else{
 	    // 成功
-	    retu2 = new int[8];
-	    retu2[0] = hoge;
-	    for(boi = 1 ; boi < 8;boi++){
-	      retu2[boi] = -1;
+	    retu = new int[8];
+	    retu[0] = transfer;
+	    for(k = 1 ; k < 8;k++){
+	      retu[k] = -1;
 	    }
 	  }
 	}
       }
     }
-    return retu2;
+    return retu;
   }
   
   
   /// <summary>
-  /// Counts how many steps in direction (v,v2) keep going strictly downhill in ma. For example,
+  /// Counts how many steps in direction (vy,vx) keep going strictly downhill in ma. For example,
   /// values 7,6,5,5 from the current cell give 2.
   /// </summary>
-  public int createRoute_len(int[] ma , int y, int x , int v , int v2){
-    int retu;
-    int doi;
-    doi = 0;
-    while(createRoute_min(ma,y,x,v,v2) != 0){
-      doi++;
-      y += v;
-      x += v2;
+  public int createRoute_len(int[] ma , int y, int x , int vy , int vx){
+    int steps;
+    steps = 0;
+    while(createRoute_min(ma,y,x,vy,vx) != 0){
+      steps++;
+      y += vy;
+      x += vx;
     }
-    retu = doi;
-    return retu;
+    return steps;
   }
   /// <summary>
   /// Returns 1 only when the neighbour is on the map, has been reached (nonzero), and is smaller
   /// than the current cell.
   /// </summary>
-  public byte createRoute_min(int[] ma , int y , int x , int v , int v2){
+  public byte createRoute_min(int[] ma , int y , int x , int vy , int vx){
     int retu;
-    int foze;
-    foze = y + v;
-    int fing;
-    fing = x + v2;
-    if(foze < 0 || fing < 0 || foze >= m_swa[0] || fing >= m_swa[1]){
+    int ny;
+    ny = y + vy;
+    int nx;
+    nx = x + vx;
+    if(ny < 0 || nx < 0 || ny >= m_swa[0] || nx >= m_swa[1]){
       retu = 0;
     }else {
-      // fozeとfingからなるメッシュの値Xとy , x からなるメッシュの値を比べて
+      // nyとnxからなるメッシュの値Xとy , x からなるメッシュの値を比べて
       // y 、xが大きかったら 1 小さかったら0
       
       int X;
-      X = ma[foze * m_swa[1] + fing];
+      X = ma[ny * m_swa[1] + nx];
       if(X == 0){
 	retu = 0;
       }else {
-	retu = X < ma[y * m_swa[1] + x] ? (byte)1 : (byte)0;
+	retu = X < ma[y * m_swa[1] + x] ? 1 : 0;
       }
     }
     return (byte)retu;
@@ -777,8 +763,8 @@ partial class MainCanvas:Canvas{
     int i , j;
     int my , mx;
     setFund(10000000);
-    int[] routelis = null;
-    int[] ecu;
+    int[] points = null;
+    int[] rails;
     System.GC.Collect();
     
     /* とりあえずカネは足りなくならない
@@ -810,35 +796,35 @@ partial class MainCanvas:Canvas{
 	}
       }
       //スタート地点計算
-      m_swa[4] = (short)(RND_get((int)m_swa[0] / 3) + m_swa[0] / 3);
+      m_swa[4] = (short)(RND_get(m_swa[0] / 3) + m_swa[0] / 3);
       my = m_swa[4];
-      m_swa[5] = (short)(RND_get((int)m_swa[1] / 3) + m_swa[1] / 3);
+      m_swa[5] = (short)(RND_get(m_swa[1] / 3) + m_swa[1] / 3);
       mx = m_swa[5];
       m_sdwa[13] = m_swa[4] * m_swa[6];
       m_sdwa[14] = m_swa[5] * m_swa[6];
       int m7 , m6;
-      int[] idx2;
+      int[] arms;
       m7 = my * m_swa[6] +  m_swa[6] / 2;
       m6 = mx * m_swa[6] +  m_swa[6] / 2;
       
       createRoad(my,mx);
       // Each arm returns 4 ints (end y, end x, direction y, direction x), so extendRoadP reads
       // them at offsets 0, 4, 8 and 12.
-      idx2 = createMap_extendRoadN(m7 , m6 + m_swa[6] / 2 , 0 , 1);
-      idx2 = TUJLib.arrayadd(idx2 , createMap_extendRoadN(m7 + m_swa[6] / 2 , m6 , 1 , 0 ));
-      idx2 = TUJLib.arrayadd(idx2 , createMap_extendRoadN(m7,m6 - m_swa[6] / 2,0,-1 ));
-      idx2 = TUJLib.arrayadd(idx2 , createMap_extendRoadN(m7 - m_swa[6] / 2 , m6 , -1,0));
-      routelis = createMap_extendRoadP(idx2,0);
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadP(idx2,4));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadP(idx2,8));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadP(idx2,12));
+      arms = createMap_extendRoadN(m7 , m6 + m_swa[6] / 2 , 0 , 1);
+      arms = TUJLib.arrayadd(arms , createMap_extendRoadN(m7 + m_swa[6] / 2 , m6 , 1 , 0 ));
+      arms = TUJLib.arrayadd(arms , createMap_extendRoadN(m7,m6 - m_swa[6] / 2,0,-1 ));
+      arms = TUJLib.arrayadd(arms , createMap_extendRoadN(m7 - m_swa[6] / 2 , m6 , -1,0));
+      points = createMap_extendRoadP(arms,0);
+      points = TUJLib.arrayadd(points,createMap_extendRoadP(arms,4));
+      points = TUJLib.arrayadd(points,createMap_extendRoadP(arms,8));
+      points = TUJLib.arrayadd(points,createMap_extendRoadP(arms,12));
 
       // Together with the four calls above, this gives 8 (y,x) points, which the building loop
       // reads.
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8 , m_swa[1] / 4 , m_swa[1] / 8  ));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8, m_swa[1] / 4 , m_swa[1] / 8));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8, m_swa[1] / 4 , m_swa[1] * 5 / 8));
-      routelis = TUJLib.arrayadd(routelis,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8 , m_swa[1] / 4 , m_swa[1] * 5/ 8));
+      points = TUJLib.arrayadd(points,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8 , m_swa[1] / 4 , m_swa[1] / 8  ));
+      points = TUJLib.arrayadd(points,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8, m_swa[1] / 4 , m_swa[1] / 8));
+      points = TUJLib.arrayadd(points,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] / 8, m_swa[1] / 4 , m_swa[1] * 5 / 8));
+      points = TUJLib.arrayadd(points,createMap_extendRoadC(m_swa[0] / 4 , m_swa[0] * 5 / 8 , m_swa[1] / 4 , m_swa[1] * 5/ 8));
        
       //建物設置
       m_iIdx = 0;
@@ -846,80 +832,80 @@ partial class MainCanvas:Canvas{
       Building.resize(12 * 24);
       createMap_building(my , mx);
       createMap_building(my,mx);
-      int ze;
-      for(ze = 0;ze < 8;ze++){
-	createMap_building(routelis[ze * 2],routelis[ze * 2 + 1]);
+      int n;
+      for(n = 0;n < 8;n++){
+	createMap_building(points[n * 2],points[n * 2 + 1]);
       }
 
       while(m_iIdx < 288){
 	int y , x;
 	int a;
-	int iiy;
-	x = RND_get(m_swa[0]);
-	y = RND_get(m_swa[1]);
+	int typ;
+	y = RND_get(m_swa[0]);
+	x = RND_get(m_swa[1]);
 
 	// Buildings go only on type 4 cells next to a road.
-	if(getMapTyp(x,y) == 4 && searchNeiRoad4(x,y,0) >= 0)
+	if(getMapTyp(y,x) == 4 && searchNeiRoad4(y,x,0) >= 0)
 	  {
 	    a = m_iIdx++;
 	     
-	    iiy = 25;
+	    typ = 25;
 	    if(RND_get(3) == 0){
-	      iiy = 37;
+	      typ = 37;
 	    }
-	    constructBuilding_main(x,y,iiy , -1 , a );
+	    constructBuilding_main(y,x,typ , -1 , a );
 	  }
       }
       if(m_sba[6] != 0){
 	System.GC.Collect();
 	putDT();
-	int m5,m4,m3,zero;
-	// The line is placed a few cells from the start point, on the side nearer the map centre. zero
-	// is the direction along x and m3 the row offset for the stations.
+	int ry,rx,vy,vx;
+	// The line is placed a few cells from the start point, on the side nearer the map centre. vx
+	// is the direction along x and vy the row offset for the stations.
 	if(my < Map.m_my / 2){
 	  my = my + 7;
-	  m3 = -1;
+	  vy = -1;
 	}else{
 	  my = my - 6;
-	  m3 = 1;
+	  vy = 1;
 	}
 	if(mx < Map.m_mx / 2){
 	  mx = mx + 4;
-	  zero = 1;
+	  vx = 1;
 	}else{
 	  mx = mx - 4;
-	  zero = -1;
+	  vx = -1;
 	}
 	m_swa[4] = (short)my;
 	m_swa[5] = (short)mx;
 	m_sdwa[13] = m_swa[4] * m_swa[6];
 	m_sdwa[14] = m_swa[5] * m_swa[6];
-	m5 = my * m_swa[6] + m_swa[6] / 2;
-	m7 = my + m3;
-	m4 = mx * m_swa[6];
-	m6 = m4 + m_swa[6] * 106 * zero;
+	ry = my * m_swa[6] + m_swa[6] / 2;
+	m7 = my + vy;
+	rx = mx * m_swa[6];
+	m6 = rx + m_swa[6] * 106 * vx;
 	// The rail runs 106 cells plus one extra cell at each end.
-	addRail(0,24,80,m5,m4 - m_swa[6] * zero , 80,  m5 , m6 + m_swa[6] * zero);
-	int mah;
-	int mae;
+	addRail(0,24,80,ry,rx - m_swa[6] * vx , 80,  ry , m6 + m_swa[6] * vx);
+	int pf;
+	int fb;
 	// Five platforms 25 cells apart, with stations only beside the first two. A last platform with
 	// yard 1 sits at the far end.
-	for(mah = 0 ; mah < 5 ; mah++){
-	  mae = constructFoBuild(0,80 , m5 , m4 + m_swa[6] * m3 + m_swa[6] * mah * 25 * zero , 80 , m5 , m4 - m_swa[6] * m3 + m_swa[6] * mah * 25 * zero);
-	  int doze = FoBuild.m_fo[mae];
+	for(pf = 0 ; pf < 5 ; pf++){
+	  fb = constructFoBuild(0,80 , ry , rx + m_swa[6] * vy + m_swa[6] * pf * 25 * vx , 80 , ry , rx - m_swa[6] * vy + m_swa[6] * pf * 25 * vx);
+	  int fo = FoBuild.m_fo[fb];
 	    
-	  for(int doi = 0 ; doi < 144 ; doi++){
-	    Form.m_DD[doze * 144 + doi] = 3;
+	  for(int k = 0 ; k < 144 ; k++){
+	    Form.m_DD[fo * 144 + k] = 3;
 	  }
 	    
-	  if(mah >  1){continue;}
-	  constructStation(0 , m7 , mx + mah * 25 * zero);
+	  if(pf >  1){continue;}
+	  constructStation(0 , m7 , mx + pf * 25 * vx);
 	}
-	constructFoBuild(1,80 , m5 , m4 + m_swa[6] * m3 + m_swa[6] * 106 * zero ,80 , m5 , m4 - m_swa[6] * m3 + m_swa[6] * 106 * zero);
-	buyTrain_main((byte)0 , (byte)1 , (byte)0);
-	ecu = Rail.getAll_RZYX(80 , m5 , m4 - m_swa[6] * zero);
+	constructFoBuild(1,80 , ry , rx + m_swa[6] * vy + m_swa[6] * 106 * vx ,80 , ry , rx - m_swa[6] * vy + m_swa[6] * 106 * vx);
+	buyTrain_main(0 , 1 , 0);
+	rails = Rail.getAll_RZYX(80 , ry , rx - m_swa[6] * vx);
 	// The train faces along the first rail found at the start point.
-	Train.setRail(0 , 80 , m5 ,m4, Rail.getVectorY(ecu[0]) ,Rail.getVectorX(ecu[0]));
+	Train.setRail(0 , 80 , ry ,rx, Rail.getVectorY(rails[0]) ,Rail.getVectorX(rails[0]));
       }
     }
   }
@@ -929,73 +915,71 @@ partial class MainCanvas:Canvas{
   /// 5 cells from any edge and returns the end point and final direction.
   /// </summary>
   public int[] createMap_extendRoadN( int ry , int rx , int vy , int vx){
-    int w,v;
-    int[] noretu;
-    int g;
-    int[] j;
-    v = rx;
-    w = ry;
-    int kld,hge;
-    g = 0;
-    byte suraicho = 1;
-    int v2 = vy , w2 = vx;
-    while(suraicho == 1){
-      int rl;
-      int rd;
+    int y,x;
+    int[] retu;
+    int runs;
+    x = rx;
+    y = ry;
+    int my,mx;
+    runs = 0;
+    byte extending = 1;
+    int dy = vy , dx = vx;
+    while(extending == 1){
+      int len;
+      int ny;
       
-      int fdf;
-      int kaq;
-      fdf = 9 - m_sba[17];
-      rl = RND_get((int)fdf * 4) + fdf * 2;
-      if(g > 1){
+      int factor;
+      int nx;
+      factor = 9 - m_sba[17];
+      len = RND_get(factor * 4) + factor * 2;
+      if(runs > 1){
 	if(vy == 0){
-	  if(v2 == 0){
-	    v2 += RND_get(3) - 1;
+	  if(dy == 0){
+	    dy += RND_get(3) - 1;
 	  }else{
-	    if(v % m_swa[6] == 0 && RND_get(2) == 0)
-	      { v2 = 0; }
+	    if(x % m_swa[6] == 0 && RND_get(2) == 0)
+	      { dy = 0; }
 	  }
 	}else{
-	  if(w2 == 0){
-	    w2 += RND_get(3) - 1;
+	  if(dx == 0){
+	    dx += RND_get(3) - 1;
 	  }else{
-	    if(w % m_swa[6] == 0 && RND_get(2) == 0)
-	      { w2 = 0; }
+	    if(y % m_swa[6] == 0 && RND_get(2) == 0)
+	      { dx = 0; }
 	  }
 	}
       }
       
-      while(rl > 0){
-	rd = w;
-	kaq = v;
-	if(v2 != 0 && w2 != 0){
-	  rd += (int)v2 * (m_swa[6] / 2);
-	  kaq += (int)w2 * (m_swa[6] / 2);
+      while(len > 0){
+	ny = y;
+	nx = x;
+	if(dy != 0 && dx != 0){
+	  ny += dy * (m_swa[6] / 2);
+	  nx += dx * (m_swa[6] / 2);
 	}else{
-	  rd += (int)v2 * m_swa[6]	;
-	  kaq += (int)w2 * m_swa[6];
+	  ny += dy * m_swa[6]	;
+	  nx += dx * m_swa[6];
 	}
 	
 	// The road cell is the midpoint of each step.
-	kld = (w + rd) / 2 / m_swa[6];
-	hge = (v + kaq) / 2 / m_swa[6];
-	w = rd;
-	v = kaq;
+	my = (y + ny) / 2 / m_swa[6];
+	mx = (x + nx) / 2 / m_swa[6];
+	y = ny;
+	x = nx;
 	/*　ここで横に伸ばしてもらう。*/
-	createRoad(kld , hge);
-	if(kld == 5 || kld == m_swa[0] - 6 || hge == 5 || hge == m_swa[1] - 6)
-	  { suraicho = 0; break;}
-	rl--;
+	createRoad(my , mx);
+	if(my == 5 || my == m_swa[0] - 6 || mx == 5 || mx == m_swa[1] - 6)
+	  { extending = 0; break;}
+	len--;
       }
-      g++;
+      runs++;
     }
-    noretu = new int[4];
-    noretu[0] = w;
-    noretu[1] = v;
-    noretu[2] = v2;
-    noretu[3] = w2;
-    j = noretu;
-    return j;
+    retu = new int[4];
+    retu[0] = y;
+    retu[1] = x;
+    retu[2] = dy;
+    retu[3] = dx;
+    return retu;
   }
   /// <summary>
   /// Takes a point between arm idx and the next arm, pushes it away from the map centre by a random
@@ -1003,33 +987,32 @@ partial class MainCanvas:Canvas{
   /// returns it.
   /// </summary>
   public int[] createMap_extendRoadP(int[] p ,int idx){
-    int wi;
-    int wo;
+    int my;
+    int mx;
     int[] retu = null;
     int j = (idx + 4) % p.Length;
-    wi = (p[idx] + p[j]) / 2 / m_swa[6];
-    wo = (p[idx + 1] + p[j + 1]) / 2 / m_swa[6];
-    if(wi < m_swa[0] / 2){
-      wi = wi - RND_get((int)m_swa[0] / 4);
-      wi = wi > 3 ? wi : 3;
+    my = (p[idx] + p[j]) / 2 / m_swa[6];
+    mx = (p[idx + 1] + p[j + 1]) / 2 / m_swa[6];
+    if(my < m_swa[0] / 2){
+      my = my - RND_get(m_swa[0] / 4);
+      my = my > 3 ? my : 3;
     }else{
-      wi = wi + RND_get((int)m_swa[0] / 4);
-      wi = wi < m_swa[0] - 4 ? wi : (int)m_swa[0] - 4;
+      my = my + RND_get(m_swa[0] / 4);
+      my = my < m_swa[0] - 4 ? my : m_swa[0] - 4;
     }
-    if(wo < m_swa[1] / 2){
-      wo = wo - RND_get((int)m_swa[1] / 4);
-      wo = wo > 3 ? wo : 3;
+    if(mx < m_swa[1] / 2){
+      mx = mx - RND_get(m_swa[1] / 4);
+      mx = mx > 3 ? mx : 3;
     }else{
-      wo = wo + RND_get((int)m_swa[1] / 4);
-      wo = wo < m_swa[1] - 4 ? wo : (int)m_swa[1] - 4;
+      mx = mx + RND_get(m_swa[1] / 4);
+      mx = mx < m_swa[1] - 4 ? mx : m_swa[1] - 4;
     }
     
-    createMap_extendRoadP_main(curve(p , idx , 90) , wi , wo );
-    createMap_extendRoadP_main((curve(p , j , - 90)) , wi , wo );
+    createMap_extendRoadP_main(curve(p , idx , 90) , my , mx );
+    createMap_extendRoadP_main((curve(p , j , - 90)) , my , mx );
     retu = new int[2];
-    retu[0] = wi;
-    retu[1] = wo;
-    int[] methu = retu;
-    return methu;
+    retu[0] = my;
+    retu[1] = mx;
+    return retu;
   }
 }
