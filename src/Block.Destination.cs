@@ -51,7 +51,7 @@ internal static partial class Block
       return -1;
       }
 
-    public static void eraseDestiantion(int d)
+    public static void eraseDestination(int d)
       {
       for (int i = 0; i < m_swaDH.Length; i++)
         {

@@ -208,7 +208,7 @@ public byte renewDestination_main () {
 			return 0 ; // null
 		}
 		Destination.del (di) ;
-		Block.eraseDestiantion (di) ;
+		Block.eraseDestination (di) ;
 		return 1 ; // true
 	}
     public int toBl_Bu (int bu) {

@@ -240,7 +240,7 @@ internal class Traveler
         if (dead[d])
           {
           Destination.del(d);
-          Block.eraseDestiantion(d);
+          Block.eraseDestination(d);
           }
         }
       }
