@@ -612,7 +612,7 @@ using System.Media;
       m_bPutTrainStC = 1;
       m_iPutTrainStC = fo;
       s = Station.getName(Form.m_st[fo]);
-      TUWnd.agm(m_iWndTrainStateC, 0, s);
+      TUWnd.setString(m_iWndTrainStateC, 0, s);
       // The text is right-aligned, with each byte taken as half the font size wide.
       TUWnd.m_iaX[m_iWndTrainStateC] = Frame.getWidth() - 2 - getFontSize() * s.getBytes().Length / 2;
       TUWnd.m_iaY[m_iWndTrainStateC] = Frame.getHeight() - getFontSize() * ((m_sba[4] & 3) * 13 + 6) / 6;

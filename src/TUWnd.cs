@@ -45,11 +45,6 @@ internal class TUWnd
       TUWnd2.layout(w);
       }
 
-    public static void agm(int w, int i, J_String s)
-      {
-      setString(w, i, s);
-      }
-
     public static void setTextFC(int w, int i, int c)
       {
       TUW_Text.m_iaFC[text(w, i)] = c;
