@@ -73,7 +73,7 @@ internal partial class MainCanvas : Canvas {
 
     public void moveRail(int ti, int rb) {
         // Bit 30 of rb is flipped before it is passed on.
-        Train.moveRail(ti, rb ^ 1073741824);
+        Train.moveRail(ti, rb ^ Train.DIR);
         // Only the selected train updates the station panel, and not when m_NF is -2. Its position
         // is turned into a map cell by dividing by the mesh size.
         if (ti != m_iTrainIdx || Train.m_NF[ti] == -2) {

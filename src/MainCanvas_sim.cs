@@ -77,7 +77,7 @@ internal partial class MainCanvas
         return;
       // The head's own rail (bit 30 is flipped back in moveRail): the train stays put and its
       // platform window follows.
-      moveRail(t, Train_rs.m_ari[Train.obj[t].m_rs] ^ 1073741824);
+      moveRail(t, Train_rs.m_ari[Train.obj[t].m_rs] ^ Train.DIR);
       if (m_bTrainCmd != 0)
         putTrainPrm();
       }

@@ -8,7 +8,7 @@ using System;
 /// </summary>
 internal class Train
   {
-    const int MASK = 0x3fffffff, DIR = 1 << 30;
+    internal const int MASK = 0x3fffffff, DIR = 1 << 30;
     /// <summary>Dia ring entries and name bytes per train.</summary>
     const int DIA_LEN = 32, NAME_LEN = 32;
     /// <summary>Standing time at a stop and at a dead end, in ticks.</summary>
