@@ -23,7 +23,7 @@ internal partial class MainCanvas
       return new J_String(b, 0, (int)r).ToString();
       }
 
-    static double num(string s)
+    static double parseNumber(string s)
       {
       return double.Parse(s, CultureInfo.InvariantCulture);
       }
@@ -45,14 +45,14 @@ internal partial class MainCanvas
       for (int i = 0; i < g.Length; i++)
         g[i] = CSVtoArray(new J_String(rl[i].InnerText.Trim())._toCP());
       // Map cells per grid step.
-      double k = num(e.GetAttribute("step")) * 10 / m_swa[6];
+      double k = parseNumber(e.GetAttribute("step")) * 10 / m_swa[6];
       if (mode == 1)
         {
         setMapSize((int)((g.Length - 1) * k), (int)((g[0].Length - 1) * k));
         return;
         }
-      m_sdwa[20] = (int)Math.Round(num(e.GetAttribute("lat")) * 1e7);
-      m_sdwa[21] = (int)Math.Round(num(e.GetAttribute("lon")) * 1e7);
+      m_sdwa[20] = (int)Math.Round(parseNumber(e.GetAttribute("lat")) * 1e7);
+      m_sdwa[21] = (int)Math.Round(parseNumber(e.GetAttribute("lon")) * 1e7);
       // The grid interpolated at map corner (y,x); past the grid its edge goes on.
       Func<double, double, double> z = (y, x) =>
         {
@@ -110,7 +110,7 @@ internal partial class MainCanvas
           {
           if (c < 20)
             pt.Add(new double[3]);
-          pt[pt.Count - 1][c / 10 - 1] = num(v);
+          pt[pt.Count - 1][c / 10 - 1] = parseNumber(v);
           }
         }
       }
@@ -133,7 +133,7 @@ internal partial class MainCanvas
         string[] a = s.Split(',');
         if (a.Length < 3)
           continue;
-        int py = getRY(num(a[1])), px = getRX(num(a[2])), rn = -1;
+        int py = getRY(parseNumber(a[1])), px = getRX(parseNumber(a[2])), rn = -1;
         double best = 0, bt = 0;
         for (int r = 0; r < Rail.size(); r++)
           {
