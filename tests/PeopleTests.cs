@@ -67,7 +67,7 @@ public class PeopleTests
       }
 
     [Fact]
-    public void Job0GroupsWalkToAStationRideAndArrive()
+    public void GroupsWalkToAStationRideAndArrive()
       {
       MainCanvas mc = Game.play();
       int g = aboard(mc);
@@ -95,7 +95,7 @@ public class PeopleTests
       }
 
     [Fact]
-    public void Job26FollowAGroupFromTheChoiceWindow()
+    public void FollowAGroupFromTheChoiceWindow()
       {
       MainCanvas mc = Game.play();
       // A group walking to a station: still out after the next minute.

@@ -107,7 +107,7 @@ public class TrackTests
       }
 
     /// <summary>
-    /// Job 10 with the R cursor: first point F, cursor at (ty,tx), preview, then construct.
+    /// Laying track with the R cursor: first point F, cursor at (ty,tx), preview, then construct.
     /// </summary>
     static void Lay(MainCanvas mc, int cmd, int prm, int fz, int fy, int fx, int ty, int tx)
       {
@@ -122,7 +122,7 @@ public class TrackTests
       }
 
     [Fact]
-    public void Job10LayTrackPreviewsChargesAndContinues()
+    public void LayTrackPreviewsChargesAndContinues()
       {
       MainCanvas mc = Started();
       int y = 4050, x = 4000;
@@ -164,7 +164,7 @@ public class TrackTests
       }
 
     [Fact]
-    public void Job11EmbankmentAndTunnelLines()
+    public void EmbankmentAndTunnelLines()
       {
       MainCanvas mc = Started();
       mc.m_iFT = 0;
@@ -201,7 +201,7 @@ public class TrackTests
       }
 
     [Fact]
-    public void Job12RemoveTrackOrChangeItsSpeedClass()
+    public void RemoveTrackOrChangeItsSpeedClass()
       {
       MainCanvas mc = Started();
       mc.addRail(0, 8, 60, 4050, 4000, 60, 4050, 4600);
@@ -234,7 +234,7 @@ public class TrackTests
       }
 
     [Fact]
-    public void Job13PlatformsAndYards()
+    public void PlatformsAndYards()
       {
       MainCanvas mc = Started();
       mc.addRail(0, 8, 60, 4050, 4000, 60, 4050, 5000);
@@ -274,7 +274,7 @@ public class TrackTests
       }
 
     [Fact]
-    public void Job14StationBuildings()
+    public void StationBuildings()
       {
       MainCanvas mc = Started();
       mc.addRail(0, 8, 60, 4050, 4000, 60, 4050, 5000);
@@ -307,7 +307,7 @@ public class TrackTests
       }
 
     [Fact]
-    public void Job15Signals()
+    public void Signals()
       {
       MainCanvas mc = Started();
       mc.addRail(0, 8, 60, 4050, 4000, 60, 4050, 5000);

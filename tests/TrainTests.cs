@@ -144,7 +144,7 @@ public class TrainTests
       }
 
     [Fact]
-    public void Job02DemoLineRunsItsTrain()
+    public void DemoLineRunsItsTrain()
       {
       mc = Game.start();
       Game.press(mc, Keys.Enter);
@@ -165,7 +165,7 @@ public class TrainTests
       }
 
     [Fact]
-    public void Job20BuyAndPlaceATrain()
+    public void BuyAndPlaceATrain()
       {
       int z = started();
       Game.press(mc, Keys.F1);
@@ -209,7 +209,7 @@ public class TrainTests
       }
 
     /// <summary>
-    /// started() with a 1-car train on the line at x 5000 heading +x, its dialog open (job 22).
+    /// started() with a 1-car train on the line at x 5000 heading +x, its dialog open.
     /// </summary>
     void dialog()
       {
@@ -223,7 +223,7 @@ public class TrainTests
       }
 
     [Fact]
-    public void Job21SellATrain()
+    public void SellATrain()
       {
       dialog();
       long fund = mc.m_la[1], v = Train.getValue(0, mc.getYM());
@@ -240,7 +240,7 @@ public class TrainTests
       }
 
     [Fact]
-    public void Job22InspectAndOperateATrain()
+    public void InspectAndOperateATrain()
       {
       dialog();
       Assert.Equal("Train 1", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndTrainPrm, 0)].ToString());
@@ -280,7 +280,7 @@ public class TrainTests
       }
 
     [Fact]
-    public void Job23EditAPlatformTimetable()
+    public void EditAPlatformTimetable()
       {
       int z = started();
       int fb = mc.constructFoBuild(0, z, 4050, 4200, z, 4050, 4500), fo = FoBuild.m_fo[fb];
@@ -327,7 +327,7 @@ public class TrainTests
       }
 
     [Fact]
-    public void Job24EditAJunctionTimetableTheTrainFollows()
+    public void EditAJunctionTimetableTheTrainFollows()
       {
       int z = started();
       mc.addRail(0, 24, z, 4050, 5000, z, 4450, 5400);
@@ -354,7 +354,7 @@ public class TrainTests
       }
 
     [Fact]
-    public void Job25StationInformationAndRenaming()
+    public void StationInformationAndRenaming()
       {
       int z = started();
       int fb = mc.constructFoBuild(0, z, 4050, 4200, z, 4050, 4500), st = Form.m_st[FoBuild.m_fo[fb]];

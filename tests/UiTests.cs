@@ -35,7 +35,7 @@ public class UiTests
       }
 
     [Fact]
-    public void Job1TitleScreenMenus()
+    public void TitleScreenMenus()
       {
       MainCanvas mc = Game.start();
       Game.tick(mc);
@@ -92,7 +92,7 @@ public class UiTests
       }
 
     [Fact]
-    public void Job28SettingsChangeWhatTheCodeReads()
+    public void SettingsChangeWhatTheCodeReads()
       {
       MainCanvas mc = Play();
       // Cmd, Function (row 6), Font, Small.
@@ -110,7 +110,7 @@ public class UiTests
       }
 
     [Fact]
-    public void Job32QuitFromTheMenu()
+    public void QuitFromTheMenu()
       {
       MainCanvas mc = Play();
       // Cmd, Info (last row), Quit (last row), Yes.
@@ -121,7 +121,7 @@ public class UiTests
       }
 
     [Fact]
-    public void Job19ChoiceWindowOnTheMap()
+    public void ChoiceWindowOnTheMap()
       {
       MainCanvas mc = Play();
       mc.addRail(0, 8, 60, 4050, 4000, 60, 4050, 5000);
