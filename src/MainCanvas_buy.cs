@@ -369,14 +369,14 @@ internal partial class MainCanvas : Canvas {
         return buyTrain_main(m_iBuyTrainS + m_iBuyTrainC, m_iBuyTrainCom + 1, m_iTrainC + m_iTrainS);
     }
 
-    public byte buyTrain_main(int typ, int com, int num) {
+    public byte buyTrain_main(int typ, int com, int ti) {
         // Widened to long before multiplying so large car counts cannot overflow int.
         long price = (long)Train.getPrice(typ) * com;
         // Assets count toward what can be afforded, along with m_la[1].
         if (m_la[1] + getAssets() < price) {
             return 0;
         }
-        if (Train.@add(num, typ, com, getYM()) < 0) {
+        if (Train.@add(ti, typ, com, getYM()) < 0) {
             return 0;
         }
         m_lAssetsT += price;
