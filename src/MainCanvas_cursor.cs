@@ -68,7 +68,7 @@ internal partial class MainCanvas : Canvas
 			{
 				m_swa[4] = (short)(m_swa[4] + stepUp);
 				// Scrolls the view once the cursor is within one font height plus one block of the
-				// bottom edge.
+				// top edge (screen rows count up from the bottom).
 				if (getCursorY(m_swa[4]) >= Frame.getHeight() - getFontSize() - m_iBlockSize)
 				{
 					m_sdwa[15] += stepUp * m_swa[6];
