@@ -2,11 +2,11 @@ using System;
 
 /// <summary>
 /// The legs of a trip. Record t: m_typ[t] (-1 = free), m_swaP[4t..4t+3] = fy,fx,ty,tx in cells,
-/// m_swaC[K*t..] the Route ids (types 0-5) or train ids (type 6), padded with -1.
+/// m_swaC[LIST_LEN*t..] the Route ids (types 0-5) or train ids (type 6), padded with -1.
 /// </summary>
 internal static class Transfer
   {
-    public const int K = 32;
+    public const int LIST_LEN = 32;
 
     public static sbyte[] m_typ;
 
@@ -20,13 +20,13 @@ internal static class Transfer
       {
       m_typ = Rail.grow(m_typ, n, (sbyte)-1);
       m_swaP = Rail.grow(m_swaP, n * 4, (short)-1);
-      m_swaC = Rail.grow(m_swaC, n * K, (short)-1);
+      m_swaC = Rail.grow(m_swaC, n * LIST_LEN, (short)-1);
       }
 
     /// <summary>
     /// Types 0 and 1 get their ends in R units and store them as cells. The list is taken up to
-    /// its first negative entry. Returns -1 when the pool is full, the list is longer than K, or
-    /// a Route of a type 0-5 list is not live.
+    /// its first negative entry. Returns -1 when the pool is full, the list is longer than
+    /// LIST_LEN, or a Route of a type 0-5 list is not live.
     /// </summary>
     public static int add(int typ, int fy, int fx, int ty, int tx, int[] list)
       {
@@ -39,7 +39,7 @@ internal static class Transfer
         }
       int n = m_typ.Length;
       int t = Array.IndexOf(m_typ, (sbyte)-1);
-      if (len > K || t < 0 && n >= m_max)
+      if (len > LIST_LEN || t < 0 && n >= m_max)
         return -1;
       if (t < 0)
         {
@@ -60,7 +60,7 @@ internal static class Transfer
       m_swaP[t * 4 + 2] = (short)ty;
       m_swaP[t * 4 + 3] = (short)tx;
       for (int i = 0; i < len; i++)
-        m_swaC[t * K + i] = (short)list[i];
+        m_swaC[t * LIST_LEN + i] = (short)list[i];
       return t;
       }
 
@@ -76,7 +76,7 @@ internal static class Transfer
       {
       if (t < 0 || t >= m_typ.Length || m_typ[t] == -1)
         return;
-      for (int i = t * K; i < t * K + K; i++)
+      for (int i = t * LIST_LEN; i < t * LIST_LEN + LIST_LEN; i++)
         {
         if (m_typ[t] < 6)
           Route.remove(m_swaC[i]);

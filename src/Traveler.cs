@@ -70,7 +70,7 @@ internal class Traveler
 
     private static int getRoute(int t, int k)
       {
-      return k >= 0 && k < Transfer.K ? Transfer.m_swaC[t * Transfer.K + k] : -1;
+      return k >= 0 && k < Transfer.LIST_LEN ? Transfer.m_swaC[t * Transfer.LIST_LEN + k] : -1;
       }
 
     /// <summary>
@@ -176,7 +176,7 @@ internal class Traveler
           o.m_sdwFT = 0;
           enter(i, o.m_sbDTI + 1);
           }
-        else if (o.m_sbTRI == -1 && Transfer.m_swaP[t * 4] == sy && Transfer.m_swaP[t * 4 + 1] == sx && Array.IndexOf(Transfer.m_swaC, (short)n, t * Transfer.K, Transfer.K) >= 0)
+        else if (o.m_sbTRI == -1 && Transfer.m_swaP[t * 4] == sy && Transfer.m_swaP[t * 4 + 1] == sx && Array.IndexOf(Transfer.m_swaC, (short)n, t * Transfer.LIST_LEN, Transfer.LIST_LEN) >= 0)
           {
           o.m_sbTRI = (sbyte)n;
           o.m_sdwFT = 0;

@@ -168,11 +168,11 @@ public class PeopleTests
       Assert.Equal(1, Destination.isTrain(d));
       int r = Destination.m_swaC[d * 8 + 1];
       Assert.Equal(new short[] { (short)fy, (short)fx, (short)ty, (short)tx }, Transfer.m_swaP.Skip(r * 4).Take(4));
-      Assert.Contains((short)Train.searchRoute(a, b)[0], Transfer.m_swaC.Skip(r * Transfer.K).Take(Transfer.K));
+      Assert.Contains((short)Train.searchRoute(a, b)[0], Transfer.m_swaC.Skip(r * Transfer.LIST_LEN).Take(Transfer.LIST_LEN));
       // In walking range: on foot when allowed, else refused.
       Assert.Equal(-1, mc.createDestination(fy + 2, fx, fy + 5, fx + 4, 0, 0));
       d = mc.createDestination(fy + 2, fx, fy + 5, fx + 4, 1, 0);
-      int w = Destination.m_swaC[d * 8], r1 = Transfer.m_swaC[w * Transfer.K + 1];
+      int w = Destination.m_swaC[d * 8], r1 = Transfer.m_swaC[w * Transfer.LIST_LEN + 1];
       Assert.Equal(0, Transfer.m_typ[w]);
       Assert.Equal(new short[] { (short)(fy + 5), (short)(fx + 4) }, Route.m_sw.Skip(r1 * 4 + 2).Take(2));
       // A road trip over two or more crossing legs, with room for two Routes: the first crossing
@@ -184,7 +184,7 @@ public class PeopleTests
           int cy = Crossing.m_my[i], cx = Crossing.m_mx[i], ey = Crossing.m_my[j], ex = Crossing.m_mx[j];
           int ca = Map.searchRoadNei4(cy, cx, 0), ea = Map.searchRoadNei4(ey, ex, 0);
           int[] via = Crossing.getViaList(cy + Sub.getVY4(ca), cx + Sub.getVX4(ca), ey + Sub.getVY4(ea), ex + Sub.getVX4(ea));
-          if (via != null && via.Length >= 5 && via.Length < Transfer.K && Math.Abs(ey - cy) + Math.Abs(ex - cx) > (7 - mc.m_sba[17]) * 16
+          if (via != null && via.Length >= 5 && via.Length < Transfer.LIST_LEN && Math.Abs(ey - cy) + Math.Abs(ex - cx) > (7 - mc.m_sba[17]) * 16
               && Station.getStList(cy, cx, (9 - mc.m_sba[17]) * 5).Length == 0)
             c = new[] { cy, cx, ey, ex };
           }
