@@ -3,9 +3,9 @@
 /// </summary>
 internal class DrawableObject3D : Object3D
   {
-    public static int BLEND_NORMAL=0;
-    public static int BLEND_ALPHA=0x20;
-    public static int BLEND_ADD=0x40;
+    public const int BLEND_NORMAL=0;
+    public const int BLEND_ALPHA=0x20;
+    public const int BLEND_ADD=0x40;
     public int m_iBlendMode;
     public int m_iCnt;
     public float m_fTransparency;

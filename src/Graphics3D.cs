@@ -142,7 +142,7 @@ internal partial class Graphics3D
     /// </summary>
     public unsafe byte drawArrays(uint mode,Primitive pr)
       {
-      if (pr.m_iBlendMode != 0)
+      if (pr.m_iBlendMode != DrawableObject3D.BLEND_NORMAL)
         {
         return 0;
         }
@@ -207,11 +207,10 @@ internal partial class Graphics3D
       s_iMaterial=-1;
       switch (obj.m_iType)
         {
-        case 6:
-          		// 6 is TYPE_PRIMITIVE and 7 is TYPE_GROUP.
+        case Object3D.TYPE_PRIMITIVE:
           		renderObject3D_Primitive((Primitive)obj,transform);
           		break;
-        case 7:
+        case Object3D.TYPE_GROUP:
           		group=(Group)obj;
           		for (j=0; j<group.getNumElements(); j++)
             			{
@@ -286,7 +285,7 @@ internal partial class Graphics3D
                 					m_glMaterialfv(obj.m_color[k]);
                 					}
               				}
-              			else if (obj.m_iBlendMode != 0)
+              			else if (obj.m_iBlendMode != DrawableObject3D.BLEND_NORMAL)
                 				{
                 				// Blended as the quads below are.
                 				Module1.glEnable(GL_BLEND);
@@ -310,7 +309,7 @@ internal partial class Graphics3D
               				m_glVertex3iv(obj.m_vertex, i*9+j*3);
               				}
             			Module1.glEnd();
-            			if (obj.m_iBlendMode != 0)
+            			if (obj.m_iBlendMode != DrawableObject3D.BLEND_NORMAL)
               				{
               				Module1.glDepthMask(1);
               				Module1.glDisable(GL_BLEND);
@@ -338,7 +337,7 @@ internal partial class Graphics3D
                 					m_glMaterialfv(obj.m_color[n]);
                 					}
               				}
-              			else if (obj.m_iBlendMode != 0)
+              			else if (obj.m_iBlendMode != DrawableObject3D.BLEND_NORMAL)
                 				{
                 				Module1.glEnable(GL_BLEND);
                 				// Depth writes are off while blending so see-through quads do not
@@ -368,7 +367,7 @@ internal partial class Graphics3D
             			Module1.glEnd();
             			// Undoes the blend state per quad so that opaque drawing after it is not
             			// affected.
-            			if (obj.m_iBlendMode != 0)
+            			if (obj.m_iBlendMode != DrawableObject3D.BLEND_NORMAL)
               				{
               				Module1.glDepthMask(1);
               				Module1.glDisable(GL_BLEND);

@@ -11,7 +11,7 @@ internal class Group : DrawableObject3D
       {
       m_oa = new Object3D[256];
       m_iNum = 0;
-      m_iType = 7;
+      m_iType = TYPE_GROUP;
       }
     #endregion
 

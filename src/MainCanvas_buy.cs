@@ -198,7 +198,7 @@ internal partial class MainCanvas : Canvas {
 
     public void setPrimitiveCursor() {
         // Each call builds new primitives and groups, replacing the previous ones.
-        m_prCursorRA = new Primitive(4, 2048, 4);
+        m_prCursorRA = new Primitive(4, Primitive.COLOR_PER_FACE, 4);
         m_prCursorRA.getColorArray()[0] = 16768290;
         m_prCursorRA.getColorArray()[1] = 16768290;
         m_prCursorRA.getColorArray()[2] = 16768290;
@@ -211,16 +211,16 @@ internal partial class MainCanvas : Canvas {
             50, 0, 0,   -50, 0, 0,   -50, 0, 8000,   50, 0, 8000,
             0, 50, 0,   0, -50, 0,   0, -50, 8000,   0, 50, 8000
         }.CopyTo(m_prCursorRA.getVertexArray(), 0);
-        m_prCursorRA.setBlendMode(32);
+        m_prCursorRA.setBlendMode(DrawableObject3D.BLEND_ALPHA);
         m_prCursorRA.setTransparency(25f);
 
-        m_prCursorRB = new Primitive(2, 1024, 1);
+        m_prCursorRB = new Primitive(2, Primitive.COLOR_PER_PRIMITIVE, 1);
         m_prCursorRB.getColorArray()[0] = 16777011;
         new int[] {
             0, 0, 0,   0, 0, 8000
         }.CopyTo(m_prCursorRB.getVertexArray(), 0);
 
-        m_prCursorRW = new Primitive(2, 2048, 12);
+        m_prCursorRW = new Primitive(2, Primitive.COLOR_PER_FACE, 12);
         // Three squares with half-sides 9, 6 and 3 at z 1, four lines each. The colour array gives
         // one colour per square, white, black, white.
         new int[] {
@@ -242,7 +242,7 @@ internal partial class MainCanvas : Canvas {
         m_grCursorR.addElement(m_prCursorRB);
         m_grCursorR.addElement(m_prCursorRW);
 
-        m_prCursorMA = new Primitive(4, 2048, 4);
+        m_prCursorMA = new Primitive(4, Primitive.COLOR_PER_FACE, 4);
         m_prCursorMA.getColorArray()[0] = 16768290;
         m_prCursorMA.getColorArray()[1] = 16768290;
         m_prCursorMA.getColorArray()[2] = 16768290;
@@ -255,10 +255,10 @@ internal partial class MainCanvas : Canvas {
             half, half, 0,   -half, half, 0,   -half, half, 8000,   half, half, 8000,
             -half, half, 0,   -half, -half, 0,   -half, -half, 8000,   -half, half, 8000
         }.CopyTo(m_prCursorMA.getVertexArray(), 0);
-        m_prCursorMA.setBlendMode(32);
+        m_prCursorMA.setBlendMode(DrawableObject3D.BLEND_ALPHA);
         m_prCursorMA.setTransparency(25f);
 
-        m_prCursorMB = new Primitive(2, 1024, 4);
+        m_prCursorMB = new Primitive(2, Primitive.COLOR_PER_PRIMITIVE, 4);
         m_prCursorMB.getColorArray()[0] = 16777011;
         new int[] {
             -half, -half, 0,   -half, -half, 8000,
@@ -267,7 +267,7 @@ internal partial class MainCanvas : Canvas {
             -half, half, 0,   -half, half, 8000
         }.CopyTo(m_prCursorMB.getVertexArray(), 0);
 
-        m_prCursorMW = new Primitive(2, 2048, 12);
+        m_prCursorMW = new Primitive(2, Primitive.COLOR_PER_FACE, 12);
         // With mesh size 100 the rings have half-sides 53, 50 and 47.
         int outer = m_swa[6] / 2 + 3;
         int middle = m_swa[6] / 2;
@@ -291,19 +291,19 @@ internal partial class MainCanvas : Canvas {
         m_grCursorM.addElement(m_prCursorMB);
         m_grCursorM.addElement(m_prCursorMW);
 
-        m_prCursorMouse = new Primitive(2, 1024, 1);
+        m_prCursorMouse = new Primitive(2, Primitive.COLOR_PER_PRIMITIVE, 1);
         m_prCursorMouse.getColorArray()[0] = 16737843;
         new int[] {
             0, 0, 0,   0, 0, 8000
         }.CopyTo(m_prCursorMouse.getVertexArray(), 0);
 
-        m_prArrow = new Primitive(3, 1024, 1);
+        m_prArrow = new Primitive(3, Primitive.COLOR_PER_PRIMITIVE, 1);
         m_prArrow.getColorArray()[0] = 16711680;
         new int[] {
             100, 0, 60,   -50, 40, 60,   -50, -40, 60
         }.CopyTo(m_prArrow.getVertexArray(), 0);
 
-        m_prSelectRegion = new Primitive(2, 1024, 4);
+        m_prSelectRegion = new Primitive(2, Primitive.COLOR_PER_PRIMITIVE, 4);
         m_prSelectRegion.getColorArray()[0] = 6710886;
         // Unlike the M cursor, the region outline starts at the cell corner, not its centre.
         int size = m_swa[6];
@@ -314,7 +314,7 @@ internal partial class MainCanvas : Canvas {
             0, size, 1,   0, 0, 1
         }.CopyTo(m_prSelectRegion.getVertexArray(), 0);
 
-        m_prGrid = new Primitive(4, 2048, 1);
+        m_prGrid = new Primitive(4, Primitive.COLOR_PER_FACE, 1);
         new int[] {
             -2, -2, 0,   2, -2, 0,   2, 2, 0,   -2, 2, 0
         }.CopyTo(m_prGrid.getVertexArray(), 0);

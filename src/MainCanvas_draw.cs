@@ -111,9 +111,9 @@ public void createDrawPrimitive(Group gr, int typ, int[] po, int[] co, byte nor)
     } else {
         primType = 4;
     }
-    int attr = 12304;
+    int attr = Primitive.TEXTURE_COORD_PER_VERTEX | Primitive.TEXTURE_COLORKEY;
     if (nor != 0) {
-        attr = attr | 512;
+        attr = attr | Primitive.NORMAL_PER_FACE;
     }
     int done = 0;
     while (done < faceCount) {

@@ -59,13 +59,13 @@ internal partial class MainCanvas
     /// </summary>
     public void initRender()
       {
-      m_prSea = new Primitive(4, 0x400, 1);
+      m_prSea = new Primitive(4, Primitive.COLOR_PER_PRIMITIVE, 1);
       m_praGroundP = new Primitive[2401];
       m_praGroundN = new Primitive[2401];
       for (int i = 0; i < 2401; i++)
         {
-        m_praGroundP[i] = new Primitive(4, 0x200 | 0x800, 64);
-        m_praGroundN[i] = new Primitive(4, 0x800, 64);
+        m_praGroundP[i] = new Primitive(4, Primitive.NORMAL_PER_FACE | Primitive.COLOR_PER_FACE, 64);
+        m_praGroundN[i] = new Primitive(4, Primitive.COLOR_PER_FACE, 64);
         }
       m_iaGroundID = new int[2401];
       m_baGroundP_DL = new byte[2401];

@@ -466,7 +466,7 @@ internal partial class MainCanvas
       m_praTrain = new Primitive[5];
       for (int i = 0; i < 5; i++)
         {
-        m_praTrain[i] = new Primitive(4, 0x3000, 5);
+        m_praTrain[i] = new Primitive(4, Primitive.TEXTURE_COORD_PER_VERTEX, 5);
         new int[] { 0, -14, 34, 100, -14, 34, 100, 14, 34, 0, 14, 34, 0, -14, 4, 100, -14, 4, 100, -14, 34, 0, -14, 34,
           0, 14, 4, 100, 14, 4, 100, 14, 34, 0, 14, 34, 0, -14, 4, 0, 14, 4, 0, 14, 34, 0, -14, 34,
           100, -14, 4, 100, 14, 4, 100, 14, 34, 100, -14, 34 }.CopyTo(m_praTrain[i].getVertexArray(), 0);
@@ -478,7 +478,7 @@ internal partial class MainCanvas
 
     public Primitive newQuads(int c, params int[] v)
       {
-      Primitive p = new Primitive(4, 0x400, v.Length / 12);
+      Primitive p = new Primitive(4, Primitive.COLOR_PER_PRIMITIVE, v.Length / 12);
       v.CopyTo(p.getVertexArray(), 0);
       p.getColorArray()[0] = c;
       return p;

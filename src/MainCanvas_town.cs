@@ -236,9 +236,9 @@ partial class MainCanvas : Canvas
 		model.m_prQN = createPrimitive( t, 4, 0 );
 		if( model.m_prQN != null ) model.m_gr.addElement( model.m_prQN );
 		if( m_bBuNorNow != 0 ){
-			model.m_prTP = createPrimitive( t, 3, 0x200 );
+			model.m_prTP = createPrimitive( t, 3, Primitive.NORMAL_PER_FACE );
 			if( model.m_prTP != null ) model.m_gr.addElement( model.m_prTP );
-			model.m_prQP = createPrimitive( t, 4, 0x200 );
+			model.m_prQP = createPrimitive( t, 4, Primitive.NORMAL_PER_FACE );
 			if( model.m_prQP != null ) model.m_gr.addElement( model.m_prQP );
 		}
 		switch( t ){
@@ -372,8 +372,8 @@ partial class MainCanvas : Canvas
 			return null;
 		} else {
 			nor = 0;
-			if( m_bBuNorNow != 0 ) nor = 0x200;
-			p = new Primitive( type, nor | 0x800, cnt );
+			if( m_bBuNorNow != 0 ) nor = Primitive.NORMAL_PER_FACE;
+			p = new Primitive( type, nor | Primitive.COLOR_PER_FACE, cnt );
 			primArray = p.getVertexArray();
 			cnt = 0;
 			for( n = 0; n < ia.Length; n++ ){
@@ -438,7 +438,7 @@ partial class MainCanvas : Canvas
 					if( nor == 0 && light[ind] >= 0 ){
 						cnt++;
 					}
-					if( nor == 0x200 && light[ind] < 0 ){
+					if( nor == Primitive.NORMAL_PER_FACE && light[ind] < 0 ){
 						cnt++;
 					}
 				}
@@ -448,7 +448,7 @@ partial class MainCanvas : Canvas
 		if( cnt == 0 ){
 			return null;
 		} else {
-			p = new Primitive( type, nor | 0x3010, cnt );
+			p = new Primitive( type, nor | Primitive.TEXTURE_COORD_PER_VERTEX | Primitive.TEXTURE_COLORKEY, cnt );
 			primArray = p.getVertexArray();
 			cnt = 0;
 			for( n = 0, i = 0; n < ia.Length; n++, i++ ){
@@ -461,7 +461,7 @@ partial class MainCanvas : Canvas
 						n = n + ia[n] * 3;
 						continue;
 					}
-					if( nor == 0x200 && light[i] >= 0 ){
+					if( nor == Primitive.NORMAL_PER_FACE && light[i] >= 0 ){
 						n = n + ia[n] * 3;
 						continue;
 					}

@@ -415,9 +415,9 @@
       if (po == null || co == null)
         return 0;
       m.m_prTN = this.createPrimitive_Po(po, 3, li, 0);
-      m.m_prTP = this.createPrimitive_Po(po, 3, li, 512);
+      m.m_prTP = this.createPrimitive_Po(po, 3, li, Primitive.NORMAL_PER_FACE);
       m.m_prQN = this.createPrimitive_Po(po, 4, li, 0);
-      m.m_prQP = this.createPrimitive_Po(po, 4, li, 512);
+      m.m_prQP = this.createPrimitive_Po(po, 4, li, Primitive.NORMAL_PER_FACE);
       if (m.m_prTN != null)
         m.m_gr.addElement(m.m_prTN);
       if (m.m_prTP != null)

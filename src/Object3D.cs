@@ -1,7 +1,7 @@
 internal partial class Object3D : JObject
   {
-    public static int TYPE_PRIMITIVE=6;
-    public static int TYPE_GROUP=7;
+    public const int TYPE_PRIMITIVE=6;
+    public const int TYPE_GROUP=7;
     public uint m_iTex;
     public int m_iTexH;
     public int m_iTexW;

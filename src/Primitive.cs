@@ -2,18 +2,18 @@ using System;
 
 internal class Primitive : DrawableObject3D
   {
-    public static int PRIMITIVE_LINES=2;
-    public static int PRIMITIVE_TRIANGLES=3;
-    public static int PRIMITIVE_QUADS=4;
-    public static int PRIMITIVE_POINT_SPRITES=5;
-    public static int TEXTURE_COLORKEY=16;
-    public static int COLOR_PER_PRIMITIVE=0x00000400;
-    public static int COLOR_PER_FACE=0x00000800;
-    public static int NORMAL_NONE=0;
-    public static int NORMAL_PER_FACE=0x00000200;
-    public static int TEXTURE_COORD_PER_VERTEX=0x00003000;
-    public static int POINT_SPRITE_PER_PRIMITIVE=0x00001000;
-    public static int POINT_SPRITE_PER_VERTEX=0x00003000;
+    public const int PRIMITIVE_LINES=2;
+    public const int PRIMITIVE_TRIANGLES=3;
+    public const int PRIMITIVE_QUADS=4;
+    public const int PRIMITIVE_POINT_SPRITES=5;
+    public const int TEXTURE_COLORKEY=16;
+    public const int COLOR_PER_PRIMITIVE=0x00000400;
+    public const int COLOR_PER_FACE=0x00000800;
+    public const int NORMAL_NONE=0;
+    public const int NORMAL_PER_FACE=0x00000200;
+    public const int TEXTURE_COORD_PER_VERTEX=0x00003000;
+    public const int POINT_SPRITE_PER_PRIMITIVE=0x00001000;
+    public const int POINT_SPRITE_PER_VERTEX=0x00003000;
     public int m_iPrimitiveType;
 
     /// <summary>
@@ -24,8 +24,8 @@ internal class Primitive : DrawableObject3D
       {
       m_iPrimitiveType=type;
       m_iCnt=n;
-      // 6 is TYPE_PRIMITIVE; renderObject3D dispatches on this value.
-      m_iType=6;
+      // renderObject3D dispatches on this value.
+      m_iType=TYPE_PRIMITIVE;
   
       // A per-primitive colour wins over per-face; with neither flag m_color stays null.
       if ((param & COLOR_PER_PRIMITIVE) != 0)

@@ -88,11 +88,11 @@ for(oi=ci=0;oi<ve.Length;){
 /// </summary>
 public void addPrimitive(Group gr,int type,byte nor,int[] va,int[] ca,int[] tc) {int param=0,n=2;Primitive pmt;
 if(va!=null){
-if(nor!=0) param=512;
+if(nor!=0) param=Primitive.NORMAL_PER_FACE;
 if(type==3) n=3;
 if(type==4) n=4;
-if(ca!=null) param|=2048;
-else if(tc!=null) param|=12304;
+if(ca!=null) param|=Primitive.COLOR_PER_FACE;
+else if(tc!=null) param|=Primitive.TEXTURE_COORD_PER_VERTEX|Primitive.TEXTURE_COLORKEY;
 else return;
 pmt=new Primitive(type,param,va.Length/(n*3));
 JSystem.arraycopy(va,0,pmt.getVertexArray(),0,va.Length);

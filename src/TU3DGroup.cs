@@ -172,7 +172,7 @@ public void addGroupPrimitive(int type,int param,int n,int[] ve,int[] tc,int[] c
   JSystem.arraycopy(ve,k*verts*3,pmt.getVertexArray(),   0,j*verts*3);
   if(tc!=null) {JSystem.arraycopy(tc,k*verts*2,pmt.getTextureCoordArray(),0,j*verts*2);pmt.setTexture(m_tex);}
   else         JSystem.arraycopy(co,k    ,pmt.getColorArray(),       0,j);
-  if((param&512)!=0) createNormalArray(pmt);
+  if((param&Primitive.NORMAL_PER_FACE)!=0) createNormalArray(pmt);
   m_gr.addElement(pmt);
   }
  }
@@ -181,7 +181,7 @@ public void addPrimitiveC(int type,int param,int[] ve,int[] co) {
 if(ve==null) return;
 if(co==null) return;
 // co.Length serves as the primitive count, since there is one colour per primitive.
-addGroupPrimitive(type,param|2048,co.Length,ve,null,co);
+addGroupPrimitive(type,param|Primitive.COLOR_PER_FACE,co.Length,ve,null,co);
 }
 
 public void addPrimitiveT(int type,int param,int[] ve,int[] tc) {
@@ -192,7 +192,7 @@ int n ;
 // A textured quad takes 12 coordinates and a triangle takes 9.
 if(type==4) n=12;
 else        n= 9;
-addGroupPrimitive(type,param|12304,ve.Length/n,ve,tc,null);
+addGroupPrimitive(type,param|Primitive.TEXTURE_COORD_PER_VERTEX|Primitive.TEXTURE_COLORKEY,ve.Length/n,ve,tc,null);
 }
 
 /// <summary>
@@ -227,13 +227,13 @@ public Group getGroup() {
 if(m_gr==null) {
  m_gr=new Group();
  addPrimitiveC(2,0  ,m_lv,  m_lc);
- addPrimitiveC(3,512,m_tcpv,m_tcpc);
+ addPrimitiveC(3,Primitive.NORMAL_PER_FACE,m_tcpv,m_tcpc);
  addPrimitiveC(3,0  ,m_tcnv,m_tcnc);
- addPrimitiveT(3,512,m_ttpv,m_ttpt);
+ addPrimitiveT(3,Primitive.NORMAL_PER_FACE,m_ttpv,m_ttpt);
  addPrimitiveT(3,0  ,m_ttnv,m_ttnt);
- addPrimitiveC(4,512,m_qcpv,m_qcpc);
+ addPrimitiveC(4,Primitive.NORMAL_PER_FACE,m_qcpv,m_qcpc);
  addPrimitiveC(4,0  ,m_qcnv,m_qcnc);
- addPrimitiveT(4,512,m_qtpv,m_qtpt);
+ addPrimitiveT(4,Primitive.NORMAL_PER_FACE,m_qtpv,m_qtpt);
  addPrimitiveT(4,0  ,m_qtnv,m_qtnt);
 }
 return m_gr ;}
