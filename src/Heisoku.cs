@@ -253,6 +253,7 @@ internal static class Heisoku
       FoBuild.m_ty[fb] = ty;
       FoBuild.m_tx[fb] = tx;
       FoBuild.m_gym[fb] = (short)ym;
+      Train.renewHeisoku();
       return fb;
       }
 

@@ -119,6 +119,11 @@ public class TrainTests
       Train.setNonPlacement_Rail(new[] { Rail.getAll_RZYX(80, 50, 2010)[0], 0, 0, 0, 0 });
       Assert.Equal(0, Train.isArrange(1));
       Assert.Equal(-1, Heisoku.m_ti[Rail.m_iHS[Rail.getAll_RZYX(80, 50, 4000)[0]]]);
+      // A platform built on the rail under a train leaves its car on the piece it stands on.
+      Assert.Equal(1, Train.setRail(1, 80, 50, 2500, 0, -1));
+      Heisoku.addFoBuild(0, 80, 50, 2300, 80, 50, 2400, -1, -1, 0);
+      int rn = Train_rs.m_ari[Train.getRSIndex(1, 0)] & Train.MASK;
+      Assert.InRange(Train.getRCX(1, 0), Rail.m_iFX[rn], Rail.m_iTX[rn]);
       }
 
     [Fact]
